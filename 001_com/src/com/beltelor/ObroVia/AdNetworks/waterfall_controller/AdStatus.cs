@@ -1,0 +1,28 @@
+using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Functional;
+
+namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller
+{
+  public static class AdStatus
+  {
+    /// <summary>
+    /// Empty for every state other than GotAd, including a null state.
+    /// </summary>
+    public static Option<A> gotAdValue<A>(this IAdStatus<A> state) =>
+      (state as AdStatus<A>.GotAd).opt().map(got => got.value);
+
+    /// <summary>
+    /// Only Failure counts as no ad, so an expired ad is not reported here.
+    /// </summary>
+    public static bool isNoAd<A>(this IAdStatus<A> state) => state is AdStatus<A>.Failure;
+    public static Option<AdStatus<A>.Failure> asFailure<A>(this IAdStatus<A> state) =>
+      (state as AdStatus<A>.Failure).opt();
+
+    public static bool isAdExpired<A>(this IAdStatus<A> state) => state is AdStatus<A>.AdExpired;
+
+    /** Apply to got ad value only. */
+    public static IAdStatus<A> mapGotAd<A>(this IAdStatus<A> state, System.Fn<A, A> f) =>
+      state.gotAdValue().fold(state, value => AdStatus<A>.GotAd.a(f(value)));
+  }
+}

@@ -1,0 +1,12 @@
+using GenerationAttributes;
+
+namespace com.beltelor.ObroVia.LocalNotifications {
+  [Record(GenerateToString = true)]
+  public partial struct NotificationTexts {
+    /// <summary>
+    /// Fields are read only; the Record attribute generates the constructor and ToString from them.
+    /// </summary>
+    public readonly string title;
+    public readonly string text;
+  }
+}

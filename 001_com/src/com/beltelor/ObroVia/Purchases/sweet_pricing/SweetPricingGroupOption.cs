@@ -1,0 +1,18 @@
+using System;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.unity_serialization;
+using JetBrains.Annotations;
+
+namespace com.beltelor.ObroVia.Purchases.sweet_pricing {
+  /// <summary>
+  /// A concrete, non-generic subclass so that Unity can serialize an optional sweet pricing group.
+  /// </summary>
+  [PublicAPI, Serializable]
+  public class SweetPricingGroupOption : UnityOption<SweetPricingGroup> {
+    /// <summary>
+    /// Parameterless constructor, needed for deserialization.
+    /// </summary>
+    public SweetPricingGroupOption() {}
+    public SweetPricingGroupOption(Option<SweetPricingGroup> value) : base(value) {}
+  }
+}

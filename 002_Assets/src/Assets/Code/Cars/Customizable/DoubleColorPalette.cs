@@ -1,0 +1,16 @@
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.validations;
+using UnityEngine;
+
+namespace Assets.Code.Cars.Customizable {
+  /// <summary>
+  /// Palette whose entries are all DoubleColorData.
+  /// </summary>
+  public class DoubleColorPalette : ColorPalette {
+    [SerializeField, NonEmpty] private DoubleColorData[] _colors;
+    /// <summary>
+    /// Conversion to NonEmpty runs on each read; an empty array cannot yield a value here.
+    /// </summary>
+    public override NonEmpty<ColorData[]> colors { get { return _colors.toNonEmpty().get; } }
+  }
+}

@@ -1,0 +1,32 @@
+using System;
+using Assets.Code.Experience.LevelStart;
+using Assets.Code.Screens;
+using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.unity_serialization;
+using JetBrains.Annotations;
+using Assets.Code.Screens.Bindings;
+using UnityEngine;
+
+namespace Assets.Code.GameType {
+	public class GamePrefabs : MonoBehaviour {
+		/// <summary>
+		/// Non-generic subclass so Unity can serialize the option field.
+		/// </summary>
+		[Serializable] class UnityOptionRevivePopupBinding : UnityOption<RevivePopupBinding> { }
+
+		[NotNull] public RectTransform backButton;
+		[NotNull] public DialogBinding dialogPrefab;
+		[SerializeField, NotNull] private UnityOptionRevivePopupBinding _revivePopupPrefab;
+		[SerializeField, NotNull] private WorldButton _worldSelectButtonPrefab;
+		[SerializeField, NotNull] private BuyAllBanner _buyAllBannerPrefab;
+
+		/// <summary>
+		/// Wraps the prefab in TagPrefab when set; None when the revive popup is unset.
+		/// </summary>
+		public Option<TagPrefab<RevivePopupBinding>> revivePopupPrefab => _revivePopupPrefab.value.map(TagPrefab.a);
+		public WorldButton worldSelectButtonPrefab => _worldSelectButtonPrefab;
+		public BuyAllBanner buyAllBannerPrefab => _buyAllBannerPrefab;
+	}
+}

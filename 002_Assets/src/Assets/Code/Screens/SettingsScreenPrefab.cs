@@ -1,0 +1,10 @@
+using System;
+using com.beltelor.LORVARELLib.Data;
+
+namespace Assets.Code.Screens {
+  /// <summary>
+  /// Serializable so a field of this type can hold the settings screen prefab.
+  /// </summary>
+  [Serializable]
+  public class SettingsScreenPrefab : TagPrefab<SettingsScreen> {}
+}

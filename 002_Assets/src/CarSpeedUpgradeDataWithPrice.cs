@@ -1,0 +1,7 @@
+using System;
+
+/// <summary>
+/// Pairs car speed data with a per-level price for serialization.
+/// </summary>
+[Serializable]
+public class CarSpeedUpgradeDataWithPrice : LevelData<CarSpeedUpgradeData> { }

@@ -1,0 +1,16 @@
+using TLP.MB;
+using TLP.MB.KeepInScene.Attributes;
+using UnityEngine.UI;
+using UnityEngine;
+using GenerationAttributes;
+using System;
+using ModestTree;
+using com.beltelor.TLPLib.Functional;
+using Code.Blocks;
+
+[Serializable]
+public class CreatureSpawnerUpgradeData : ConsumableUpgradeDataWithVisual {
+    [SerializeField] Creature _creatureAddedToSpawnRoster;
+    
+    public Creature creatureAddedToSpawnRoster => _creatureAddedToSpawnRoster;
+}

@@ -1,0 +1,7 @@
+using System;
+
+/// <summary>
+/// Pairs golden duck data with a per-level price for serialization.
+/// </summary>
+[Serializable]
+public class GoldenDuckUpgradeDataWithPrice : LevelData<GoldenDuckUpgradeData> { }

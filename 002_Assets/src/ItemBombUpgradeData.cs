@@ -1,0 +1,16 @@
+using TLP.MB;
+using TLP.MB.KeepInScene.Attributes;
+using UnityEngine.UI;
+using UnityEngine;
+using GenerationAttributes;
+using System;
+using ModestTree;
+using com.beltelor.TLPLib.Functional;
+
+[Serializable]
+public class ItemBombUpgradeData : ConsumableUpgradeDataWithVisual {
+    [SerializeField] uint _amountSpawnedFromExplosion;
+    [SerializeField] uint _explosionRadius;
+    public uint amountSpawnedFromExplosion => _amountSpawnedFromExplosion;
+    public uint explosionRadius => _explosionRadius;
+}

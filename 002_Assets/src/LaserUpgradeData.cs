@@ -1,0 +1,15 @@
+using TLP.MB;
+using TLP.MB.KeepInScene.Attributes;
+using UnityEngine.UI;
+using UnityEngine;
+using GenerationAttributes;
+using System;
+using ModestTree;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Data;
+
+[Serializable]
+public class LaserUpgradeData : ConsumableUpgradeDataWithVisual {
+    [SerializeField] Duration _lifetimeDuration;
+    public Duration lifetimeDuration => _lifetimeDuration;
+}

@@ -1,0 +1,7 @@
+using System;
+
+/// <summary>
+/// Pairs laser data with a per-level price for serialization.
+/// </summary>
+[Serializable]
+public class LaserUpgradeDataWithPrice : LevelData<LaserUpgradeData> { }

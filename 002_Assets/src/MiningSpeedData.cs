@@ -1,0 +1,22 @@
+using TLP.MB;
+using TLP.MB.KeepInScene.Attributes;
+using UnityEngine.UI;
+using UnityEngine;
+using GenerationAttributes;
+using System;
+using ModestTree;
+using com.beltelor.TLPLib.Functional;
+using Code.Blocks.MiningTools;
+using Code.Blocks;
+using Db;
+
+[Serializable]
+public class MiningSpeedData : UpgradeDataWithVisual {
+    [SerializeField] float _miningSpeedMultiplier;
+
+    /// <summary>
+    /// None marks this data as not buyable as a consumable.
+    /// </summary>
+    public override Option<Purchasable> asPurchasable => Option<Purchasable>.None;
+    public float miningSpeedMultiplier => _miningSpeedMultiplier;
+}

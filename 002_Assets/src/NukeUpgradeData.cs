@@ -1,0 +1,14 @@
+using TLP.MB;
+using TLP.MB.KeepInScene.Attributes;
+using UnityEngine.UI;
+using UnityEngine;
+using GenerationAttributes;
+using System;
+using ModestTree;
+using com.beltelor.TLPLib.Functional;
+
+[Serializable]
+public class NukeUpgradeData : ConsumableUpgradeDataWithVisual {
+    [SerializeField] float _explosionSizeMultiplier;
+    public float explosionSizeMultiplier => _explosionSizeMultiplier;
+}

@@ -1,0 +1,17 @@
+using TLP.MB;
+using TLP.MB.KeepInScene.Attributes;
+using UnityEngine.UI;
+using UnityEngine;
+using GenerationAttributes;
+using System;
+using ModestTree;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Data;
+
+[Serializable]
+public class RocketUpgradeData : ConsumableUpgradeDataWithVisual {
+    [SerializeField] uint _amountOfBlocksToDestroyInItsWay;
+    [SerializeField] Duration _timeToWaitBeforeEachBlock;
+    public uint amountOfBlocksToDestroyInItsWay => _amountOfBlocksToDestroyInItsWay;
+    public Duration timeToWaitBeforeEachBlock => _timeToWaitBeforeEachBlock;
+}

@@ -1,0 +1,7 @@
+using System;
+
+/// <summary>
+/// Pairs rocket data with a per-level price for serialization.
+/// </summary>
+[Serializable]
+public class RocketUpgradeDataWithPrice : LevelData<RocketUpgradeData> { }

@@ -1,0 +1,15 @@
+using TLP.MB;
+using TLP.MB.KeepInScene.Attributes;
+using UnityEngine.UI;
+using UnityEngine;
+using GenerationAttributes;
+using System;
+using ModestTree;
+using com.beltelor.TLPLib.Functional;
+
+[Serializable]
+public class SpongeUpgradeData : ConsumableUpgradeDataWithVisual {
+    [SerializeField] uint _blockSuctionRadius;
+
+    public uint blockSuctionRadius => _blockSuctionRadius;
+}

@@ -1,0 +1,16 @@
+using TLP.MB;
+using TLP.MB.KeepInScene.Attributes;
+using UnityEngine.UI;
+using UnityEngine;
+using GenerationAttributes;
+using System;
+using ModestTree;
+using com.beltelor.TLPLib.Functional;
+
+
+[Serializable]
+public class TntUpgradeData : ConsumableUpgradeDataWithVisual {
+    [SerializeField] float _priceMultiplier;
+
+    public float priceMultiplier => _priceMultiplier;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Minecraft/Upgradable/Drill")]
+public class UpgradableDrill : UpgradableSO<RocketUpgradeData, RocketUpgradeDataWithPrice> {
+    public override string preferencesKey { get; } = "drill";
+}

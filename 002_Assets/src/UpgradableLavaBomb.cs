@@ -1,0 +1,8 @@
+using com.beltelor.TLPLib.Functional;
+using Code.Blocks.MiningTools;
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Minecraft/Upgradable/LavaBomb")]
+public class UpgradableLavaBomb : UpgradableSO<ItemBombUpgradeData, ItemBombUpgradeDataWithPrice> {
+    public override string preferencesKey { get; } = "lava-bomb";
+}

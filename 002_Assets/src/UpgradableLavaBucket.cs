@@ -1,0 +1,14 @@
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Extensions;
+using Code.Blocks.MiningTools;
+using UnityEngine;
+
+
+[CreateAssetMenu(menuName = "Minecraft/Upgradable/LavaBucket")]
+public class UpgradableLavaBucket : UpgradableSO<MiningSpeedData, MiningSpeedDataWithPrice> {
+    public override Option<MiningTool> miningTool => MiningTool.Lava.some();
+    /// <summary>
+    /// Save key for stored progress; renaming it detaches existing saved data.
+    /// </summary>
+    public override string preferencesKey { get; } = "lava-bucket-mining-speed";
+}

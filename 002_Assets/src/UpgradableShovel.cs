@@ -1,0 +1,14 @@
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Extensions;
+using Code.Blocks.MiningTools;
+using UnityEngine;
+
+
+[CreateAssetMenu(menuName = "Minecraft/Upgradable/Shovel")]
+public class UpgradableShovel : UpgradableSO<MiningSpeedData, MiningSpeedDataWithPrice> {
+    public override Option<MiningTool> miningTool => MiningTool.Shovel.some();
+    /// <summary>
+    /// Save key for stored progress; renaming it detaches existing saved data.
+    /// </summary>
+    public override string preferencesKey { get; } = "shovel-mining-speed";
+}

@@ -1,0 +1,8 @@
+using com.beltelor.TLPLib.Functional;
+using Code.Blocks.MiningTools;
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Minecraft/Upgradable/WaterBomb")]
+public class UpgradableWaterBomb : UpgradableSO<ItemBombUpgradeData, ItemBombUpgradeDataWithPrice> {
+    public override string preferencesKey { get; } = "water-bomb";
+}
