@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 using com.beltelor.ObroVia.data_monetization.genesys_mg;
 using com.beltelor.ObroVia.data_monetization.inlocomedia;
 using com.beltelor.ObroVia.data_monetization.one_audience;

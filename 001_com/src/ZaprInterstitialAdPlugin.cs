@@ -148,7 +148,7 @@ public class ZaprInterstitialAdPlugin : MonoBehaviour
 	private void onZaprInterstitialAdLoaded (string message)
 	{
 		// The check keeps the interpolated message from being built unless debug logging is on.
-		if(com.beltelor.LORVARELLib.Logger.Log.d.isDebug()) com.beltelor.LORVARELLib.Logger.ILogExts.debug(com.beltelor.LORVARELLib.Logger.Log.d, $"{"ZaprInterstitialAdPlugin"} | #onZaprInterstitialAdLoaded {"message"} : {message}");
+		if(com.beltelor.TLPLib.Logger.Log.d.isDebug()) com.beltelor.TLPLib.Logger.ILogExts.debug(com.beltelor.TLPLib.Logger.Log.d, $"{"ZaprInterstitialAdPlugin"} | #onZaprInterstitialAdLoaded {"message"} : {message}");
 		if (listener != null) {
 			listener.onInterstitialAdReady ();
 		}
@@ -156,7 +156,7 @@ public class ZaprInterstitialAdPlugin : MonoBehaviour
 
 	private void onZaprInterstitialAdShown (string message)
 	{
-		if(com.beltelor.LORVARELLib.Logger.Log.d.isDebug()) com.beltelor.LORVARELLib.Logger.ILogExts.debug(com.beltelor.LORVARELLib.Logger.Log.d, $"{"ZaprInterstitialAdPlugin"} | #onZaprInterstitialAdShown {"message"} : {message}");
+		if(com.beltelor.TLPLib.Logger.Log.d.isDebug()) com.beltelor.TLPLib.Logger.ILogExts.debug(com.beltelor.TLPLib.Logger.Log.d, $"{"ZaprInterstitialAdPlugin"} | #onZaprInterstitialAdShown {"message"} : {message}");
 		if (listener != null) {
 			listener.onInterstitialAdShown ();
 		}

@@ -6,7 +6,7 @@ using Assets.Code.Performance;
 using Assets.Code.Screens;
 using Assets.Code.Utils;
 using com.beltelor.ObroVia.lorvarel_adnet.views;
-using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.u3d_gps_bridge;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -2,12 +2,12 @@ using Assets.Code.Transformers;
 using Assets.modules.code_events.Events;
 using Assets.Code.Utils;
 using AdvancedInspector;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.dispose;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.dispose;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.unity_serialization;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 using AdvancedInspector;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.unity_serialization;
 using UnityEngine;
 using UnityEngine.Serialization;
 using DG.Tweening;

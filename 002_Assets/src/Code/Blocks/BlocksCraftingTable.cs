@@ -2,9 +2,9 @@ using System;
 using AdvancedInspector;
 using GenerationAttributes;
 using JetBrains.Annotations;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.unity_serialization;
 using UnityEngine;
 
 namespace Code.Blocks {

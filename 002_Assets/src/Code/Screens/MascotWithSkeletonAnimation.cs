@@ -1,5 +1,5 @@
 using System;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;
 using Spine.Unity;
 using UnityEngine;

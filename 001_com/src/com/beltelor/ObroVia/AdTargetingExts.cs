@@ -1,7 +1,7 @@
-using com.beltelor.LORVARELLib.Android.Bindings.java.lang;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Android.Bindings.java.lang;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia {
   public static class AdTargetingExts {

@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Filesystem;
+using com.beltelor.TLPLib.Filesystem;
 
 namespace com.beltelor.ObroVia {
   public static class BuildPaths {

@@ -1,11 +1,11 @@
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Logger.Reporting;
-using static com.beltelor.LORVARELLib.Logger.Reporting.SentryAPI;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Logger.Reporting;
+using static com.beltelor.TLPLib.Logger.Reporting.SentryAPI;
 using com.beltelor.ObroVia.Vendor.SentryAndroid;
-using com.beltelor.LORVARELLib.Extensions;
-using static com.beltelor.LORVARELLib.Logger.Reporting.SentryAPI.ExtraData;
+using com.beltelor.TLPLib.Extensions;
+using static com.beltelor.TLPLib.Logger.Reporting.SentryAPI.ExtraData;
 using UnityEngine;
 
 namespace com.beltelor.ObroVia {

@@ -1,8 +1,8 @@
-using com.beltelor.LORVARELLib.Components.DebugConsole;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Components.DebugConsole;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Utilities;
 
 namespace com.beltelor.ObroVia {
   public static class ReadLogLevel {

@@ -1,10 +1,10 @@
 using System;
 using Assets.Code.Screens.enums;
 using GenerationAttributes;
-using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Configuration;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Configuration {
   [Serializable, GenConstructor, GenEquals, GenToString, GenGetHashCode]

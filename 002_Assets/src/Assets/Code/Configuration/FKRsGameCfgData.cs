@@ -2,15 +2,15 @@ using System;
 using Assets.Code.MiniGames;
 using GenerationAttributes;
 using com.beltelor.ObroVia.welvinor;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Configuration;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using UnityEngine;
-using static com.beltelor.LORVARELLib.Configuration.Config;
-using static com.beltelor.LORVARELLib.Extensions.AnyExts;
-using static com.beltelor.LORVARELLib.Extensions.UIntExts;
+using static com.beltelor.TLPLib.Configuration.Config;
+using static com.beltelor.TLPLib.Extensions.AnyExts;
+using static com.beltelor.TLPLib.Extensions.UIntExts;
 using Object = System.Object;
 
 namespace Assets.Code.Configuration {

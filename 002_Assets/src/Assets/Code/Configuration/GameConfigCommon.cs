@@ -3,15 +3,15 @@ using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.ObroVia.AdNetworks;
 using Assets.Code.Screens.enums;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Configuration;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
 using com.beltelor.ObroVia.Configuration;
 using UnityEngine;
 using Assets.Code.GameType;
-using static com.beltelor.LORVARELLib.Configuration.Config;
+using static com.beltelor.TLPLib.Configuration.Config;
 
 namespace Assets.Code.Configuration {
   /// <summary>

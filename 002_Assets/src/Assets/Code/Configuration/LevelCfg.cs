@@ -1,7 +1,7 @@
 using System;
 using CarCommon.experiment.common;
 using CarCommon.experiment.common.config;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using Experiment;
 using GenerationAttributes;
 using UnityEngine;

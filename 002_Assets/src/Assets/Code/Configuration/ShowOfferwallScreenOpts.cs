@@ -1,6 +1,6 @@
 using com.beltelor.ObroVia.AdNetworks;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using System.Collections.Generic;
 using System.Linq;
 

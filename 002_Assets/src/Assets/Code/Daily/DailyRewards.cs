@@ -16,15 +16,15 @@ using Assets.modules.module_sounds;
 using Assets.modules.screen_controller;
 using DG.Tweening;
 using JetBrains.Annotations;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.animations;
-using com.beltelor.LORVARELLib.Components.dispose;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Pools;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.animations;
+using com.beltelor.TLPLib.Components.dispose;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Pools;
+using com.beltelor.TLPLib.Reactive;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
 using UnityEngine;
@@ -77,7 +77,7 @@ namespace Assets.Code.Daily {
             readonly Subject<Unit> backButtonClicked = new Subject<Unit>();
             readonly List<DailyRewardDayBinding> days = new List<DailyRewardDayBinding>();
 
-            readonly com.beltelor.LORVARELLib.Reactive.IObserver<ScreenEvent> eventStream;
+            readonly com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream;
             int currentDayIndex;
             readonly Option<SoundInfo> getBackForMoreCoinsSound;
             readonly IRxRef<bool> _coinsViewEnabled = RxRef.a(false);
@@ -106,7 +106,7 @@ namespace Assets.Code.Daily {
 
             public Init(
                 DailyRewards backing, FKRsStateModel gameModel, GameCurrencyView.Init gameCoinsView,
-                GameCoinsModel gameCoinsModel, BuyBoxButton.Init buyBoxButton, SoundInfo coinCollectAudio, com.beltelor.LORVARELLib.Reactive.IObserver<ScreenEvent> eventStream,
+                GameCoinsModel gameCoinsModel, BuyBoxButton.Init buyBoxButton, SoundInfo coinCollectAudio, com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream,
                 Option<SoundInfo> getBackForMoreCoinsSound, GameObjectPool<GameObject> coinPool, RewardedAds ads,
                 FreeCoinsPopupPrefab freeCoinsPopupPrefab, ImmutableArray<WorldModel> worlds,
                 LORVARELAnalytics analytics, DailyCarRewardEnabled dailyCarRewardEnabled

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Extensions;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -6,9 +6,9 @@ using Assets.Code.Screens.LevelFinish;
 using Assets.Code.Weapons;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.ObroVia.Purchases.sweet_pricing;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.unity_serialization;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -2,12 +2,12 @@ using System;
 using System.Linq;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.ObroVia.Purchases.sweet_pricing;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using UnityEngine.Serialization;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.unity_serialization;
 using UnityEngine;
 using JetBrains.Annotations;
 

@@ -1,10 +1,10 @@
 using System;
 using Assets.Code.Experience.LevelStart;
 using Assets.Code.Screens;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.unity_serialization;
 using JetBrains.Annotations;
 using Assets.Code.Screens.Bindings;
 using UnityEngine;

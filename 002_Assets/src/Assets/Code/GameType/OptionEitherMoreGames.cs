@@ -1,6 +1,6 @@
 using System;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.unity_serialization;
 using UnityEngine;
 
 namespace Assets.Code.GameType {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.firebase.analytics;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 
 namespace Assets.Code.Init {
   /// <summary>

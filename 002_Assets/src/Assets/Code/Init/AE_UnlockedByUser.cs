@@ -2,9 +2,9 @@ namespace Assets.Code.Init {
   using com.beltelor.GoogleAnalytics;
   using com.beltelor.ObroVia.Analytics;
   using com.beltelor.ObroVia.firebase.analytics;
-  using com.beltelor.LORVARELLib.Data.typeclasses;
-  using com.beltelor.LORVARELLib.Extensions;
-  using com.beltelor.LORVARELLib.Functional;
+  using com.beltelor.TLPLib.Data.typeclasses;
+  using com.beltelor.TLPLib.Extensions;
+  using com.beltelor.TLPLib.Functional;
   using Extensions;
   using UnityEngine.Scripting;
 

@@ -1,7 +1,7 @@
 using Assets.modules.legal_gates;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.firebase.analytics;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Init {
   public partial class AE_UserOpenedAgreement : IFirebaseEvent {

@@ -1,9 +1,9 @@
 using com.beltelor.GoogleAnalytics;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.firebase.analytics;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using System.Collections.Generic;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Init {
   /// <summary>

@@ -2,8 +2,8 @@ using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Init;
 using com.beltelor.ObroVia.beltarix;
 using com.beltelor.ObroVia.welvinor;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Init {
   /// <summary>

@@ -21,11 +21,11 @@ using com.beltelor.ObroVia.tlpiab;
 using com.beltelor.ObroVia.tlpiab.subscriptions;
 using com.beltelor.ObroVia.user_consent;
 using com.beltelor.ObroVia.u3d_gps_bridge;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
 
 namespace Assets.Code.Init {
     /// <summary>

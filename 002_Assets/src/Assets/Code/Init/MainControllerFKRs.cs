@@ -31,16 +31,16 @@ using com.beltelor.ObroVia.LocalNotifications;
 using com.beltelor.ObroVia.beltarix;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.ObroVia.u3d_gps_bridge;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.tlpiab;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Res;
-using com.beltelor.LORVARELLib.Rx;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.tlpiab;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Res;
+using com.beltelor.TLPLib.Rx;
+using com.beltelor.TLPLib.unity_serialization;
 using com.beltelor.u3d_gps_bridge;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.tlpiab;
@@ -132,7 +132,7 @@ namespace Assets.Code.Init {
       // Scores are submitted only once sign-in has reported true; emissions while signed out are
       // filtered away.
       void autoCommitLeaderboard(
-        LeaderboardId leaderboardId, com.beltelor.LORVARELLib.Reactive.IObservable<float> score
+        LeaderboardId leaderboardId, com.beltelor.TLPLib.Reactive.IObservable<float> score
       ) {
         args.gpsBinding.signedIn
           .filter(signedIn => signedIn)

@@ -18,24 +18,24 @@ using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.ObroVia.tlpiab;
 using com.beltelor.ObroVia.tlpiab.subscriptions;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 
 namespace Assets.Code.Init {
     public class PurchasesInitPartFKRs : PurchasesInitPart {
         private readonly FKRsGameConfig gameConfig;
-        private readonly com.beltelor.LORVARELLib.Reactive.IObservable<BuyingCurrency> buyCurrencyButtonPressed;
+        private readonly com.beltelor.TLPLib.Reactive.IObservable<BuyingCurrency> buyCurrencyButtonPressed;
         private readonly LazyVal<ShopScreen.Init> shopScreen;
         private readonly VirtualCoinsModule.Init coinsModule;
         private readonly Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt;
 
-        public PurchasesInitPartFKRs(PurchasesInitPartArgs baseArgs, FKRsGameConfig gameConfig, com.beltelor.LORVARELLib.Reactive.IObservable<BuyingCurrency> buyCurrencyButtonPressed, LazyVal<ShopScreen.Init> shopScreen, VirtualCoinsModule.Init coinsModule, Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt) : base(baseArgs) {
+        public PurchasesInitPartFKRs(PurchasesInitPartArgs baseArgs, FKRsGameConfig gameConfig, com.beltelor.TLPLib.Reactive.IObservable<BuyingCurrency> buyCurrencyButtonPressed, LazyVal<ShopScreen.Init> shopScreen, VirtualCoinsModule.Init coinsModule, Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt) : base(baseArgs) {
             this.gameConfig = gameConfig;
             this.buyCurrencyButtonPressed = buyCurrencyButtonPressed;
             this.shopScreen = shopScreen;

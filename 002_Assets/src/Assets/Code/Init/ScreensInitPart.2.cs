@@ -26,17 +26,17 @@ using com.beltelor.ObroVia.Init;
 using com.beltelor.ObroVia.beltarix;
 using com.beltelor.ObroVia.tlpiab;
 using com.beltelor.ObroVia.user_consent;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Utilities;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
+using com.beltelor.TLPLib.unity_serialization;
 using UnityEngine;
-using static com.beltelor.LORVARELLib.Extensions.UIExts;
-using static com.beltelor.LORVARELLib.Reactive.ObservableOps;
+using static com.beltelor.TLPLib.Extensions.UIExts;
+using static com.beltelor.TLPLib.Reactive.ObservableOps;
 using DataCollectionConsent = com.beltelor.ObroVia.user_consent.DataCollectionConsent;
 
 namespace Assets.Code.Init {

@@ -1,5 +1,5 @@
 using System;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Reactive;
 
 namespace Assets.Code.Init {
   /** Session number. **/

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.ObroVia.sweet_pricing;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Init {
   public struct SweetPricingInit {

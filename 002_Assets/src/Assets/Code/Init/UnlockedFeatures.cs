@@ -1,7 +1,7 @@
 using Assets.Code.GameType;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
 
 namespace Assets.Code.Init {
   public class UnlockedFeatures {

@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 using Assets.Code.Screens;
 using Assets.Code.Utils;
 using Assets.Code.Utils.Exts;
-using com.beltelor.LORVARELLib.validations;
+using com.beltelor.TLPLib.validations;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
 using Assets.modules.code_events.Events;
-using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.beltelor.TLPLib.Components.Interfaces;
 using AdvancedInspector;
 using JetBrains.Annotations;
 using UnityEngine;

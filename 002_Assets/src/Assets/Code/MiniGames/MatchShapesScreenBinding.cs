@@ -14,20 +14,20 @@ using DG.Tweening;
 using JetBrains.Annotations;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Data;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.unity_serialization;
-using com.beltelor.LORVARELLib.validations;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.unity_serialization;
+using com.beltelor.TLPLib.validations;
 using UnityEngine;
-using static com.beltelor.LORVARELLib.Extensions.AnyExts;
-using static com.beltelor.LORVARELLib.Functional.F;
+using static com.beltelor.TLPLib.Extensions.AnyExts;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace Assets.Code.MiniGames {
   public class MatchShapesScreenBinding : ScreenBehaviour {

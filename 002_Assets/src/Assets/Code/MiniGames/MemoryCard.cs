@@ -1,5 +1,5 @@
 using Assets.modules.code_events.Events;
-using com.beltelor.LORVARELLib.validations;
+using com.beltelor.TLPLib.validations;
 using AdvancedInspector;
 using JetBrains.Annotations;
 using UnityEngine;

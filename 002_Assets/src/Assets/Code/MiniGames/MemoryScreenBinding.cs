@@ -17,22 +17,22 @@ using Assets.modules.screen_controller;
 using Code.Screens.MiniGames;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Data;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.unity_serialization;
-using com.beltelor.LORVARELLib.validations;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.unity_serialization;
+using com.beltelor.TLPLib.validations;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using static System.Linq.Enumerable;
-using static com.beltelor.LORVARELLib.Concurrent.Future;
-using static com.beltelor.LORVARELLib.Extensions.AnyExts;
-using static com.beltelor.LORVARELLib.Functional.F;
+using static com.beltelor.TLPLib.Concurrent.Future;
+using static com.beltelor.TLPLib.Extensions.AnyExts;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace Assets.Code.MiniGames {
   [Serializable]
@@ -127,7 +127,7 @@ namespace Assets.Code.MiniGames {
 
       Init(
         NonEmpty<ImmutableList<CarBinding>> cars, MemoryScreenBinding backing,
-        com.beltelor.LORVARELLib.Reactive.IObserver<ScreenEvent> eventStream, RuntimeSceneRefWithComponent<MemoryScreenBinding> sceneRef, LoadingCoverBinding.Init loading,
+        com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream, RuntimeSceneRefWithComponent<MemoryScreenBinding> sceneRef, LoadingCoverBinding.Init loading,
         CarMaterialFactory carMaterialFactory, LORVARELAnalytics analytics, Option<MiniGameCoinsParams> maybeCoinsParams
       ) : base(ScreensEnum.MiniGameMemory, analytics, maybeCoinsParams) {
         this.backing = backing;
@@ -208,7 +208,7 @@ namespace Assets.Code.MiniGames {
       /// </summary>
       public static Either<ErrorMsg, Init> create(
         NonEmpty<ImmutableList<CarBinding>> cars, MemoryScreenBinding backing,
-        com.beltelor.LORVARELLib.Reactive.IObserver<ScreenEvent> eventStream, RuntimeSceneRefWithComponent<MemoryScreenBinding> sceneRef, LoadingCoverBinding.Init loading,
+        com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream, RuntimeSceneRefWithComponent<MemoryScreenBinding> sceneRef, LoadingCoverBinding.Init loading,
         CarMaterialFactory carMaterialFactory, LORVARELAnalytics analytics, Option<MiniGameCoinsParams> maybeCoinsParams
       ) =>
         MiniGamesScreen.validate(MiniGamesScreen.MiniGameType.Memory, cars, backing._parts.Length).toLeft(() =>

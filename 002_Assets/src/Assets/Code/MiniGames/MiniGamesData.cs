@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.unity_serialization;
 using JetBrains.Annotations;
 using UnityEngine;
 

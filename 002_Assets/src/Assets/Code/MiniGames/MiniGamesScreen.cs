@@ -15,18 +15,18 @@ using Assets.Code.System;
 using Assets.modules.screen_controller;
 using com.beltelor.ObroVia.Analytics;
 using JetBrains.Annotations;
-using com.beltelor.LORVARELLib.BetterAssetRefs;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.dispose;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.BetterAssetRefs;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.dispose;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
 using Code.Screens.MiniGames;
 using UnityEngine;
 using Assets.Code.Screens.MatchShapesGame;
@@ -120,7 +120,7 @@ namespace Assets.Code.MiniGames {
       private readonly MiniGamesScreen backing;
       private readonly LoadingCoverBinding.Init loading;
       private readonly Camera mainCamera;
-      private readonly com.beltelor.LORVARELLib.Reactive.IObserver<ScreenEvent> eventStream;
+      private readonly com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream;
       private readonly LazyVal<Factories.DialogFactory> dialogFactory;
       private readonly NonEmpty<ImmutableList<CarBinding>> cars;
       private readonly RewardedAds ads;
@@ -160,7 +160,7 @@ namespace Assets.Code.MiniGames {
 
       public Init(
         MiniGamesScreen backing, LoadingCoverBinding.Init loading,
-        NonEmpty<ImmutableList<CarBinding>> cars, com.beltelor.LORVARELLib.Reactive.IObserver<ScreenEvent> eventStream,
+        NonEmpty<ImmutableList<CarBinding>> cars, com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream,
         Camera mainCamera,
         LazyVal<Factories.DialogFactory> dialogFactory, MiniGamesCfg cfg, RewardedAds ads, IRxVal<bool> bannerIsShowing,
         Customizable.CarMaterialFactory carMaterialFactory, LORVARELAnalytics analytics,

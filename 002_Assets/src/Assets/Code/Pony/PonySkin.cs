@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Code.Extensions;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using Assets.Code.Screens;
 using Assets.Code.Screens.PonyCustomizeScreen;

@@ -1,10 +1,10 @@
 using System;
 using Code.Screens;
 using Assets.Code.Screens.Events;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,9 +12,9 @@ using Assets.Code.Screens.Bindings;
 using Assets.Code.Screens.Factories;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.user_consent;
-using com.beltelor.LORVARELLib.Components.Raw;
+using com.beltelor.TLPLib.Components.Raw;
 using Assets.modules.legal_gates;
-using com.beltelor.LORVARELLib.Data;
+using com.beltelor.TLPLib.Data;
 
 namespace Assets.Code.Screens {
   public class AboutScreenFKR : AboutScreen {

@@ -16,17 +16,17 @@ using Assets.modules.code_events.Events;
 using Assets.modules.screen_controller;
 using Code.Screens.MiniGames;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Components.UI;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Unity;
-using com.beltelor.LORVARELLib.validations;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Components.UI;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Unity;
+using com.beltelor.TLPLib.validations;
 using JetBrains.Annotations;
 using ShaderPack;
 using UnityEngine;
@@ -106,7 +106,7 @@ namespace Assets.Code.Screens {
 
             public Init(
 				BalloonPoppingScreenBinding backing, 
-				com.beltelor.LORVARELLib.Reactive.IObserver<ScreenEvent> eventStream,
+				com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream,
 				NonEmpty<ImmutableList<CarBinding>> possibleCars,
 				RuntimeSceneRefWithComponent<BalloonPoppingScreenBinding> sceneRef,
 				LoadingCoverBinding.Init loading, 

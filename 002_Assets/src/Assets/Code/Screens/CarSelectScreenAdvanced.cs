@@ -10,19 +10,19 @@ using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.enums;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.Swiping;
-using com.beltelor.LORVARELLib.Components.ui;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.Swiping;
+using com.beltelor.TLPLib.Components.ui;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using Code.Screens.Forwarded;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
-using Unit = com.beltelor.LORVARELLib.Functional.Unit;
+using Unit = com.beltelor.TLPLib.Functional.Unit;
 
 namespace Assets.Code.Screens
 {

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Immutable;
 using System.Globalization;
 using Code.Screens;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Serialization;
@@ -38,7 +38,7 @@ namespace Assets.Code.Screens {
         Option<LoadingCoverTipsBinding> tipsBindingOpt, ILog __log = null
       ) {
         this.backing = backing;
-        log = (__log ?? com.beltelor.LORVARELLib.Logger.Log.d).withScope(nameof(LoadingCoverBinding));
+        log = (__log ?? com.beltelor.TLPLib.Logger.Log.d).withScope(nameof(LoadingCoverBinding));
         backing.loadingText.sprite = loadingTextImage;
         // Stays visible while any load is counted or while unused-asset cleanup after the last
         // load is still running.

@@ -7,17 +7,17 @@ using JetBrains.Annotations;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.tlpiab;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.dispose;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.dispose;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
 using UnityEngine.UI;
-using static com.beltelor.LORVARELLib.Logger.Log;
-using static com.beltelor.LORVARELLib.Logger.ILogExts;
+using static com.beltelor.TLPLib.Logger.Log;
+using static com.beltelor.TLPLib.Logger.ILogExts;
 
 namespace Assets.Code.Screens {
   /// <summary>

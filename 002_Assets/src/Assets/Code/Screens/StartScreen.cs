@@ -19,23 +19,23 @@ using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Init;
 using com.beltelor.ObroVia.u3d_gps_bridge;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Tween.fun_tween;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Tween.fun_tween;
+using com.beltelor.TLPLib.unity_serialization;
 using com.beltelor.u3d_gps_bridge;
 using DG.Tweening;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
-using com.beltelor.LORVARELLib.Components;
+using com.beltelor.TLPLib.Components;
 using Code;
 using UnityEngine.Serialization;
-using Log = com.beltelor.LORVARELLib.Logger.Log;
+using Log = com.beltelor.TLPLib.Logger.Log;
 
 namespace Assets.Code.Screens {
   public class StartScreen : ScreenBehaviour {
@@ -79,7 +79,7 @@ namespace Assets.Code.Screens {
       private readonly IRxRef<bool> activeXPromoButton = RxRef.a(false);
       private readonly IRxRef<bool> activeXPromoSidebar = RxRef.a(false);
       private readonly UIClickForwarder start;
-      private com.beltelor.LORVARELLib.Concurrent.Coroutine xPromoAnimCoroutine;
+      private com.beltelor.TLPLib.Concurrent.Coroutine xPromoAnimCoroutine;
 
       public readonly Option<UnityEngine.GameObject> aboutButtonOpt, shopButtonOpt;
       public readonly RectTransform settings;

@@ -1,6 +1,6 @@
 using System;
 using Assets.Code.Screens;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.unity_serialization;
 
 namespace Assets.Code.Screens {
   /// <summary>

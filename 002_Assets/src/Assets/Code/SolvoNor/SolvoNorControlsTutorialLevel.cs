@@ -1,10 +1,10 @@
 using Assets.Code.Transformers.tutorials;
 using Assets.Code.Utils;
-using com.beltelor.CalroRa.Concurrent;
-using com.beltelor.CalroRa.Data;
-using com.beltelor.CalroRa.dispose;
-using com.beltelor.CalroRa.Functional;
-using com.beltelor.CalroRa.Reactive;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using unity_setting_handles;
 using UnityEngine;

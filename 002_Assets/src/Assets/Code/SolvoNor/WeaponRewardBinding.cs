@@ -2,10 +2,10 @@ using System;
 using Assets.Code.Cars.Customizable;
 using Assets.Code.Models;
 using Assets.Code.Weapons;
-using com.beltelor.CalroRa.Components;
-using com.beltelor.CalroRa.dispose;
-using com.beltelor.CalroRa.Extensions;
-using com.beltelor.CalroRa.Reactive;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 

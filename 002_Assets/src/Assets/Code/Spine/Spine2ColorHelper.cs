@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;
 using Spine.Unity;
 using Spine.Unity.MeshGeneration;

@@ -1,10 +1,10 @@
 using Assets.modules.code_events.Events;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;
 using UnityEngine;
-using static com.beltelor.LORVARELLib.Functional.F;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace Assets.Code.Transformers {
 

@@ -4,17 +4,17 @@ using Assets.Code.Cars;
 using Assets.Code.Screens;
 using Assets.Code.Screens.PlayScreen.Init;
 using Assets.Code.Screens.PlayUI;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Utilities;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Events;
-using static com.beltelor.LORVARELLib.Functional.F;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace Assets.Code.Triggers {
   /// <summary>
@@ -122,7 +122,7 @@ namespace Assets.Code.Triggers {
     public void Update() {
       // Presses count only while the bubble is visible.
       if (!textBubble.gameObject.activeSelf) return;
-      if (com.beltelor.LORVARELLib.InputUtils.Pointer.isDown) {
+      if (com.beltelor.TLPLib.InputUtils.Pointer.isDown) {
         if (state == State.Ongoing) {
           state = State.OngoingFast;
           _letterPopDuration = letterPopFastDuration;

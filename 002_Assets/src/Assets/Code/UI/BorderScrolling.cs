@@ -1,10 +1,10 @@
 using System;
 using UnityEngine;
 using Rackspace.Collections.Immutable;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
 
 namespace Assets.Code.UI {
     /// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Data;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Data;
 using JetBrains.Annotations;
 
 namespace Assets.Code.UI {

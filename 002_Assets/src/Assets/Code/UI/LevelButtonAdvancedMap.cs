@@ -1,5 +1,5 @@
 using Assets.Code.Models;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Utilities;
 using EasyTextEffects.Script;
 using UnityEngine;
 using GenerationAttributes;

@@ -1,6 +1,6 @@
 using System;
 using com.beltelor.ObroVia.Purchases.SubscriptionIAP.GooglePlay;
-using com.beltelor.LORVARELLib.Components;
+using com.beltelor.TLPLib.Components;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;

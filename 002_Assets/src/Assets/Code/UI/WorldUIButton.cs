@@ -3,14 +3,14 @@ using Assets.Code.Screens.PlayScreen.Init;
 using Assets.Code.Screens.PlayUI;
 using Assets.modules.code_events.Events;
 using com.beltelor.ObroVia.Components.Controller;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.Basic;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.Basic;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Serialization;
-using static com.beltelor.LORVARELLib.Functional.F;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace Assets.Code.UI {
   public class WorldUIButton : MonoBehaviour, IMB_Start, IMB_LateUpdate, IMB_OnDisable, IMB_OnEnable {

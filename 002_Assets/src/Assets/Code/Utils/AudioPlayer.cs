@@ -1,6 +1,6 @@
 using System;
 using Smooth.Pools;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using Assets.modules.module_sounds;
 
 namespace Assets.Code.Utils

@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.unity_serialization;
 using JetBrains.Annotations;
 using UnityEngine;
 

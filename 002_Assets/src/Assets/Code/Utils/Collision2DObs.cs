@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 
 namespace Assets.Code.Utils {

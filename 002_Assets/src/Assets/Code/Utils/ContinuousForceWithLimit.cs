@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.beltelor.TLPLib.Components.Interfaces;
 using UnityEngine;
 
 namespace Assets.Code.Utils

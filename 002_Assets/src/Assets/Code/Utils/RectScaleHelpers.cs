@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 
 namespace Assets.Code.Utils
 {

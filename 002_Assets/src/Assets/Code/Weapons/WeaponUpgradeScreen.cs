@@ -10,23 +10,23 @@ using Assets.Code.Screens.Events;
 using Assets.Code.Screens.enums;
 using Assets.modules.code_events.Events;
 using JetBrains.Annotations;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Tween.fun_tween;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Tween.fun_tween;
 using com.beltelor.ObroVia.AdNetworks;
 using UnityEngine;
 using UnityEngine.UI;
 using unity_setting_handles;
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.dispose;
-using com.beltelor.LORVARELLib.Data;
-using static com.beltelor.LORVARELLib.Functional.F;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.dispose;
+using com.beltelor.TLPLib.Data;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace Assets.Code.Weapons {
   public class WeaponUpgradeScreen : ScreenBehaviour {

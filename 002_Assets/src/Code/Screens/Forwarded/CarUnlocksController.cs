@@ -1,11 +1,11 @@
 using System;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.LocalNotifications;
-using com.beltelor.LORVARELLib.Components.DebugConsole;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Components.DebugConsole;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
 using Assets.Code;
 using Assets.Code.Configuration;
 using Assets.Code.Init.LocalNotification;

@@ -3,9 +3,9 @@ using Assets.Code.Screens;
 using Assets.Code.Screens.enums;
 using Assets.modules.screen_controller;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
 
 namespace Code.Screens.MiniGames {
   /// <summary>

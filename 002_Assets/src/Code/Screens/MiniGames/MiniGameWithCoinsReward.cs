@@ -4,11 +4,11 @@ using Assets.Code.Models;
 using Assets.Code.Screens;
 using Assets.Code.Screens.enums;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 
 namespace Code.Screens.MiniGames {
   public abstract class MiniGameWithCoinsReward : MiniGame, IScreenWithCoinsView {

@@ -2,7 +2,7 @@ using System;
 using Code;
 using Code.Screens;
 using Code.Screens.PlayUI;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.unity_serialization;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;

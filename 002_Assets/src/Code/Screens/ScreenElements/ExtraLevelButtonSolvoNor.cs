@@ -4,13 +4,13 @@ using System.Linq;
 using Assets.Code;
 using Assets.Code.Models;
 using Assets.Code.SolvoNor;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Tween.fun_tween;
-using com.beltelor.LORVARELLib.Tween.fun_tween.path;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Tween.fun_tween;
+using com.beltelor.TLPLib.Tween.fun_tween.path;
 using UnityEngine;
 
 namespace Code.Screens.ScreenElements {

@@ -1,8 +1,8 @@
 using System;
 using AdvancedInspector;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

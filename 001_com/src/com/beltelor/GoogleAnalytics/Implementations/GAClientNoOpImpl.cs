@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Logger;
 
 namespace com.beltelor.GoogleAnalytics.Implementations {
   /// <summary>

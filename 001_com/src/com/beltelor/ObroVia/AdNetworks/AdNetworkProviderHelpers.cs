@@ -4,17 +4,17 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.AdNetworks.waterfall_controller;
 using com.beltelor.ObroVia.Configuration;
-using com.beltelor.LORVARELLib.Android;
-using com.beltelor.LORVARELLib.Android.Ads;
-using com.beltelor.LORVARELLib.Components.DebugConsole;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Android;
+using com.beltelor.TLPLib.Android.Ads;
+using com.beltelor.TLPLib.Components.DebugConsole;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Extensions;
-using Coroutine = com.beltelor.LORVARELLib.Concurrent.Coroutine;
+using com.beltelor.TLPLib.Extensions;
+using Coroutine = com.beltelor.TLPLib.Concurrent.Coroutine;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   /// <summary>

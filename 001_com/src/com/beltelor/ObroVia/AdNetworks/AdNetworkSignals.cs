@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Reactive;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   /// <summary>

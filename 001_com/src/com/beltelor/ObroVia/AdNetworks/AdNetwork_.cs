@@ -1,9 +1,9 @@
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Configuration;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   /// <summary>

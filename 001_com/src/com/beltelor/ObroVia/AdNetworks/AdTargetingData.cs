@@ -1,6 +1,6 @@
 using System;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   /// <summary>

@@ -1,7 +1,7 @@
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Functional;
-using static com.beltelor.LORVARELLib.Functional.F;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Functional;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   public static class AdType_ {

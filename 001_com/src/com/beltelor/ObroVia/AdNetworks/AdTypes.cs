@@ -1,8 +1,8 @@
 using com.beltelor.ObroVia.Utilities;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;
-using static com.beltelor.LORVARELLib.Data.typeclasses.Str;
+using static com.beltelor.TLPLib.Data.typeclasses.Str;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   public enum AdFormat { Banner, Interstitial, Rewarded }

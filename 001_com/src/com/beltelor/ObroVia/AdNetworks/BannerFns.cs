@@ -1,7 +1,7 @@
 using System;
 using com.beltelor.ObroVia.AdNetworks.waterfall_controller;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 
 namespace com.beltelor.ObroVia.AdNetworks {

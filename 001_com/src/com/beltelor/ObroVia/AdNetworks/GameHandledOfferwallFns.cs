@@ -1,6 +1,6 @@
 using System;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 
 namespace com.beltelor.ObroVia.AdNetworks {

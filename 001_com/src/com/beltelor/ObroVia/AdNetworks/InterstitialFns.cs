@@ -1,6 +1,6 @@
 using System;
 using com.beltelor.ObroVia.AdNetworks.waterfall_controller;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Logger;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   /// <summary>

@@ -2,15 +2,15 @@ using System.Collections.Generic;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.LevelManager_;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using GenerationAttributes;
 using JetBrains.Annotations;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Utilities;
-using static com.beltelor.LORVARELLib.Debug.ObjectExts;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Utilities;
+using static com.beltelor.TLPLib.Debug.ObjectExts;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   [Record]

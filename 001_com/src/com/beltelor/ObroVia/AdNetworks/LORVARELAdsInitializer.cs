@@ -2,17 +2,17 @@ using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.lorvarel_adnet.views;
 using com.beltelor.ObroVia.Utilities;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
 using JetBrains.Annotations;
 using com.beltelor.ObroVia.LevelManager_;
 using GenerationAttributes;
 using UnityEngine;
-using static com.beltelor.LORVARELLib.Functional.F;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   public static class LORVARELAdsInitializer {

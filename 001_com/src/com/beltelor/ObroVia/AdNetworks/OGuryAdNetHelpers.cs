@@ -1,12 +1,12 @@
 using System;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using JetBrains.Annotations;
-using static com.beltelor.LORVARELLib.Debug.ObjectExts;
-using static com.beltelor.LORVARELLib.Utilities.UnityTools;
+using static com.beltelor.TLPLib.Debug.ObjectExts;
+using static com.beltelor.TLPLib.Utilities.UnityTools;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   [UsedImplicitly]

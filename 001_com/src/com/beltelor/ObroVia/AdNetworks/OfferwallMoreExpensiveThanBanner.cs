@@ -1,5 +1,5 @@
 using System;
-using com.beltelor.LORVARELLib.Configuration;
+using com.beltelor.TLPLib.Configuration;
 
 namespace com.beltelor.ObroVia.AdNetworks
 {

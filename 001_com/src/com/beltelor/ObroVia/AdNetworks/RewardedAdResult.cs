@@ -6,9 +6,9 @@ namespace com.beltelor.ObroVia.AdNetworks
     /// <summary>
     /// Completes with whether the video was watched to the end.
     /// </summary>
-    public readonly LORVARELLib.Concurrent.Future<bool> videoWatched;
+    public readonly TLPLib.Concurrent.Future<bool> videoWatched;
 
-    public RewardedAdResult(AdNetwork network, LORVARELLib.Concurrent.Future<bool> videoWatched) {
+    public RewardedAdResult(AdNetwork network, TLPLib.Concurrent.Future<bool> videoWatched) {
       this.network = network;
       this.videoWatched = videoWatched;
     }

@@ -1,8 +1,8 @@
 using System;
 using com.beltelor.ObroVia.AdNetworks.waterfall_controller;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   public class RewardedFns {

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Analytics;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Functional;
-using static com.beltelor.LORVARELLib.Functional.F;
+using com.beltelor.TLPLib.Analytics;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Functional;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

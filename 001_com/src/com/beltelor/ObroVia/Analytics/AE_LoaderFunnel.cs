@@ -1,6 +1,6 @@
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

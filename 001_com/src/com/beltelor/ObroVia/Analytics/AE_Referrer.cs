@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using com.beltelor.GoogleAnalytics;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Extensions;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

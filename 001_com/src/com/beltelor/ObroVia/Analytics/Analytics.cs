@@ -6,10 +6,10 @@ using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.firebase.analytics;
 using com.beltelor.ObroVia.FacebookCore;
 using com.beltelor.ObroVia.Purchases.IAP;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using static com.beltelor.LORVARELLib.Functional.F;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using static com.beltelor.TLPLib.Functional.F;
 using Type = com.beltelor.ObroVia.Purchases.IAP.Type;
 
 namespace com.beltelor.ObroVia.Analytics {

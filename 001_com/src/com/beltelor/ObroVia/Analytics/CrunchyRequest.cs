@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using com.beltelor.Cryptography;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Net;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Net;
 using UnityEngine;
-using static com.beltelor.LORVARELLib.Data.typeclasses.Str;
+using static com.beltelor.TLPLib.Data.typeclasses.Str;
 
 namespace com.beltelor.ObroVia.Analytics {
   public struct CrunchyRequest {

@@ -1,5 +1,5 @@
 using System;
-using com.beltelor.LORVARELLib.Data.typeclasses;
+using com.beltelor.TLPLib.Data.typeclasses;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.FacebookCore;
-using com.beltelor.LORVARELLib.Data;
+using com.beltelor.TLPLib.Data;
 using UnityEngine;
-using static com.beltelor.LORVARELLib.Data.typeclasses.Str;
+using static com.beltelor.TLPLib.Data.typeclasses.Str;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

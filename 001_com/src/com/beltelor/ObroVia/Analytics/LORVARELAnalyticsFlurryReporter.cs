@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using com.beltelor.ObroVia.FlurryAnalytics.com.flurry.android;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Analytics {
   public class LORVARELAnalyticsFlurryReporter :

@@ -1,7 +1,7 @@
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Logger;
 
 namespace com.beltelor.ObroVia.Analytics {
   /// <summary>

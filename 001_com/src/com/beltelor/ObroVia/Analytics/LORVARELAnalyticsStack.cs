@@ -3,11 +3,11 @@ using com.beltelor.GoogleAnalytics;
 using com.beltelor.ObroVia.firebase.analytics;
 using com.beltelor.ObroVia.FacebookCore;
 using com.beltelor.ObroVia.FlurryAnalytics.com.flurry.android;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 
 namespace com.beltelor.ObroVia.Analytics {
   public class LORVARELAnalyticsStack : LORVARELAnalytics {

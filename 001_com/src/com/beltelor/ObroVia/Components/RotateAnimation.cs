@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Concurrent;
 using UnityEngine;
 
 namespace com.beltelor.ObroVia.Components {

@@ -1,12 +1,12 @@
-using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Configuration;
+using com.beltelor.TLPLib.Functional;
 using com.beltelor.LORVARELAdWaterfall.Ads;
 using com.beltelor.ObroVia.Configuration;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using com.beltelor.ObroVia.Ads;
-using com.beltelor.LORVARELLib.Unity;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Unity;
+using com.beltelor.TLPLib.Logger;
 namespace com.beltelor.ObroVia.Configuration {
 	public struct AppodealCfg {
 		public readonly string appKey;

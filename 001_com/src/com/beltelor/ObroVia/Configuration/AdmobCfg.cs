@@ -18,13 +18,13 @@ namespace com.beltelor.ObroVia.Configuration
     public readonly string interstitialId;
     public readonly string bannerId;
     public readonly string rewardedId;
-    public readonly LORVARELLib.Functional.Option<MaxAdContentRating> maxAdContentRating;
+    public readonly TLPLib.Functional.Option<MaxAdContentRating> maxAdContentRating;
     public bool tagForUnderAgeOfConsent;
     public bool isDesignedForFamilies;
     public bool childDirected;    
 
     public AdmobCfg(string interstitialId, string bannerId, string rewardedId, 
-      LORVARELLib.Functional.Option<MaxAdContentRating> maxAdContentRating, bool tagForUnderAgeOfConsent, 
+      TLPLib.Functional.Option<MaxAdContentRating> maxAdContentRating, bool tagForUnderAgeOfConsent, 
       bool isDesignedForFamilies, bool childDirected)
     {
       this.interstitialId = interstitialId;

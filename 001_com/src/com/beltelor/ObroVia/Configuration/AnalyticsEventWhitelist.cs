@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Immutable;
 using System.Linq;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 
 namespace com.beltelor.ObroVia.Configuration {
   public struct AnalyticsEventWhitelist : IEquatable<AnalyticsEventWhitelist> {

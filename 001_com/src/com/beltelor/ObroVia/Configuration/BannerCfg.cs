@@ -1,7 +1,7 @@
 using System;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.AdNetworks.waterfall_controller;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Configuration {
   public struct BannerCfg : IEquatable<BannerCfg> {

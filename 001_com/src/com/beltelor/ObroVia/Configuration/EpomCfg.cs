@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Extensions;   
+using com.beltelor.TLPLib.Extensions;   
 
 namespace com.beltelor.ObroVia.Configuration {
   /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using com.beltelor.ObroVia.AdNetworks;
-using com.beltelor.LORVARELLib.Extensions;   
+using com.beltelor.TLPLib.Extensions;   
 
 namespace com.beltelor.ObroVia.Configuration {
   /// <summary>

@@ -4,7 +4,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.GoogleAnalytics;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 
 namespace com.beltelor.ObroVia.Configuration {
   public struct GADimensionData : IEquatable<GADimensionData> {

@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Data;   
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Data;   
+using com.beltelor.TLPLib.Extensions;
 
 namespace com.beltelor.ObroVia.Configuration {
   /// <summary>

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
-using com.beltelor.LORVARELLib.Components.DebugConsole;
-using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Components.DebugConsole;
+using com.beltelor.TLPLib.Configuration;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Utilities;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.AdNetworks.waterfall_controller;
 using com.beltelor.ObroVia.Analytics;
@@ -116,7 +116,7 @@ namespace com.beltelor.ObroVia.Configuration {
 
       using (var _ = timing.frameScope("lorvarelAdNet")) {
         lorvarelAdNet = c(AdNetwork.LORVARELAdNet).mapVal(cfg => new LORVARELAdNetCfg(
-          new LORVARELLib.Data.Url(cfg.getString("base-url"))
+          new TLPLib.Data.Url(cfg.getString("base-url"))
         ));
       }
 

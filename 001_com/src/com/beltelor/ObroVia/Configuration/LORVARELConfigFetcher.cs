@@ -1,11 +1,11 @@
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
 using System.Collections.Immutable;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Readable;
+using com.beltelor.TLPLib.Readable;
 using com.beltelor.ObroVia.Data;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Logger;
 
 namespace com.beltelor.ObroVia.Configuration {
 	public class LORVARELConfigFetcherUrls {

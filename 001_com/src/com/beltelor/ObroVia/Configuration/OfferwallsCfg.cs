@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.AdNetworks;
-using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Configuration;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Configuration {
   public struct OfferwallsCfg {

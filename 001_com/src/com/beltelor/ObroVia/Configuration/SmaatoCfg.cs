@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Extensions;
 
 namespace com.beltelor.ObroVia.Configuration {
   /// <summary>

@@ -1,8 +1,8 @@
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.Data;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Data.typed;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Data.typed;
+using com.beltelor.TLPLib.Reactive;
 
 namespace com.beltelor.ObroVia.Configuration {
 	public struct TLPXPromoSharedConfig {

@@ -1,6 +1,6 @@
 using System.Linq;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Logger;
 
 namespace com.beltelor.ObroVia.FacebookCore {
     /// <summary>
@@ -11,7 +11,7 @@ namespace com.beltelor.ObroVia.FacebookCore {
         [JetBrains.Annotations.PublicAPIAttribute]
         public readonly string name;
         [JetBrains.Annotations.PublicAPIAttribute]
-        public readonly com.beltelor.LORVARELLib.Functional.OneOf<string,int,double,bool> value;
+        public readonly com.beltelor.TLPLib.Functional.OneOf<string,int,double,bool> value;
         /// <summary>
         /// Each overload stores the value as the union case matching its argument type.
         /// </summary>
@@ -27,7 +27,7 @@ namespace com.beltelor.ObroVia.FacebookCore {
         public static FacebookEventParameter a(string name, bool v) {
             return new FacebookEventParameter(name, v);
         }
-        public FacebookEventParameter(string name, com.beltelor.LORVARELLib.Functional.OneOf<string,int,double,bool> value) {
+        public FacebookEventParameter(string name, com.beltelor.TLPLib.Functional.OneOf<string,int,double,bool> value) {
             this.name = name;
             this.value = value;
         }
@@ -60,11 +60,11 @@ namespace com.beltelor.ObroVia.sweet_pricing {
     /// One priced store entry; value equality over all three fields is what Distinct relies on.
     /// </summary>
     public struct Properties : System.IEquatable<Properties> {
-        public readonly com.beltelor.LORVARELLib.Data.Price price;
+        public readonly com.beltelor.TLPLib.Data.Price price;
         public readonly string currency;
         public readonly SPSku sku;
 
-        public Properties(com.beltelor.LORVARELLib.Data.Price price, string currency, SPSku sku) {
+        public Properties(com.beltelor.TLPLib.Data.Price price, string currency, SPSku sku) {
             this.price = price;
             this.currency = currency;
             this.sku = sku;
@@ -115,7 +115,7 @@ namespace com.beltelor.ObroVia.sweet_pricing {
 
     public static class SweetPricing {
         public static ISweetPricing create(
-            com.beltelor.LORVARELLib.Logger.ILog log, AppKey key, System.Collections.Generic.IDictionary<string,string> traits
+            com.beltelor.TLPLib.Logger.ILog log, AppKey key, System.Collections.Generic.IDictionary<string,string> traits
         ) {
             // Always the logging stub; key and traits are only stored, not sent anywhere.
             return new SweetPricingNoOp(log, key, traits);
@@ -123,13 +123,13 @@ namespace com.beltelor.ObroVia.sweet_pricing {
     }
 
     public static class ISweetPricingExts {
-        public static void trackStoreView(this com.beltelor.LORVARELLib.Functional.Option<SweetPricingInitialized> sweetPricing) {
+        public static void trackStoreView(this com.beltelor.TLPLib.Functional.Option<SweetPricingInitialized> sweetPricing) {
             // An empty Option skips tracking without error.
             foreach (var sp in sweetPricing) sp.trackViewStore();
         }
 
         public static void trackPurchase(
-            this com.beltelor.LORVARELLib.Functional.Option<SweetPricingInitialized> sweetPricing, com.beltelor.LORVARELLib.Functional.Option<SPSku> sku,
+            this com.beltelor.TLPLib.Functional.Option<SweetPricingInitialized> sweetPricing, com.beltelor.TLPLib.Functional.Option<SPSku> sku,
             string inappPurchaseData, string inappSignature
         ) {
             // Tracking happens only when both an initialized instance and a sku are present;
@@ -166,7 +166,7 @@ namespace com.beltelor.ObroVia.sweet_pricing {
             // No error is logged when the variant chose the default sku but no price point listed
             // it; the fallback is then treated as expected.
             if (selectedSku != defaultSku) {
-                com.beltelor.LORVARELLib.Logger.Log.d.error(string.Format("{0} selected unknown {1} '{2}' for {3}", "SweetPricing", "SPSku", selectedSku, iap));
+                com.beltelor.TLPLib.Logger.Log.d.error(string.Format("{0} selected unknown {1} '{2}' for {3}", "SweetPricing", "SPSku", selectedSku, iap));
             }
             return result;
         }
@@ -177,13 +177,13 @@ namespace com.beltelor.ObroVia.sweet_pricing {
     /// sent.
     /// </summary>
     public class SweetPricingNoOp : ISweetPricing {
-        readonly com.beltelor.LORVARELLib.Logger.ILog log;
+        readonly com.beltelor.TLPLib.Logger.ILog log;
 
         public AppKey key { get; }
         public System.Collections.Generic.IDictionary<string,string> traits { get; }
 
         public SweetPricingNoOp(
-            com.beltelor.LORVARELLib.Logger.ILog log, AppKey key,
+            com.beltelor.TLPLib.Logger.ILog log, AppKey key,
             System.Collections.Generic.IDictionary<string,string> traits
         ) {
             this.log = log;
@@ -191,11 +191,11 @@ namespace com.beltelor.ObroVia.sweet_pricing {
             this.traits = traits;
         }
 
-        public com.beltelor.LORVARELLib.Concurrent.Future<Variant> fetch(StoreId id) {
+        public com.beltelor.TLPLib.Concurrent.Future<Variant> fetch(StoreId id) {
             if (log.isDebug()) log.debug($"#{nameof(fetch)}({id})");
             // The stub never supplies a Variant: callers get the unfulfilled future and nothing
             // waiting on it is resumed here.
-            return com.beltelor.LORVARELLib.Concurrent.Future<Variant>.unfulfilled;
+            return com.beltelor.TLPLib.Concurrent.Future<Variant>.unfulfilled;
         }
         public void trackViewStore(Variant variant, System.Collections.Generic.IEnumerable<Properties> productsList) {
             // productsList is enumerated only when debug logging is on, so a lazy sequence is not
@@ -345,10 +345,10 @@ namespace com.beltelor.ObroVia.sweet_pricing {
 }
 
 namespace com.beltelor.ObroVia.sweet_pricing.bindings.com.sweetpricing.dynamicpricing {
-    public class Variant : global::com.beltelor.LORVARELLib.Android.Bindings.Binding, global::com.beltelor.ObroVia.sweet_pricing.Variant {
-        private readonly global::com.beltelor.LORVARELLib.Logger.ILog log;
+    public class Variant : global::com.beltelor.TLPLib.Android.Bindings.Binding, global::com.beltelor.ObroVia.sweet_pricing.Variant {
+        private readonly global::com.beltelor.TLPLib.Logger.ILog log;
 
-        public Variant(global::com.beltelor.LORVARELLib.Logger.ILog log, UnityEngine.AndroidJavaObject java) : base(java) {
+        public Variant(global::com.beltelor.TLPLib.Logger.ILog log, UnityEngine.AndroidJavaObject java) : base(java) {
             this.log = log;
         }
 

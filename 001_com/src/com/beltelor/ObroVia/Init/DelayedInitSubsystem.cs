@@ -1,6 +1,6 @@
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using JetBrains.Annotations;
 using UnityEngine.Assertions;
 

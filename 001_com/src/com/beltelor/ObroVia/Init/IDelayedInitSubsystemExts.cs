@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using JetBrains.Annotations;
 
 namespace com.beltelor.ObroVia.Init {

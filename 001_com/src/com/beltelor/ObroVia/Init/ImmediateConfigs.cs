@@ -3,8 +3,8 @@ using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Bootstrapping;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Init;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;
 using Newtonsoft.Json.Linq;
 

@@ -1,8 +1,8 @@
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Game;
-using com.beltelor.LORVARELLib.extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using JetBrains.Annotations;
 using UnityEngine;
 

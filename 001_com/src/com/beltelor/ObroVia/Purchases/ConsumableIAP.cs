@@ -1,8 +1,8 @@
 using System;
 using AdvancedInspector;
 using com.beltelor.ObroVia.Purchases.sweet_pricing;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Purchases {
   [Serializable]

@@ -1,9 +1,9 @@
 using System;
 using AdvancedInspector;
 using com.beltelor.ObroVia.Purchases.sweet_pricing;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.unity_serialization;
 
 namespace com.beltelor.ObroVia.Purchases {
   [Serializable]

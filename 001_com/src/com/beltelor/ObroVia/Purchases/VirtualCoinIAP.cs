@@ -2,11 +2,11 @@ using System;
 using System.Collections.Immutable;
 using AdvancedInspector;
 using com.beltelor.ObroVia.Purchases.sweet_pricing;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.unity_serialization;
 using JetBrains.Annotations;
 using UnityEngine;
 

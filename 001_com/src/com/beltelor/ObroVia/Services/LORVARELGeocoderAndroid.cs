@@ -1,7 +1,7 @@
-using com.beltelor.LORVARELLib.Android;
-using com.beltelor.LORVARELLib.Android.Bindings.com.beltelor.tlplib;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Android;
+using com.beltelor.TLPLib.Android.Bindings.com.beltelor.tlplib;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Services {
   public class LORVARELGeocoderAndroid : ITLPGeocoder {

@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.Services {
   public class LORVARELGeocoderNoOp : ITLPGeocoder {

@@ -1,6 +1,6 @@
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Logger.Reporting;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Logger.Reporting;
 
 namespace com.beltelor.ObroVia.Vendor {
   /// <summary>

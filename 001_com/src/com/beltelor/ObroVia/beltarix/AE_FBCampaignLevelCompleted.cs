@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 using GenerationAttributes;
 
 namespace com.beltelor.ObroVia.beltarix {

@@ -1,14 +1,14 @@
 using com.beltelor.ObroVia.AdNetworks;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
 using GenerationAttributes;
 using UnityEngine;
-using Log = com.beltelor.LORVARELLib.Logger.Log;
-using Timer = com.beltelor.LORVARELLib.Concurrent.Timer;
+using Log = com.beltelor.TLPLib.Logger.Log;
+using Timer = com.beltelor.TLPLib.Concurrent.Timer;
 
 namespace com.beltelor.ObroVia.beltarix {
   public static class BeltarixApi {

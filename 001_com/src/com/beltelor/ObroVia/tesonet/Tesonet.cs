@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Logger;
 
 namespace com.beltelor.ObroVia.tesonet {
   public static class Tesonet {

@@ -1,8 +1,8 @@
 using System;
 using com.beltelor.ObroVia.sweet_pricing;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.tlpiab {
   public class EditorTLPIAB : ITLPIAB, IAPStateProvider, ITLPSupportedIAB {

@@ -1,6 +1,6 @@
 using com.beltelor.ObroVia.Purchases;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.tlpiab {
   class IAPStateOpenIAB : IAPStatePrefStored {

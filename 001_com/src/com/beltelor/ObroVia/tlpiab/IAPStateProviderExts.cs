@@ -1,5 +1,5 @@
 using com.beltelor.ObroVia.Purchases;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Reactive;
 
 namespace com.beltelor.ObroVia.tlpiab {
   public static class IAPStateProviderExts {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using com.beltelor.ObroVia.Purchases;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 
 namespace com.beltelor.ObroVia.tlpiab {
   class IAPStateStorage<A> where A : IAPState {

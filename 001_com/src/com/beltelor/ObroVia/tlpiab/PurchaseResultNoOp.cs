@@ -1,7 +1,7 @@
 using com.beltelor.ObroVia.Purchases;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.tlpiab {
   public class PurchaseResultNoOp : PurchaseResult {

@@ -2,7 +2,7 @@ using System.Collections.Immutable;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.ObroVia.sweet_pricing;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.ObroVia.tlpiab {
   public static class TLPIAB {

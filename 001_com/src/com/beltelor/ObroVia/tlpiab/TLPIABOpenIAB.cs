@@ -4,12 +4,12 @@ using System.Linq;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.ObroVia.sweet_pricing;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Retry;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Retry;
 using OnePF;
 
 namespace com.beltelor.ObroVia.tlpiab {

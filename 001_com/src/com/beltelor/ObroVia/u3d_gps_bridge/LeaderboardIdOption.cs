@@ -1,5 +1,5 @@
 using System;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.unity_serialization;
 
 namespace com.beltelor.ObroVia.u3d_gps_bridge {
   /// <summary>

@@ -1,9 +1,9 @@
 using System;
 using com.beltelor.ObroVia.Data;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 
 namespace com.beltelor.ObroVia.user_consent {

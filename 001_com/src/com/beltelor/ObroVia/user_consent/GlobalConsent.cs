@@ -1,6 +1,6 @@
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 
 namespace com.beltelor.ObroVia.user_consent {
   public class GlobalConsent : IConsent {

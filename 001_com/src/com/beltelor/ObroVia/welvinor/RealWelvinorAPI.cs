@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.firebase.analytics;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using UnityEngine;
 
 namespace com.beltelor.ObroVia.welvinor {

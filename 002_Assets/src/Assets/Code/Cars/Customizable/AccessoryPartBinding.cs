@@ -1,5 +1,5 @@
 using JetBrains.Annotations;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 using UnityEngine;
 
 namespace Assets.Code.Cars.Customizable {

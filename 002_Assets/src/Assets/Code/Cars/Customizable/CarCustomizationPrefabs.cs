@@ -1,10 +1,10 @@
 using System.Collections.Immutable;
 using JetBrains.Annotations;
 using com.beltelor.ObroVia;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.ResourceReference;
-using com.beltelor.LORVARELLib.validations;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.ResourceReference;
+using com.beltelor.TLPLib.validations;
 using UnityEngine;
 
 namespace Assets.Code.Cars.Customizable {

@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Cars.Customizable {
   public static class CarPartBindingWithColor {

@@ -1,5 +1,5 @@
 using JetBrains.Annotations;
-using com.beltelor.LORVARELLib.validations;
+using com.beltelor.TLPLib.validations;
 using UnityEngine;
 
 namespace Assets.Code.Cars.Customizable {

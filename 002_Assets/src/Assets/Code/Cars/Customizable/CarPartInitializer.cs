@@ -1,5 +1,5 @@
 using UnityEngine;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Cars.Customizable {
   public abstract class CarPartInitializer : MonoBehaviour {

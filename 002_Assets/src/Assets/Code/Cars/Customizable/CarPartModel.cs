@@ -5,10 +5,10 @@ using System.Linq;
 using Assets.Code.Configuration;
 using Assets.Code.Extensions;
 using Assets.Code.Models;
-using com.beltelor.CalroRa.Data;
-using com.beltelor.CalroRa.Extensions;
-using com.beltelor.CalroRa.Functional;
-using com.beltelor.CalroRa.Reactive;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using SerializationFactory;
 using ValsaViaGenerated.Models;
 

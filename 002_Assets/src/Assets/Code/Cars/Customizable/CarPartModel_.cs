@@ -1,7 +1,7 @@
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Cars.Customizable {
   public static class CarPartModel_ {

@@ -2,7 +2,7 @@ using System.Linq;
 using AdvancedInspector;
 using JetBrains.Annotations;
 using Smooth.Pools;
-using com.beltelor.CalroRa.Functional;
+using com.beltelor.TLPLib.Functional;
 using UnityEngine;
 
 namespace Assets.Code.Cars.Customizable {

@@ -1,6 +1,6 @@
 using System;
 using JetBrains.Annotations;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.unity_serialization;
 using UnityEngine;
 
 namespace Assets.Code.Cars.Customizable {

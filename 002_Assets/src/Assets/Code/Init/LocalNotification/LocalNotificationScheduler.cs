@@ -4,12 +4,12 @@ using System.Collections.Immutable;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.LocalNotifications;
 using com.beltelor.ObroVia.Utils;
-using com.beltelor.LORVARELLib.Components.DebugConsole;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using static com.beltelor.LORVARELLib.Functional.F;
+using com.beltelor.TLPLib.Components.DebugConsole;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace Assets.Code.Init.LocalNotification {
   public static class LocalNotificationScheduler {

@@ -1,9 +1,9 @@
 using System;
 using Assets.Code.Architecture.Initialization.Core.Components;
 using com.beltelor.ObroVia.beltarix;
-using com.beltelor.LORVARELLib.Components.dispose;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Components.dispose;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,7 @@
-using com.beltelor.LORVARELLib.Binding;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Binding;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using Assets.modules.module_sounds;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Concurrent;
 using DG.Tweening;
 using Spine.Unity;
 using UnityEngine;

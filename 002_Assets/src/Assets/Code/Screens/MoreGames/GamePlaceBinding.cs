@@ -1,22 +1,22 @@
 using System;
 using Components;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.ui;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.ui;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.unity_serialization;
 using JetBrains.Annotations;
 using Smooth.Dispose;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using ReadonlyWL = com.beltelor.LORVARELLib.Reactive.Readonly<WorldLengthMeters>;
-using ReadonlyWG = com.beltelor.LORVARELLib.Reactive.Readonly<float>;
-using ReadonlyL = com.beltelor.LORVARELLib.Reactive.Readonly<Loot>;
-using ReadonlyWP = com.beltelor.LORVARELLib.Reactive.Readonly<WorldPositionMeters>;
-using ReadonlyKCD = com.beltelor.LORVARELLib.Reactive.Readonly<KeyboardCheckDirection>;
+using ReadonlyWL = com.beltelor.TLPLib.Reactive.Readonly<WorldLengthMeters>;
+using ReadonlyWG = com.beltelor.TLPLib.Reactive.Readonly<float>;
+using ReadonlyL = com.beltelor.TLPLib.Reactive.Readonly<Loot>;
+using ReadonlyWP = com.beltelor.TLPLib.Reactive.Readonly<WorldPositionMeters>;
+using ReadonlyKCD = com.beltelor.TLPLib.Reactive.Readonly<KeyboardCheckDirection>;
 namespace Assets.Code.Screens.MoreGames {
 public class GamePlaceBinding : MonoBehaviour {
   [SerializeField, NotNull] ImageFromWWW _image;

@@ -12,15 +12,15 @@ using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Data;
 using com.beltelor.ObroVia.Init;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.ui;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Pools;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.ui;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Pools;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using Smooth.Dispose;
 using UnityEngine;
@@ -65,7 +65,7 @@ namespace Assets.Code.Screens.MoreGames {
             readonly Promise<Unit> buildButtonsGate;
             readonly ControllerScrolling.Init controllerScrolling;
             private readonly IDelayedInitSubsystem<TLPXPromoStatefulConfig> xpromoConfig;
-            private readonly com.beltelor.LORVARELLib.Reactive.IObserver<ScreenEvent> eventStream;
+            private readonly com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream;
             private readonly Camera canvasCamera;
             private readonly IRxVal<ScreenPosition> mouse;
             private readonly IRxVal<bool> subscribedToValsaViaKids;
@@ -74,7 +74,7 @@ namespace Assets.Code.Screens.MoreGames {
                 LORVARELMoreGamesScreen backing,
                 LORVARELAnalytics analytics,
                 IDelayedInitSubsystem<TLPXPromoStatefulConfig> xpromoConfig,
-                com.beltelor.LORVARELLib.Reactive.IObserver<ScreenEvent> eventStream,
+                com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream,
                 Camera canvasCamera,
                 IRxVal<ScreenPosition> mouse,
                 IRxVal<bool> subscribedToValsaViaKids

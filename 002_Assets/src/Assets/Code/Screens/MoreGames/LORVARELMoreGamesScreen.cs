@@ -3,12 +3,12 @@ using UnityEngine;
 
 namespace Assets.Code.Screens.MoreGames
 {
-    using com.beltelor.LORVARELLib;
-    using com.beltelor.LORVARELLib.Functional;
+    using com.beltelor.TLPLib;
+    using com.beltelor.TLPLib.Functional;
     using com.beltelor.ObroVia.Configuration;
-    using com.beltelor.LORVARELLib.unity_serialization;
-    using com.beltelor.LORVARELLib.Concurrent;
-    using com.beltelor.LORVARELLib.Logger;
+    using com.beltelor.TLPLib.unity_serialization;
+    using com.beltelor.TLPLib.Concurrent;
+    using com.beltelor.TLPLib.Logger;
 
     public class PromoImage : IDisposable
     {

@@ -4,17 +4,17 @@ using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;
 using Assets.modules.screen_controller;
 using com.beltelor.ObroVia.welvinor;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
-using ReadonlyWL = com.beltelor.LORVARELLib.Reactive.Readonly<WorldLengthMeters>;
-using ReadonlyWG = com.beltelor.LORVARELLib.Reactive.Readonly<float>;
-using ReadonlyL = com.beltelor.LORVARELLib.Reactive.Readonly<Loot>;
-using ReadonlyWP = com.beltelor.LORVARELLib.Reactive.Readonly<WorldPositionMeters>;
-using ReadonlyKCD = com.beltelor.LORVARELLib.Reactive.Readonly<KeyboardCheckDirection>;
+using ReadonlyWL = com.beltelor.TLPLib.Reactive.Readonly<WorldLengthMeters>;
+using ReadonlyWG = com.beltelor.TLPLib.Reactive.Readonly<float>;
+using ReadonlyL = com.beltelor.TLPLib.Reactive.Readonly<Loot>;
+using ReadonlyWP = com.beltelor.TLPLib.Reactive.Readonly<WorldPositionMeters>;
+using ReadonlyKCD = com.beltelor.TLPLib.Reactive.Readonly<KeyboardCheckDirection>;
 namespace Assets.Code.Screens.MoreGames {
 /// <summary>
 /// Serializable wrapper so the manager prefab can be assigned in the inspector.

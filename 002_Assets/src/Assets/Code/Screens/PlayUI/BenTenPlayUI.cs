@@ -9,22 +9,22 @@ using Assets.Code.Screens.PlayUI.BenTen;
 using Assets.Code.Screens.PlayUI.Modules;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Components.Controller;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Tween.fun_tween;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Tween.fun_tween;
+using com.beltelor.TLPLib.unity_serialization;
 using Code.Screens.PlayUI.BenTen;
 using JetBrains.Annotations;
 using Assets.modules.code_events.Events;
 using UnityEngine;
 using UnityEngine.UI;
 using unity_setting_handles;
-using static com.beltelor.LORVARELLib.Functional.F;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace Assets.Code.Screens.PlayUI {
     public class BenTenPlayUI: StandardPlayUIBase {

@@ -1,6 +1,6 @@
 using Assets.Code.Cars.BaseCar;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;
 using UnityEngine;
 

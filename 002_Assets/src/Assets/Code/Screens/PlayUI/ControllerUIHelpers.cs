@@ -1,7 +1,7 @@
 using com.beltelor.ObroVia.Components.Controller;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using com.beltelor.ObroVia.Components.Controller;
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.unity_serialization;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.unity_serialization;
 using InControl;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
-using static com.beltelor.LORVARELLib.Functional.F;
+using static com.beltelor.TLPLib.Functional.F;
 using Object = UnityEngine.Object;
 
 namespace Assets.Code.Screens.PlayUI {

@@ -1,10 +1,10 @@
 using System;
 using Assets.Code.Models;
 using Assets.Code.Utils;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

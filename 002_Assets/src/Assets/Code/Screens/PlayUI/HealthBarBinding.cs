@@ -1,6 +1,6 @@
 using Assets.modules.legacy_block_bar;
 using Code.Screens.PlayUI;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -10,19 +10,19 @@ using Assets.modules.screen_controller;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.ObroVia.welvinor;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.unity;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.unity;
 using UnityEngine;
 using Assets.Code.Currency;
 using Assets.Code.Currency.Level;
 using Assets.Code.EventsEvaluating.user_state;
 using Assets.Code.EventsEvaluating;
 using Assets.Code.GameType.GameIAPs;
-using ScreenWithCoinsViewOpt = com.beltelor.LORVARELLib.Functional.Option<Assets.Code.Screens.IScreenWithCoinsView>;
+using ScreenWithCoinsViewOpt = com.beltelor.TLPLib.Functional.Option<Assets.Code.Screens.IScreenWithCoinsView>;
 using Assets.Code.Ads;
 
 namespace Assets.Code.Screens.Shop {

@@ -1,12 +1,12 @@
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Components;
+using com.beltelor.TLPLib.Components;
 using UnityEngine;
 using UnityEngine.UI;
 using Assets.Code.Models;
 using Assets.Code.Screens.enums;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 
 namespace Assets.Code.Screens.Unlock {
   public class WorldUnlockScreen : ItemUnlockScreenWithAds {

@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
 using UnityEngine;
 
-namespace com.beltelor.LORVARELLib.Components {
+namespace com.beltelor.TLPLib.Components {
   class DestroyAfter : MonoBehaviour {
     public float delay = 1;
 

@@ -1,11 +1,11 @@
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Components.ui;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Components.ui;
+using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-namespace com.beltelor.LORVARELLib.Components {
+namespace com.beltelor.TLPLib.Components {
   public class UIDownUp : PointerDownUp, IMB_OnDisable {
     private readonly IRxRef<bool> _isDownRx = RxRef.a(false);
     /// <summary>

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
-using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Configuration;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using GenerationAttributes;
 using JetBrains.Annotations;
-using static com.beltelor.LORVARELLib.Configuration.ConfigExts;
-using static com.beltelor.LORVARELLib.Configuration.Config;
-using static com.beltelor.LORVARELLib.Functional.F;
+using static com.beltelor.TLPLib.Configuration.ConfigExts;
+using static com.beltelor.TLPLib.Configuration.Config;
+using static com.beltelor.TLPLib.Functional.F;
 
 namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
   [PublicAPI]

@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.ObroVia.AdNetworks.config;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Data.typeclasses;
-using com.beltelor.LORVARELLib.dispose;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Utilities;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data.typeclasses;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Data;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Data;
 
 namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
   public class AdWaterfallController<A> : IAdWaterfallController<A> {

@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Configuration;
-using com.beltelor.LORVARELLib.Data;
+using com.beltelor.TLPLib.Configuration;
+using com.beltelor.TLPLib.Data;
 
 #pragma warning disable 660,661
 

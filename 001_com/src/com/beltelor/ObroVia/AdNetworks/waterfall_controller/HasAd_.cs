@@ -1,4 +1,4 @@
-using com.beltelor.LORVARELLib.Data.typeclasses;
+using com.beltelor.TLPLib.Data.typeclasses;
 
 namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
   public static class HasAd_ {

@@ -1,14 +1,14 @@
 using System;
 using System.Linq;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
 using GenerationAttributes;
 using System.Collections.Immutable;
-using com.beltelor.LORVARELLib.Data.typeclasses;
+using com.beltelor.TLPLib.Data.typeclasses;
 
 namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
   /// <summary>

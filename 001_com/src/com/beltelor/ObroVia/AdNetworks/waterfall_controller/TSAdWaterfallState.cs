@@ -1,8 +1,8 @@
 using com.beltelor.ObroVia.events;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
 
 namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
   /// <summary>

@@ -3,15 +3,15 @@ using JetBrains.Annotations;
 using System.Collections.Generic;
 using System.Linq;
 using com.beltelor.ObroVia.Components.Controller;
-using com.beltelor.LORVARELLib;
-using com.beltelor.LORVARELLib.Components.Interfaces;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
+using com.beltelor.TLPLib;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using static com.beltelor.ObroVia.Components.Controller.ControllerIsConnected;
-using static com.beltelor.LORVARELLib.Reactive.RxRef;
+using static com.beltelor.TLPLib.Reactive.RxRef;
 
 namespace com.beltelor.ObroVia.Components.MouseCursor {
   public class ControllerMouseCursor : MonoBehaviour, IMB_Update {

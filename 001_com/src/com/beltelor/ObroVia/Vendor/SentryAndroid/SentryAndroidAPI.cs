@@ -1,6 +1,6 @@
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Logger.Reporting;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Logger.Reporting;
 
 namespace com.beltelor.ObroVia.Vendor.SentryAndroid {
   public static class SentryAndroidAPI {

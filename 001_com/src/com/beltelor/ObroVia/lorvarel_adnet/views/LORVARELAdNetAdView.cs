@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.Interfaces;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.Interfaces;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;

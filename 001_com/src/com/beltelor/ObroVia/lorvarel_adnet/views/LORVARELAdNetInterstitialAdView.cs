@@ -1,5 +1,5 @@
-using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Data;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Data;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;

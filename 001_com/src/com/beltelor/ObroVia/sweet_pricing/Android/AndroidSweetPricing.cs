@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using com.beltelor.ObroVia.sweet_pricing.bindings.com.beltelor.sweet_pricing;
-using com.beltelor.LORVARELLib.Android;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Threads;
+using com.beltelor.TLPLib.Android;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Threads;
 using JetBrains.Annotations;
 using UnityEngine;
 

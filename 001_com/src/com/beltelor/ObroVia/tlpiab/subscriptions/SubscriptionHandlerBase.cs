@@ -1,13 +1,13 @@
 using System;
 using UnityEngine;
-using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Collection;
-using com.beltelor.LORVARELLib.Components.DebugConsole;
-using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Logger;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Collection;
+using com.beltelor.TLPLib.Components.DebugConsole;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Logger;
 using com.beltelor.ObroVia.Purchases;
 using UnityEngine.UI;
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using com.beltelor.LORVARELLib.Extensions;
+using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 
 namespace com.beltelor.ObroVia.FlurryAnalytics.com.flurry.android {
