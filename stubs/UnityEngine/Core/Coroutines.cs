@@ -1,0 +1,78 @@
+// Stand-in for the Unity engine: Coroutine and the yield instructions.
+using System;
+using System.Collections;
+
+namespace UnityEngine {
+  public class YieldInstruction { }
+
+  public sealed class Coroutine : YieldInstruction {
+    internal MonoBehaviour owner;
+    internal IEnumerator routine;
+    internal string methodName;
+    internal object waitFor;
+    internal float resumeAt;
+    internal int lastFrame;
+    internal bool done;
+    internal Coroutine() { }
+  }
+
+  public sealed class WaitForSeconds : YieldInstruction {
+    internal readonly float seconds;
+    public WaitForSeconds(float seconds) { this.seconds = seconds; }
+  }
+
+  public sealed class WaitForEndOfFrame : YieldInstruction { }
+  public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+  public abstract class CustomYieldInstruction : IEnumerator {
+    public abstract bool keepWaiting { get; }
+    public object Current => null;
+    public bool MoveNext() => keepWaiting;
+    public virtual void Reset() { }
+  }
+
+  public class WaitForSecondsRealtime : CustomYieldInstruction {
+    float until = -1;
+    public float waitTime { get; set; }
+    public WaitForSecondsRealtime(float time) { waitTime = time; }
+    public override bool keepWaiting {
+      get {
+        if (until < 0) until = Time.realtimeSinceStartup + waitTime;
+        if (Time.realtimeSinceStartup < until) return true;
+        until = -1;
+        return false;
+      }
+    }
+  }
+
+  public sealed class WaitUntil : CustomYieldInstruction {
+    readonly Func<bool> predicate;
+    public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+    public override bool keepWaiting => !predicate();
+  }
+
+  public sealed class WaitWhile : CustomYieldInstruction {
+    readonly Func<bool> predicate;
+    public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+    public override bool keepWaiting => predicate();
+  }
+
+  public class AsyncOperation : YieldInstruction {
+    bool _isDone;
+    public bool isDone => _isDone;
+    public float progress => _isDone ? 1 : allowSceneActivation ? 0 : 0.9f;
+    public int priority { get; set; }
+    public bool allowSceneActivation { get; set; } = true;
+    public event Action<AsyncOperation> completed {
+      add { if (_isDone) value(this); else _completed += value; }
+      remove => _completed -= value;
+    }
+    Action<AsyncOperation> _completed;
+    internal void finish() { _isDone = true; _completed?.Invoke(this); }
+  }
+
+  public sealed class ResourceRequest : AsyncOperation {
+    internal Object _asset;
+    public Object asset => _asset;
+  }
+}
