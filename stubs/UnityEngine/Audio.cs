@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine: audio (AudioSource, AudioClip, AudioListener, AudioSettings and
+// UnityEngine.Audio's mixer group). There is no sound card: a source holds its settings and keeps only the
+// clock of what it plays, so a clip stops playing once its length has passed in game time.
+using System;
+
+namespace UnityEngine {
+  public sealed class AudioClip : Object {
+    public float length { get; set; }
+  }
+
+  public sealed class AudioSource : Behaviour {
+    public AudioClip clip { get; set; }
+    public float volume { get; set; } = 1;
+    public float pitch { get; set; } = 1;
+    public bool loop { get; set; }
+    public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
+
+    bool playing;
+    double startedAt;
+
+    /// <summary>Seconds since playback started, or 0 when nothing plays.</summary>
+    public float time {
+      get {
+        if (!isPlaying) return 0;
+        var t = (float) (AudioSettings.dspTime - startedAt);
+        return loop && clip != null && clip.length > 0 ? t % clip.length : Math.Max(t, 0);
+      }
+    }
+
+    public bool isPlaying =>
+      playing && clip != null && (loop || AudioSettings.dspTime < startedAt + clip.length);
+
+    public void Play() { PlayScheduled(AudioSettings.dspTime); }
+    public void PlayScheduled(double time) { playing = true; startedAt = time; }
+    public void Stop() { playing = false; }
+  }
+
+  public sealed class AudioListener : Behaviour {
+    public static float volume { get; set; } = 1;
+  }
+
+  public static class AudioSettings {
+    /// <summary>The audio clock, which here follows the unscaled game time.</summary>
+    public static double dspTime => Time.unscaledTime;
+  }
+}
+
+namespace UnityEngine.Audio {
+  public class AudioMixerGroup : Object { }
+}
