@@ -105,3 +105,13 @@ namespace UnityEngine.Serialization {
     public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
   }
 }
+
+namespace UnityEngine {
+  [AttributeUsage(AttributeTargets.Class)]
+  public sealed class SelectionBaseAttribute : Attribute { }
+}
+
+namespace UnityEngine.Scripting {
+  [AttributeUsage(AttributeTargets.All, Inherited = false)]
+  public class PreserveAttribute : Attribute { }
+}

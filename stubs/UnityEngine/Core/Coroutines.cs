@@ -45,18 +45,6 @@ namespace UnityEngine {
     }
   }
 
-  public sealed class WaitUntil : CustomYieldInstruction {
-    readonly Func<bool> predicate;
-    public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-    public override bool keepWaiting => !predicate();
-  }
-
-  public sealed class WaitWhile : CustomYieldInstruction {
-    readonly Func<bool> predicate;
-    public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-    public override bool keepWaiting => predicate();
-  }
-
   public class AsyncOperation : YieldInstruction {
     bool _isDone;
     public bool isDone => _isDone;
@@ -69,10 +57,5 @@ namespace UnityEngine {
     }
     Action<AsyncOperation> _completed;
     internal void finish() { _isDone = true; _completed?.Invoke(this); }
-  }
-
-  public sealed class ResourceRequest : AsyncOperation {
-    internal Object _asset;
-    public Object asset => _asset;
   }
 }

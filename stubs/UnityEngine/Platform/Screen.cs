@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine: Screen, a fixed landscape phone screen that holds what is set on it.
+namespace UnityEngine {
+  public static class Screen {
+    public static int width { get; private set; } = 1920;
+    public static int height { get; private set; } = 1080;
+    public static float dpi => 320;
+    public static int sleepTimeout { get; set; } = -2;
+    public static bool autorotateToPortrait { get; set; } = true;
+    public static bool autorotateToPortraitUpsideDown { get; set; } = true;
+    public static bool autorotateToLandscapeLeft { get; set; } = true;
+    public static bool autorotateToLandscapeRight { get; set; } = true;
+
+    public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
+  }
+
+  public static class SystemInfo {
+    public static string deviceModel => "Desktop";
+    public static bool supportsAccelerometer => false;
+  }
+}
