@@ -18,21 +18,26 @@ namespace UnityEngine {
     bool playing;
     double startedAt;
 
-    /// <summary>Seconds since playback started, or 0 when nothing plays.</summary>
+    float startTime;
+    /// <summary>The playback position in seconds; set before Play, it is where playing starts.</summary>
     public float time {
       get {
-        if (!isPlaying) return 0;
-        var t = (float) (AudioSettings.dspTime - startedAt);
-        return loop && clip != null && clip.length > 0 ? t % clip.length : Math.Max(t, 0);
+        if (!isPlaying) return startTime;
+        var t = startTime + (float) (AudioSettings.dspTime - startedAt);
+        return loop && clip.length > 0 ? t % clip.length : Math.Max(t, 0);
+      }
+      set {
+        if (isPlaying) startedAt = AudioSettings.dspTime;
+        startTime = value;
       }
     }
 
     public bool isPlaying =>
-      playing && clip != null && (loop || AudioSettings.dspTime < startedAt + clip.length);
+      playing && clip != null && (loop || AudioSettings.dspTime < startedAt + clip.length - startTime);
 
     public void Play() { PlayScheduled(AudioSettings.dspTime); }
     public void PlayScheduled(double time) { playing = true; startedAt = time; }
-    public void Stop() { playing = false; }
+    public void Stop() { playing = false; startTime = 0; }
   }
 
   public sealed class AudioListener : Behaviour {

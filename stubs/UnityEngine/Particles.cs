@@ -67,6 +67,7 @@ namespace UnityEngine {
     }
 
     public void Emit(int count) { }
+    public void Clear() { }
 
     public int GetParticles(Particle[] particles) => 0;
     public void SetParticles(Particle[] particles, int size) { }

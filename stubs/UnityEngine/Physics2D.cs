@@ -109,6 +109,7 @@ namespace UnityEngine {
   }
 
   public class AnchoredJoint2D : Joint2D {
+    public bool autoConfigureConnectedAnchor { get; set; } = true;
     public Vector2 anchor { get; set; }
     public Vector2 connectedAnchor { get; set; }
   }
@@ -123,10 +124,18 @@ namespace UnityEngine {
   public sealed class WheelJoint2D : AnchoredJoint2D {
     public bool useMotor { get; set; }
     public JointMotor2D motor { get; set; }
+    public float jointSpeed => 0;
   }
 
-  public sealed class SliderJoint2D : AnchoredJoint2D { }
+  public sealed class SliderJoint2D : AnchoredJoint2D {
+    public bool useMotor { get; set; }
+    public JointMotor2D motor { get; set; }
+    public float jointTranslation => 0;
+  }
+
   public sealed class DistanceJoint2D : AnchoredJoint2D {
     public float distance { get; set; }
+    public bool autoConfigureDistance { get; set; } = true;
+    public bool maxDistanceOnly { get; set; }
   }
 }

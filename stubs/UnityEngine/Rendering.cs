@@ -17,21 +17,64 @@ namespace UnityEngine {
 
   public class Texture2D : Texture {
     public readonly TextureFormat format;
-    Color[] pixels;
+    Color32[] pixels;
 
     public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
     public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) {
       this.width = width;
       this.height = height;
       format = textureFormat;
-      pixels = new Color[width * height];
+      pixels = new Color32[width * height];
     }
 
-    public void SetPixels(Color[] colors) { pixels = (Color[]) colors.Clone(); }
-    public Color[] GetPixels() => (Color[]) pixels.Clone();
+    public void SetPixels(Color[] colors) { pixels = Array.ConvertAll(colors, c => (Color32) c); }
+    public void SetPixels32(Color32[] colors) { pixels = (Color32[]) colors.Clone(); }
+    public Color32[] GetPixels32() => (Color32[]) pixels.Clone();
     /// <summary>Nothing is rendered, so the pixels read back are blank.</summary>
     public void ReadPixels(Rect source, int destX, int destY) { }
     public void Apply() { }
+
+    /// <summary>The pixels as an RGBA PNG file (rows bottom-up as Unity keeps them).</summary>
+    public byte[] EncodeToPNG() {
+      var raw = new System.IO.MemoryStream();
+      for (var y = height - 1; y >= 0; y--) {
+        raw.WriteByte(0);
+        for (var x = 0; x < width; x++) {
+          var c = pixels[y * width + x];
+          raw.WriteByte(c.r); raw.WriteByte(c.g); raw.WriteByte(c.b); raw.WriteByte(c.a);
+        }
+      }
+      var packed = new System.IO.MemoryStream();
+      using (var z = new System.IO.Compression.ZLibStream(packed, System.IO.Compression.CompressionLevel.Optimal, true))
+        raw.WriteTo(z);
+      var png = new System.IO.MemoryStream();
+      png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+      var header = new byte[13];
+      System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header, width);
+      System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
+      header[8] = 8; header[9] = 6;
+      pngChunk(png, "IHDR", header);
+      pngChunk(png, "IDAT", packed.ToArray());
+      pngChunk(png, "IEND", new byte[0]);
+      return png.ToArray();
+    }
+
+    static void pngChunk(System.IO.Stream png, string type, byte[] data) {
+      var buf = new byte[4];
+      System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(buf, data.Length);
+      png.Write(buf);
+      var typeAndData = new byte[4 + data.Length];
+      System.Text.Encoding.ASCII.GetBytes(type, 0, 4, typeAndData, 0);
+      data.CopyTo(typeAndData, 4);
+      png.Write(typeAndData);
+      var crc = 0xFFFFFFFFu;
+      foreach (var b in typeAndData) {
+        crc ^= b;
+        for (var k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320u ^ (crc >> 1) : crc >> 1;
+      }
+      System.Buffers.Binary.BinaryPrimitives.WriteUInt32BigEndian(buf, ~crc);
+      png.Write(buf);
+    }
   }
 
   public class RenderTexture : Texture {
@@ -49,6 +92,23 @@ namespace UnityEngine {
     public Vector2 pivot { get; private set; }
     public float pixelsPerUnit { get; private set; } = 100;
     public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
+
+    /// <summary>The sprite's mesh: one quad over its rect, in units around the pivot.</summary>
+    public Vector2[] vertices {
+      get {
+        float x0 = -pivot.x / pixelsPerUnit, y0 = -pivot.y / pixelsPerUnit;
+        float x1 = x0 + rect.width / pixelsPerUnit, y1 = y0 + rect.height / pixelsPerUnit;
+        return new[] { new Vector2(x0, y1), new Vector2(x1, y1), new Vector2(x0, y0), new Vector2(x1, y0) };
+      }
+    }
+    public ushort[] triangles => new ushort[] { 0, 1, 3, 3, 2, 0 };
+    public Vector2[] uv {
+      get {
+        float w = texture != null && texture.width > 0 ? texture.width : 1, h = texture != null && texture.height > 0 ? texture.height : 1;
+        float u0 = rect.x / w, v0 = rect.y / h, u1 = rect.xMax / w, v1 = rect.yMax / h;
+        return new[] { new Vector2(u0, v1), new Vector2(u1, v1), new Vector2(u0, v0), new Vector2(u1, v0) };
+      }
+    }
 
     Sprite() { }
 
@@ -82,13 +142,22 @@ namespace UnityEngine {
   public class Material : Object {
     public Shader shader { get; set; }
     public Texture mainTexture { get; set; }
+    public Vector2 mainTextureOffset { get; set; }
     public Color color { get; set; } = Color.white;
+    readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+    public void SetFloat(string name, float value) { values[name] = value; }
+    public void SetFloat(int nameID, float value) { values["#" + nameID] = value; }
+    public void SetVector(string name, Vector4 value) { values[name] = value; }
+    public void SetVector(int nameID, Vector4 value) { values["#" + nameID] = value; }
 
     public Material(Shader shader) { this.shader = shader; }
     public Material(Material source) {
       shader = source.shader;
       mainTexture = source.mainTexture;
       color = source.color;
+      mainTextureOffset = source.mainTextureOffset;
+      foreach (var kv in source.values) values[kv.Key] = kv.Value;
       name = source.name;
     }
   }
@@ -111,6 +180,13 @@ namespace UnityEngine {
     public int vertexCount => vertices.Length;
 
     public Mesh() { }
+
+    public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
+
+    public void Clear() {
+      vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0];
+      colors = new Color[0]; colors32 = new Color32[0]; triangles = new int[0];
+    }
   }
 
   public sealed class MeshFilter : Component {
@@ -155,6 +231,10 @@ namespace UnityEngine {
   public sealed class MeshRenderer : Renderer { }
 
   public sealed class LineRenderer : Renderer {
+    public float startWidth { get; set; } = 1;
+    public float endWidth { get; set; } = 1;
+    public Color startColor { get; set; } = Color.white;
+    public Color endColor { get; set; } = Color.white;
     Vector3[] positions = new Vector3[0];
     public int positionCount {
       get => positions.Length;
@@ -172,7 +252,11 @@ namespace UnityEngine {
     public float orthographicSize { get; set; } = 5;
     public bool orthographic { get; set; }
     public float fieldOfView { get; set; } = 60;
-    public float aspect { get; set; } = 16f / 9;
+    public float nearClipPlane { get; set; } = 0.3f;
+    public float farClipPlane { get; set; } = 1000;
+    float? _aspect;
+    /// <summary>The screen's width over its height, unless set.</summary>
+    public float aspect { get => _aspect ?? (float) Screen.width / Screen.height; set => _aspect = value; }
     public Color backgroundColor { get; set; }
     public RenderTexture targetTexture { get; set; }
     public TransparencySortMode transparencySortMode { get; set; }
@@ -188,10 +272,31 @@ namespace UnityEngine {
     public static Camera[] allCameras =>
       Array.FindAll(FindObjectsOfType<Camera>(), c => c.isActiveAndEnabled);
 
+    /// <summary>Half the view's height at the given distance in front of the camera.</summary>
+    float halfHeight(float distance) =>
+      orthographic ? orthographicSize : distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+
+    /// <summary>A screen point (pixels, z = distance from the camera) in world space.</summary>
+    public Vector3 ScreenToWorldPoint(Vector3 position) {
+      var h = halfHeight(position.z);
+      var local = new Vector3(
+        (2 * position.x / Screen.width - 1) * h * aspect, (2 * position.y / Screen.height - 1) * h, position.z
+      );
+      return transform.position + transform.rotation * local;
+    }
+
+    /// <summary>A world point in viewport space: (0, 0) bottom left, (1, 1) top right, z = distance.</summary>
+    public Vector3 WorldToViewportPoint(Vector3 position) {
+      var local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+      var h = halfHeight(local.z);
+      return new Vector3(local.x / (h * aspect) * 0.5f + 0.5f, local.y / h * 0.5f + 0.5f, local.z);
+    }
+
     public void Render() { }
   }
 
   public sealed class Canvas : Behaviour {
+    public bool overrideSorting { get; set; }
     public int sortingOrder { get; set; }
     public int sortingLayerID { get; set; }
     public static void ForceUpdateCanvases() { }
