@@ -1,0 +1,51 @@
+using System;
+using com.beltelor.TLPLib.Functional;
+
+namespace com.beltelor.TLPLib.Data {
+  /// <summary>A length of time, kept in milliseconds.</summary>
+  [Serializable]
+  public struct Duration : IEquatable<Duration>, IComparable<Duration> {
+    public static readonly Duration zero = new Duration(0);
+
+    [UnityEngine.SerializeField] int _millis;
+
+    public Duration(int millis) { _millis = millis; }
+    public Duration(TimeSpan timeSpan) : this((int) timeSpan.TotalMilliseconds) {}
+
+    public int millis => _millis;
+    public float seconds => _millis / 1000f;
+    public TimeSpan toTimeSpan => TimeSpan.FromMilliseconds(_millis);
+
+    public static Duration fromSeconds(int seconds) => new Duration(seconds * 1000);
+    public static Duration fromSeconds(float seconds) => new Duration((int) Math.Round(seconds * 1000));
+
+    public static Duration operator +(Duration d1, Duration d2) => new Duration(d1._millis + d2._millis);
+    public static Duration operator -(Duration d1, Duration d2) => new Duration(d1._millis - d2._millis);
+    public static Duration operator *(Duration d, float multiplier) => new Duration((int) (d._millis * multiplier));
+    public static Duration operator *(Duration d, int multiplier) => new Duration(d._millis * multiplier);
+    public static Duration operator /(Duration d, float divider) => new Duration((int) (d._millis / divider));
+    public static bool operator <(Duration d1, Duration d2) => d1._millis < d2._millis;
+    public static bool operator >(Duration d1, Duration d2) => d1._millis > d2._millis;
+    public static bool operator <=(Duration d1, Duration d2) => d1._millis <= d2._millis;
+    public static bool operator >=(Duration d1, Duration d2) => d1._millis >= d2._millis;
+    public static bool operator ==(Duration d1, Duration d2) => d1._millis == d2._millis;
+    public static bool operator !=(Duration d1, Duration d2) => d1._millis != d2._millis;
+
+    public static implicit operator TimeSpan(Duration d) => d.toTimeSpan;
+    public static implicit operator Duration(TimeSpan ts) => new Duration(ts);
+
+    public bool Equals(Duration other) => _millis == other._millis;
+    public override bool Equals(object obj) => obj is Duration other && Equals(other);
+    public override int GetHashCode() => _millis;
+    public int CompareTo(Duration other) => _millis.CompareTo(other._millis);
+
+    public override string ToString() => $"{nameof(Duration)}({_millis}ms)";
+  }
+
+  public static class DurationExts {
+    public static Duration millis(this int v) => new Duration(v);
+    public static Duration seconds(this int v) => Duration.fromSeconds(v);
+    public static Duration seconds(this float v) => Duration.fromSeconds(v);
+    public static Duration toDuration(this TimeSpan ts) => new Duration(ts);
+  }
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace com.beltelor.TLPLib.Data {
+  /// <summary>A URL, kept apart from other strings.</summary>
+  [Serializable]
+  public struct Url : IEquatable<Url> {
+    [UnityEngine.SerializeField] string _url;
+
+    public Url(string url) { _url = url; }
+
+    public string url => _url;
+
+    public bool Equals(Url other) => string.Equals(_url, other._url);
+    public override bool Equals(object obj) => obj is Url other && Equals(other);
+    public override int GetHashCode() => _url != null ? _url.GetHashCode() : 0;
+    public static bool operator ==(Url a, Url b) => a.Equals(b);
+    public static bool operator !=(Url a, Url b) => !a.Equals(b);
+
+    public override string ToString() => _url;
+  }
+}

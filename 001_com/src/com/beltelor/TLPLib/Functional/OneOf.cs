@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+
+namespace com.beltelor.TLPLib.Functional {
+  /// <summary>One of three values, A, B or C.</summary>
+  public readonly struct OneOf<A, B, C> : IEquatable<OneOf<A, B, C>> {
+    public enum Choice : byte { A, B, C }
+
+    readonly A _aValue;
+    readonly B _bValue;
+    readonly C _cValue;
+    public readonly Choice whichOne;
+
+    public OneOf(A a) { _aValue = a; _bValue = default; _cValue = default; whichOne = Choice.A; }
+    public OneOf(B b) { _aValue = default; _bValue = b; _cValue = default; whichOne = Choice.B; }
+    public OneOf(C c) { _aValue = default; _bValue = default; _cValue = c; whichOne = Choice.C; }
+
+    public bool isA => whichOne == Choice.A;
+    public bool isB => whichOne == Choice.B;
+    public bool isC => whichOne == Choice.C;
+    public Option<A> aValue => isA ? new Option<A>(_aValue) : Option<A>.None;
+    public Option<B> bValue => isB ? new Option<B>(_bValue) : Option<B>.None;
+    public Option<C> cValue => isC ? new Option<C>(_cValue) : Option<C>.None;
+
+    public R fold<R>(Fn<A, R> onA, Fn<B, R> onB, Fn<C, R> onC) {
+      switch (whichOne) {
+        case Choice.A: return onA(_aValue);
+        case Choice.B: return onB(_bValue);
+        default: return onC(_cValue);
+      }
+    }
+
+    public void voidFold(Act<A> onA, Act<B> onB, Act<C> onC) {
+      switch (whichOne) {
+        case Choice.A: onA(_aValue); break;
+        case Choice.B: onB(_bValue); break;
+        default: onC(_cValue); break;
+      }
+    }
+
+    public static implicit operator OneOf<A, B, C>(A a) => new OneOf<A, B, C>(a);
+    public static implicit operator OneOf<A, B, C>(B b) => new OneOf<A, B, C>(b);
+    public static implicit operator OneOf<A, B, C>(C c) => new OneOf<A, B, C>(c);
+
+    public bool Equals(OneOf<A, B, C> other) {
+      if (whichOne != other.whichOne) return false;
+      switch (whichOne) {
+        case Choice.A: return EqualityComparer<A>.Default.Equals(_aValue, other._aValue);
+        case Choice.B: return EqualityComparer<B>.Default.Equals(_bValue, other._bValue);
+        default: return EqualityComparer<C>.Default.Equals(_cValue, other._cValue);
+      }
+    }
+    public override bool Equals(object obj) => obj is OneOf<A, B, C> other && Equals(other);
+    public override int GetHashCode() => fold(
+      a => EqualityComparer<A>.Default.GetHashCode(a),
+      b => EqualityComparer<B>.Default.GetHashCode(b) * 31 + 1,
+      c => EqualityComparer<C>.Default.GetHashCode(c) * 31 + 2
+    );
+    public static bool operator ==(OneOf<A, B, C> a, OneOf<A, B, C> b) => a.Equals(b);
+    public static bool operator !=(OneOf<A, B, C> a, OneOf<A, B, C> b) => !a.Equals(b);
+
+    public override string ToString() => fold(
+      a => $"OneOf[A]({a})", b => $"OneOf[B]({b})", c => $"OneOf[C]({c})"
+    );
+  }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace com.beltelor.TLPLib.Functional {
+  /// <summary>The type with one value: what a function returns when it returns nothing.</summary>
+  public struct Unit : IEquatable<Unit> {
+    public static readonly Unit _ = new Unit();
+
+    public bool Equals(Unit other) => true;
+    public override bool Equals(object obj) => obj is Unit;
+    public override int GetHashCode() => 0;
+    public static bool operator ==(Unit a, Unit b) => true;
+    public static bool operator !=(Unit a, Unit b) => false;
+    public override string ToString() => "()";
+  }
+}
