@@ -1,7 +1,7 @@
 using System;
 using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.logger;
+using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;

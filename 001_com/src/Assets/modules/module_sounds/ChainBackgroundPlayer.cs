@@ -1,5 +1,5 @@
 using com.beltelor.TLPLib.Components.Interfaces;
-using com.beltelor.TLPLib.logger;
+using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 
 

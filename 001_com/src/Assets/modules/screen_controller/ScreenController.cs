@@ -10,7 +10,7 @@ using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using System.Collections.Generic;
 using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.Validation;
+using com.beltelor.TLPLib.validations;
 
 namespace Assets.modules.screen_controller {
   public class ScreenController<TScreen, TScreenEvent, TScreenType> where TScreen : IUsableScreen<TScreenType> {

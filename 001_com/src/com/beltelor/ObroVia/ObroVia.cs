@@ -19,7 +19,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using com.beltelor.GoogleAnalytics;
 using com.beltelor.TLPLib.dispose;
-using com.beltelor.TLPLib.Concurrent.util;
+using com.beltelor.TLPLib.Concurrent.utils;
 using com.beltelor.TLPLib.Concurrent.unity_web_request;
 using com.beltelor.TLPLib.Android.Bindings.com.beltelor.tlplib;
 using com.beltelor.TLPLib.Android.Bindings.android.telephony;

@@ -1,7 +1,7 @@
 using Assets.Code.Cars;
 using Assets.Code.Cars.Projectiles;
 using Assets.Code.Screens.PlayScreen;
-using com.beltelor.TLPLib.components;
+using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;

@@ -19,7 +19,7 @@ using com.beltelor.ObroVia.Analytics;
 using com.beltelor.TLPLib.Collection;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Components.Interfaces;
-using com.beltelor.TLPLib.Components.UI;
+using com.beltelor.TLPLib.Components.ui;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;

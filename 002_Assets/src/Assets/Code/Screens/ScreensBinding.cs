@@ -42,7 +42,7 @@ using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Data.animations;
 using com.beltelor.TLPLib.Data.animations.tweenProcessor;
 using com.beltelor.TLPLib.Data.animations.util;
-using com.beltelor.TLPLib.filesystem.download;
+using com.beltelor.TLPLib.Filesystem.download;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;

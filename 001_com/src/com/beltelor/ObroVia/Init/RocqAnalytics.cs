@@ -1,6 +1,6 @@
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Game;
-using com.beltelor.TLPLib.extensions;
+using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using JetBrains.Annotations;

@@ -4,7 +4,7 @@ using AdvancedInspector;
 using com.beltelor.ObroVia.Purchases.sweet_pricing;
 using com.beltelor.TLPLib.Collection;
 using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.extensions;
+using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.unity_serialization;
 using JetBrains.Annotations;

@@ -15,7 +15,7 @@ using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
-using com.beltelor.TLPLib.unity;
+using com.beltelor.TLPLib.Unity;
 using UnityEngine;
 using Assets.Code.Currency;
 using Assets.Code.Currency.Level;
