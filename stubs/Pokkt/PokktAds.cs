@@ -1,0 +1,87 @@
+// Stand-in for the Pokkt ad SDK: configuration, caching and showing of video and interstitial
+// ads. There is no fill: caching answers with the caching failed event and showing with the
+// failed to show event, unless a test gives it an ad with setFill.
+using System;
+using System.Collections.Generic;
+using Pokkt.Extensions;
+using Pokkt.Models;
+
+namespace Pokkt {
+  public static class PokktAds {
+    static bool hasFill;
+    static float fillVc;
+    /// <summary>Screens with a cached ad, with whether the ad is rewarded.</summary>
+    static readonly HashSet<(string, bool)> cached = new HashSet<(string, bool)>();
+
+    static string appId, securityKey;
+    static PokktAdViewConfig adViewConfig;
+
+    public static readonly AdType Interstitial = new AdType();
+    public static readonly VideoAdType VideoAd = new VideoAdType();
+
+    public static void SetPokktConfig(
+      string appId, string securityKey, PokktExtension extension, bool isThirdPartyMediation
+    ) {
+      PokktAds.appId = appId;
+      PokktAds.securityKey = securityKey;
+    }
+
+    public static void SetAdViewConfig(PokktAdViewConfig config) { adViewConfig = config; }
+
+    /// <summary>
+    /// Test hook: with fill, every cache request succeeds and a shown ad runs to its end,
+    /// granting vc to a rewarded one.
+    /// </summary>
+    public static void setFill(bool hasFill, float vc) {
+      PokktAds.hasFill = hasFill;
+      fillVc = vc;
+      if (!hasFill) cached.Clear();
+    }
+
+    public static class Debugging {
+      static bool shouldDebug;
+      public static void ShouldDebug(bool value) { shouldDebug = value; }
+    }
+
+    public class AdType {
+      public event Action<string, bool, float> AdCachingCompletedEvent;
+      public event Action<string, bool, string> AdCachingFailedEvent;
+      public event Action<string, bool> AdDisplayedEvent;
+      public event Action<string, bool, string> AdFailedToShowEvent;
+      public event Action<string, bool> AdSkippedEvent;
+      public event Action<string, bool> AdCompletedEvent;
+      public event Action<string, bool> AdClosedEvent;
+      public event Action<string, float> AdGratifiedEvent;
+
+      public void CacheRewarded(string screenName) { cache(screenName, true); }
+      public void CacheNonRewarded(string screenName) { cache(screenName, false); }
+
+      public bool IsAdCached(string screenName, bool isRewarded) =>
+        cached.Contains((screenName, isRewarded));
+
+      void cache(string screenName, bool isRewarded) {
+        if (hasFill) {
+          cached.Add((screenName, isRewarded));
+          AdCachingCompletedEvent?.Invoke(screenName, isRewarded, isRewarded ? fillVc : 0);
+        }
+        else AdCachingFailedEvent?.Invoke(screenName, isRewarded, "No fill");
+      }
+
+      protected void show(string screenName, bool isRewarded) {
+        if (!cached.Remove((screenName, isRewarded))) {
+          AdFailedToShowEvent?.Invoke(screenName, isRewarded, "No ad is cached for " + screenName);
+          return;
+        }
+        AdDisplayedEvent?.Invoke(screenName, isRewarded);
+        AdCompletedEvent?.Invoke(screenName, isRewarded);
+        if (isRewarded) AdGratifiedEvent?.Invoke(screenName, fillVc);
+        AdClosedEvent?.Invoke(screenName, isRewarded);
+      }
+    }
+
+    public class VideoAdType : AdType {
+      public void ShowRewarded(string screenName) { show(screenName, true); }
+      public void ShowNonRewarded(string screenName) { show(screenName, false); }
+    }
+  }
+}
