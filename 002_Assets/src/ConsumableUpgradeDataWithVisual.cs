@@ -1,4 +1,3 @@
-using ModestTree;
 using TLP.MB;
 using TLP.MB.KeepInScene.Attributes;
 using UnityEngine;

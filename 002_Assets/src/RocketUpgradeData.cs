@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using UnityEngine;
 using GenerationAttributes;
 using System;
-using ModestTree;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Data;
 

@@ -3,7 +3,6 @@ using Assets.modules.module_gameplay_scripts_d653m.module_app.main_menu;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
-using PaperPlaneTools;
 using UnityEngine;
 
 namespace Assets.modules.module_sounds {

@@ -18,7 +18,6 @@ using com.beltelor.TLPLib.Utilities.UI;
 using GoogleAnalyticsUnity;
 using ZalreLia;
 using ZalreLia.Animation;
-using RSG;
 using ObroVia;
 using UnityEngine;
 using UnityEngine.AI;

@@ -13,7 +13,6 @@ using Assets.Code.Cars.assets;
 using UnityEngine;
 using AdvancedInspector;
 using Bridges.Cars;
-using RotaryHeart.Lib.SerializableDictionary;
 
 namespace Assets.Code.Cars {
   public class CarBinding : ScriptableObject, OnObjectValidate {

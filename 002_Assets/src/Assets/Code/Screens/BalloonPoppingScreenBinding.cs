@@ -28,7 +28,6 @@ using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Unity;
 using com.beltelor.TLPLib.validations;
 using JetBrains.Annotations;
-using ShaderPack;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;
 using Spine.Unity;
 using Spine.Unity.MeshGeneration;
-using Spine.Unity.Modules;
 using UnityEngine;
 
 namespace Assets.Code.Spine {

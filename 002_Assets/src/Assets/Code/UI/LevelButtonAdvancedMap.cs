@@ -1,6 +1,5 @@
 using Assets.Code.Models;
 using com.beltelor.TLPLib.Utilities;
-using EasyTextEffects.Script;
 using UnityEngine;
 using GenerationAttributes;
 using UnityEngine.UI;

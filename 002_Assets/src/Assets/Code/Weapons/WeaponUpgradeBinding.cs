@@ -1,7 +1,6 @@
 using System;
 using AdvancedInspector;
 using Assets.modules.code_events.Events;
-using ModestTree.Zenject;
 using TLP.UI.ScreenManager;
 using TLP.UI.Util;
 using UnityEngine;
@@ -11,7 +10,6 @@ using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.UI;
 using com.beltelor.TLPLib.validations;
-using SimpleJSON;
 using UnityEngine.UI;
 using UnityEngine.UI.LayoutGroups;
 using Object = UnityEngine.Object;

@@ -6,7 +6,6 @@ using com.beltelor.TLPLib.Collection;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.validations;
-using ModestTree;
 using UnityEngine;
 
 namespace Assets.Code.Weapons {

@@ -35,7 +35,6 @@ using Code.Blocks;
 using Code.Screens.Scoreboards;
 using JetBrains.Annotations;
 using SoltelinTools;
-using TMPro;
 using UnityEngine;
 using Scene = UnityEngine.SceneManagement.Scene;
 using Button = UnityEngine.UI.Button;

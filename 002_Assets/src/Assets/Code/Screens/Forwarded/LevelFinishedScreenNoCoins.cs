@@ -11,7 +11,6 @@ using Assets.modules.module_sounds;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using strange.extensions.mediation.impl;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
