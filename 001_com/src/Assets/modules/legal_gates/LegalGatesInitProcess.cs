@@ -30,7 +30,7 @@ namespace Assets.modules.legal_gates {
     }
 
     public static Future<DateTime> startConsentAndAgeGate(
-      Func<ConsentAndAgeGate> createConsentAndAgeGate, TLPAnalytics analytics
+      Func<ConsentAndAgeGate> createConsentAndAgeGate, LORVARELAnalytics analytics
     ) {
       // If a birth date is already stored, that date is returned straight away. No gate is created
       // and no analytics are reported again.

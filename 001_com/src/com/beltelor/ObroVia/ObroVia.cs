@@ -94,11 +94,11 @@ namespace com.beltelor.ObroVia {
       RocqAnalytics.instance.initialize();
 
       analytics.report(new AE_TextureSupport());
-      LORVARELAnalyticsReportReferrer.report(
-        analytics, LORVARELAnalyticsReportReferrer.referrerReported, LORVARELAnalyticsGAClient.referrer
+      TLPAnalyticsReportReferrer.report(
+        analytics, TLPAnalyticsReportReferrer.referrerReported, TLPAnalyticsGAClient.referrer
       );
       // This runs only when a referrer is present.
-      LORVARELAnalyticsGAClient.referrer.each(tryReportAdsInstallTracking);
+      TLPAnalyticsGAClient.referrer.each(tryReportAdsInstallTracking);
 
       initErrorsInYourFace();
 
@@ -211,8 +211,8 @@ namespace com.beltelor.ObroVia {
       // Debug console
       DConsole.instance.onShow += dc => {
         var r = dc.registrarFor("LORVARELAnalytics");
-        r.register($"Send {nameof(AE_LORVARELAds_AdFetch)}",
-          () => analytics.report(new AE_LORVARELAds_AdFetch(AdNetwork.TestNetwork, AdType.Interstitial, AdFetchReportState.Done))
+        r.register($"Send {nameof(AE_TLPAds_AdFetch)}",
+          () => analytics.report(new AE_TLPAds_AdFetch(AdNetwork.TestNetwork, AdType.Interstitial, AdFetchReportState.Done))
         );
       };
       foreach (var t in timing) t.closeScope();

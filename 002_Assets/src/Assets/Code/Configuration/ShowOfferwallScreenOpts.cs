@@ -34,7 +34,7 @@ namespace Assets.Code.Configuration {
     /// Networks absent from the map are always shown; a listed network is hidden only when its ban
     /// mode matches how this offerwall is handled.
     /// </summary>
-    public bool shouldShowOfferwall(LorvarelOfferwall ow) {
+    public bool shouldShowOfferwall(TlpOfferwall ow) {
       var mode = bannedAdNetworks.get(ow.network);
       if (mode.isNone) return true;
       return !mode.get.matches(ow.fns);

@@ -94,7 +94,7 @@ namespace Assets.Code.Init {
     public readonly RewardedAds rewardedAds;
 
     public OfferwallButtonPositions offerwall => args.offerwall;
-    public readonly Future<LorvarelOfferwall> offerwallF;
+    public readonly Future<TlpOfferwall> offerwallF;
     public IRxVal<bool> adsDisabled => args.adsDisabled;
     public AdsSubsystem ads => args.subsystem;
 
@@ -120,8 +120,8 @@ namespace Assets.Code.Init {
       offerwallF = args.ggPromotion
         .flatMap(init => init.videoDataOpt)
         .fold(
-          /* Initial */ (() => ads.lorvarel.fold<Future<LorvarelOfferwall>>(
-            Future.unfulfilled<LorvarelOfferwall>,
+          /* Initial */ (() => ads.lorvarel.fold<Future<TlpOfferwall>>(
+            Future.unfulfilled<TlpOfferwall>,
             lorvarelAds => {
               var lorvarelValF = lorvarelAds.future
                 .map(_ads => _ads.offerwall)
@@ -165,7 +165,7 @@ namespace Assets.Code.Init {
             offerwall.button.init(buttonIcon, promotion.offerwallButtonTexture.some(), args.analytics);
             // The promoted video completes the offerwall future immediately, since there is
             // nothing to load.
-            return Future.successful(new LorvarelOfferwall(buttonIcon, new OfferwallMoreExpensiveThanBanner(true)));
+            return Future.successful(new TlpOfferwall(buttonIcon, new OfferwallMoreExpensiveThanBanner(true)));
           })
         );
 

@@ -74,7 +74,7 @@ namespace Assets.Code.Init {
 
     protected abstract Option<ShopDialog> createShopDialog();
     protected Subject<ScreenEvent> eventStream => args.eventStream;
-    protected TLPAnalytics analytics => args.analytics;
+    protected LORVARELAnalytics analytics => args.analytics;
     protected Option<ITLPIAB> iabOpt => args.iab;
     protected RectTransform settingsButton;
     protected RectTransform backButton;
@@ -99,7 +99,7 @@ namespace Assets.Code.Init {
     protected GamePrefs gamePrefs => args.gamePrefs;
     protected AdsInitPart adsPart => args.adsPart;
     private Ferr2DT_PathTerrain menuTerrain => args.menuTerrain;
-    private IDelayedInitSubsystem<TLPConfig> tlpConfig => args.tlpConfig;
+    private IDelayedInitSubsystem<LORVARELConfig> tlpConfig => args.tlpConfig;
     public IObservable<Unit> onNoAdsClicked => _onNoAdsClicked;
     public IObservable<Unit> buyExpBoostClicked => _buyExpBoostClicked;
 

@@ -50,7 +50,7 @@ namespace Assets.Code.Screens {
       protected override string minigamePrefKey => "Coloring";
 
       public Init(
-        ColoringScreenBinding backing, RuntimeSceneRef sceneRef, TLPAnalytics analytics
+        ColoringScreenBinding backing, RuntimeSceneRef sceneRef, LORVARELAnalytics analytics
       ) : base(ScreensEnum.MiniGameColoring, analytics) {
         this.backing = backing;
         associatedScene = new ScreenAssociatedScene(sceneRef).someI();

@@ -29,13 +29,13 @@ namespace Assets.Code.Screens {
       private readonly ParentalGateScreen backing;
       private readonly List<ParentalButton> buttons = new List<ParentalButton>();
       private readonly Subject<int> buttonClickIdx = new Subject<int>();
-      private readonly TLPAnalytics analytics;
+      private readonly LORVARELAnalytics analytics;
       private readonly LazyVal<DialogFactory> dialogFactory;
       private readonly IObserver<ScreenEvent> eventStream;
       private readonly DisposableTracker disposableTracker = new DisposableTracker();
       private Option<string> callSource = F.none<string>();
 
-      public Init(ParentalGateScreen backing, TLPAnalytics analytics,
+      public Init(ParentalGateScreen backing, LORVARELAnalytics analytics,
         LazyVal<DialogFactory> dialogFactory, IObserver<ScreenEvent> eventStream
       ) : base(ScreensEnum.ParentalGate, null) {
         this.backing = backing;

@@ -25,7 +25,7 @@ namespace Assets.Code.Screens {
   public class PonyCustomizeScreen : ScreenBehaviour {
     public class Init : DefaultScreen, GameUsableScreen {
       readonly PonyCustomizeScreen backing;
-      readonly TLPAnalytics analytics;
+      readonly LORVARELAnalytics analytics;
       readonly RewardedAds ads;
       readonly RewardedPlacement ponyPlacement = RewardedPlacements.PONY_ITEM;
       readonly Action refreshSelection;
@@ -49,7 +49,7 @@ namespace Assets.Code.Screens {
 
       public Init(
         PonyCustomizeScreen backing, IRxVal<bool> unlockedAll, RewardedAds ads, Option<ITLPIAB> iabOpt,
-        TLPAnalytics analytics, LazyVal<Factories.DialogFactory> dialogFactory
+        LORVARELAnalytics analytics, LazyVal<Factories.DialogFactory> dialogFactory
       ) : base(ScreensEnum.PonyCustomize) {
         this.backing = backing;
         this.analytics = analytics;

@@ -20,7 +20,7 @@ namespace Assets.Code.Screens {
     /// presses go to the modal dialog handler first.
     /// </summary>
     public ScreenController(
-      TLPAnalytics analytics, GameUsableScreen initialScreen, Subject<ScreenEvent> eventStream,
+      LORVARELAnalytics analytics, GameUsableScreen initialScreen, Subject<ScreenEvent> eventStream,
       IgnoreBackClicks ignoreBackPresses = null, ILog _log = null
     ) : base(
       screen => analytics.report(new AE_ScreenView(screen.analyticsScreenName())),

@@ -212,7 +212,7 @@ namespace Assets.Code.UI
             public Option<bool> isVisibleAndExpanded => (displayState.value != DisplayState.Closed).opt(expanded.value);
 
             public Init(
-                SubscriptionBinding backing, TLPAnalytics analytics, IRxVal<bool> subscriptionActive,
+                SubscriptionBinding backing, LORVARELAnalytics analytics, IRxVal<bool> subscriptionActive,
                 IRxVal<bool> contactingServer, SubscriptionData data, Option<TLPXPromoStatefulConfig> xpromo,
                 IDisposableTracker tracker
             ) {

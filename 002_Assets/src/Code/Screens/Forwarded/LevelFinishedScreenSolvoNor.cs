@@ -51,7 +51,7 @@ public class LevelFinishedScreenSolvoNor : LevelFinishedScreenRC {
 
   public override LevelFinishedScreenNormal.Init createScreen(
     IObserver<ScreenEvent> eventStream, WorldModel world, IGameSpecificConfig config, GameConfigCommon commonConfig,
-    TLPAnalytics analytics, Option<SoundInfo> watchAdToGetMoreCoinsSound, RewardedAds ads, CarMaterialFactory carMaterialFactory,
+    LORVARELAnalytics analytics, Option<SoundInfo> watchAdToGetMoreCoinsSound, RewardedAds ads, CarMaterialFactory carMaterialFactory,
     Option<FreeCoinsPopupPrefab> freeCoins, Option<LevelUpModule.Init> levelUpModule, Option<VirtualCoinsModule.Init> coinsModuleOpt,
     Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt, Option<System.Fn<Future<Unit>>> permissionAskerOpt
   ) {
@@ -101,7 +101,7 @@ public class LevelFinishedScreenSolvoNor : LevelFinishedScreenRC {
 
     public Init(
       LevelFinishedScreenSolvoNor backing, IObserver<ScreenEvent> eventStream, WorldModel world, FKRsGameConfig config,
-      GameConfigCommon commonConfig, TLPAnalytics analytics, 
+      GameConfigCommon commonConfig, LORVARELAnalytics analytics, 
       Option<SoundInfo> watchAdToGetMoreCoinsSound, RewardedAds ads,
       CarMaterialFactory carMaterialFactory, Option<LevelUpModule.Init> levelUpModule,
       Option<VirtualCoinsModule.Init> coinsModuleOpt, Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt,

@@ -1,5 +1,5 @@
 namespace com.beltelor.ObroVia.AdNetworks {
-  public enum AdAvailability { NotAvailable, Available }
+  public enum AdAvailability { NotAvailable, Available, LimitReached }
 
   public static class AdAvailabilityExt {
     public static bool isAvailable(this AdAvailability availability) => availability == AdAvailability.Available;

@@ -135,7 +135,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
       public readonly Option<Fn<Data, InterstitialFns>> setupInterstitials;
       public readonly Option<Fn<Data, RewardedFns>> setupRewarded;
 
-      public readonly Option<Fn<Data, waterfall_controller.AdFetchReport, LorvarelOfferwall>> setupOfferwall;
+      public readonly Option<Fn<Data, waterfall_controller.AdFetchReport, TlpOfferwall>> setupOfferwall;
 
       public readonly bool needsUserConsent;
       
@@ -162,7 +162,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
         CreateBannerFns setupBanners = null, 
         Fn<Data, InterstitialFns> setupInterstitials = null, 
         Fn<Data, RewardedFns> setupRewarded = null,
-        Fn<Data, waterfall_controller.AdFetchReport, LorvarelOfferwall> setupOfferwall = null,
+        Fn<Data, waterfall_controller.AdFetchReport, TlpOfferwall> setupOfferwall = null,
         bool needsUserConsent = false
       ) {
         this.adNetwork = adNetwork;
@@ -286,7 +286,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
             Option<LazyVal<BannerFns>> bannerFnsLazy;
             Option<LazyVal<InterstitialFns>> interstitialFnsLazy;
             Option<LazyVal<RewardedFns>> rewardedFnsLazy;
-            Option<LazyVal<LorvarelOfferwall>> offerwallFnsLazy;
+            Option<LazyVal<TlpOfferwall>> offerwallFnsLazy;
 
             IAdNetworkProvider provider;
 
@@ -337,7 +337,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
                   ? setupOfferwall.map(f => lazyData.lazyMap(data =>
                       f(data, waterfall_controller.AdFetchReport_.create(deps.analytics, AdTypes.AdType.Offerwall))
                     ))
-                  : none<LazyVal<LorvarelOfferwall>>();
+                  : none<LazyVal<TlpOfferwall>>();
             
             using (timing.frameScope("signals & provider")) {
               // Signals are derived from the lazy init result. Until it completes, each signal
@@ -370,12 +370,12 @@ namespace com.beltelor.ObroVia.AdNetworks {
               Log.d.info($"Ad network setup complete: {provider.network.str()}");
 
             using (timing.frameScope("analytics"))
-              deps.analytics.report(new AE_LORVARELAds_AdNetworkInit(adNetwork, true));
+              deps.analytics.report(new AE_TLPAds_AdNetworkInit(adNetwork, true));
             return provider.some();
           }
           catch (Exception e) {
             Log.d.error($"Error while creating {adNetwork}, skipping", e);
-            deps.analytics.report(new AE_LORVARELAds_AdNetworkInit(adNetwork, false));
+            deps.analytics.report(new AE_TLPAds_AdNetworkInit(adNetwork, false));
             return none<IAdNetworkProvider>();
           }
         }
@@ -440,7 +440,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
     public Option<LazyVal<BannerFns>> bannerFns { get; }
     public Option<LazyVal<InterstitialFns>> interstitialFns { get; }
     public Option<LazyVal<RewardedFns>> rewardedFns { get; }
-    public Option<LazyVal<LorvarelOfferwall>> offerwall { get; }
+    public Option<LazyVal<TlpOfferwall>> offerwall { get; }
     public AdNetworkSignals signals { get; }
 
     public AdNetworkProvider(
@@ -448,7 +448,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
       Option<LazyVal<BannerFns>> bannerFns, 
       Option<LazyVal<InterstitialFns>> interstitialFns, 
       Option<LazyVal<RewardedFns>> rewardedFns,
-      Option<LazyVal<LorvarelOfferwall>> offerwall,
+      Option<LazyVal<TlpOfferwall>> offerwall,
       AdNetworkSignals signals
     ) {
       this.network = network;

@@ -23,7 +23,7 @@ namespace com.beltelor.ObroVia.Analytics {
       AdFormat.Rewarded.s(AdFormat_.str),
       ImmutableArray.Create(
         F.kv("ad-network", adAvailable ? "some" : "none"),
-        F.kv("kind", AE_TLPAds_Rewarded_Kind_.asStr(AE_TLPAds_Rewarded_Kind.ButtonRendered)),
+        F.kv("kind", AE_LORVARELAds_Rewarded_Kind_.asStr(AE_LORVARELAds_Rewarded_Kind.ButtonRendered)),
         F.kv("screen", screenName)
       )
     );
@@ -50,7 +50,7 @@ namespace com.beltelor.ObroVia.Analytics {
       AdFormat.Rewarded.s(AdFormat_.str),
       ImmutableArray.Create(
         F.kv("ad-network", AdNetwork_.name(network)),
-        F.kv("kind", AE_TLPAds_Rewarded_Kind_.asStr(fullView ? AE_TLPAds_Rewarded_Kind.FullView : AE_TLPAds_Rewarded_Kind.PartialView)),
+        F.kv("kind", AE_LORVARELAds_Rewarded_Kind_.asStr(fullView ? AE_LORVARELAds_Rewarded_Kind.FullView : AE_LORVARELAds_Rewarded_Kind.PartialView)),
         F.kv("screen", screenName)
       )
     );

@@ -8,13 +8,13 @@ namespace com.beltelor.ObroVia.Analytics {
     /// Builds a keep-alive stage over the backing stage; a null time context is replaced with the
     /// default one.
     /// </summary>
-    public static TLPAnalyticsKeepAlive<A, KeepAliveEvt, R>
+    public static LORVARELAnalyticsKeepAlive<A, KeepAliveEvt, R>
     a<A, KeepAliveEvt, R>(
-      TLPAnalyticsPipelineStage<A, R> backing,
+      LORVARELAnalyticsPipelineStage<A, R> backing,
       Duration keepAlivePeriod, string forService, KeepAliveEvt keepAliveEvt, ILog log,
       ITimeContext timeContext = null)
     where A : IAnalyticsEvent where KeepAliveEvt : AE_SessionKeepAlive, A
-      => new TLPAnalyticsKeepAlive<A, KeepAliveEvt, R>(
+      => new LORVARELAnalyticsKeepAlive<A, KeepAliveEvt, R>(
         backing, keepAlivePeriod, forService, keepAliveEvt, log, timeContext.orDefault());
   }
 }

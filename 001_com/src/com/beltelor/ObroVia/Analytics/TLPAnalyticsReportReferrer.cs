@@ -14,7 +14,7 @@ namespace com.beltelor.ObroVia.Analytics {
     /// Does nothing when the referrer is empty; the event is still sent after reporting, carrying a
     /// false flag.
     /// </summary>
-    public static void report(TLPAnalytics backing, Ref<bool> referrerReported, Option<GoogleAnalytics.GAReferrer> referrerOpt) {
+    public static void report(LORVARELAnalytics backing, Ref<bool> referrerReported, Option<GoogleAnalytics.GAReferrer> referrerOpt) {
       foreach (var googleReferrer in referrerOpt) {
         var shouldReportReferrer = !referrerReported.value;
         var evt = backing.report(new AE_Referrer(googleReferrer, shouldReportReferrer));

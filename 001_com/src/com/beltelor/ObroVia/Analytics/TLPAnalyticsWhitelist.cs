@@ -7,11 +7,11 @@ namespace com.beltelor.ObroVia.Analytics {
     /// <summary>
     /// Builds a whitelist stage over the backing stage, using the given set of allowed names.
     /// </summary>
-    public static TLPAnalyticsWhitelist<A, R>
+    public static LORVARELAnalyticsWhitelist<A, R>
     a<A, R>(
-      TLPAnalyticsPipelineStage<A, R> backing,
+      LORVARELAnalyticsPipelineStage<A, R> backing,
       Val<ImmutableHashSet<string>> whitelist, ILog log
     ) where A : IAnalyticsEvent
-      => new TLPAnalyticsWhitelist<A, R>(backing, whitelist, log);
+      => new LORVARELAnalyticsWhitelist<A, R>(backing, whitelist, log);
   }
 }

@@ -44,7 +44,7 @@ namespace com.beltelor.ObroVia.welvinor {
     /// instance and ignore their arguments.
     /// </summary>
     public IWelvinorMediation mediation(
-      IRxVal<OperationMode> operationMode, TLPAnalytics analytics
+      IRxVal<OperationMode> operationMode, LORVARELAnalytics analytics
     ) {
       return _mediation = _mediation 
         ?? new WelvinorMediation(operationMode, analytics);
@@ -59,7 +59,7 @@ namespace com.beltelor.ObroVia.welvinor {
 
     class WelvinorMediation : IWelvinorMediation {
       readonly IRxVal<OperationMode> operationMode;
-      readonly TLPAnalytics analytics;
+      readonly LORVARELAnalytics analytics;
 
       /// <summary>
       /// True only when the operation mode allows rewarded ads and the plugin has reported a
@@ -69,7 +69,7 @@ namespace com.beltelor.ObroVia.welvinor {
 
       public WelvinorMediation(
         IRxVal<OperationMode> operationMode, 
-        TLPAnalytics analytics
+        LORVARELAnalytics analytics
       ) {
         this.operationMode = operationMode;
         this.analytics = analytics;

@@ -100,7 +100,7 @@ namespace Assets.Code.Screens.Forwarded
 
         public override CarSelectScreenBase.Init createScreen(
             WorldModel world, IGameSpecificConfig config,
-            RewardedAds ads, TLPAnalytics analytics,
+            RewardedAds ads, LORVARELAnalytics analytics,
             Option<LazyVal<CarUnlocksController>> carUnlocksControllerOpt,
             Camera canvasCamera, IRxVal<ScreenPosition> mouse,
             Option<GreedyGamePromotion.Init> ggPromotion, IRxVal<bool> inAppPurchasesEnabled,

@@ -33,7 +33,7 @@ public class LevelFinishedScreenNoCoins: LevelFinishedScreen {
     /// This mode ignores the coin, currency, level-up and popup arguments and passes only the event
     /// stream and ads on to Init.
     /// </summary>
-    public override LevelFinishedScreenNormal.Init createScreen(IObserver<ScreenEvent> eventStream, WorldModel world, IGameSpecificConfig config, GameConfigCommon commonConfig, TLPAnalytics analytics, Option<SoundInfo> watchAdToGetMoreCoinsSound, RewardedAds ads, CarMaterialFactory carMaterialFactory, Option<FreeCoinsPopupPrefab> freeCoins, Option<LevelUpModule.Init> levelUpModule, Option<VirtualCoinsModule.Init> coinsModuleOpt, Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt, Option<Fn<Future<Unit>>> permissionAskerOpt) {
+    public override LevelFinishedScreenNormal.Init createScreen(IObserver<ScreenEvent> eventStream, WorldModel world, IGameSpecificConfig config, GameConfigCommon commonConfig, LORVARELAnalytics analytics, Option<SoundInfo> watchAdToGetMoreCoinsSound, RewardedAds ads, CarMaterialFactory carMaterialFactory, Option<FreeCoinsPopupPrefab> freeCoins, Option<LevelUpModule.Init> levelUpModule, Option<VirtualCoinsModule.Init> coinsModuleOpt, Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt, Option<Fn<Future<Unit>>> permissionAskerOpt) {
         return new LevelFinishedScreenNoCoins.Init(
             this, eventStream, ads
         );

@@ -47,7 +47,7 @@ namespace Assets.Code.Screens.MoreGames {
       public Init(
         SelectedGamePopup backing, XPromoGridButtonStatefulSettings statefulButtonSetting,
         Future<Texture2D> iconTexture, TLPMoreGamesScreen.BackButtonBehavior backBehavior,
-        TLPAnalytics analytics
+        LORVARELAnalytics analytics
       ) {
         this.backing = backing;
         this.backBehavior = backBehavior;

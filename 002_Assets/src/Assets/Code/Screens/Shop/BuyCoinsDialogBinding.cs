@@ -53,7 +53,7 @@ public class BuyCoinsDialogBinding : BuyCurrencyDialogBinding {
       Subject<PurchasesInitPartFKRs.BuyingCurrency> currencyButtonPressed,
       System.Action<Either<VirtualCoinsIAP, VirtualPremiumCurrencyIAP>> onPurchaseSuccess,
       IRxVal<bool> adsDisabled, RewardedAds ads, GameCoinsModel gameCoins,
-      FreeCoinsForRewardedAd coinsForRewardedAd, TLPAnalytics analytics,
+      FreeCoinsForRewardedAd coinsForRewardedAd, LORVARELAnalytics analytics,
       LazyVal<DialogFactory> dialogFactory
     ) : base(
       backing, iabF, currencyButtonPressed, onPurchaseSuccess, gameCoins,

@@ -167,7 +167,7 @@ namespace Assets.Code.Screens.Unlock {
         .subscribe(NoOpDisposableTracker.instance, hasInc => {
           // Every availability change is reported, including false, so renders without an ad are
           // counted too.
-          analytics.report(new AE_LORVARELAds_IncentivizedButtonRender(hasInc, this.analyticsScreenName()));
+          analytics.report(new AE_TLPAds_IncentivizedButtonRender(hasInc, this.analyticsScreenName()));
           // Testing shortcuts keep the button visible even when no rewarded ad is available.
           backing._watchAd.gameObject.SetActive(hasInc || allowFakeWatchingAds);
         });

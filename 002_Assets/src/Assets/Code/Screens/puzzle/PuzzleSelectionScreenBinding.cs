@@ -62,7 +62,7 @@ namespace Assets.Code.Screens.puzzle {
       public override Option<IScreenAssociatedScene> associatedScene { get; }
 
       readonly MiniGamesScreen.Init.SetupMiniGameLockableButtonFn setupButtonFn;
-      readonly TLPAnalytics analytics;
+      readonly LORVARELAnalytics analytics;
       readonly Option<MiniGameWithCoinsReward.MiniGameCoinsParams> maybeCoinsParams;
 
       public override bool useBackground { get { return false; } }
@@ -77,7 +77,7 @@ namespace Assets.Code.Screens.puzzle {
         RuntimeSceneRef sceneRef,
         LoadingCoverBinding.Init loading,
         MiniGamesScreen.Init.SetupMiniGameLockableButtonFn setupButtonFn,
-        TLPAnalytics analytics,
+        LORVARELAnalytics analytics,
         Option<MiniGameWithCoinsReward.MiniGameCoinsParams> maybeCoinsParams
       ) : base(ScreensEnum.MiniGamePuzzle, null) {
         this.backing = backing;

@@ -38,7 +38,7 @@ namespace Assets.Code.Screens.puzzle {
       protected override string minigamePrefKey { get { return "Puzzle"; } }
 
       public Init(PuzzleSolveScreenBinding backing, PuzzleBox puzzleBox, RuntimeSceneRef sceneRef,
-      TLPAnalytics analytics, Option<MiniGameCoinsParams> maybeCoinsParams)
+      LORVARELAnalytics analytics, Option<MiniGameCoinsParams> maybeCoinsParams)
         : base(ScreensEnum.PuzzleSolve, analytics, maybeCoinsParams) {
         this.backing = backing;
         // Shares the base screen's tracker so the button setup can dispose along with this screen.

@@ -64,7 +64,7 @@ namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
     /// </summary>
     public static AdFetchReport create(LORVARELAnalytics analytics, AdType type) =>
       new AdFetchReport((n, state) =>
-        analytics.report(new AE_LORVARELAds_AdFetch(n, type, state))
+        analytics.report(new AE_TLPAds_AdFetch(n, type, state))
       );
   }
 

@@ -30,7 +30,7 @@ namespace com.beltelor.ObroVia.tlpiab.subscriptions {
         /* factory method */
         public delegate ISubscriptionHandler Factory(
             IAPStateProvider iab, string uniqueId, ICollection<SubscriptionIAP> iaps,
-            TLPAnalytics analytics
+            LORVARELAnalytics analytics
         );
     }
 }

@@ -1,0 +1,3 @@
+namespace com.beltelor.ObroVia.AdNetworks {
+  public enum PlacementType : byte { Interstitial, Rewarded }
+}
