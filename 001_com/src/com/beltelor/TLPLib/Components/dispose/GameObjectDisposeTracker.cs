@@ -1,0 +1,22 @@
+using System;
+using com.beltelor.TLPLib.Components.Interfaces;
+using com.beltelor.TLPLib.dispose;
+using UnityEngine;
+
+namespace com.beltelor.TLPLib.Components.dispose {
+  /// <summary>Disposes what was tracked on its game object when that object is destroyed.</summary>
+  public class GameObjectDisposeTracker : MonoBehaviour, IMB_OnDestroy {
+    public readonly DisposableTracker tracker = new DisposableTracker();
+
+    public void OnDestroy() => tracker.Dispose();
+  }
+
+  public static class GameObjectDisposeTrackerExts {
+    /// <summary>A tracker whose subscriptions end when the game object is destroyed.</summary>
+    public static IDisposableTracker asDisposableTracker(this GameObject go) {
+      var component = go.GetComponent<GameObjectDisposeTracker>();
+      if (!component) component = go.AddComponent<GameObjectDisposeTracker>();
+      return component.tracker;
+    }
+  }
+}
