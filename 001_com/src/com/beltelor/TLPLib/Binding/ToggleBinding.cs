@@ -1,5 +1,5 @@
-using System;
 using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -1,4 +1,3 @@
-using System;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.unity_serialization;
 using UnityEngine;
@@ -24,7 +23,7 @@ namespace com.beltelor.TLPLib.Components {
     public void OnPointerUp(PointerEventData eventData) => _onUp.push(eventData);
   }
 
-  [Serializable] public class UnityOptionUIClickForwarder : UnityOption<UIClickForwarder> {
+  [System.Serializable] public class UnityOptionUIClickForwarder : UnityOption<UIClickForwarder> {
     public UnityOptionUIClickForwarder() { }
     public UnityOptionUIClickForwarder(Functional.Option<UIClickForwarder> value) : base(value) { }
   }

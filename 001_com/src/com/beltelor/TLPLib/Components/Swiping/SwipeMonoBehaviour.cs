@@ -1,4 +1,3 @@
-using System;
 using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,7 +11,7 @@ namespace com.beltelor.TLPLib.Components.Swiping {
 
     readonly Subject<SwipeDirection> _swipe = new Subject<SwipeDirection>();
     public IObservable<SwipeDirection> swipe => _swipe;
-    public event Action onSwipe;
+    public event System.Action onSwipe;
 
     Vector2 dragStart;
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Components.Swiping;
@@ -45,12 +44,12 @@ namespace com.beltelor.TLPLib.Components.ui {
     public IRxVal<int> page => _page;
     public IObservable<Unit> movementComplete => _movementComplete;
     public int elementsCount => elements.Count;
-    public bool isMoving => Math.Abs(currentPosition - _page.value) > 0.001f;
+    public bool isMoving => System.Math.Abs(currentPosition - _page.value) > 0.001f;
 
     /// <summary>Changes the pages; without animate the row jumps to the selected page.</summary>
-    public void editElements(Action<List<A>> edit, bool animate = true) {
+    public void editElements(System.Action<List<A>> edit, bool animate = true) {
       edit(elements);
-      if (_page.value >= elements.Count) _page.value = Math.Max(0, elements.Count - 1);
+      if (_page.value >= elements.Count) _page.value = System.Math.Max(0, elements.Count - 1);
       if (!animate) currentPosition = _page.value;
       forceUpdate();
     }
@@ -82,8 +81,8 @@ namespace com.beltelor.TLPLib.Components.ui {
       if (!isMoving) return;
       var step = _moveSpeedPagesPerSecond * Time.deltaTime;
       var target = (float) _page.value;
-      currentPosition = Math.Abs(target - currentPosition) <= step
-        ? target : currentPosition + Math.Sign(target - currentPosition) * step;
+      currentPosition = System.Math.Abs(target - currentPosition) <= step
+        ? target : currentPosition + System.Math.Sign(target - currentPosition) * step;
       forceUpdate();
       if (!isMoving) _movementComplete.push(F.unit);
     }
@@ -99,17 +98,17 @@ namespace com.beltelor.TLPLib.Components.ui {
           if (d > count / 2f) d -= count;
           else if (d < -count / 2f) d += count;
         }
-        var absD = Math.Abs(d);
+        var absD = System.Math.Abs(d);
         var x = absD <= 1
           ? d * SpaceBetweenSelectedAndAdjacentPages
-          : Math.Sign(d) * (SpaceBetweenSelectedAndAdjacentPages + (absD - 1) * SpaceBetweenOtherPages);
+          : System.Math.Sign(d) * (SpaceBetweenSelectedAndAdjacentPages + (absD - 1) * SpaceBetweenOtherPages);
         var scale = absD <= 1
           ? Mathf.Lerp(SelectedPageItemsScale, AdjacentToSelectedPageItemsScale, absD)
-          : Mathf.Lerp(AdjacentToSelectedPageItemsScale, OtherPagesItemsScale, Math.Min(absD - 1, 1));
+          : Mathf.Lerp(AdjacentToSelectedPageItemsScale, OtherPagesItemsScale, System.Math.Min(absD - 1, 1));
         var t = go.transform;
         t.localPosition = new Vector3(x, t.localPosition.y, t.localPosition.z);
         t.localScale = Vector3.one * scale;
-        foreach (var limit in disableDistantElements) go.SetActive(Math.Abs(x) <= limit);
+        foreach (var limit in disableDistantElements) go.SetActive(System.Math.Abs(x) <= limit);
       }
     }
   }

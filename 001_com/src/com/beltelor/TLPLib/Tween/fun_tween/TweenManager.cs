@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
@@ -10,7 +9,7 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
   }
 
   /// <summary>Plays a timeline element: advances it every frame while playing, loops it, reports start and end.</summary>
-  public class TweenManager : IDisposable {
+  public class TweenManager : System.IDisposable {
     public struct Loop {
       public enum Mode : byte { Normal, YoYo }
 
