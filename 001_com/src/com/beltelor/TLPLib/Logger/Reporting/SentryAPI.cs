@@ -127,12 +127,12 @@ namespace com.beltelor.TLPLib.Logger.Reporting {
       var tags = new JObject();
       foreach (var kv in sendData.staticTags) tags[kv.Key] = kv.Value;
       sendData.extraData.addTags((k, v) => tags[k] = v);
-      foreach (var t in data.entry.tags) tags[t._1] = t._2;
+      if (!data.entry.tags.IsDefault) foreach (var t in data.entry.tags) tags[t._1] = t._2;
 
       var extras = new JObject();
       foreach (var kv in sendData.staticExtras) extras[kv.Key] = kv.Value;
       sendData.extraData.addExtras((k, v) => extras[k] = v);
-      foreach (var t in data.entry.extras) extras[t._1] = t._2;
+      if (!data.entry.extras.IsDefault) foreach (var t in data.entry.extras) extras[t._1] = t._2;
       foreach (var bt in data.backtrace) extras["backtrace"] = bt;
 
       var json = new JObject {
