@@ -1,0 +1,59 @@
+// Stand-in for InControl (game controller input): the device list with its events, and player
+// actions. No controller is attached to the stand-in, so the list stays empty and no action is
+// ever pressed.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace InControl {
+  public class InputDevice { }
+
+  public static class InputManager {
+    static readonly List<InputDevice> devices = new List<InputDevice>();
+
+    public static ReadOnlyCollection<InputDevice> Devices { get; } = devices.AsReadOnly();
+
+    public static event Action<InputDevice> OnDeviceAttached;
+    public static event Action<InputDevice> OnDeviceDetached;
+    public static event Action<InputDevice> OnActiveDeviceChanged;
+  }
+
+  // A button-like action: pressed now, and pressed or released since the previous frame.
+  public class PlayerAction {
+    public string Name { get; }
+    float value, lastValue;
+
+    public PlayerAction(string name, PlayerActionSet owner) {
+      Name = name;
+      owner?.actions.Add(this);
+    }
+
+    public float Value => value;
+    public bool IsPressed => value != 0;
+    public bool WasPressed => value != 0 && lastValue == 0;
+    public bool WasReleased => value == 0 && lastValue != 0;
+
+    public static implicit operator bool(PlayerAction action) => action != null && action.IsPressed;
+  }
+
+  // An axis made of a negative and a positive action, from -1 to 1.
+  public class PlayerOneAxisAction {
+    readonly PlayerAction negative, positive;
+
+    internal PlayerOneAxisAction(PlayerAction negative, PlayerAction positive) {
+      this.negative = negative;
+      this.positive = positive;
+    }
+
+    public float Value => positive.Value - negative.Value;
+  }
+
+  public abstract class PlayerActionSet {
+    internal readonly List<PlayerAction> actions = new List<PlayerAction>();
+
+    protected PlayerAction CreatePlayerAction(string name) => new PlayerAction(name, this);
+
+    protected PlayerOneAxisAction CreateOneAxisPlayerAction(PlayerAction negativeAction, PlayerAction positiveAction) =>
+      new PlayerOneAxisAction(negativeAction, positiveAction);
+  }
+}
