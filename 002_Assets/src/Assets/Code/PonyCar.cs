@@ -9,12 +9,12 @@ namespace Assets.Code {
     [AdvancedInspector.AdvancedInspector]
     class PonyCar : Car {
         [Header("Pony stuff")]
-        [SerializeField] private Spine.Unity.SkeletonAnimation ponyAnimation;
+        [SerializeField] private global::Spine.Unity.SkeletonAnimation ponyAnimation;
         [SerializeField] private float velocityAnimationScale = 1f;
         [SerializeField] private float idleanimationMaxSpeed = 1f;
-        [Spine.Unity.SpineAnimation] public string runAnimation;
-        [Spine.Unity.SpineAnimation] public string idleAnimation;
-        [Spine.Unity.SpineAnimation] public string jumpAnimation;
+        [global::Spine.Unity.SpineAnimation] public string runAnimation;
+        [global::Spine.Unity.SpineAnimation] public string idleAnimation;
+        [global::Spine.Unity.SpineAnimation] public string jumpAnimation;
 
         [SerializeField] private float minRotation = -45f;
         [SerializeField] private float maxrotation = 45f;

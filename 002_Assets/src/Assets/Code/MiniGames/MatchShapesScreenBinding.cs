@@ -111,7 +111,7 @@ namespace Assets.Code.MiniGames {
 
         // Runs one Update and LateUpdate so the Spine mesh shows the current pose. Disabling then
         // freezes the silhouette in that pose.
-        foreach (var spineAnim in silhouette.GetComponentsInChildren<Spine.Unity.SkeletonAnimation>()) {
+        foreach (var spineAnim in silhouette.GetComponentsInChildren<global::Spine.Unity.SkeletonAnimation>()) {
           spineAnim.Update(Time.deltaTime);
           spineAnim.LateUpdate();
           spineAnim.enabled = false;

@@ -4,7 +4,6 @@ using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using UnityEngine;
 using UnityEngine.Serialization;
-using EnumerationAttribute = AdvancedInspector.EnumerationAttribute;
 
 namespace Assets.Code.MiniGames {
   [Serializable]
