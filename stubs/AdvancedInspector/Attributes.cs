@@ -98,6 +98,14 @@ namespace AdvancedInspector {
     public TextFieldAttribute(TextFieldType type) { Type = type; }
   }
 
+  // Shows an enum field as flags when masked.
+  [AttributeUsage(AttributeTargets.All)]
+  public class EnumAttribute : Attribute {
+    public bool Masked { get; }
+
+    public EnumAttribute(bool masked) { Masked = masked; }
+  }
+
   [AttributeUsage(AttributeTargets.All)]
   public class ReadOnlyAttribute : Attribute { }
 

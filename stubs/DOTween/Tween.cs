@@ -10,7 +10,7 @@ namespace DG.Tweening {
     internal object target;
     internal float timeScale = 1;
     internal bool isBackwards;
-    internal TweenCallback onStart, onPlay, onUpdate, onStepComplete, onComplete, onKill;
+    internal TweenCallback onStart, onPlay, onUpdate, onComplete, onKill;
 
     internal bool active = true;
     internal bool isPlaying;
@@ -30,7 +30,6 @@ namespace DG.Tweening {
     internal Sequence sequenceParent;
 
     internal float fullDuration => loops < 0 ? float.PositiveInfinity : duration * loops;
-    internal int completedLoops => duration <= 0 ? (isComplete ? Math.Max(loops, 1) : 0) : (int) (fullPosition / duration);
 
     internal float ease(float fraction) =>
       easeCurve != null ? easeCurve.Evaluate(fraction) : Easing.evaluate(easeType, fraction);
@@ -78,7 +77,6 @@ namespace DG.Tweening {
       if (to < 0) to = 0;
       var reachedEnd = loops >= 0 && to >= full;
       if (reachedEnd) to = full;
-      var prevLoops = completedLoops;
       var prevPosition = fullPosition;
       fullPosition = to;
       isComplete = reachedEnd;
@@ -91,8 +89,6 @@ namespace DG.Tweening {
 
       if (!fireCallbacks) return;
       onUpdate?.Invoke();
-      var loopsNow = completedLoops;
-      for (var i = prevLoops; i < loopsNow; i++) onStepComplete?.Invoke();
       if (reachedEnd && !isBackwards) {
         isPlaying = false;
         onComplete?.Invoke();

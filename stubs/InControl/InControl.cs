@@ -18,20 +18,17 @@ namespace InControl {
     public static event Action<InputDevice> OnActiveDeviceChanged;
   }
 
-  // A button-like action: pressed now, and pressed or released since the previous frame.
+  // A button-like action: pressed now, and pressed or released since the previous frame. With no
+  // controller attached its value stays 0.
   public class PlayerAction {
     public string Name { get; }
-    float value, lastValue;
 
-    public PlayerAction(string name, PlayerActionSet owner) {
-      Name = name;
-      owner?.actions.Add(this);
-    }
+    public PlayerAction(string name, PlayerActionSet owner) { Name = name; }
 
-    public float Value => value;
-    public bool IsPressed => value != 0;
-    public bool WasPressed => value != 0 && lastValue == 0;
-    public bool WasReleased => value == 0 && lastValue != 0;
+    public float Value => 0;
+    public bool IsPressed => Value != 0;
+    public bool WasPressed => false;
+    public bool WasReleased => false;
 
     public static implicit operator bool(PlayerAction action) => action != null && action.IsPressed;
   }
@@ -49,8 +46,6 @@ namespace InControl {
   }
 
   public abstract class PlayerActionSet {
-    internal readonly List<PlayerAction> actions = new List<PlayerAction>();
-
     protected PlayerAction CreatePlayerAction(string name) => new PlayerAction(name, this);
 
     protected PlayerOneAxisAction CreateOneAxisPlayerAction(PlayerAction negativeAction, PlayerAction positiveAction) =>
