@@ -2,7 +2,6 @@ using System;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
-using Rackspace.Collections.Immutable;
 using com.beltelor.TLPLib;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Utilities;

@@ -22,7 +22,7 @@ using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Utilities;
 using com.beltelor.u3d_gps_bridge;
-using Rackspace.Collections.Immutable;
+using System.Collections.Immutable;
 using static Assets.Code.Models.CarsSkinModel;
 
 namespace Assets.Code.Init {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Rackspace.Collections.Immutable;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Data;
