@@ -19,7 +19,7 @@ using GoogleAnalyticsUnity;
 using ZalreLia;
 using ZalreLia.Animation;
 using RSG;
-using ObroVia;
+using static com.beltelor.ObroVia.ObroVia;
 using UnityEngine;
 using UnityEngine.AI;
 using com.beltelor.ObroVia.Vendor;

@@ -22,7 +22,6 @@ using Utils.ads;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   using static AdNetwork_;
-  using static AdTypes;
   using static F;
   public sealed class AdNetworkProvider : IAdNetworkProvider {
     /// <summary>
@@ -335,7 +334,7 @@ namespace com.beltelor.ObroVia.AdNetworks {
               offerwallFnsLazy =
                 offerwallEnabled
                   ? setupOfferwall.map(f => lazyData.lazyMap(data =>
-                      f(data, waterfall_controller.AdFetchReport_.create(deps.analytics, AdTypes.AdType.Offerwall))
+                      f(data, waterfall_controller.AdFetchReport_.create(deps.analytics, AdType.Offerwall))
                     ))
                   : none<LazyVal<TlpOfferwall>>();
             

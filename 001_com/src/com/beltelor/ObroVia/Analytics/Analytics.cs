@@ -5,7 +5,7 @@ using com.beltelor.GoogleAnalytics;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.firebase.analytics;
 using com.beltelor.ObroVia.FacebookCore;
-using com.beltelor.ObroVia.Purchases.IAP;
+using static com.beltelor.ObroVia.Purchases.IAP;
 using com.beltelor.TLPLib.Data.typeclasses;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;

@@ -8,5 +8,12 @@ namespace com.beltelor.ObroVia.LocalNotifications {
     /// </summary>
     public readonly string title;
     public readonly string text;
+
+    public NotificationTexts(string title, string text) {
+      this.title = title;
+      this.text = text;
+    }
+
+    public override string ToString() => $"{nameof(NotificationTexts)}(title: {title}, text: {text})";
   }
 }

@@ -93,7 +93,7 @@ namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
         this.report = report;
         this.log = log;
         fallbackFunc = retrieveFallbackAd.andThen(aOpt => aOpt.map(result =>
-          new Ad(ObroViaAdNetwork.ADMOB, result, () => { })
+          new Ad(AdNetwork.ADMOB, result, () => { })
         ));
         debugAdNetStates = adNetworkStates.asReadOnly();
         lastReset = timeContext.passedSinceStartup;

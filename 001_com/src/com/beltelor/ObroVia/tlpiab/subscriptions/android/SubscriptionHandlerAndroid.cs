@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
-using ServerSubscriptionValidator;
+using static com.beltelor.ObroVia.tlpiab.subscriptions.ServerSubscriptionValidator;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.TLPLib.Android.Bindings.android.accounts;
