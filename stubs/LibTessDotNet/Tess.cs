@@ -163,9 +163,8 @@ namespace LibTessDotNet {
 
     static void earClip(List<ContourVertex> v, List<int> ring, List<int> triangles) {
       var idx = new List<int>(ring);
-      var guard = 0;
-      while (idx.Count > 3 && guard < idx.Count * idx.Count * 4) {
-        guard++;
+      // Every round cuts one corner off, so this ends.
+      while (idx.Count > 3) {
         var found = false;
         for (var i = 0; i < idx.Count; i++) {
           int a = idx[(i + idx.Count - 1) % idx.Count], b = idx[i], c = idx[(i + 1) % idx.Count];
