@@ -66,7 +66,8 @@ namespace DG.Tweening {
     }
 
     // Moves the play head to a place on the whole timeline (loops included, delay excluded).
-    internal void moveTo(float to, bool fireCallbacks) {
+    // fireInner lets a nested sequence call the callbacks it passes while its parent calls its own.
+    internal void moveTo(float to, bool fireCallbacks, bool fireInner = false) {
       if (!active) return;
       if (!startupDone) startup();
       if (fireCallbacks && !playedOnce && !isBackwards) {
@@ -84,8 +85,8 @@ namespace DG.Tweening {
       int loopIndex;
       float position;
       locate(to, out loopIndex, out position);
-      applyAcrossLoops(prevPosition, to, fireCallbacks);
-      apply(loopIndex, position, to >= prevPosition, fireCallbacks);
+      applyAcrossLoops(prevPosition, to, fireCallbacks || fireInner);
+      apply(loopIndex, position, to >= prevPosition, fireCallbacks || fireInner);
 
       if (!fireCallbacks) return;
       onUpdate?.Invoke();
@@ -278,7 +279,7 @@ namespace DG.Tweening {
         t.playedOnce = true;
         t.onStart?.Invoke();
       }
-      t.moveTo(Math.Min(inTween, t.fullDuration), false);
+      t.moveTo(Math.Min(inTween, t.fullDuration), false, fireCallbacks);
       if (!forward && inTween <= 0) t.playedOnce = false;
       if (!fireCallbacks) return;
       t.onUpdate?.Invoke();
