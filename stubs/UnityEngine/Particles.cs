@@ -34,6 +34,7 @@ namespace UnityEngine {
       readonly ParticleSystem system;
       internal MainModule(ParticleSystem system) { this.system = system; }
 
+      public float duration { get => system.duration; set => system.duration = value; }
       public bool playOnAwake { get => system.playOnAwake; set => system.playOnAwake = value; }
       public int maxParticles { get => system.maxParticles; set => system.maxParticles = value; }
       public MinMaxCurve startSpeed { get => system.startSpeed; set => system.startSpeed = value; }
@@ -50,11 +51,14 @@ namespace UnityEngine {
     }
 
     bool playOnAwake = true, emissionEnabled = true, playing;
+    float duration = 5;
     int maxParticles = 1000;
     MinMaxCurve startSpeed = 5, startRotation, rateOverTime = 10, rateOverDistance;
 
     public MainModule main => new MainModule(this);
     public EmissionModule emission => new EmissionModule(this);
+    /// <summary>The playback position; it stays where it was set, as nothing plays on.</summary>
+    public float time { get; set; }
 
     public void Play() { Play(true); }
     public void Play(bool withChildren) {

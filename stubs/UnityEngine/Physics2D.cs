@@ -92,6 +92,7 @@ namespace UnityEngine {
       default;
 
     public static Collider2D OverlapPoint(Vector2 point, int layerMask = ~0) => null;
+    public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = ~0) => new Collider2D[0];
 
     public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true) {
       if (ignore) { ignored.Add((collider1, collider2)); ignored.Add((collider2, collider1)); }

@@ -296,7 +296,9 @@ namespace UnityEngine {
   }
 
   public sealed class Canvas : Behaviour {
+    public Camera worldCamera { get; set; }
     public bool overrideSorting { get; set; }
+    public string sortingLayerName { get; set; } = "Default";
     public int sortingOrder { get; set; }
     public int sortingLayerID { get; set; }
     public static void ForceUpdateCanvases() { }
