@@ -92,6 +92,7 @@ namespace UnityEngine {
       default;
 
     public static Collider2D OverlapPoint(Vector2 point, int layerMask = ~0) => null;
+    public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = ~0) => new Collider2D[0];
 
     public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true) {
       if (ignore) { ignored.Add((collider1, collider2)); ignored.Add((collider2, collider1)); }
@@ -109,6 +110,7 @@ namespace UnityEngine {
   }
 
   public class AnchoredJoint2D : Joint2D {
+    public bool autoConfigureConnectedAnchor { get; set; } = true;
     public Vector2 anchor { get; set; }
     public Vector2 connectedAnchor { get; set; }
   }
@@ -123,10 +125,18 @@ namespace UnityEngine {
   public sealed class WheelJoint2D : AnchoredJoint2D {
     public bool useMotor { get; set; }
     public JointMotor2D motor { get; set; }
+    public float jointSpeed => 0;
   }
 
-  public sealed class SliderJoint2D : AnchoredJoint2D { }
+  public sealed class SliderJoint2D : AnchoredJoint2D {
+    public bool useMotor { get; set; }
+    public JointMotor2D motor { get; set; }
+    public float jointTranslation => 0;
+  }
+
   public sealed class DistanceJoint2D : AnchoredJoint2D {
     public float distance { get; set; }
+    public bool autoConfigureDistance { get; set; } = true;
+    public bool maxDistanceOnly { get; set; }
   }
 }

@@ -18,7 +18,7 @@ using com.beltelor.TLPLib.Utilities.UI;
 using GoogleAnalyticsUnity;
 using ZalreLia;
 using ZalreLia.Animation;
-using ObroVia;
+using static com.beltelor.ObroVia.ObroVia;
 using UnityEngine;
 using UnityEngine.AI;
 using com.beltelor.ObroVia.Vendor;
