@@ -24,14 +24,14 @@ namespace DG.Tweening {
 
   static class TweenManager {
     static readonly List<Tween> tweens = new List<Tween>();
-    static DOTweenComponent driver;
+    static Core.DOTweenComponent driver;
 
     internal static void add(Tween t) {
       if (driver == null) {
         var go = new GameObject("[DOTween]");
         go.hideFlags = HideFlags.HideAndDontSave;
         Object.DontDestroyOnLoad(go);
-        driver = go.AddComponent<DOTweenComponent>();
+        driver = go.AddComponent<Core.DOTweenComponent>();
       }
       t.isPlaying = true;
       tweens.Add(t);
@@ -46,7 +46,9 @@ namespace DG.Tweening {
       }
     }
   }
+}
 
+namespace DG.Tweening.Core {
   // The hidden object that DOTween keeps alive across scenes to drive its tweens.
   public class DOTweenComponent : MonoBehaviour {
     void Update() => TweenManager.update(UpdateType.Normal, Time.deltaTime, Time.unscaledDeltaTime);
