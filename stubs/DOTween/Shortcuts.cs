@@ -7,29 +7,29 @@ using UnityEngine.UI;
 
 namespace DG.Tweening {
   public static class ShortcutExtensions {
-    public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration) =>
+    public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
       Values.tween(() => target.position, v => target.position = v, endValue, duration, Values.vector3, target);
 
-    public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
+    public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
       Values.tween(() => target.localPosition, v => target.localPosition = v, endValue, duration, Values.vector3, target);
 
-    public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveX(this Transform target, float endValue, float duration) =>
+    public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration) =>
       Values.tween(() => target.localPosition, v => target.localPosition = v, new Vector3(endValue, 0, 0), duration, Values.axis(0), target);
 
-    public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveY(this Transform target, float endValue, float duration) =>
+    public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration) =>
       Values.tween(() => target.localPosition, v => target.localPosition = v, new Vector3(0, endValue, 0), duration, Values.axis(1), target);
 
-    public static TweenerCore<Vector3, Vector3, VectorOptions> DOScale(this Transform target, Vector3 endValue, float duration) =>
+    public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
       Values.tween(() => target.localScale, v => target.localScale = v, endValue, duration, Values.vector3, target);
 
-    public static TweenerCore<Vector3, Vector3, VectorOptions> DOScale(this Transform target, float endValue, float duration) =>
+    public static Tweener DOScale(this Transform target, float endValue, float duration) =>
       target.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
-    public static TweenerCore<Quaternion, Quaternion, QuaternionOptions> DORotateQuaternion(this Transform target, Quaternion endValue, float duration) =>
+    public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration) =>
       Values.tween(() => target.rotation, v => target.rotation = v, endValue, duration, Values.quaternion, target);
 
     // Euler angles, turned through the shortest way.
-    public static TweenerCore<Quaternion, Quaternion, QuaternionOptions> DOLocalRotate(this Transform target, Vector3 endValue, float duration) =>
+    public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration) =>
       Values.tween(() => target.localRotation, v => target.localRotation = v, Quaternion.Euler(endValue), duration, Values.quaternion, target);
 
     // Shakes the local rotation by up to strength degrees, vibrato times a second, dying down to
@@ -76,25 +76,25 @@ namespace DG.Tweening {
       return t;
     }
 
-    public static TweenerCore<Vector2, Vector2, VectorOptions> DOAnchorPos(this RectTransform target, Vector2 endValue, float duration) =>
+    public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration) =>
       Values.tween(() => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration, Values.vector2, target);
 
-    public static TweenerCore<Vector2, Vector2, VectorOptions> DOAnchorPosY(this RectTransform target, float endValue, float duration) {
+    public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration) {
       var t = Values.tween(() => target.anchoredPosition, v => target.anchoredPosition = v, new Vector2(0, endValue), duration, Values.vector2, target);
       t.evaluate = (tw, e) => new Vector2(tw.getter().x, tw.startValue.y + (tw.endValue.y - tw.startValue.y) * e);
       return t;
     }
 
-    public static TweenerCore<Color, Color, ColorOptions> DOColor(this Graphic target, Color endValue, float duration) =>
+    public static Tweener DOColor(this Graphic target, Color endValue, float duration) =>
       Values.tween(() => target.color, v => target.color = v, endValue, duration, Values.color, target);
 
-    public static TweenerCore<Color, Color, ColorOptions> DOFade(this Graphic target, float endValue, float duration) =>
+    public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
       fade(() => target.color, v => target.color = v, endValue, duration, target);
 
-    public static TweenerCore<Color, Color, ColorOptions> DOFade(this Material target, float endValue, float duration) =>
+    public static Tweener DOFade(this Material target, float endValue, float duration) =>
       fade(() => target.color, v => target.color = v, endValue, duration, target);
 
-    static TweenerCore<Color, Color, ColorOptions> fade(
+    static Tweener fade(
       DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration, object target
     ) {
       var t = Values.tween(getter, setter, new Color(0, 0, 0, endValue), duration, Values.color, target);
