@@ -1,6 +1,8 @@
 // Stand-in for the Spine runtime (Spine, spine-csharp): skeleton data, skeletons, slots, skins,
 // attachments, atlases and animation states. It keeps names and state (which animation plays on
 // which track, for how long, what each slot shows and its colour); it poses and draws nothing.
+// It reads no exported skeleton file, so an animation or skin that the data lacks is taken as a
+// blank one of that name, as missing art is blank in the engine stand-in.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -110,11 +112,7 @@ namespace Spine {
       return null;
     }
 
-    public void SetSkin(string skinName) {
-      var s = data.FindSkin(skinName);
-      if (s == null) throw new ArgumentException("Skin not found: " + skinName, nameof(skinName));
-      SetSkin(s);
-    }
+    public void SetSkin(string skinName) => SetSkin(data.FindSkin(skinName) ?? new Skin { name = skinName });
 
     // Slots then show the new skin's attachments for their setup attachment names.
     public void SetSkin(Skin newSkin) {
@@ -166,8 +164,7 @@ namespace Spine {
     }
 
     public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop) {
-      var animation = Data.SkeletonData.FindAnimation(animationName);
-      if (animation == null) throw new ArgumentException("Animation not found: " + animationName, nameof(animationName));
+      var animation = Data.SkeletonData.FindAnimation(animationName) ?? new Animation { name = animationName };
       while (tracks.Count <= trackIndex) tracks.Add(null);
       return tracks[trackIndex] = new TrackEntry { Animation = animation, Loop = loop };
     }
