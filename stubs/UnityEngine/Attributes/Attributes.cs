@@ -9,64 +9,36 @@ namespace UnityEngine {
   [AttributeUsage(AttributeTargets.Field)]
   public sealed class HideInInspector : Attribute { }
 
-  public abstract class PropertyAttribute : Attribute {
-    public int order { get; set; }
-  }
+  public abstract class PropertyAttribute : Attribute { }
 
   [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
   public class HeaderAttribute : PropertyAttribute {
-    public readonly string header;
-    public HeaderAttribute(string header) { this.header = header; }
+    public HeaderAttribute(string header) { }
   }
 
   [AttributeUsage(AttributeTargets.Field)]
   public class TooltipAttribute : PropertyAttribute {
-    public readonly string tooltip;
-    public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+    public TooltipAttribute(string tooltip) { }
   }
 
   [AttributeUsage(AttributeTargets.Field)]
   public sealed class RangeAttribute : PropertyAttribute {
-    public readonly float min, max;
-    public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+    public RangeAttribute(float min, float max) { }
   }
 
   [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-  public class SpaceAttribute : PropertyAttribute {
-    public readonly float height;
-    public SpaceAttribute() { height = 8; }
-    public SpaceAttribute(float height) { this.height = height; }
-  }
-
-  [AttributeUsage(AttributeTargets.Field)]
-  public class TextAreaAttribute : PropertyAttribute {
-    public readonly int minLines, maxLines;
-    public TextAreaAttribute() { minLines = 3; maxLines = 3; }
-    public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
-  }
-
-  [AttributeUsage(AttributeTargets.Field)]
-  public sealed class MultilineAttribute : PropertyAttribute {
-    public readonly int lines;
-    public MultilineAttribute() { lines = 3; }
-    public MultilineAttribute(int lines) { this.lines = lines; }
-  }
+  public class SpaceAttribute : PropertyAttribute { }
 
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
   public sealed class RequireComponent : Attribute {
-    public Type m_Type0, m_Type1, m_Type2;
-    public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-    public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-    public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) {
-      m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
-    }
+    internal readonly Type type;
+    public RequireComponent(Type requiredComponent) { type = requiredComponent; }
   }
 
   [AttributeUsage(AttributeTargets.Class)]
   public sealed class CreateAssetMenuAttribute : Attribute {
     public string menuName { get; set; }
     public string fileName { get; set; }
-    public int order { get; set; }
   }
 
   [AttributeUsage(AttributeTargets.Class)]
@@ -77,38 +49,23 @@ namespace UnityEngine {
 
   [AttributeUsage(AttributeTargets.Class)]
   public sealed class AddComponentMenu : Attribute {
-    public readonly string componentMenu;
-    public AddComponentMenu(string menuName) { componentMenu = menuName; }
-    public AddComponentMenu(string menuName, int order) { componentMenu = menuName; }
+    public AddComponentMenu(string menuName) { }
   }
 
   [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
   public sealed class ContextMenu : Attribute {
-    public readonly string menuItem;
-    public ContextMenu(string itemName) { menuItem = itemName; }
+    public ContextMenu(string itemName) { }
   }
 
-  public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad }
-
-  [AttributeUsage(AttributeTargets.Method)]
-  public class RuntimeInitializeOnLoadMethodAttribute : Attribute {
-    public RuntimeInitializeLoadType loadType { get; set; }
-    public RuntimeInitializeOnLoadMethodAttribute() { }
-    public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { this.loadType = loadType; }
-  }
+  [AttributeUsage(AttributeTargets.Class)]
+  public sealed class SelectionBaseAttribute : Attribute { }
 }
 
 namespace UnityEngine.Serialization {
   [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
   public class FormerlySerializedAsAttribute : Attribute {
-    public string oldName { get; }
-    public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+    public FormerlySerializedAsAttribute(string oldName) { }
   }
-}
-
-namespace UnityEngine {
-  [AttributeUsage(AttributeTargets.Class)]
-  public sealed class SelectionBaseAttribute : Attribute { }
 }
 
 namespace UnityEngine.Scripting {

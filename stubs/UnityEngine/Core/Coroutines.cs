@@ -8,7 +8,6 @@ namespace UnityEngine {
   public sealed class Coroutine : YieldInstruction {
     internal MonoBehaviour owner;
     internal IEnumerator routine;
-    internal string methodName;
     internal object waitFor;
     internal float resumeAt;
     internal int lastFrame;
@@ -33,7 +32,7 @@ namespace UnityEngine {
 
   public class WaitForSecondsRealtime : CustomYieldInstruction {
     float until = -1;
-    public float waitTime { get; set; }
+    readonly float waitTime;
     public WaitForSecondsRealtime(float time) { waitTime = time; }
     public override bool keepWaiting {
       get {
@@ -48,9 +47,8 @@ namespace UnityEngine {
   public class AsyncOperation : YieldInstruction {
     bool _isDone;
     public bool isDone => _isDone;
-    public float progress => _isDone ? 1 : allowSceneActivation ? 0 : 0.9f;
+    public float progress => _isDone ? 1 : 0;
     public int priority { get; set; }
-    public bool allowSceneActivation { get; set; } = true;
     public event Action<AsyncOperation> completed {
       add { if (_isDone) value(this); else _completed += value; }
       remove => _completed -= value;

@@ -15,20 +15,11 @@ namespace UnityEngine {
 
     public static void Log(object message) => write(LogType.Log, message, null);
     public static void Log(object message, Object context) => write(LogType.Log, message, context);
-    public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
     public static void LogWarning(object message) => write(LogType.Warning, message, null);
     public static void LogWarning(object message, Object context) => write(LogType.Warning, message, context);
-    public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
     public static void LogError(object message) => write(LogType.Error, message, null);
     public static void LogError(object message, Object context) => write(LogType.Error, message, context);
-    public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
     public static void LogException(Exception exception) => write(LogType.Exception, exception, null);
-    public static void LogException(Exception exception, Object context) => write(LogType.Exception, exception, context);
-    public static void DrawLine(Vector3 start, Vector3 end) { }
     public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-    public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-    public static void DrawRay(Vector3 start, Vector3 dir) { }
-    public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-    public static void Break() { }
   }
 }

@@ -18,7 +18,7 @@ namespace UnityEngine {
     internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
     static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
-    class Invocation { public MonoBehaviour owner; public string name; public float at, repeat; }
+    class Invocation { public MonoBehaviour owner; public string name; public float at; }
 
     // The host's part
 
@@ -48,10 +48,7 @@ namespace UnityEngine {
       sendAll("Update");
       foreach (var inv in invokes.ToArray())
         if (!Object.alive(inv.owner)) invokes.Remove(inv);
-        else if (inv.at <= Time.time) {
-          if (inv.repeat < 0) invokes.Remove(inv); else inv.at += Math.Max(inv.repeat, 1e-5f);
-          call(inv.owner, inv.name, null);
-        }
+        else if (inv.at <= Time.time) { invokes.Remove(inv); call(inv.owner, inv.name, null); }
       stepCoroutines(false);
       sendAll("LateUpdate");
       stepCoroutines(true);
@@ -202,7 +199,7 @@ namespace UnityEngine {
         if (mb.enabledNow) { mb.enabledNow = false; send(mb, "OnDisable"); }
         if (mb.awoken) send(mb, "OnDestroy");
         stopCoroutines(mb, _ => true);
-        cancelInvoke(mb, null);
+        cancelInvoke(mb);
         startQueue.Remove(mb);
       }
       c.destroyed = true;
@@ -210,13 +207,13 @@ namespace UnityEngine {
 
     // Coroutines and invokes
 
-    internal static Coroutine startCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName = null) {
+    internal static Coroutine startCoroutine(MonoBehaviour owner, IEnumerator routine) {
       if (routine == null) return null;
       if (!owner.gameObject.activeInHierarchy) {
         Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
         return null;
       }
-      var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+      var c = new Coroutine { owner = owner, routine = routine };
       coroutines.Add(c);
       advance(c);
       return c;
@@ -253,14 +250,11 @@ namespace UnityEngine {
 
     internal static void stopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> which) {
       foreach (var c in coroutines.ToArray())
-        if (c.owner == (object) owner && which(c)) { c.done = true; coroutines.Remove(c); }
+        if (ReferenceEquals(c.owner, owner) && which(c)) { c.done = true; coroutines.Remove(c); }
     }
 
-    internal static void invoke(MonoBehaviour owner, string name, float time, float repeat) =>
-      invokes.Add(new Invocation { owner = owner, name = name, at = Time.time + time, repeat = repeat });
-    internal static void cancelInvoke(MonoBehaviour owner, string name) =>
-      invokes.RemoveAll(i => i.owner == (object) owner && (name == null || i.name == name));
-    internal static bool isInvoking(MonoBehaviour owner, string name) =>
-      invokes.Any(i => i.owner == (object) owner && (name == null || i.name == name));
+    internal static void invoke(MonoBehaviour owner, string name, float time) =>
+      invokes.Add(new Invocation { owner = owner, name = name, at = Time.time + time });
+    static void cancelInvoke(MonoBehaviour owner) => invokes.RemoveAll(i => ReferenceEquals(i.owner, owner));
   }
 }

@@ -53,8 +53,7 @@ namespace UnityEngine {
         return rt;
       }
       foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-        foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-          if (t != null && GetComponent(t) == null) AddComponent(t);
+        if (GetComponent(req.type) == null) AddComponent(req.type);
       var c = (Component) Activator.CreateInstance(type, true);
       c.gameObject = this;
       components.Add(c);
@@ -64,83 +63,26 @@ namespace UnityEngine {
 
     public T GetComponent<T>() => (T) (object) GetComponent(typeof(T));
     public Component GetComponent(Type type) => components.FirstOrDefault(c => alive(c) && type.IsInstanceOfType(c));
-    public Component GetComponent(string type) => components.FirstOrDefault(c => alive(c) && c.GetType().Name == type);
-    public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
-    public Component[] GetComponents(Type type) => components.Where(c => alive(c) && type.IsInstanceOfType(c)).ToArray();
-    public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-
-    public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-    public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-    public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-    public Component GetComponentInChildren(Type type, bool includeInactive) =>
-      GetComponentsInChildren(type, includeInactive).FirstOrDefault();
+    public T[] GetComponents<T>() => components.Where(c => alive(c) && c is T).Cast<T>().ToArray();
+    public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
     public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-    public T[] GetComponentsInChildren<T>(bool includeInactive) =>
-      GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-    public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) {
-      results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive));
-    }
-    public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-    public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-    public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
-      var res = new List<Component>();
+    public T[] GetComponentsInChildren<T>(bool includeInactive) {
+      var res = new List<T>();
       void walk(GameObject go) {
         if (!includeInactive && (go.isAsset ? !go._activeSelf : !go.activeInHierarchy)) return;
-        res.AddRange(go.GetComponents(type));
+        res.AddRange(go.GetComponents<T>());
         foreach (var ch in go.transform.children) walk(ch.gameObject);
       }
       walk(this);
       return res.ToArray();
     }
-
-    public T GetComponentInParent<T>() => (T) (object) GetComponentInParent(typeof(T));
-    public Component GetComponentInParent(Type type) {
+    public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) {
+      results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive));
+    }
+    public T GetComponentInParent<T>() {
       for (var t = transform; t != null; t = t.parent)
-        if (t.gameObject.activeInHierarchy) {
-          var c = t.gameObject.GetComponent(type);
-          if (c != null) return c;
-        }
-      return null;
+        if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent(typeof(T)) is T c) return c;
+      return default;
     }
-    public T[] GetComponentsInParent<T>(bool includeInactive = false) {
-      var res = new List<T>();
-      for (var t = transform; t != null; t = t.parent)
-        if (includeInactive || t.gameObject.activeInHierarchy) res.AddRange(t.gameObject.GetComponents<T>());
-      return res.ToArray();
-    }
-
-    public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-    public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-    public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-    public void SendMessage(string methodName, object value, SendMessageOptions options) {
-      var found = false;
-      foreach (var c in components.ToArray())
-        if (c is MonoBehaviour mb && alive(mb)) found |= EngineHost.send(mb, methodName, value);
-      if (!found && options == SendMessageOptions.RequireReceiver)
-        Debug.LogError($"SendMessage {methodName} has no receiver!");
-    }
-    public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-      foreach (var mb in GetComponentsInChildren<MonoBehaviour>()) EngineHost.send(mb, methodName, value);
-    }
-
-    public static GameObject Find(string name) {
-      if (name.Contains("/")) {
-        var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-        foreach (var go in EngineHost.liveObjects())
-          if (go.transform.parent == null && go.name == parts[0] && go.activeInHierarchy) {
-            var t = parts.Length > 1 ? go.transform.Find(parts[1]) : go.transform;
-            if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-          }
-        return null;
-      }
-      return EngineHost.liveObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
-    }
-    public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-    public static GameObject FindGameObjectWithTag(string tag) =>
-      EngineHost.liveObjects().FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
-    public static GameObject[] FindGameObjectsWithTag(string tag) =>
-      EngineHost.liveObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
   }
-
-  public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

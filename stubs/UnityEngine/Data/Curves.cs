@@ -58,17 +58,11 @@ namespace UnityEngine {
     public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
   }
 
-  public enum GradientMode { Blend, Fixed }
-
   [Serializable]
   public class Gradient {
     [SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
     [SerializeField] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-    public GradientMode mode { get; set; }
 
-    public GradientColorKey[] colorKeys { get => m_ColorKeys; set => m_ColorKeys = value.OrderBy(k => k.time).ToArray(); }
-    public GradientAlphaKey[] alphaKeys { get => m_AlphaKeys; set => m_AlphaKeys = value.OrderBy(k => k.time).ToArray(); }
-    public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
 
     public Color Evaluate(float time) {
       var c = eval(m_ColorKeys.Select(k => (k.time, (Vector4) k.color)).ToArray(), time);
@@ -77,11 +71,10 @@ namespace UnityEngine {
     }
 
     Vector4 eval((float time, Vector4 v)[] keys, float t) {
-      if (keys.Length == 0) return Vector4.one;
+      if (keys.Length == 0) return new Vector4(1, 1, 1, 1);
       if (t <= keys[0].time) return keys[0].v;
       for (var i = 1; i < keys.Length; i++)
         if (t <= keys[i].time) {
-          if (mode == GradientMode.Fixed) return keys[i].v;
           var f = (t - keys[i - 1].time) / (keys[i].time - keys[i - 1].time);
           return keys[i - 1].v + (keys[i].v - keys[i - 1].v) * f;
         }

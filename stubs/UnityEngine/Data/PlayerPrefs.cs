@@ -33,16 +33,9 @@ namespace UnityEngine {
     public static string GetString(string key) => GetString(key, "");
     public static string GetString(string key, string defaultValue) => get(key, "s") ?? defaultValue;
     public static void SetInt(string key, int value) => set(key, "i", value.ToString(CultureInfo.InvariantCulture));
-    public static int GetInt(string key) => GetInt(key, 0);
     public static int GetInt(string key, int defaultValue) {
       var v = get(key, "i");
       return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
-    }
-    public static void SetFloat(string key, float value) => set(key, "f", value.ToString("R", CultureInfo.InvariantCulture));
-    public static float GetFloat(string key) => GetFloat(key, 0);
-    public static float GetFloat(string key, float defaultValue) {
-      var v = get(key, "f");
-      return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
     }
     public static bool HasKey(string key) => all.ContainsKey(key);
     public static void DeleteKey(string key) { if (all.Remove(key)) Save(); }

@@ -14,10 +14,6 @@ namespace UnityEngine {
     public static Color green => new Color(0, 1, 0, 1);
     public static Color blue => new Color(0, 0, 1, 1);
     public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
-    public static Color cyan => new Color(0, 1, 1, 1);
-    public static Color magenta => new Color(1, 0, 1, 1);
-    public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
-    public static Color grey => gray;
     public static Color clear => new Color(0, 0, 0, 0);
 
     public float this[int i] {

@@ -4,17 +4,12 @@ using System;
 namespace UnityEngine {
   public static class Mathf {
     public const float PI = (float) Math.PI;
-    public const float Infinity = float.PositiveInfinity;
-    public const float NegativeInfinity = float.NegativeInfinity;
     public const float Deg2Rad = PI / 180f;
     public const float Rad2Deg = 180f / PI;
-    public static readonly float Epsilon = float.Epsilon;
 
     public static float Sin(float f) => (float) Math.Sin(f);
     public static float Cos(float f) => (float) Math.Cos(f);
     public static float Tan(float f) => (float) Math.Tan(f);
-    public static float Asin(float f) => (float) Math.Asin(f);
-    public static float Acos(float f) => (float) Math.Acos(f);
     public static float Atan(float f) => (float) Math.Atan(f);
     public static float Atan2(float y, float x) => (float) Math.Atan2(y, x);
     public static float Sqrt(float f) => (float) Math.Sqrt(f);
@@ -27,13 +22,7 @@ namespace UnityEngine {
     public static float Max(params float[] values) { var m = values[0]; foreach (var v in values) if (v > m) m = v; return m; }
     public static int Max(int a, int b) => a > b ? a : b;
     public static float Pow(float f, float p) => (float) Math.Pow(f, p);
-    public static float Exp(float p) => (float) Math.Exp(p);
-    public static float Log(float f) => (float) Math.Log(f);
-    public static float Log(float f, float p) => (float) Math.Log(f, p);
-    public static float Log10(float f) => (float) Math.Log10(f);
-    public static float Ceil(float f) => (float) Math.Ceiling(f);
     public static float Floor(float f) => (float) Math.Floor(f);
-    public static float Round(float f) => (float) Math.Round(f, MidpointRounding.ToEven);
     public static int CeilToInt(float f) => (int) Math.Ceiling(f);
     public static int FloorToInt(float f) => (int) Math.Floor(f);
     public static int RoundToInt(float f) => (int) Math.Round(f, MidpointRounding.ToEven);
@@ -42,7 +31,6 @@ namespace UnityEngine {
     public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
     public static float Clamp01(float value) => value < 0 ? 0 : value > 1 ? 1 : value;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
     public static float LerpAngle(float a, float b, float t) {
       var delta = Repeat(b - a, 360);
       if (delta > 180) delta -= 360;
@@ -56,15 +44,8 @@ namespace UnityEngine {
       t = -2 * t * t * t + 3 * t * t;
       return to * t + from * (1 - t);
     }
-    public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
-    public static float PingPong(float t, float length) { t = Repeat(t, length * 2); return length - Math.Abs(t - length); }
-    public static float DeltaAngle(float current, float target) {
-      var delta = Repeat(target - current, 360);
-      return delta > 180 ? delta - 360 : delta;
-    }
+    internal static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
     public static bool Approximately(float a, float b) =>
       Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8);
-    public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
-    public static int NextPowerOfTwo(int value) { var p = 1; while (p < value) p <<= 1; return p; }
   }
 }

@@ -18,25 +18,23 @@ namespace UnityEngine {
     public static Vector3 operator *(Quaternion q, Vector3 v) {
       // v + 2w(u x v) + 2u x (u x v)
       var u = new Vector3(q.x, q.y, q.z);
-      var t = Vector3.Cross(u, v) * 2;
-      return v + t * q.w + Vector3.Cross(u, t);
+      var t = Vector3.cross(u, v) * 2;
+      return v + t * q.w + Vector3.cross(u, t);
     }
 
-    public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 0.999999f;
+    public static bool operator ==(Quaternion a, Quaternion b) => dot(a, b) > 0.999999f;
     public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
-    public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+    internal static float dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
     public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-    public static float Angle(Quaternion a, Quaternion b) =>
-      (float) Math.Acos(Math.Min(Math.Abs(Dot(a, b)), 1f)) * 2 * Mathf.Rad2Deg;
-
-    public static Quaternion AngleAxis(float angle, Vector3 axis) {
+    
+    internal static Quaternion angleAxis(float angle, Vector3 axis) {
       var n = axis.normalized; var h = angle * Mathf.Deg2Rad / 2; var s = (float) Math.Sin(h);
       return new Quaternion(n.x * s, n.y * s, n.z * s, (float) Math.Cos(h));
     }
 
     public static Quaternion Euler(float x, float y, float z) =>
-      AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+      angleAxis(y, Vector3.up) * angleAxis(x, Vector3.right) * angleAxis(z, Vector3.forward);
     public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
     public Vector3 eulerAngles {
@@ -60,7 +58,7 @@ namespace UnityEngine {
 
     public Quaternion normalized {
       get {
-        var m = (float) Math.Sqrt(Dot(this, this));
+        var m = (float) Math.Sqrt(dot(this, this));
         return m < 1e-6f ? identity : new Quaternion(x / m, y / m, z / m, w / m);
       }
     }
@@ -68,11 +66,11 @@ namespace UnityEngine {
     public static Quaternion FromToRotation(Vector3 from, Vector3 to) {
       var f = from.normalized; var t = to.normalized; var d = Vector3.Dot(f, t);
       if (d < -0.999999f) {
-        var axis = Vector3.Cross(Vector3.right, f);
-        if (axis.sqrMagnitude < 1e-6f) axis = Vector3.Cross(Vector3.up, f);
-        return AngleAxis(180, axis);
+        var axis = Vector3.cross(Vector3.right, f);
+        if (axis.sqrMagnitude < 1e-6f) axis = Vector3.cross(Vector3.up, f);
+        return angleAxis(180, axis);
       }
-      var c = Vector3.Cross(f, t);
+      var c = Vector3.cross(f, t);
       return new Quaternion(c.x, c.y, c.z, 1 + d).normalized;
     }
 
@@ -80,9 +78,9 @@ namespace UnityEngine {
     public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) {
       var f = forward.normalized;
       if (f.sqrMagnitude < 1e-10f) return identity;
-      var r = Vector3.Cross(upwards, f).normalized;
+      var r = Vector3.cross(upwards, f).normalized;
       if (r.sqrMagnitude < 1e-10f) return FromToRotation(Vector3.forward, f);
-      var u = Vector3.Cross(f, r);
+      var u = Vector3.cross(f, r);
       // rotation matrix with columns r, u, f
       float m00 = r.x, m01 = u.x, m02 = f.x, m10 = r.y, m11 = u.y, m12 = f.y, m20 = r.z, m21 = u.z, m22 = f.z;
       var tr = m00 + m11 + m22;
@@ -103,23 +101,18 @@ namespace UnityEngine {
       return q.normalized;
     }
 
-    public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-    public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t) {
-      if (Dot(a, b) < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+    static Quaternion lerp(Quaternion a, Quaternion b, float t) {
+      if (dot(a, b) < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
       return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
     }
     public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
     public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t) {
-      var d = Dot(a, b);
+      var d = dot(a, b);
       if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-      if (d > 0.9995f) return LerpUnclamped(a, b, t);
+      if (d > 0.9995f) return lerp(a, b, t);
       var th = (float) Math.Acos(d); var s = (float) Math.Sin(th);
       var wa = (float) Math.Sin((1 - t) * th) / s; var wb = (float) Math.Sin(t * th) / s;
       return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-    }
-    public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta) {
-      var angle = Angle(from, to);
-      return angle == 0 ? to : SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
     }
 
     public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);

@@ -10,9 +10,8 @@ namespace UnityEngine {
   public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
 
   public static class RenderSettings {
-    public static bool fog { get; set; }
     public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
-    public static Color fogColor { get; set; } = Color.gray;
+    public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1);
     public static float fogDensity { get; set; } = 0.01f;
     public static float fogStartDistance { get; set; }
     public static float fogEndDistance { get; set; } = 300;
