@@ -115,6 +115,8 @@ namespace UnityEngine {
   public enum Space { World, Self }
 
   public sealed class RectTransform : Transform {
+    public enum Axis { Horizontal, Vertical }
+
     public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
     public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
     public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
@@ -141,6 +143,13 @@ namespace UnityEngine {
     public Vector2 anchoredPosition {
       get => (Vector2) localPosition - anchorReference;
       set { var r = anchorReference; localPosition = new Vector3(r.x + value.x, r.y + value.y, localPosition.z); }
+    }
+
+    public void SetSizeWithCurrentAnchors(Axis axis, float size) {
+      var sd = sizeDelta; var ps = parentRect.size;
+      if (axis == Axis.Horizontal) sd.x = size - ps.x * (anchorMax.x - anchorMin.x);
+      else sd.y = size - ps.y * (anchorMax.y - anchorMin.y);
+      sizeDelta = sd;
     }
 
     public void GetWorldCorners(Vector3[] corners) {
