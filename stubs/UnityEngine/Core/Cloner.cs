@@ -29,10 +29,11 @@ namespace UnityEngine {
       if (at != null) {
         t.SetParent(parent, false);
         t.position = at.Value.pos; t.rotation = at.Value.rot;
-      } else if (parent != null && worldStays) {
+      } else if (parent == null || worldStays) {
+        // the copy keeps the original's place in the world
         t.localPosition = src.position; t.localRotation = src.rotation; t.localScale = src.lossyScale;
         t.SetParent(parent, true);
-      } else if (parent != null) t.SetParent(parent, false);
+      } else t.SetParent(parent, false);
       EngineHost.refreshHierarchy(go);
       return map[original];
     }
@@ -61,10 +62,7 @@ namespace UnityEngine {
     }
 
     static Object cloneAsset(Object original) {
-      var type = original.GetType();
-      var copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-        ? (Object) Activator.CreateInstance(type, true)
-        : (Object) RuntimeHelpers.GetUninitializedObject(type);
+      var copy = (Object) create(original.GetType());
       copy.id = Object.nextId++;
       copyFields(original, copy, new Dictionary<Object, Object> { [original] = copy }, 0);
       copy.name = original.name + "(Clone)";
@@ -75,6 +73,11 @@ namespace UnityEngine {
       }
       return copy;
     }
+
+    // with its constructor where it has one, so fields Unity does not copy keep their initial values
+    static object create(Type type) =>
+      type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+        ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
 
     static FieldInfo[] fields(Type type) {
       if (fieldCache.TryGetValue(type, out var fs)) return fs;
@@ -113,7 +116,7 @@ namespace UnityEngine {
         return res;
       }
       if (type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type) && !(v is IEnumerable)) {
-        var res = RuntimeHelpers.GetUninitializedObject(type);
+        var res = create(type);
         copyFields(v, res, map, depth + 1);
         return res;
       }

@@ -31,25 +31,14 @@ namespace UnityEngine {
 
     // Instantiate
 
-    public static T Instantiate<T>(T original) where T : Object => (T) Instantiate((Object) original);
-    public static T Instantiate<T>(T original, Transform parent) where T : Object =>
-      Instantiate(original, parent, false);
+    public static T Instantiate<T>(T original) where T : Object => (T) Cloner.clone(original, null, false, null);
+    public static T Instantiate<T>(T original, Transform parent) where T : Object => Instantiate(original, parent, false);
     public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-      (T) Instantiate((Object) original, parent, worldPositionStays);
+      (T) Cloner.clone(original, parent, worldPositionStays, null);
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-      (T) Instantiate((Object) original, position, rotation);
+      (T) Cloner.clone(original, null, false, (position, rotation));
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-      (T) Instantiate((Object) original, position, rotation, parent);
-
-    public static Object Instantiate(Object original) => Cloner.clone(original, null, false, null);
-    public static Object Instantiate(Object original, Transform parent) =>
-      Cloner.clone(original, parent, false, null);
-    public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) =>
-      Cloner.clone(original, parent, worldPositionStays, null);
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-      Cloner.clone(original, null, false, (position, rotation));
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-      Cloner.clone(original, parent, false, (position, rotation));
+      (T) Cloner.clone(original, parent, false, (position, rotation));
 
     // Destroy
 
@@ -60,7 +49,6 @@ namespace UnityEngine {
     }
     public static void DestroyObject(Object obj) => Destroy(obj);
     public static void DestroyImmediate(Object obj) => EngineHost.destroyNow(obj);
-    public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => EngineHost.destroyNow(obj);
 
     public static void DontDestroyOnLoad(Object target) {
       var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -69,26 +57,24 @@ namespace UnityEngine {
 
     // Find
 
-    public static T FindObjectOfType<T>() where T : Object => (T) FindObjectOfType(typeof(T));
-    public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-    public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-    public static Object[] FindObjectsOfType(Type type) {
-      var res = new List<Object>();
+    public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
+    public static T[] FindObjectsOfType<T>() where T : Object {
+      var res = new List<T>();
       foreach (var go in EngineHost.liveObjects()) {
         if (!go.activeInHierarchy) continue;
-        if (type.IsInstanceOfType(go)) res.Add(go);
+        if (go is T g) res.Add(g);
         foreach (var c in go.components)
-          if (alive(c) && type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) res.Add(c);
+          if (alive(c) && c is T t) res.Add(t);
       }
       foreach (var so in EngineHost.liveAssets())
-        if (type.IsInstanceOfType(so)) res.Add(so);
+        if (so is T t) res.Add(t);
       return res.ToArray();
     }
   }
 
   [Flags]
   public enum HideFlags {
-    None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-    DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
+    None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16,
+    HideAndDontSave = 61
   }
 }

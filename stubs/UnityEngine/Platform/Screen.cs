@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine: Screen, a fixed landscape phone screen that holds what is set on it.
+using System;
+
 namespace UnityEngine {
   public static class Screen {
     public static int width { get; private set; } = 1920;
@@ -16,5 +18,6 @@ namespace UnityEngine {
   public static class SystemInfo {
     public static string deviceModel => "Desktop";
     public static bool supportsAccelerometer => false;
+    public static string operatingSystem => Environment.OSVersion.ToString();
   }
 }
