@@ -39,7 +39,8 @@ namespace UnityEngine {
         else if (mb.isActiveAndEnabled && !mb.started) {
           mb.started = true;
           startQueue.Remove(mb);
-          if (call(mb, "Start", null) is IEnumerator routine) mb.StartCoroutine(routine);
+          var start = method(mb.GetType(), "Start");
+          if (start != null && invoke(mb, start, null) is IEnumerator routine) mb.StartCoroutine(routine);
         }
       while (Time.fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f) {
         Time.fixedTime += Time.fixedDeltaTime;
