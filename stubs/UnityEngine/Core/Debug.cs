@@ -5,7 +5,8 @@ namespace UnityEngine {
   public enum LogType { Error, Assert, Warning, Log, Exception }
 
   public static class Debug {
-    public static bool isDebugBuild => true;
+    // a release player, as shipped
+    public static bool isDebugBuild => false;
 
     static void write(LogType type, object message, Object context) {
       var text = message?.ToString() ?? "Null";
