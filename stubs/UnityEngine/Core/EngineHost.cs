@@ -129,9 +129,10 @@ namespace UnityEngine {
             if (c is MonoBehaviour mb && mb.started && mb.enabledNow && Object.alive(mb)) send(mb, name);
     }
 
-    /// <summary>Sends a message (OnApplicationPause, OnApplicationFocus, OnApplicationQuit, ...) to every active MonoBehaviour.</summary>
-    public static void sendToAll(string name, object value = null) {
-      foreach (var go in objects.ToArray())
+    /// <summary>Sends a message by name (OnApplicationPause, OnApplicationQuit, OnTriggerEnter2D, ...) to the
+    /// enabled MonoBehaviours of one GameObject, or of every active one when no target is given.</summary>
+    public static void sendMessage(string name, object value = null, GameObject target = null) {
+      foreach (var go in target != null ? new[] { target } : objects.ToArray())
         if (go.activeInHierarchy)
           foreach (var c in go.components.ToArray())
             if (c is MonoBehaviour mb && mb.enabledNow && Object.alive(mb)) send(mb, name, value);
