@@ -15,6 +15,8 @@ namespace UnityEngine {
     public static bool isPlaying => true;
     public static string unityVersion => "2018.4.0f1";
     public static string identifier => "com.example.game";
+    public static string productName => "Game";
+    public static string version => "1.0.0";
     public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
 
     public static string persistentDataPath {
