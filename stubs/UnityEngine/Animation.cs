@@ -1,16 +1,32 @@
-// Stand-in for the Unity engine: animation (Animator). Nothing is animated: an animator holds the
-// parameter values set on it; a trigger stays set.
+// Stand-in for the Unity engine: animation (Animator). Nothing is animated and no controller is
+// loaded: an animator holds the parameter values set on it (its parameters are the ones set so
+// far); a trigger stays set.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine {
   public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
+  public class AnimatorControllerParameter {
+    public string name { get; set; }
+    public AnimatorControllerParameterType type { get; set; }
+  }
+
   public sealed class Animator : Behaviour {
     readonly Dictionary<string, object> values = new Dictionary<string, object>();
+    readonly Dictionary<string, AnimatorControllerParameterType> types = new Dictionary<string, AnimatorControllerParameterType>();
 
-    public void SetFloat(string name, float value) { values[name] = value; }
-    public void SetInteger(string name, int value) { values[name] = value; }
-    public void SetBool(string name, bool value) { values[name] = value; }
-    public void SetTrigger(string name) { values[name] = true; }
+    public AnimatorControllerParameter[] parameters =>
+      types.Select(kv => new AnimatorControllerParameter { name = kv.Key, type = kv.Value }).ToArray();
+
+    void set(string name, AnimatorControllerParameterType type, object value) { values[name] = value; types[name] = type; }
+
+    public void SetFloat(string name, float value) { set(name, AnimatorControllerParameterType.Float, value); }
+    public void SetInteger(string name, int value) { set(name, AnimatorControllerParameterType.Int, value); }
+    public void SetBool(string name, bool value) { set(name, AnimatorControllerParameterType.Bool, value); }
+    public void SetTrigger(string name) { set(name, AnimatorControllerParameterType.Trigger, true); }
+
+    public float GetFloat(string name) => values.TryGetValue(name, out var v) && v is float f ? f : 0;
+    public int GetInteger(string name) => values.TryGetValue(name, out var v) && v is int i ? i : 0;
   }
 }

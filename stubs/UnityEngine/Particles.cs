@@ -10,15 +10,14 @@ namespace UnityEngine {
   public sealed class ParticleSystem : Component {
     public struct MinMaxCurve {
       public ParticleSystemCurveMode mode { get; set; }
-      public float constantMin { get; set; }
       public float constantMax { get; set; }
       /// <summary>The same value as constantMax, as in Unity.</summary>
       public float constant { get => constantMax; set => constantMax = value; }
 
       public MinMaxCurve(float constant) : this() { constantMax = constant; }
 
-      public float Evaluate(float time) => mode == ParticleSystemCurveMode.TwoConstants
-        ? Mathf.Lerp(constantMin, constantMax, 0.5f) : constantMax;
+      /// <summary>Only constants are kept, so every time gives the constant.</summary>
+      public float Evaluate(float time) => constantMax;
 
       public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
     }

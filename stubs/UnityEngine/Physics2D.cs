@@ -41,23 +41,15 @@ namespace UnityEngine {
 
   public class Collider2D : Behaviour {
     public bool isTrigger { get; set; }
-    public Vector2 offset { get; set; }
     public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
     /// <summary>The body on this object or on the nearest parent that has one.</summary>
     public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
   }
 
-  public sealed class BoxCollider2D : Collider2D {
-    public Vector2 size { get; set; } = Vector2.one;
-  }
-
   public sealed class CircleCollider2D : Collider2D {
     public float radius { get; set; } = 0.5f;
   }
-
-  public sealed class PolygonCollider2D : Collider2D { }
-  public sealed class EdgeCollider2D : Collider2D { }
 
   public struct ContactPoint2D {
     public Vector2 point { get; set; }
@@ -67,7 +59,6 @@ namespace UnityEngine {
   /// <summary>What a delivered collision tells the component: the other side and the contacts.</summary>
   public class Collision2D {
     public Collider2D collider { get; set; }
-    public Collider2D otherCollider { get; set; }
     public Rigidbody2D rigidbody { get; set; }
     public ContactPoint2D[] contacts { get; set; } = new ContactPoint2D[0];
     public GameObject gameObject => collider != null ? collider.gameObject : rigidbody?.gameObject;

@@ -134,7 +134,6 @@ namespace UnityEngine {
 
     public static void EnableKeyword(string keyword) { keywords.Add(keyword); }
     public static void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-    public static bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
     public static void SetGlobalTexture(string name, Texture value) { globals[name] = value; }
     public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
   }
@@ -203,29 +202,42 @@ namespace UnityEngine {
     public int sortingOrder { get; set; }
     public int sortingLayerID { get; set; }
     public string sortingLayerName { get; set; } = "Default";
-    public Material sharedMaterial { get; set; }
     public Bounds bounds => new Bounds(transform.position, Vector3.zero);
     MaterialPropertyBlock propertyBlock;
 
-    /// <summary>As in Unity, reading it gives this renderer its own copy of the shared material.</summary>
-    public Material material {
-      get {
-        if (sharedMaterial != null && !ownMaterial) { sharedMaterial = new Material(sharedMaterial); ownMaterial = true; }
-        return sharedMaterial;
-      }
-      set { sharedMaterial = value; ownMaterial = true; }
+    Material[] slots = new Material[0];
+    bool ownMaterials;
+
+    public Material sharedMaterial {
+      get => slots.Length > 0 ? slots[0] : null;
+      set { if (slots.Length == 0) slots = new Material[1]; slots[0] = value; }
     }
-    bool ownMaterial;
+
+    /// <summary>
+    /// As in Unity, reading it gives this renderer its own copies of the shared materials.
+    /// </summary>
+    public Material[] materials {
+      get {
+        if (!ownMaterials) {
+          slots = Array.ConvertAll(slots, m => m == null ? null : new Material(m));
+          ownMaterials = true;
+        }
+        return (Material[]) slots.Clone();
+      }
+      set { slots = (Material[]) value.Clone(); ownMaterials = true; }
+    }
+
+    public Material material {
+      get => slots.Length > 0 ? materials[0] : null;
+      set { sharedMaterial = value; ownMaterials = true; }
+    }
 
     public void SetPropertyBlock(MaterialPropertyBlock properties) { propertyBlock = properties; }
-    public void GetPropertyBlock(MaterialPropertyBlock dest) { }
   }
 
   public sealed class SpriteRenderer : Renderer {
     public Sprite sprite { get; set; }
     public Color color { get; set; } = Color.white;
-    public bool flipX { get; set; }
-    public bool flipY { get; set; }
   }
 
   public sealed class MeshRenderer : Renderer { }
@@ -241,14 +253,10 @@ namespace UnityEngine {
       set => Array.Resize(ref positions, value);
     }
     public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-    public void SetPositions(Vector3[] positions) { this.positions = (Vector3[]) positions.Clone(); }
-  }
-
-  public sealed class TrailRenderer : Renderer {
-    public void Clear() { }
   }
 
   public sealed class Camera : Behaviour {
+    public int cullingMask { get; set; } = -1;
     public float orthographicSize { get; set; } = 5;
     public bool orthographic { get; set; }
     public float fieldOfView { get; set; } = 60;
@@ -304,15 +312,6 @@ namespace UnityEngine {
     public static void ForceUpdateCanvases() { }
   }
 
-  public sealed class CanvasGroup : Component {
-    public float alpha { get; set; } = 1;
-    public bool interactable { get; set; } = true;
-    public bool blocksRaycasts { get; set; } = true;
-  }
-
-  public sealed class CanvasRenderer : Component { }
-
-  public sealed class Font : Object { }
 }
 
 namespace UnityEngine.Rendering {

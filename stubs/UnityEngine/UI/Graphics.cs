@@ -43,8 +43,6 @@ namespace UnityEngine.UI {
 
   public class Text : MaskableGraphic {
     public virtual string text { get; set; } = "";
-    public Font font { get; set; }
-    public int fontSize { get; set; } = 14;
   }
 
   public struct UIVertex {
@@ -58,7 +56,6 @@ namespace UnityEngine.UI {
   public class VertexHelper {
     readonly List<UIVertex> triangles = new List<UIVertex>();
 
-    public int currentVertCount => triangles.Count;
     public void Clear() { triangles.Clear(); }
     public void GetUIVertexStream(List<UIVertex> stream) { stream.Clear(); stream.AddRange(triangles); }
     public void AddUIVertexTriangleStream(List<UIVertex> verts) { triangles.AddRange(verts); }

@@ -12,16 +12,12 @@ namespace UnityEngine.UI {
     public Color highlightedColor { get; set; }
     public Color pressedColor { get; set; }
     public Color disabledColor { get; set; }
-    public float colorMultiplier { get; set; }
-    public float fadeDuration { get; set; }
 
     public static ColorBlock defaultColorBlock => new ColorBlock {
       normalColor = Color.white,
       highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1),
       pressedColor = new Color(0.78f, 0.78f, 0.78f, 1),
-      disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
-      colorMultiplier = 1,
-      fadeDuration = 0.1f
+      disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f)
     };
   }
 
