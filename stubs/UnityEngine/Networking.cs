@@ -231,8 +231,20 @@ namespace UnityEngine {
       }
     }
 
-    /// <summary>The stand-in draws nothing, so a downloaded picture is blank art.</summary>
-    public Texture2D texture => new Texture2D(2, 2);
+    /// <summary>
+    /// The stand-in decodes no pictures: a downloaded PNG gives blank art of its size, anything
+    /// else blank art of 8 x 8 (the size of Unity's "no picture" texture).
+    /// </summary>
+    public Texture2D texture {
+      get {
+        var b = bytes;
+        var png = b.Length >= 24 && b[0] == 137 && b[1] == 80 && b[2] == 78 && b[3] == 71;
+        return png
+          ? new Texture2D(System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(b.AsSpan(16)),
+              System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(b.AsSpan(20)))
+          : new Texture2D(8, 8);
+      }
+    }
 
     public void Dispose() { transfer.abort(); }
   }

@@ -40,7 +40,8 @@ namespace UnityEngine.UI {
     }
   }
 
-  public class Toggle : Selectable {
+  /// <summary>A click (OnPointerClick) flips isOn.</summary>
+  public class Toggle : Selectable, IPointerClickHandler {
     [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
     public Graphic graphic { get; set; }
@@ -55,6 +56,11 @@ namespace UnityEngine.UI {
         _isOn = value;
         onValueChanged.Invoke(value);
       }
+    }
+
+    public virtual void OnPointerClick(PointerEventData eventData) {
+      if (eventData.button != PointerEventData.InputButton.Left) return;
+      if (IsActive() && interactable) isOn = !isOn;
     }
   }
 
