@@ -13,20 +13,26 @@ namespace UnityEngine {
   }
 
   public sealed class Animator : Behaviour {
-    readonly Dictionary<string, object> values = new Dictionary<string, object>();
-    readonly Dictionary<string, AnimatorControllerParameterType> types = new Dictionary<string, AnimatorControllerParameterType>();
+    /// <summary>A list, so that Instantiate gives the copy its own values.</summary>
+    readonly List<(string name, AnimatorControllerParameterType type, object value)> values =
+      new List<(string, AnimatorControllerParameterType, object)>();
 
     public AnimatorControllerParameter[] parameters =>
-      types.Select(kv => new AnimatorControllerParameter { name = kv.Key, type = kv.Value }).ToArray();
+      values.Select(v => new AnimatorControllerParameter { name = v.name, type = v.type }).ToArray();
 
-    void set(string name, AnimatorControllerParameterType type, object value) { values[name] = value; types[name] = type; }
+    void set(string name, AnimatorControllerParameterType type, object value) {
+      values.RemoveAll(v => v.name == name);
+      values.Add((name, type, value));
+    }
+
+    object get(string name) => values.Find(v => v.name == name).value;
 
     public void SetFloat(string name, float value) { set(name, AnimatorControllerParameterType.Float, value); }
     public void SetInteger(string name, int value) { set(name, AnimatorControllerParameterType.Int, value); }
     public void SetBool(string name, bool value) { set(name, AnimatorControllerParameterType.Bool, value); }
     public void SetTrigger(string name) { set(name, AnimatorControllerParameterType.Trigger, true); }
 
-    public float GetFloat(string name) => values.TryGetValue(name, out var v) && v is float f ? f : 0;
-    public int GetInteger(string name) => values.TryGetValue(name, out var v) && v is int i ? i : 0;
+    public float GetFloat(string name) => get(name) is float f ? f : 0;
+    public int GetInteger(string name) => get(name) is int i ? i : 0;
   }
 }

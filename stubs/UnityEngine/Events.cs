@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine: UnityEngine.Events (UnityEvent, UnityAction). Listeners added in
 // code are invoked in the order they were added; a listener added or removed during an Invoke takes
-// effect from the next Invoke.
+// effect from the next Invoke. As in Unity, listeners added in code are not copied by Instantiate.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Events {
   public delegate void UnityAction();
@@ -10,31 +9,22 @@ namespace UnityEngine.Events {
 
   [Serializable]
   public abstract class UnityEventBase {
-    protected readonly List<Delegate> listeners = new List<Delegate>();
+    protected Delegate calls;
 
-    public void RemoveAllListeners() { listeners.Clear(); }
-
-    protected void add(Delegate d) { if (d != null) listeners.Add(d); }
-    protected void remove(Delegate d) { listeners.Remove(d); }
+    public void RemoveAllListeners() { calls = null; }
   }
 
   [Serializable]
   public class UnityEvent : UnityEventBase {
-    public void AddListener(UnityAction call) { add(call); }
-    public void RemoveListener(UnityAction call) { remove(call); }
-
-    public void Invoke() {
-      foreach (var d in listeners.ToArray()) ((UnityAction) d)();
-    }
+    public void AddListener(UnityAction call) { calls = Delegate.Combine(calls, call); }
+    public void RemoveListener(UnityAction call) { calls = Delegate.RemoveAll(calls, call); }
+    public void Invoke() { ((UnityAction) calls)?.Invoke(); }
   }
 
   [Serializable]
   public class UnityEvent<T0> : UnityEventBase {
-    public void AddListener(UnityAction<T0> call) { add(call); }
-    public void RemoveListener(UnityAction<T0> call) { remove(call); }
-
-    public void Invoke(T0 arg0) {
-      foreach (var d in listeners.ToArray()) ((UnityAction<T0>) d)(arg0);
-    }
+    public void AddListener(UnityAction<T0> call) { calls = Delegate.Combine(calls, call); }
+    public void RemoveListener(UnityAction<T0> call) { calls = Delegate.RemoveAll(calls, call); }
+    public void Invoke(T0 arg0) { ((UnityAction<T0>) calls)?.Invoke(arg0); }
   }
 }

@@ -143,12 +143,15 @@ namespace UnityEngine {
     public Texture mainTexture { get; set; }
     public Vector2 mainTextureOffset { get; set; }
     public Color color { get; set; } = Color.white;
-    readonly Dictionary<string, object> values = new Dictionary<string, object>();
+    /// <summary>Properties by id; a list, so that Instantiate gives the copy its own values.</summary>
+    readonly List<(int id, object value)> values = new List<(int, object)>();
 
-    public void SetFloat(string name, float value) { values[name] = value; }
-    public void SetFloat(int nameID, float value) { values["#" + nameID] = value; }
-    public void SetVector(string name, Vector4 value) { values[name] = value; }
-    public void SetVector(int nameID, Vector4 value) { values["#" + nameID] = value; }
+    void set(int id, object value) { values.RemoveAll(v => v.id == id); values.Add((id, value)); }
+
+    public void SetFloat(string name, float value) { set(Shader.PropertyToID(name), value); }
+    public void SetFloat(int nameID, float value) { set(nameID, value); }
+    public void SetVector(string name, Vector4 value) { set(Shader.PropertyToID(name), value); }
+    public void SetVector(int nameID, Vector4 value) { set(nameID, value); }
 
     public Material(Shader shader) { this.shader = shader; }
     public Material(Material source) {
@@ -156,7 +159,7 @@ namespace UnityEngine {
       mainTexture = source.mainTexture;
       color = source.color;
       mainTextureOffset = source.mainTextureOffset;
-      foreach (var kv in source.values) values[kv.Key] = kv.Value;
+      values.AddRange(source.values);
       name = source.name;
     }
   }
