@@ -59,10 +59,12 @@ namespace UnityEngine {
   /// <summary>What a delivered collision tells the component: the other side and the contacts.</summary>
   public class Collision2D {
     public Collider2D collider { get; set; }
-    public Rigidbody2D rigidbody { get; set; }
+    Rigidbody2D _rigidbody;
+    /// <summary>The other side's body: the one set, else the collider's.</summary>
+    public Rigidbody2D rigidbody { get => _rigidbody ?? collider?.attachedRigidbody; set => _rigidbody = value; }
     public ContactPoint2D[] contacts { get; set; } = new ContactPoint2D[0];
-    public GameObject gameObject => collider != null ? collider.gameObject : rigidbody?.gameObject;
-    public Transform transform => gameObject?.transform;
+    /// <summary>As in Unity, the other body's object, else the other collider's.</summary>
+    public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider?.gameObject;
   }
 
   public struct RaycastHit2D {
