@@ -16,14 +16,12 @@ namespace UnityEngine {
   }
 
   public class Texture2D : Texture {
-    public readonly TextureFormat format;
     Color32[] pixels;
 
     public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
     public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) {
       this.width = width;
       this.height = height;
-      format = textureFormat;
       pixels = new Color32[width * height];
     }
 
@@ -91,7 +89,11 @@ namespace UnityEngine {
     public Rect rect { get; private set; }
     public Vector2 pivot { get; private set; }
     public float pixelsPerUnit { get; private set; } = 100;
-    public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
+    /// <summary>The rect in units, around the pivot.</summary>
+    public Bounds bounds => new Bounds(
+      new Vector3((rect.width / 2 - pivot.x) / pixelsPerUnit, (rect.height / 2 - pivot.y) / pixelsPerUnit, 0),
+      new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)
+    );
 
     /// <summary>The sprite's mesh: one quad over its rect, in units around the pivot.</summary>
     public Vector2[] vertices {
@@ -192,11 +194,17 @@ namespace UnityEngine {
   }
 
   public sealed class MeshFilter : Component {
-    public Mesh sharedMesh { get; set; }
-    /// <summary>As in Unity, reading it gives this filter its own mesh.</summary>
+    Mesh _sharedMesh;
+    bool ownMesh;
+    public Mesh sharedMesh { get => _sharedMesh; set { _sharedMesh = value; ownMesh = false; } }
+
+    /// <summary>As in Unity, reading it gives this filter its own copy of the shared mesh.</summary>
     public Mesh mesh {
-      get => sharedMesh ?? (sharedMesh = new Mesh());
-      set => sharedMesh = value;
+      get {
+        if (!ownMesh) { _sharedMesh = _sharedMesh == null ? new Mesh() : Instantiate(_sharedMesh); ownMesh = true; }
+        return _sharedMesh;
+      }
+      set { _sharedMesh = value; ownMesh = true; }
     }
   }
 
@@ -204,8 +212,6 @@ namespace UnityEngine {
     public bool enabled { get; set; } = true;
     public int sortingOrder { get; set; }
     public int sortingLayerID { get; set; }
-    public string sortingLayerName { get; set; } = "Default";
-    public Bounds bounds => new Bounds(transform.position, Vector3.zero);
     MaterialPropertyBlock propertyBlock;
 
     Material[] slots = new Material[0];
@@ -314,13 +320,11 @@ namespace UnityEngine {
     public int sortingLayerID { get; set; }
     public static void ForceUpdateCanvases() { }
   }
-
 }
 
 namespace UnityEngine.Rendering {
   public sealed class SortingGroup : Behaviour {
     public int sortingOrder { get; set; }
     public int sortingLayerID { get; set; }
-    public string sortingLayerName { get; set; } = "Default";
   }
 }
