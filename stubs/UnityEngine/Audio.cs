@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: audio (AudioSource, AudioClip, AudioListener, AudioSettings and
-// UnityEngine.Audio's mixer group). There is no sound card: a source holds its settings and keeps only the
-// clock of what it plays, so a clip stops playing once its length has passed in game time.
+// UnityEngine.Audio's mixer group). There is no sound card: a source holds its settings and keeps
+// only the clock of what it plays, so a clip stops playing once its length has passed.
 using System;
 
 namespace UnityEngine {

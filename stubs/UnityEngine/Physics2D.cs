@@ -2,8 +2,6 @@
 // Physics2D). There is no physics step: bodies, colliders and joints hold the values set on them,
 // forces move nothing, queries hit nothing, and collisions reach a component only when the start
 // program or a test delivers them (OnCollisionEnter2D and the like, by name).
-using System.Collections.Generic;
-
 namespace UnityEngine {
   public enum ForceMode2D { Force, Impulse }
   public enum RigidbodyType2D { Dynamic, Kinematic, Static }
@@ -78,8 +76,6 @@ namespace UnityEngine {
   }
 
   public static class Physics2D {
-    static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
-
     /// <summary>No physics scene is kept, so a ray hits nothing.</summary>
     public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = ~0) =>
       default;
@@ -87,10 +83,8 @@ namespace UnityEngine {
     public static Collider2D OverlapPoint(Vector2 point, int layerMask = ~0) => null;
     public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = ~0) => new Collider2D[0];
 
-    public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true) {
-      if (ignore) { ignored.Add((collider1, collider2)); ignored.Add((collider2, collider1)); }
-      else { ignored.Remove((collider1, collider2)); ignored.Remove((collider2, collider1)); }
-    }
+    /// <summary>Nothing collides on its own here, so there is nothing to ignore.</summary>
+    public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true) { }
   }
 
   public struct JointMotor2D {
