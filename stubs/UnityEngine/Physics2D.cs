@@ -2,8 +2,6 @@
 // Physics2D). There is no physics step: bodies, colliders and joints hold the values set on them,
 // forces move nothing, queries hit nothing, and collisions reach a component only when the start
 // program or a test delivers them (OnCollisionEnter2D and the like, by name).
-using System.Collections.Generic;
-
 namespace UnityEngine {
   public enum ForceMode2D { Force, Impulse }
   public enum RigidbodyType2D { Dynamic, Kinematic, Static }
@@ -41,23 +39,15 @@ namespace UnityEngine {
 
   public class Collider2D : Behaviour {
     public bool isTrigger { get; set; }
-    public Vector2 offset { get; set; }
     public Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
     /// <summary>The body on this object or on the nearest parent that has one.</summary>
     public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
   }
 
-  public sealed class BoxCollider2D : Collider2D {
-    public Vector2 size { get; set; } = Vector2.one;
-  }
-
   public sealed class CircleCollider2D : Collider2D {
     public float radius { get; set; } = 0.5f;
   }
-
-  public sealed class PolygonCollider2D : Collider2D { }
-  public sealed class EdgeCollider2D : Collider2D { }
 
   public struct ContactPoint2D {
     public Vector2 point { get; set; }
@@ -67,11 +57,12 @@ namespace UnityEngine {
   /// <summary>What a delivered collision tells the component: the other side and the contacts.</summary>
   public class Collision2D {
     public Collider2D collider { get; set; }
-    public Collider2D otherCollider { get; set; }
-    public Rigidbody2D rigidbody { get; set; }
+    Rigidbody2D _rigidbody;
+    /// <summary>The other side's body: the one set, else the collider's.</summary>
+    public Rigidbody2D rigidbody { get => _rigidbody ?? collider?.attachedRigidbody; set => _rigidbody = value; }
     public ContactPoint2D[] contacts { get; set; } = new ContactPoint2D[0];
-    public GameObject gameObject => collider != null ? collider.gameObject : rigidbody?.gameObject;
-    public Transform transform => gameObject?.transform;
+    /// <summary>As in Unity, the other body's object, else the other collider's.</summary>
+    public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider?.gameObject;
   }
 
   public struct RaycastHit2D {
@@ -85,8 +76,6 @@ namespace UnityEngine {
   }
 
   public static class Physics2D {
-    static readonly HashSet<(Collider2D, Collider2D)> ignored = new HashSet<(Collider2D, Collider2D)>();
-
     /// <summary>No physics scene is kept, so a ray hits nothing.</summary>
     public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = ~0) =>
       default;
@@ -94,10 +83,8 @@ namespace UnityEngine {
     public static Collider2D OverlapPoint(Vector2 point, int layerMask = ~0) => null;
     public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = ~0) => new Collider2D[0];
 
-    public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true) {
-      if (ignore) { ignored.Add((collider1, collider2)); ignored.Add((collider2, collider1)); }
-      else { ignored.Remove((collider1, collider2)); ignored.Remove((collider2, collider1)); }
-    }
+    /// <summary>Nothing collides on its own here, so there is nothing to ignore.</summary>
+    public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true) { }
   }
 
   public struct JointMotor2D {

@@ -12,16 +12,12 @@ namespace UnityEngine.UI {
     public Color highlightedColor { get; set; }
     public Color pressedColor { get; set; }
     public Color disabledColor { get; set; }
-    public float colorMultiplier { get; set; }
-    public float fadeDuration { get; set; }
 
     public static ColorBlock defaultColorBlock => new ColorBlock {
       normalColor = Color.white,
       highlightedColor = new Color(0.96f, 0.96f, 0.96f, 1),
       pressedColor = new Color(0.78f, 0.78f, 0.78f, 1),
-      disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f),
-      colorMultiplier = 1,
-      fadeDuration = 0.1f
+      disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f)
     };
   }
 
@@ -44,7 +40,8 @@ namespace UnityEngine.UI {
     }
   }
 
-  public class Toggle : Selectable {
+  /// <summary>A click (OnPointerClick) flips isOn.</summary>
+  public class Toggle : Selectable, IPointerClickHandler {
     [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
     public Graphic graphic { get; set; }
@@ -59,6 +56,11 @@ namespace UnityEngine.UI {
         _isOn = value;
         onValueChanged.Invoke(value);
       }
+    }
+
+    public virtual void OnPointerClick(PointerEventData eventData) {
+      if (eventData.button != PointerEventData.InputButton.Left) return;
+      if (IsActive() && interactable) isOn = !isOn;
     }
   }
 
