@@ -116,3 +116,13 @@ namespace com.beltelor.TLPLib.Data {
     public SerializationException(string message) : base(message) {}
   }
 }
+
+namespace com.beltelor.TLPLib.Data {
+  /// <summary>Serializers for values kept in prefs.</summary>
+  public static class PrefValRW {
+    public static ISerializedRW<Option<A>> opt<A>(
+      ISerializedRW<A> rw,
+      PrefVal.OnDeserializeFailure onDeserializeFailure = PrefVal.OnDeserializeFailure.ReturnDefault
+    ) => SerializedRW.opt(rw);
+  }
+}

@@ -51,6 +51,8 @@ namespace com.beltelor.TLPLib.Functional {
 
     public static A i<A>(A a) => a;
     public static bool invert(bool b) => !b;
+    public static bool and2(bool a, bool b) => a && b;
+    public static bool or2(bool a, bool b) => a || b;
     public static Fn<A, B> thiz<A, B>(Fn<A, B> f) => f;
 
     public static A throws<A>(Exception ex) => throw ex;

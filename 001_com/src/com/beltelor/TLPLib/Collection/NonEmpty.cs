@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using com.beltelor.TLPLib.Functional;
+
+namespace com.beltelor.TLPLib.Collection {
+  /// <summary>A collection known to hold at least one element.</summary>
+  public readonly struct NonEmpty<C> {
+    public readonly C a;
+
+    NonEmpty(C a) { this.a = a; }
+
+    /// <summary>Only for collections checked to be non-empty.</summary>
+    public static NonEmpty<C> __unsafeNew(C a) => new NonEmpty<C>(a);
+
+    public override string ToString() => $"{nameof(NonEmpty<C>)}({a})";
+  }
+
+  public static class NonEmpty {
+    public static NonEmpty<ImmutableArray<A>> a<A>(A first, params A[] rest) =>
+      NonEmpty<ImmutableArray<A>>.__unsafeNew(ImmutableArray.Create(first).AddRange(rest));
+  }
+
+  public static class NonEmptyExts {
+    public static Option<NonEmpty<ImmutableArray<A>>> toNonEmpty<A>(this ImmutableArray<A> c) =>
+      c.IsDefaultOrEmpty ? Option<NonEmpty<ImmutableArray<A>>>.None : F.some(NonEmpty<ImmutableArray<A>>.__unsafeNew(c));
+
+    public static Option<NonEmpty<ImmutableList<A>>> toNonEmpty<A>(this ImmutableList<A> c) =>
+      c.IsEmpty ? Option<NonEmpty<ImmutableList<A>>>.None : F.some(NonEmpty<ImmutableList<A>>.__unsafeNew(c));
+
+    public static Option<NonEmpty<A[]>> toNonEmpty<A>(this A[] c) =>
+      c.Length == 0 ? Option<NonEmpty<A[]>>.None : F.some(NonEmpty<A[]>.__unsafeNew(c));
+  }
+}
