@@ -64,11 +64,6 @@ namespace com.beltelor.TLPLib.Reactive {
       return tracker;
     };
 
-    public static Fn<Act, IDisposable> onChangeOf(params IObservable<object>[] sources) => onChange => {
-      var tracker = new DisposableTracker();
-      foreach (var source in sources) source.subscribe(tracker, _ => onChange());
-      return tracker;
-    };
   }
 
   /// <summary>A settable value; setting a value equal to the current one tells nobody.</summary>
