@@ -15,7 +15,7 @@ namespace com.beltelor.TLPLib.Filesystem {
     public static implicit operator PathStr(string path) => new PathStr(path);
     public static implicit operator string(PathStr p) => p.path;
 
-    public string fileName => Path.GetFileName(path);
+    public PathStr basename => new PathStr(Path.GetFileName(path));
 
     public bool Equals(PathStr other) => path == other.path;
     public override bool Equals(object obj) => obj is PathStr other && Equals(other);

@@ -151,7 +151,7 @@ namespace com.beltelor.TLPLib.Logger.Reporting {
 
     /// <summary>Only logs the events it would send (where sending is not possible).</summary>
     public static ErrorReporter.OnError createLogOnError(SendOnErrorData sendData, DSN dsn) =>
-      data => Debug.Log($"Sentry event for {dsn.reportingUrl}: {message(sendData, data)}");
+      data => UnityEngine.Debug.Log($"Sentry event for {dsn.reportingUrl}: {message(sendData, data)}");
   }
 
   /// <summary>Sends Sentry events over HTTP.</summary>
