@@ -1,11 +1,13 @@
+using UnityEngine;
 using UnityEngine.UI;
 
 namespace com.beltelor.TLPLib.Components {
   /// <summary>
-  /// A graphic that draws nothing but is hit by UI raycasts, so a transparent area receives
-  /// clicks without an invisible image.
+  /// A graphic that shows nothing (it is fully transparent) but is hit by UI raycasts, so a
+  /// transparent area receives clicks.
   /// </summary>
   public class InvisibleUIClickEventsReceiver : Graphic {
-    protected override void OnPopulateMesh(VertexHelper vh) => vh.Clear();
+    public override Color color { get => Color.clear; set { } }
+    public override bool raycastTarget { get => true; set { } }
   }
 }
