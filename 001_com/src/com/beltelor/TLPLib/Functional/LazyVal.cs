@@ -4,11 +4,14 @@ namespace com.beltelor.TLPLib.Functional {
     bool isCompleted { get; }
     /// <summary>The value, computing it if needed.</summary>
     A strict { get; }
+    /// <summary>Runs the action once the value is computed, by whoever asks for it (now, if it is).</summary>
+    void onComplete(Act<A> action);
   }
 
   public sealed class LazyValImpl<A> : LazyVal<A> {
     Fn<A> initializer;
     A obj;
+    System.Collections.Generic.List<Act<A>> listeners;
 
     public LazyValImpl(Fn<A> initializer) { this.initializer = initializer; }
 
@@ -19,9 +22,17 @@ namespace com.beltelor.TLPLib.Functional {
         obj = initializer();
         isCompleted = true;
         initializer = null;
+        var toCall = listeners;
+        listeners = null;
+        if (toCall != null) foreach (var listener in toCall) listener(obj);
       }
       return obj;
     } }
+
+    public void onComplete(Act<A> action) {
+      if (isCompleted) action(obj);
+      else (listeners ??= new System.Collections.Generic.List<Act<A>>()).Add(action);
+    }
 
     public override string ToString() => isCompleted ? $"LazyVal({obj})" : "LazyVal(<not initialized>)";
   }
@@ -33,6 +44,7 @@ namespace com.beltelor.TLPLib.Functional {
 
     public bool isCompleted => true;
     public A strict => value;
+    public void onComplete(Act<A> action) => action(value);
     public override string ToString() => $"NotReallyLazyVal({value})";
   }
 

@@ -89,7 +89,7 @@ namespace com.beltelor.TLPLib.Reactive {
     public static IObservable<Unit> everyFrame => _everyFrame.Value;
 
     /// <summary>The events of all the given observables.</summary>
-    public static IObservable<A> joinAll<A>(this IEnumerable<IObservable<A>> observables) {
+    public static IObservable<A> joinAll<A>(IEnumerable<IObservable<A>> observables) {
       var list = new List<IObservable<A>>(observables);
       return new Observable<A>(obs => {
         var tracker = new DisposableTracker();

@@ -1,0 +1,14 @@
+using com.beltelor.TLPLib.Concurrent;
+
+namespace com.beltelor.TLPLib.Functional {
+  public static class LazyValOps {
+    public static LazyVal<B> upcast<A, B>(this LazyVal<A> lazy) where A : B => lazy.lazyMap(a => (B) a);
+
+    /// <summary>A lazy value that maps this one, a projection of it.</summary>
+    public static LazyVal<B> project<A, B>(this LazyVal<A> lazy, Fn<A, B> mapper) => lazy.lazyMap(mapper);
+
+    /// <summary>Completes when the value gets computed, by whoever asks for it.</summary>
+    public static Future<A> asFuture<A>(this LazyVal<A> lazy) =>
+      lazy.isCompleted ? Future<A>.successful(lazy.strict) : Future<A>.async(p => lazy.onComplete(a => p.tryComplete(a)));
+  }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+
+namespace com.beltelor.TLPLib.Reactive {
+  public static class RxValOps {
+    static Fn<Act, IDisposable> onChangeOfAll(params Fn<Act, IDisposable>[] sources) => onChange => {
+      var disposables = sources.Select(s => s(onChange)).ToArray();
+      return new Subscription(() => { foreach (var d in disposables) d.Dispose(); });
+    };
+
+    public static IRxVal<B> map<A, B>(this IRxVal<A> rx, Fn<A, B> mapper) =>
+      new RxVal<B>(() => mapper(rx.value), RxVal.onChangeOf(rx));
+
+    /// <summary>The value of the RxVal that the current value maps to.</summary>
+    public static IRxVal<B> flatMap<A, B>(this IRxVal<A> rx, Fn<A, IRxVal<B>> mapper) =>
+      new RxVal<B>(() => mapper(rx.value).value, onChange => {
+        var inner = new DisposableTracker();
+        var outer = new DisposableTracker();
+        rx.subscribe(outer, a => {
+          inner.Dispose();
+          mapper(a).subscribe(inner, _ => onChange());
+          onChange();
+        });
+        return new Subscription(() => {
+          outer.Dispose();
+          inner.Dispose();
+        });
+      });
+
+    public static IRxVal<Tpl<A, B>> zip<A, B>(this IRxVal<A> a, IRxVal<B> b) => a.zip(b, F.t);
+
+    public static IRxVal<R> zip<A, B, R>(this IRxVal<A> a, IRxVal<B> b, Fn<A, B, R> zipper) =>
+      new RxVal<R>(() => zipper(a.value, b.value), onChangeOfAll(RxVal.onChangeOf(a), RxVal.onChangeOf(b)));
+
+    public static IRxVal<R> zip<A, B, C, R>(this IRxVal<A> a, IRxVal<B> b, IRxVal<C> c, Fn<A, B, C, R> zipper) =>
+      new RxVal<R>(
+        () => zipper(a.value, b.value, c.value),
+        onChangeOfAll(RxVal.onChangeOf(a), RxVal.onChangeOf(b), RxVal.onChangeOf(c))
+      );
+
+    public static IRxVal<R> zip<A, B, C, D, R>(
+      this IRxVal<A> a, IRxVal<B> b, IRxVal<C> c, IRxVal<D> d, Fn<A, B, C, D, R> zipper
+    ) => new RxVal<R>(
+      () => zipper(a.value, b.value, c.value, d.value),
+      onChangeOfAll(RxVal.onChangeOf(a), RxVal.onChangeOf(b), RxVal.onChangeOf(c), RxVal.onChangeOf(d))
+    );
+
+    /// <summary>One value from the values of all of them.</summary>
+    public static IRxVal<B> traverse<A, B>(this IEnumerable<IRxVal<A>> rxs, Fn<IEnumerable<A>, B> mapper) {
+      var list = rxs.ToArray();
+      return new RxVal<B>(
+        () => mapper(list.Select(rx => rx.value).ToArray()),
+        onChangeOfAll(list.Select(rx => RxVal.onChangeOf(rx)).ToArray())
+      );
+    }
+
+    /// <summary>The same value, without the setter.</summary>
+    public static IRxVal<A> asVal<A>(this IRxRef<A> rx) => rx;
+
+    /// <summary>Runs the function for each value; what it made for the previous value is disposed of first.</summary>
+    public static ISubscription bind<A>(this IRxVal<A> rx, IDisposableTracker tracker, Fn<A, IDisposable> f) {
+      IDisposable current = null;
+      var sub = rx.subscribe(tracker, a => {
+        current?.Dispose();
+        current = f(a);
+      });
+      var result = new Subscription(() => {
+        sub.unsubscribe();
+        current?.Dispose();
+        current = null;
+      });
+      tracker.track(result);
+      return result;
+    }
+
+    /// <summary>Completes with the first value that the collector takes.</summary>
+    public static Future<B> collect<A, B>(this IRxVal<A> rx, Fn<A, Option<B>> collector) =>
+      ObservableOps.collect(rx, collector).toFuture();
+
+    /// <summary>Completes with the first value that passes the predicate (the current one if it does).</summary>
+    public static Future<A> filter<A>(this IRxVal<A> rx, Fn<A, bool> predicate) =>
+      ObservableOps.filter(rx, predicate).toFuture();
+  }
+}
