@@ -160,6 +160,11 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static Future<Unit> fromCoroutine(IEnumerator enumerator) =>
       Future<Unit>.async(p => ASync.StartCoroutine(enumerator).onFinish(() => p.complete(F.unit)));
 
+    public static Future<Unit> fromCoroutine(Coroutine coroutine) =>
+      Future<Unit>.async(p => coroutine.onFinish(() => p.complete(F.unit)));
+
+    public static Future<A[]> sequence<A>(params Future<A>[] futures) => sequence((IEnumerable<Future<A>>) futures);
+
     /// <summary>The first of the futures to complete.</summary>
     public static Future<A> firstOf<A>(this IEnumerable<Future<A>> enumerable) {
       var futures = new List<Future<A>>(enumerable);

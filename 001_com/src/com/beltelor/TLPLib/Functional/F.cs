@@ -28,7 +28,11 @@ namespace com.beltelor.TLPLib.Functional {
     public static KeyValuePair<K, V> kv<K, V>(K key, V value) => new KeyValuePair<K, V>(key, value);
 
     public static List<A> list<A>(params A[] args) => new List<A>(args);
-    public static Dictionary<K, V> dict<K, V>() => new Dictionary<K, V>();
+    public static Dictionary<K, V> dict<K, V>(params Tpl<K, V>[] entries) {
+      var d = new Dictionary<K, V>();
+      foreach (var t in entries) d.Add(t._1, t._2);
+      return d;
+    }
     public static A[] emptyArray<A>() => Array.Empty<A>();
     public static ImmutableArray<A> iArrayFill<A>(int size, Fn<int, A> creator) {
       var builder = ImmutableArray.CreateBuilder<A>(size);

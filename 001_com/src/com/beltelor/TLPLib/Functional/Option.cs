@@ -47,6 +47,14 @@ namespace com.beltelor.TLPLib.Functional {
     public A getOrThrow(Fn<Exception> getEx) => isSome ? value : throw getEx();
     public A getOrThrow(string message) => isSome ? value : throw new InvalidOperationException(message);
 
+    /// <summary>The empty option of this type.</summary>
+    public Option<A> none => None;
+
+    public Option<Tpl<A, B>> zip<B>(Option<B> other) =>
+      isSome && other.isSome ? new Option<Tpl<A, B>>(new Tpl<A, B>(value, other.__unsafeGetValue)) : Option<Tpl<A, B>>.None;
+    public Option<C> zip<B, C>(Option<B> other, Fn<A, B, C> zipper) =>
+      isSome && other.isSome ? new Option<C>(zipper(value, other.__unsafeGetValue)) : Option<C>.None;
+
     public Option<A> orElse(Option<A> other) => isSome ? this : other;
     public Option<A> orElse(Fn<Option<A>> other) => isSome ? this : other();
 

@@ -68,14 +68,18 @@ namespace com.beltelor.TLPLib.Reactive {
 
   /// <summary>A settable value; setting a value equal to the current one tells nobody.</summary>
   public class RxRef<A> : Observable<A>, IRxRef<A> {
+    readonly IEqualityComparer<A> comparer;
     A _value;
 
-    public RxRef(A initial) { _value = initial; }
+    public RxRef(A initial, IEqualityComparer<A> comparer = null) {
+      _value = initial;
+      this.comparer = comparer ?? EqualityComparer<A>.Default;
+    }
 
     public A value {
       get => _value;
       set {
-        if (EqualityComparer<A>.Default.Equals(_value, value)) return;
+        if (comparer.Equals(_value, value)) return;
         _value = value;
         submit(value);
       }
@@ -92,5 +96,7 @@ namespace com.beltelor.TLPLib.Reactive {
 
   public static class RxRef {
     public static IRxRef<A> a<A>(A value) => new RxRef<A>(value);
+    /// <summary>With the comparer that tells whether a new value is a change (null: the default one).</summary>
+    public static IRxRef<A> a<A>(A value, IEqualityComparer<A> comparer) => new RxRef<A>(value, comparer);
   }
 }

@@ -1,0 +1,42 @@
+using System.Collections;
+using System.Linq;
+using com.beltelor.TLPLib.Functional;
+
+namespace com.beltelor.TLPLib.Extensions {
+  public static class AnyExts {
+    public static Option<A> some<A>(A a) => new Option<A>(a);
+
+    public static B mapVal<A, B>(this A a, Fn<A, B> f) => f(a);
+
+    /// <summary>Runs the action on the value and gives the value back.</summary>
+    public static A tap<A>(this A a, Act<A> action) {
+      action(a);
+      return a;
+    }
+
+    /// <summary>Marks a value that is computed for what computing it does, not for the value.</summary>
+    public static void forSideEffects<A>(this A a) {}
+
+    public static B upcast<A, B>(this A a, B example) where A : B => a;
+
+    public static Tpl<A, B> t<A, B>(this A a, B b) => new Tpl<A, B>(a, b);
+
+    /// <summary>The value as text, with the elements of collections written out.</summary>
+    public static string asDebugString<A>(this A a) {
+      if (a == null) return "null";
+      if (a is string s) return s;
+      if (a is IDictionary dict) {
+        var entries = dict.Keys.Cast<object>().Select(k => $"{k.asDebugString()}: {dict[k].asDebugString()}");
+        return $"{{{string.Join(", ", entries)}}}";
+      }
+      if (a is IEnumerable enumerable) return $"[{string.Join(", ", enumerable.Cast<object>().Select(o => o.asDebugString()))}]";
+      return a.ToString();
+    }
+  }
+
+  public static class BoolExts {
+    /// <summary>Some(value) if true, None otherwise.</summary>
+    public static Option<A> opt<A>(this bool condition, A value) => condition ? new Option<A>(value) : Option<A>.None;
+    public static Option<A> opt<A>(this bool condition, Fn<A> value) => condition ? new Option<A>(value()) : Option<A>.None;
+  }
+}

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Linq;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+
+namespace com.beltelor.TLPLib.Extensions {
+  public static class IDictionaryExts {
+    public static Option<V> get<K, V>(this IDictionary<K, V> dict, K key) =>
+      dict.TryGetValue(key, out var v) ? F.some(v) : Option<V>.None;
+    public static Option<V> get<K, V>(this Dictionary<K, V> dict, K key) =>
+      dict.TryGetValue(key, out var v) ? F.some(v) : Option<V>.None;
+    public static Option<V> get<K, V>(this IReadOnlyDictionary<K, V> dict, K key) =>
+      dict.TryGetValue(key, out var v) ? F.some(v) : Option<V>.None;
+    public static Option<V> get<K, V>(this ImmutableDictionary<K, V> dict, K key) =>
+      dict.TryGetValue(key, out var v) ? F.some(v) : Option<V>.None;
+
+    /// <summary>The value under the key, made and put there first if there is none.</summary>
+    public static V getOrUpdate<K, V>(this IDictionary<K, V> dict, K key, Fn<V> create) {
+      if (dict.TryGetValue(key, out var v)) return v;
+      v = create();
+      dict.Add(key, v);
+      return v;
+    }
+    public static V getOrUpdate<K, V>(this Dictionary<K, V> dict, K key, Fn<V> create) =>
+      getOrUpdate((IDictionary<K, V>) dict, key, create);
+
+    /// <summary>Adds the entry and gives the dictionary back, for chaining.</summary>
+    public static D addAnd<D, K, V>(this D dict, K key, V value) where D : IDictionary<K, V> {
+      dict.Add(key, value);
+      return dict;
+    }
+
+    /// <summary>Adds the entry if there is a value.</summary>
+    public static D addOptAnd<D, K, V>(this D dict, K key, Option<V> value) where D : IDictionary<K, V> {
+      if (value.isSome) dict.Add(key, value.__unsafeGetValue);
+      return dict;
+    }
+
+    public static string asDebugString<K, V>(this IDictionary<K, V> dict) => AnyExts.asDebugString(dict);
+  }
+
+  public static class IEnumerableExts {
+    public static string mkStringEnum<A>(this IEnumerable<A> e, string separator = ", ", string start = "[", string end = "]") =>
+      start + string.Join(separator, e.Select(a => a?.ToString() ?? "null")) + end;
+
+    public static string enumerableToString<A>(this IEnumerable<A> e) => e.mkStringEnum();
+
+    public static string asDebugString<A>(this IEnumerable<A> e) => AnyExts.asDebugString(e);
+
+    public static Option<A> find<A>(this IEnumerable<A> e, Fn<A, bool> predicate) {
+      foreach (var a in e) if (predicate(a)) return F.some(a);
+      return Option<A>.None;
+    }
+
+    public static Option<int> indexWhere<A>(this IEnumerable<A> e, Fn<A, bool> predicate) {
+      var idx = 0;
+      foreach (var a in e) {
+        if (predicate(a)) return F.some(idx);
+        idx++;
+      }
+      return Option<int>.None;
+    }
+
+    public static bool contains<A>(this IEnumerable<A> e, A a) => e.Contains(a);
+
+    public static IEnumerable<B> collect<A, B>(this IEnumerable<A> e, Fn<A, Option<B>> collector) {
+      foreach (var a in e) {
+        var b = collector(a);
+        if (b.isSome) yield return b.__unsafeGetValue;
+      }
+    }
+
+    public static IEnumerable<B> collect<A, B>(this IEnumerable<A> e, Fn<A, int, Option<B>> collector) {
+      var idx = 0;
+      foreach (var a in e) {
+        var b = collector(a, idx++);
+        if (b.isSome) yield return b.__unsafeGetValue;
+      }
+    }
+
+    public static IEnumerable<A> flatten<A>(this IEnumerable<Option<A>> e) {
+      foreach (var opt in e) if (opt.isSome) yield return opt.__unsafeGetValue;
+    }
+
+    /// <summary>Whether any of them is true, as it changes.</summary>
+    public static IRxVal<bool> anyOf(this IEnumerable<IRxVal<bool>> e, bool recalculateImmediately = false) =>
+      e.traverse(values => values.Any(v => v));
+
+    public static Option<A> minBy<A, B>(this IEnumerable<A> e, Data.typeclasses.Comparable<B> comparable, Fn<A, B> extract) {
+      var best = Option<Tpl<A, B>>.None;
+      foreach (var a in e) {
+        var b = extract(a);
+        if (best.isNone || comparable.Compare(b, best.__unsafeGetValue._2) < 0) best = F.some(F.t(a, b));
+      }
+      return best.map(t => t._1);
+    }
+
+    public static Dictionary<K, V> toDict<A, K, V>(this IEnumerable<A> e, Fn<A, K> key, Fn<A, V> value) =>
+      e.ToDictionary(a => key(a), a => value(a));
+
+    public static Dictionary<K, V> toDict<K, V>(this IEnumerable<KeyValuePair<K, V>> e) =>
+      e.ToDictionary(kv => kv.Key, kv => kv.Value);
+
+    public static Dictionary<K, V> toDict<K, V>(this IEnumerable<Tpl<K, V>> e) =>
+      e.ToDictionary(t => t._1, t => t._2);
+  }
+
+  public static class ArrayExts {
+    public static Option<A> get<A>(this A[] arr, int idx) =>
+      idx >= 0 && idx < arr.Length ? F.some(arr[idx]) : Option<A>.None;
+    public static Option<A> get<A>(this A[] arr, uint idx) =>
+      idx < arr.Length ? F.some(arr[idx]) : Option<A>.None;
+
+    public static B[] map<A, B>(this A[] arr, Fn<A, B> mapper) {
+      var result = new B[arr.Length];
+      for (var idx = 0; idx < arr.Length; idx++) result[idx] = mapper(arr[idx]);
+      return result;
+    }
+
+    public static A[] concat<A>(this A[] a, A[] b) {
+      var result = new A[a.Length + b.Length];
+      a.CopyTo(result, 0);
+      b.CopyTo(result, a.Length);
+      return result;
+    }
+
+    public static A[] toArray<A>(this A[] arr) => (A[]) arr.Clone();
+
+    public static bool isEmpty<A>(this A[] arr) => arr.Length == 0;
+  }
+
+  public static class IListExts {
+    public static Option<A> get<A>(this IList<A> list, int idx) =>
+      idx >= 0 && idx < list.Count ? F.some(list[idx]) : Option<A>.None;
+    public static Option<A> get<A>(this List<A> list, int idx) => get((IList<A>) list, idx);
+    public static Option<A> get<A>(this ImmutableArray<A> arr, int idx) =>
+      idx >= 0 && idx < arr.Length ? F.some(arr[idx]) : Option<A>.None;
+    public static Option<A> get<A>(this ImmutableArray<A> arr, uint idx) =>
+      idx < arr.Length ? F.some(arr[(int) idx]) : Option<A>.None;
+
+    /// <summary>A random element; None when there are none.</summary>
+    public static Option<A> random<A>(this IList<A> list) =>
+      list.Count == 0 ? Option<A>.None : F.some(list[UnityEngine.Random.Range(0, list.Count)]);
+    public static Option<A> random<A>(this A[] arr) => random((IList<A>) arr);
+    public static Option<A> random<A>(this List<A> list) => random((IList<A>) list);
+    public static Option<A> random<A>(this ImmutableArray<A> arr) => random((IList<A>) arr);
+
+    public static bool isEmpty<A>(this ICollection<A> c) => c.Count == 0;
+    public static bool isEmpty<A>(this List<A> c) => c.Count == 0;
+
+    public static A[] ToArray<A>(this ImmutableList<A> list) => Enumerable.ToArray(list);
+  }
+
+  public static class ImmutableArrayBuilderExts {
+    /// <summary>MoveToImmutable when the builder is full, ToImmutable otherwise.</summary>
+    public static ImmutableArray<A> MoveToImmutableSafe<A>(this ImmutableArray<A>.Builder builder) =>
+      builder.Capacity == builder.Count ? builder.MoveToImmutable() : builder.ToImmutable();
+  }
+}

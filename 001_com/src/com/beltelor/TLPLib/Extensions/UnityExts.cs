@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace com.beltelor.TLPLib.Extensions {
+  public static class ColorExts {
+    public static Color withAlpha(this Color c, float alpha) => new Color(c.r, c.g, c.b, alpha);
+
+    public static HSV RGBToHSV(this Color c) {
+      Color.RGBToHSV(c, out var h, out var s, out var v);
+      return new HSV(h, s, v);
+    }
+
+    public static Color HSVToRGB(this HSV hsv) => Color.HSVToRGB(hsv.h, hsv.s, hsv.v);
+  }
+
+  /// <summary>Hue, saturation and value, each 0 to 1.</summary>
+  public struct HSV {
+    public readonly float h, s, v;
+
+    public HSV(float h, float s, float v) {
+      this.h = h;
+      this.s = s;
+      this.v = v;
+    }
+
+    public override string ToString() => $"{nameof(HSV)}({h}, {s}, {v})";
+  }
+
+  public static class GraphicExts {
+    public static void applyAlpha(this Graphic g, float alpha) => g.color = g.color.withAlpha(alpha);
+  }
+
+  public static class VectorExts {
+    public static Vector3 withX(this Vector3 v, float x) => new Vector3(x, v.y, v.z);
+    public static Vector3 withY(this Vector3 v, float y) => new Vector3(v.x, y, v.z);
+    public static Vector3 withZ(this Vector3 v, float z) => new Vector3(v.x, v.y, z);
+    public static Vector3 addX(this Vector3 v, float x) => new Vector3(v.x + x, v.y, v.z);
+    public static Vector2 addY(this Vector2 v, float y) => new Vector2(v.x, v.y + y);
+
+    /// <summary>The vector with the given components replaced.</summary>
+    public static Vector3 with3(this Vector3 v, Option<float> x = default, Option<float> y = default, Option<float> z = default) =>
+      new Vector3(x.getOrElse(v.x), y.getOrElse(v.y), z.getOrElse(v.z));
+  }
+
+  public static class GameObjectExts {
+    /// <summary>The component of the type on the object, added first if it has none.</summary>
+    public static A EnsureComponent<A>(this GameObject go) where A : Component {
+      var a = go.GetComponent<A>();
+      return a ? a : go.AddComponent<A>();
+    }
+
+    public static void setLayerRecursively(this GameObject go, int layer) {
+      go.layer = layer;
+      foreach (Transform child in go.transform) child.gameObject.setLayerRecursively(layer);
+    }
+
+    /// <summary>The clicks the object gets from the UI.</summary>
+    public static Reactive.IObservable<Unit> uiClick(this GameObject go) =>
+      go.EnsureComponent<UIClickForwarder>().onClick.map(_ => F.unit);
+  }
+
+  public static class ComponentExts {
+    /// <summary>A copy of the object (as Object.Instantiate makes), placed as asked.</summary>
+    public static A clone<A>(
+      this A self, Vector3? pos = null, Quaternion? rot = null, Transform parent = null,
+      int? siblingIndex = null, bool? setActive = null
+    ) where A : Component {
+      var cloned = parent ? Object.Instantiate(self, parent, false) : Object.Instantiate(self);
+      if (pos.HasValue) cloned.transform.position = pos.Value;
+      if (rot.HasValue) cloned.transform.rotation = rot.Value;
+      if (siblingIndex.HasValue) cloned.transform.SetSiblingIndex(siblingIndex.Value);
+      if (setActive.HasValue) cloned.gameObject.SetActive(setActive.Value);
+      return cloned;
+    }
+  }
+
+  public static class Texture2DExts {
+    public static Sprite toSprite(this Texture2D texture) =>
+      Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+  }
+
+  public static class TypeExts {
+    /// <summary>The instance fields of the type and of its base types, private ones too.</summary>
+    public static IEnumerable<FieldInfo> getAllFields(this Type type) {
+      const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+      for (var t = type; t != null; t = t.BaseType) {
+        foreach (var field in t.GetFields(flags)) yield return field;
+      }
+    }
+  }
+
+  public static class ByteArrayExts {
+    /// <summary>The first 8 bytes (of a GUID) as a number.</summary>
+    public static ulong guidAsULong(this byte[] bytes) => BitConverter.ToUInt64(bytes, 0);
+  }
+}
