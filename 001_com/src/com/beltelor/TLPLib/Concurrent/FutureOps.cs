@@ -24,17 +24,25 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static Future<B> collect<A, B>(this Future<A> future, Fn<A, Option<B>> collector) =>
       future.flatMap(a => collector(a).fold(Future<B>.unfulfilled, Future<B>.successful));
 
-    /// <summary>Some(value) if the future completes within the time, None otherwise.</summary>
-    public static Future<Option<A>> timeout<A>(this Future<A> future, Duration timeout, ITimeContext timeContext = null) {
-      if (future.isCompleted) return Future<Option<A>>.successful(future.value);
-      return Future<Option<A>>.async(p => {
-        var timer = timeContext.orDefault().after(timeout, () => p.tryComplete(Option<A>.None));
+    /// <summary>Right(value) if the future completes within the time, Left(the time) otherwise.</summary>
+    public static Future<Either<Duration, A>> timeout<A>(this Future<A> future, Duration timeout, ITimeContext timeContext = null) {
+      if (future.isCompleted) return Future<Either<Duration, A>>.successful(Either<Duration, A>.Right(future.value.get));
+      return Future<Either<Duration, A>>.async(p => {
+        var timer = timeContext.orDefault().after(timeout, () => p.tryComplete(Either<Duration, A>.Left(timeout)));
         future.onComplete(a => {
           timer.Dispose();
-          p.tryComplete(F.some(a));
+          p.tryComplete(Either<Duration, A>.Right(a));
         });
       });
     }
+
+    /// <summary>Runs the action if the future completes with a Left.</summary>
+    public static void onFailure<A, B>(this Future<Either<A, B>> future, Act<A> action) =>
+      future.onComplete(e => { if (e.isLeft) action(e.__unsafeGetLeft); });
+
+    /// <summary>Maps the Right inside.</summary>
+    public static Future<Either<A, C>> mapT<A, B, C>(this Future<Either<A, B>> future, Fn<B, C> mapper) =>
+      future.map(e => e.map(mapper));
 
     /// <summary>A coroutine step that waits until the future completes.</summary>
     public static IEnumerator coroutineWait<A>(this Future<A> future) {

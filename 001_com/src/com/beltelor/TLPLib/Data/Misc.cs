@@ -54,6 +54,12 @@ namespace com.beltelor.TLPLib.Data {
 
     public ErrorMsg(string s) { this.s = s; }
 
+    /// <summary>With logError, also logged as an error now, with the context object.</summary>
+    public ErrorMsg(string s, UnityEngine.Object context, bool logError = false) {
+      this.s = s;
+      if (logError) Logger.ILogExts.error(Logger.Log.d, s, context);
+    }
+
     public bool Equals(ErrorMsg other) => s == other.s;
     public override bool Equals(object obj) => obj is ErrorMsg other && Equals(other);
     public override int GetHashCode() => s != null ? s.GetHashCode() : 0;

@@ -16,6 +16,8 @@ namespace com.beltelor.TLPLib.Data {
     public int to => _to;
 
     public bool contains(int i) => i >= _from && i <= _to;
+    /// <summary>A random number in the range.</summary>
+    public int random => UnityEngine.Random.Range(_from, _to + 1);
     public override string ToString() => $"({nameof(Range)}({_from} to {_to}))";
   }
 
@@ -33,6 +35,8 @@ namespace com.beltelor.TLPLib.Data {
     public uint to => _to;
 
     public bool contains(uint i) => i >= _from && i <= _to;
+    /// <summary>A random number in the range.</summary>
+    public uint random => (uint) UnityEngine.Random.Range((long) _from, (long) _to + 1);
     public override string ToString() => $"({nameof(URange)}({_from} to {_to}))";
   }
 
@@ -50,6 +54,8 @@ namespace com.beltelor.TLPLib.Data {
     public float to => _to;
 
     public bool contains(float f) => f >= _from && f <= _to;
+    /// <summary>A random number in the range.</summary>
+    public float random => UnityEngine.Random.Range(_from, _to);
 
     /// <summary>from, from + step, ... up to to.</summary>
     public IEnumerable<float> by(float step) {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Reactive;
 
 namespace com.beltelor.TLPLib.Extensions {
   public static class IDictionaryExts {
@@ -38,7 +37,22 @@ namespace com.beltelor.TLPLib.Extensions {
       return dict;
     }
 
-    public static string asDebugString<K, V>(this IDictionary<K, V> dict) => AnyExts.asDebugString(dict);
+    public static string asDebugString<K, V>(this IDictionary<K, V> dict, bool newlines = true, bool fullClasses = false) =>
+      AnyExts.asDebugString(dict);
+
+    /// <summary>The value under the key, taken out.</summary>
+    public static Option<V> getAndRemove<K, V>(this IDictionary<K, V> dict, K key) {
+      if (!dict.TryGetValue(key, out var v)) return Option<V>.None;
+      dict.Remove(key);
+      return F.some(v);
+    }
+
+    /// <summary>The value under the key; throws, naming the key, when there is none.</summary>
+    public static V a<K, V>(this IDictionary<K, V> dict, K key) =>
+      dict.TryGetValue(key, out var v) ? v : throw new KeyNotFoundException($"Key {key} not found in {dict.asDebugString()}");
+    public static V a<K, V>(this Dictionary<K, V> dict, K key) => a((IDictionary<K, V>) dict, key);
+
+    public static IReadOnlyDictionary<K, V> asReadOnly<K, V>(this Dictionary<K, V> dict) => dict;
   }
 
   public static class IEnumerableExts {
@@ -47,7 +61,25 @@ namespace com.beltelor.TLPLib.Extensions {
 
     public static string enumerableToString<A>(this IEnumerable<A> e) => e.mkStringEnum();
 
-    public static string asDebugString<A>(this IEnumerable<A> e) => AnyExts.asDebugString(e);
+    public static string asDebugString<A>(this IEnumerable<A> e, bool newlines = true, bool fullClasses = false) =>
+      AnyExts.asDebugString(e);
+
+    public static string mkString<A>(this IEnumerable<A> e, string separator) => string.Join(separator, e);
+    public static string mkString<A>(this IEnumerable<A> e, char separator) => string.Join(separator, e);
+
+    public static HashSet<A> toHashSet<A>(this IEnumerable<A> e) => new HashSet<A>(e);
+
+    /// <summary>A random element, each as likely as its weight; None when there are none.</summary>
+    public static Option<A> randomElementByWeight<A>(this IEnumerable<A> e, Fn<A, float> weight) {
+      var list = e.ToList();
+      var total = list.Sum(a => weight(a));
+      var roll = UnityEngine.Random.value * total;
+      foreach (var a in list) {
+        roll -= weight(a);
+        if (roll <= 0) return F.some(a);
+      }
+      return list.Count == 0 ? Option<A>.None : F.some(list[list.Count - 1]);
+    }
 
     public static Option<A> find<A>(this IEnumerable<A> e, Fn<A, bool> predicate) {
       foreach (var a in e) if (predicate(a)) return F.some(a);
@@ -83,10 +115,6 @@ namespace com.beltelor.TLPLib.Extensions {
     public static IEnumerable<A> flatten<A>(this IEnumerable<Option<A>> e) {
       foreach (var opt in e) if (opt.isSome) yield return opt.__unsafeGetValue;
     }
-
-    /// <summary>Whether any of them is true, as it changes.</summary>
-    public static IRxVal<bool> anyOf(this IEnumerable<IRxVal<bool>> e, bool recalculateImmediately = false) =>
-      e.traverse(values => values.Any(v => v));
 
     public static Option<A> minBy<A, B>(this IEnumerable<A> e, Data.typeclasses.Comparable<B> comparable, Fn<A, B> extract) {
       var best = Option<Tpl<A, B>>.None;

@@ -83,6 +83,8 @@ namespace com.beltelor.TLPLib.Extensions {
   }
 
   public static class Texture2DExts {
+    public static bool isSupported(TextureFormat format) => SystemInfo.SupportsTextureFormat(format);
+
     public static Sprite toSprite(this Texture2D texture) =>
       Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
   }

@@ -2,6 +2,24 @@ using System;
 using System.Collections.Generic;
 
 namespace com.beltelor.TLPLib.Functional {
+  public static class EitherBuilderExts {
+    /// <summary>`a.left().r&lt;B&gt;()` is Left(a) as an Either&lt;A, B&gt;.</summary>
+    public static LeftEitherBuilder<A> left<A>(this A a) => new LeftEitherBuilder<A>(a);
+    public static RightEitherBuilder<B> right<B>(this B b) => new RightEitherBuilder<B>(b);
+  }
+
+  public readonly struct LeftEitherBuilder<A> {
+    readonly A a;
+    public LeftEitherBuilder(A a) { this.a = a; }
+    public Either<A, B> r<B>() => Either<A, B>.Left(a);
+  }
+
+  public readonly struct RightEitherBuilder<B> {
+    readonly B b;
+    public RightEitherBuilder(B b) { this.b = b; }
+    public Either<A, B> l<A>() => Either<A, B>.Right(b);
+  }
+
   public static class Either {
     /// <summary>Right of the lazily made value when the condition holds, Left otherwise.</summary>
     public static Either<A, B> opt<A, B>(bool condition, A ifFalse, Fn<B> ifTrue) =>
@@ -30,6 +48,7 @@ namespace com.beltelor.TLPLib.Functional {
     public Option<A> leftValue => isLeft ? new Option<A>(_left) : Option<A>.None;
     public Option<B> rightValue => isRight ? new Option<B>(_right) : Option<B>.None;
     public A __unsafeGetLeft => _left;
+    public A leftOrThrow => isLeft ? _left : throw new InvalidOperationException($"Expected Left, got {this}");
     public B __unsafeGetRight => _right;
 
     public bool leftValueOut(out A a) {

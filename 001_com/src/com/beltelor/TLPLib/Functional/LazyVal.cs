@@ -48,7 +48,15 @@ namespace com.beltelor.TLPLib.Functional {
     public override string ToString() => $"NotReallyLazyVal({value})";
   }
 
+  public static class FnExts {
+    public static Fn<B> andThen<A, B>(this Fn<A> f, Fn<A, B> g) => () => g(f());
+    public static Fn<A, C> andThen<A, B, C>(this Fn<A, B> f, Fn<B, C> g) => a => g(f(a));
+  }
+
   public static class LazyValExts {
+    /// <summary>A lazy value that is already evaluated.</summary>
+    public static LazyVal<A> lazyLift<A>(this A a) => new NotReallyLazyVal<A>(a);
+
     /// <summary>A lazy value that maps this one when it gets evaluated.</summary>
     public static LazyVal<B> lazyMap<A, B>(this LazyVal<A> lazy, Fn<A, B> mapper) =>
       new LazyValImpl<B>(() => mapper(lazy.strict));

@@ -99,6 +99,8 @@ namespace com.beltelor.TLPLib.Functional {
     public override int GetHashCode() => isSome ? EqualityComparer<A>.Default.GetHashCode(value) : -1;
     public static bool operator ==(Option<A> a, Option<A> b) => a.Equals(b);
     public static bool operator !=(Option<A> a, Option<A> b) => !a.Equals(b);
+    /// <summary>This if it is Some, the other otherwise; with true/false it makes `a || b` work.</summary>
+    public static Option<A> operator |(Option<A> a, Option<A> b) => a.isSome ? a : b;
     public static bool operator true(Option<A> opt) => opt.isSome;
     public static bool operator false(Option<A> opt) => opt.isNone;
 
@@ -111,6 +113,5 @@ namespace com.beltelor.TLPLib.Functional {
     public static Option<A> toOption<A>(this A? a) where A : struct => a.HasValue ? new Option<A>(a.Value) : Option<A>.None;
     public static A? toNullable<A>(this Option<A> opt) where A : struct => opt.isSome ? opt.__unsafeGetValue : (A?) null;
     public static A getOrNull<A>(this Option<A> opt) where A : class => opt.isSome ? opt.__unsafeGetValue : null;
-    public static Option<A> flatten<A>(this Option<Option<A>> opt) => Option.flatten(opt);
   }
 }

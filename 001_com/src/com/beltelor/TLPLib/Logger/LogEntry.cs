@@ -52,6 +52,9 @@ namespace com.beltelor.TLPLib.Logger {
         $"{message}: {ex.Message}", reportToErrorTracking: reportToErrorTracking, maybeException: F.some(ex)
       );
 
+    public LogEntry withMessage(Fn<string, string> f) =>
+      new LogEntry(f(message), tags, extras, reportToErrorTracking, context, maybeException);
+
     public static implicit operator LogEntry(string message) => simple(message);
 
     public override string ToString() {

@@ -13,6 +13,9 @@ namespace com.beltelor.TLPLib.Reactive {
     /// <summary>Calls onEvent for every event until the returned subscription (also given to the tracker)
     /// is disposed of.</summary>
     ISubscription subscribe(IDisposableTracker tracker, Act<A> onEvent);
+
+    /// <summary>The events, mapped.</summary>
+    IObservable<B> map<B>(Fn<A, B> mapper) => ObservableOps.map(this, mapper);
   }
 
   /// <summary>An observable whose events come from a function that subscribes to its sources.</summary>

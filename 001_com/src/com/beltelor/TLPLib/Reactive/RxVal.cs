@@ -6,12 +6,12 @@ using com.beltelor.TLPLib.Functional;
 namespace com.beltelor.TLPLib.Reactive {
   /// <summary>A value that changes over time. Subscribing gets the current value first, then every
   /// change.</summary>
-  public interface IRxVal<out A> : IObservable<A> {
-    A value { get; }
+  public interface IRxVal<out A> : IObservable<A>, Data.Val<A> {
+    new A value { get; }
   }
 
   /// <summary>An <see cref="IRxVal{A}"/> that can be set.</summary>
-  public interface IRxRef<A> : IRxVal<A> {
+  public interface IRxRef<A> : IRxVal<A>, Data.Ref<A> {
     new A value { get; set; }
   }
 

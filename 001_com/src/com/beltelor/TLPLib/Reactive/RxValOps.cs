@@ -58,6 +58,13 @@ namespace com.beltelor.TLPLib.Reactive {
       );
     }
 
+    /// <summary>Whether any of them is true, as it changes.</summary>
+    public static IRxVal<bool> anyOf(this IEnumerable<IRxVal<bool>> e, bool recalculateImmediately = false) =>
+      e.traverse(values => values.Any(v => v));
+
+    /// <summary>A value that never changes.</summary>
+    public static IRxVal<A> cached<A>(this A a) => RxVal.cached(a);
+
     /// <summary>The same value, without the setter.</summary>
     public static IRxVal<A> asVal<A>(this IRxRef<A> rx) => rx;
 

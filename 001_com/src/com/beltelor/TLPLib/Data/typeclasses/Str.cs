@@ -26,6 +26,7 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(double v) => v.ToString(CultureInfo.InvariantCulture);
     public static string s(bool v) => v ? "true" : "false";
     public static string s(Url v) => v.url;
+    public static string s(Age v) => s(v.value);
   }
 
   /// <summary>The same as extension methods: `5.s()`.</summary>
@@ -39,6 +40,7 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(this double v) => Str.s(v);
     public static string s(this bool v) => Str.s(v);
     public static string s(this Url v) => Str.s(v);
+    public static string s(this Age v) => Str.s(v);
   }
 
   /// <summary>How to order As.</summary>
