@@ -13,6 +13,9 @@ namespace com.beltelor.TLPLib.Reactive {
     /// <summary>Calls onEvent for every event until the returned subscription (also given to the tracker)
     /// is disposed of.</summary>
     ISubscription subscribe(IDisposableTracker tracker, Act<A> onEvent);
+
+    /// <summary>The events, mapped.</summary>
+    IObservable<B> map<B>(Fn<A, B> mapper) => ObservableOps.map(this, mapper);
   }
 
   /// <summary>An observable whose events come from a function that subscribes to its sources.</summary>
@@ -89,7 +92,7 @@ namespace com.beltelor.TLPLib.Reactive {
     public static IObservable<Unit> everyFrame => _everyFrame.Value;
 
     /// <summary>The events of all the given observables.</summary>
-    public static IObservable<A> joinAll<A>(this IEnumerable<IObservable<A>> observables) {
+    public static IObservable<A> joinAll<A>(IEnumerable<IObservable<A>> observables) {
       var list = new List<IObservable<A>>(observables);
       return new Observable<A>(obs => {
         var tracker = new DisposableTracker();
