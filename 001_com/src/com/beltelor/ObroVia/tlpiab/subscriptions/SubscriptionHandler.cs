@@ -14,7 +14,7 @@ using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.tlpiab.iap.android.tlpLib;
 using com.beltelor.ObroVia.tlpiab.subscriptions.android;
 using com.beltelor.ObroVia.Purchases;
-using com.beltelor.ObroVia.Purchases.IAP;
+using static com.beltelor.ObroVia.Purchases.IAP;
 using tlplib.configs;
 using Option=com.beltelor.TLPLib.Functional.Option;
 
