@@ -11,6 +11,7 @@ using Newtonsoft.Json.Linq;
 using ZalreLia;
 using ZalreLia.AdMediation;
 using ZalreLia.GameBalancing;
+using AdType = ZalreLia.AdMediation.AdType;
 using com.beltelor.ObroVia.Analytics;
 
 namespace com.beltelor.ObroVia.welvinor {

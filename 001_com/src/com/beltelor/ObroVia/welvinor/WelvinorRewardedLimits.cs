@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
+using com.beltelor.ObroVia.AdNetworks;
 
 namespace com.beltelor.ObroVia.welvinor {
   /// <summary>

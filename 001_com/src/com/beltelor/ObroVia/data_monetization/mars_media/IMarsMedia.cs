@@ -1,0 +1,7 @@
+namespace com.beltelor.ObroVia.data_monetization.mars_media {
+  /// <summary>The Mars Media data monetization SDK.</summary>
+  public interface IMarsMedia {
+    void activate();
+    void deactivate();
+  }
+}
