@@ -83,10 +83,10 @@ namespace com.beltelor.TLPLib.Configuration {
     #region Parser
 
     public static Config.Parser<From, B> map<From, A, B>(this Config.Parser<From, A> p, System.Func<ConfigPath, A, B> f) =>
-      (path, node) => p(path, node).mapRight(a => f(path, a));
+      (path, node) => p(path, node).mapRight<B>(a => f(path, a));
 
     public static Config.Parser<From, B> map<From, A, B>(this Config.Parser<From, A> p, System.Func<A, B> f) =>
-      (path, node) => p(path, node).mapRight(f);
+      (path, node) => p(path, node).mapRight<B>(a => f(a));
 
     /// <summary>None from f makes the value wrong for this parser.</summary>
     public static Config.Parser<From, B> flatMap<From, A, B>(

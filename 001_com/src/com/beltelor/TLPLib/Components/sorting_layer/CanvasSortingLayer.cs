@@ -3,15 +3,15 @@ using UnityEngine;
 namespace com.beltelor.TLPLib.Components.sorting_layer {
   /// <summary>A sorting layer picked in the inspector.</summary>
   public class SortingLayerReference : ScriptableObject {
-    [SerializeField] string _sortingLayerName = "Default";
+    [SerializeField] int _sortingLayerId;
     [SerializeField] int _orderInLayer;
 
-    public string sortingLayerName => _sortingLayerName;
+    public int sortingLayerId => _sortingLayerId;
     public int orderInLayer => _orderInLayer;
 
     public void applyTo(Canvas canvas) {
       canvas.overrideSorting = true;
-      canvas.sortingLayerName = _sortingLayerName;
+      canvas.sortingLayerID = _sortingLayerId;
       canvas.sortingOrder = _orderInLayer;
     }
   }

@@ -111,7 +111,7 @@ namespace com.beltelor.TLPLib.Logger.Reporting {
     public static readonly ImmutableDictionary<string, string> staticExtras =
       ImmutableDictionary<string, string>.Empty
         .Add("App:UnityVersion", Application.unityVersion ?? "")
-        .Add("Device:OperatingSystem", SystemInfo.operatingSystem ?? "");
+        .Add("Device:Model", SystemInfo.deviceModel ?? "");
 
     static string levelName(Log.Level level) {
       switch (level) {

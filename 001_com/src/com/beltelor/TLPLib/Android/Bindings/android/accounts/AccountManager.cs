@@ -4,7 +4,17 @@ using UnityEngine;
 namespace com.beltelor.TLPLib.Android.Bindings.android.accounts {
   public class Account : Binding {
     public Account(AndroidJavaObject java) : base(java) { }
-    public string name => java.Get<string>("name");
+    /// <summary>Read from toString(), which Android writes as "Account {name=..., type=...}".</summary>
+    public string name {
+      get {
+        var s = java.Call<string>("toString");
+        var start = s.IndexOf("name=", System.StringComparison.Ordinal);
+        if (start < 0) return s;
+        start += "name=".Length;
+        var end = s.IndexOf(", type=", start, System.StringComparison.Ordinal);
+        return end < 0 ? s.Substring(start).TrimEnd('}') : s.Substring(start, end - start);
+      }
+    }
   }
 
   public static class AccountManager {

@@ -7,7 +7,17 @@ namespace com.beltelor.TLPLib.Android.Bindings.android.app {
   public class Activity : Context {
     public Activity(AndroidJavaObject java) : base(java) { }
 
-    public void runOnUIThread(Action action) => java.Call("runOnUiThread", new AndroidJavaRunnable(action));
+    /// <summary>A java.lang.Runnable that runs a C# action.</summary>
+    class Runnable : AndroidJavaProxy {
+      readonly Action action;
+      public Runnable(Action action) : base("java.lang.Runnable") { this.action = action; }
+      public override AndroidJavaObject Invoke(string methodName, object[] args) {
+        if (methodName == "run") action();
+        return null;
+      }
+    }
+
+    public void runOnUIThread(Action action) => java.Call("runOnUiThread", new Runnable(action));
 
     TelephonyManager _telephonyManager;
     public TelephonyManager telephonyManager =>
