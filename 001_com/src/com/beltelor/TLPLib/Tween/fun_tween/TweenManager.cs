@@ -46,7 +46,7 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
     public IObservable<TweenCallback.Event> onEnd => _onEnd;
 
     float currentTime;
-    bool forwards = true;
+    bool forwards = true, playing;
     uint playsDone;
 
     public TweenManager(TweenTimelineElement timeline, TweenTime time, Loop looping) {
@@ -55,7 +55,7 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
       this.looping = looping;
     }
 
-    public bool isPlaying => TweenManagerRunner.isRunning(this);
+    public bool isPlaying => playing;
     public float timePassed => currentTime;
 
     /// <summary>Plays from the start (forwards) or from the end (backwards).</summary>
@@ -63,6 +63,7 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
       this.forwards = forwards;
       playsDone = 0;
       currentTime = forwards ? 0 : timeline.duration;
+      playing = true;
       _onStart.push(new TweenCallback.Event(forwards));
       TweenManagerRunner.add(this);
       return this;
@@ -79,6 +80,7 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
 
     /// <summary>Goes on from where it was, in the direction it had.</summary>
     public TweenManager resume() {
+      playing = true;
       TweenManagerRunner.add(this);
       return this;
     }
@@ -90,12 +92,14 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
     }
 
     public TweenManager stop() {
+      playing = false;
       TweenManagerRunner.remove(this);
       return this;
     }
 
     /// <summary>Advances by deltaTime (scaled by timescale). Called by the frame loop while playing.</summary>
     public void update(float deltaTime) {
+      if (!playing) return;
       var duration = timeline.duration;
       var delta = deltaTime * timescale;
       var target = currentTime + (forwards ? delta : -delta);
@@ -162,7 +166,6 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
     }
 
     public static void remove(TweenManager manager) => running.Remove(manager);
-    public static bool isRunning(TweenManager manager) => running.Contains(manager);
 
     static void run(TweenTime t1, TweenTime t2, float scaled, float unscaled) {
       buffer.Clear();
