@@ -10,15 +10,14 @@ namespace UnityEngine {
   public sealed class ParticleSystem : Component {
     public struct MinMaxCurve {
       public ParticleSystemCurveMode mode { get; set; }
-      public float constantMin { get; set; }
       public float constantMax { get; set; }
       /// <summary>The same value as constantMax, as in Unity.</summary>
       public float constant { get => constantMax; set => constantMax = value; }
 
       public MinMaxCurve(float constant) : this() { constantMax = constant; }
 
-      public float Evaluate(float time) => mode == ParticleSystemCurveMode.TwoConstants
-        ? Mathf.Lerp(constantMin, constantMax, 0.5f) : constantMax;
+      /// <summary>Only constants are kept, so every time gives the constant.</summary>
+      public float Evaluate(float time) => constantMax;
 
       public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
     }
@@ -34,6 +33,7 @@ namespace UnityEngine {
       readonly ParticleSystem system;
       internal MainModule(ParticleSystem system) { this.system = system; }
 
+      public float duration { get => system.duration; set => system.duration = value; }
       public bool playOnAwake { get => system.playOnAwake; set => system.playOnAwake = value; }
       public int maxParticles { get => system.maxParticles; set => system.maxParticles = value; }
       public MinMaxCurve startSpeed { get => system.startSpeed; set => system.startSpeed = value; }
@@ -50,11 +50,14 @@ namespace UnityEngine {
     }
 
     bool playOnAwake = true, emissionEnabled = true, playing;
+    float duration = 5;
     int maxParticles = 1000;
     MinMaxCurve startSpeed = 5, startRotation, rateOverTime = 10, rateOverDistance;
 
     public MainModule main => new MainModule(this);
     public EmissionModule emission => new EmissionModule(this);
+    /// <summary>The playback position; it stays where it was set, as nothing plays on.</summary>
+    public float time { get; set; }
 
     public void Play() { Play(true); }
     public void Play(bool withChildren) {
