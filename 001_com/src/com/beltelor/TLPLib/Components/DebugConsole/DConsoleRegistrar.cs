@@ -68,10 +68,12 @@ namespace com.beltelor.TLPLib.Components.DebugConsole {
       });
     }
 
-    /// <summary>Shows the value, clears it, and sets it to defaultValue or one of the quick values.</summary>
-    public void registerNumericOpt<A>(
-      string name, IRxRef<Option<A>> rx, A defaultValue, Data.typeclasses.Numeric<A> numeric,
-      ImmutableList<A> quickSetValues
+    /// <summary>
+    /// Shows the value, clears it, and sets it to defaultValue or one of the quick values.
+    /// numeric is the value type's arithmetic (the quick values are fixed, so it is not needed).
+    /// </summary>
+    public void registerNumericOpt<A, Numeric>(
+      string name, IRxRef<Option<A>> rx, A defaultValue, Numeric numeric, ImmutableList<A> quickSetValues
     ) {
       add($"{name}: current", () => report(name, rx.value));
       add($"{name}: clear", () => rx.value = Option<A>.None);
