@@ -6,9 +6,10 @@ using UnityEngine;
 namespace com.beltelor.TLPLib.Components.dispose {
   /// <summary>Disposes what was tracked on its game object when that object is destroyed.</summary>
   public class GameObjectDisposeTracker : MonoBehaviour, IMB_OnDestroy {
-    public readonly DisposableTracker tracker = new DisposableTracker();
+    readonly DisposableTracker _tracker = new DisposableTracker();
+    public IDisposableTracker tracker => _tracker;
 
-    public void OnDestroy() => tracker.Dispose();
+    public void OnDestroy() => _tracker.Dispose();
   }
 
   public static class GameObjectDisposeTrackerExts {
