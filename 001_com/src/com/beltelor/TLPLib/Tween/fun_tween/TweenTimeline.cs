@@ -56,8 +56,11 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
       }
     }
 
+    /// <summary>All elements start at 0.</summary>
     public static Builder parallel(params TweenTimelineElement[] elements) =>
       parallelEnumerable(elements);
+
+    public static Builder parallel(IEnumerable<TweenTimelineElement> elements) => parallelEnumerable(elements);
 
     public static Builder parallelEnumerable(IEnumerable<TweenTimelineElement> elements) {
       var builder = Builder.create();
