@@ -159,7 +159,7 @@ namespace Assets.Code.Init {
 
       // ForceGoTo is used instead of PushState, so the start button goes to world select from the
       // current state rather than adding a layer on top of it.
-      screens.start.startClick.subscribe(screens.start.gameObject, _ => this.sc.ForceGoTo(ScreensEnum.WORLD_SELECT).get(this));
+      screens.start.startClick.subscribe(screens.start.gameObject, _ => this.sc.ForceGoTo(ScreensEnum.WorldSelect).get(this));
 
       screens.start.onBecomeActiveObs.subscribe(screens.start.gameObject, _ => {
         analytics.progress(ProgressItemAction.WORLDMAP_WORLDS_IMPRESSED);
@@ -208,10 +208,10 @@ namespace Assets.Code.Init {
       isBannerShowing.value = false;
 
       settingsButton = screens.start.settings;
-      settingsButton.gameObject.uiClick().subscribe(settingsButton.gameObject, _ => sc.PushState(ScreensEnum.SETTINGS));
+      settingsButton.gameObject.uiClick().subscribe(settingsButton.gameObject, _ => sc.PushState(ScreensEnum.Settings));
       // The about button is optional; when the start screen has none, nothing is subscribed.
       foreach (var aboutButton in screens.start.aboutButtonOpt) {
-        aboutButton.uiClick().subscribe(aboutButton.gameObject, _ => sc.PushState(ScreensEnum.ABOUT));
+        aboutButton.uiClick().subscribe(aboutButton.gameObject, _ => sc.PushState(ScreensEnum.About));
       }
 
       // Set our no ads clicker, and subscribe to our no ads observable.
