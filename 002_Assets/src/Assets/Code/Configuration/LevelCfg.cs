@@ -1,8 +1,5 @@
 using System;
-using CarCommon.experiment.common;
-using CarCommon.experiment.common.config;
 using com.beltelor.TLPLib.Extensions;
-using Experiment;
 using GenerationAttributes;
 using UnityEngine;
 

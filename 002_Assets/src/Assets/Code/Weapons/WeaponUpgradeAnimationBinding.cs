@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using TLP.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

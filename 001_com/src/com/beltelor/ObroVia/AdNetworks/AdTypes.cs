@@ -1,4 +1,3 @@
-using com.beltelor.ObroVia.Utilities;
 using com.beltelor.TLPLib.Data.typeclasses;
 using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;

@@ -5,8 +5,6 @@ using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using JetBrains.Annotations;
-using static com.beltelor.TLPLib.Debug.ObjectExts;
-using static com.beltelor.TLPLib.Utilities.UnityTools;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   [UsedImplicitly]

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using com.beltelor.TLPLib.Analytics;
 using com.beltelor.TLPLib.Data.typeclasses;
 using com.beltelor.TLPLib.Functional;
 using static com.beltelor.TLPLib.Functional.F;

@@ -1,5 +1,4 @@
 using com.beltelor.GoogleAnalytics;
-using TLPAds;
 
 namespace com.beltelor.ObroVia.Analytics {
   public abstract class AE_SessionKeepAlive : IAnalyticsEvent {

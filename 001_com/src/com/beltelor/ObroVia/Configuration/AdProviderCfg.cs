@@ -1,11 +1,8 @@
 using com.beltelor.TLPLib.Configuration;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.LORVARELAdWaterfall.Ads;
 using com.beltelor.ObroVia.Configuration;
 using UnityEngine;
 using com.beltelor.TLPLib.Extensions;
-using com.beltelor.ObroVia.Ads;
-using com.beltelor.TLPLib.Unity;
 using com.beltelor.TLPLib.Logger;
 namespace com.beltelor.ObroVia.Configuration {
 	public struct AppodealCfg {

@@ -1,5 +1,4 @@
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.ObroVia.Game;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;

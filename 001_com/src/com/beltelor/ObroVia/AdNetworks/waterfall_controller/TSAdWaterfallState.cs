@@ -1,4 +1,3 @@
-using com.beltelor.ObroVia.events;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;

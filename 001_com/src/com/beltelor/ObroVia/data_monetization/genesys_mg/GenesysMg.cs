@@ -1,6 +1,5 @@
 using com.beltelor.TLPLib.Android;
 using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.Platform;
 
 namespace com.beltelor.ObroVia.data_monetization.genesys_mg {
   public static class GenesysMg {
