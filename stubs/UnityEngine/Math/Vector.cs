@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Vector2, Vector3, Vector4 and their integer kinds.
+// Stand-in for the Unity engine: Vector2, Vector3 and Vector4.
 using System;
 
 namespace UnityEngine {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Screen, a fixed landscape phone screen that holds what is set on it.
+// Stand-in for the Unity engine: Screen, a fixed landscape phone screen that holds what is set on it, and SystemInfo.
 using System;
 
 namespace UnityEngine {
