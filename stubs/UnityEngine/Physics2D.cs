@@ -63,6 +63,7 @@ namespace UnityEngine {
     public ContactPoint2D[] contacts { get; set; } = new ContactPoint2D[0];
     /// <summary>As in Unity, the other body's object, else the other collider's.</summary>
     public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider?.gameObject;
+    public Transform transform => gameObject?.transform;
   }
 
   public struct RaycastHit2D {

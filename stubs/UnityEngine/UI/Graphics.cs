@@ -16,6 +16,8 @@ namespace UnityEngine.UI {
     public RectTransform rectTransform => transform as RectTransform;
 
     public virtual void SetNativeSize() { }
+    /// <summary>Nothing is drawn, so there is nothing to redraw.</summary>
+    public virtual void SetAllDirty() { }
   }
 
   public abstract class MaskableGraphic : Graphic { }
