@@ -111,7 +111,7 @@ namespace com.beltelor.TLPLib.Logger.Reporting {
     public static readonly ImmutableDictionary<string, string> staticExtras =
       ImmutableDictionary<string, string>.Empty
         .Add("App:UnityVersion", Application.unityVersion ?? "")
-        .Add("Device:OperatingSystem", SystemInfo.operatingSystem ?? "");
+        .Add("Device:Model", SystemInfo.deviceModel ?? "");
 
     static string levelName(Log.Level level) {
       switch (level) {
@@ -151,7 +151,7 @@ namespace com.beltelor.TLPLib.Logger.Reporting {
 
     /// <summary>Only logs the events it would send (where sending is not possible).</summary>
     public static ErrorReporter.OnError createLogOnError(SendOnErrorData sendData, DSN dsn) =>
-      data => Debug.Log($"Sentry event for {dsn.reportingUrl}: {message(sendData, data)}");
+      data => UnityEngine.Debug.Log($"Sentry event for {dsn.reportingUrl}: {message(sendData, data)}");
   }
 
   /// <summary>Sends Sentry events over HTTP.</summary>
