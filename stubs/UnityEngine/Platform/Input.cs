@@ -7,6 +7,11 @@ namespace UnityEngine {
     public static bool GetKeyDown(KeyCode key) => false;
     public static bool GetKeyUp(KeyCode key) => false;
     public static bool GetMouseButtonDown(int button) => false;
+    public static LocationService location { get; } = new LocationService();
+  }
+
+  public sealed class LocationService {
+    public bool isEnabledByUser => false;
   }
 
   public enum KeyCode {

@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: Screen, a fixed landscape phone screen that holds what is set on it, and SystemInfo.
 using System;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace UnityEngine {
   public static class Screen {
@@ -19,5 +21,11 @@ namespace UnityEngine {
     public static string deviceModel => "Desktop";
     public static bool supportsAccelerometer => false;
     public static string operatingSystem => Environment.OSVersion.ToString();
+    // stable for this machine and user, as Unity's desktop players make it
+    public static string deviceUniqueIdentifier => Convert.ToHexString(
+      SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
+    // a desktop graphics card: uncompressed and DXT formats, none of the phone-only ones
+    public static bool SupportsTextureFormat(TextureFormat format) =>
+      format == TextureFormat.RGB24 || format == TextureFormat.RGBA32 || format == TextureFormat.DXT5;
   }
 }
