@@ -9,7 +9,8 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine {
   public static class EngineHost {
-    static readonly List<GameObject> objects = new List<GameObject>();
+    // live GameObjects in creation order; each keeps its node, so removing one is cheap
+    static readonly LinkedList<GameObject> objects = new LinkedList<GameObject>();
     static readonly List<ScriptableObject> assets = new List<ScriptableObject>();
     static readonly List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
     static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -70,8 +71,9 @@ namespace UnityEngine {
 
     // Registry
 
-    internal static void register(GameObject go) { objects.Add(go); go._scene = SceneManager.GetActiveScene(); }
+    internal static void register(GameObject go) { go.node = objects.AddLast(go); go._scene = SceneManager.GetActiveScene(); }
     internal static void register(ScriptableObject so) => assets.Add(so);
+    static void unregister(GameObject go) { if (go.node?.List != null) objects.Remove(go.node); go.node = null; }
     internal static IEnumerable<GameObject> liveObjects() => objects.ToArray();
     internal static IEnumerable<ScriptableObject> liveAssets() => assets.ToArray();
     internal static IEnumerable<GameObject> roots() => objects.Where(go => go.transform.parent == null).ToArray();
@@ -79,7 +81,7 @@ namespace UnityEngine {
     static void markAsset(GameObject go) {
       var wasActive = go.activeInHierarchy;
       go.isAsset = true;
-      objects.Remove(go);
+      unregister(go);
       foreach (Transform ch in go.transform) markAsset(ch.gameObject);
       if (wasActive) refreshHierarchy(go);
     }
@@ -193,7 +195,7 @@ namespace UnityEngine {
       foreach (var c in go.components.ToArray()) destroyComponent(c);
       foreach (var ch in go.transform.children.ToArray()) destroyGameObject(ch.gameObject);
       go.destroyed = true;
-      objects.Remove(go);
+      unregister(go);
     }
 
     static void destroyComponent(Component c) {

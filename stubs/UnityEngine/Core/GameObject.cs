@@ -9,6 +9,7 @@ namespace UnityEngine {
     internal readonly List<Component> components = new List<Component>();
     internal bool _activeSelf = true, dontDestroyOnLoad, isAsset;
     internal Scene _scene;
+    internal LinkedListNode<GameObject> node;
 
     public int layer { get; set; }
     public string tag { get; set; } = "Untagged";
