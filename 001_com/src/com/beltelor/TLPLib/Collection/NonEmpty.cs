@@ -6,6 +6,7 @@ namespace com.beltelor.TLPLib.Collection {
   /// <summary>A collection known to hold at least one element.</summary>
   public readonly struct NonEmpty<C> {
     public readonly C a;
+    public C __unsafeGetRaw => a;
 
     NonEmpty(C a) { this.a = a; }
 

@@ -48,8 +48,9 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static Coroutine WithDelay(Duration duration, Action action, MonoBehaviour behaviour = null, TimeScale timeScale = TimeScale.Unity) =>
       WithDelay(duration.seconds, action, behaviour, timeScale);
 
-    public static Coroutine WithDelayFixedUpdate(GameObject go, float seconds, Action action) =>
-      new Coroutine(behaviourFor(go), WithDelayFixedUpdateEnumerator(seconds, action));
+    /// <summary>Runs the action after the time, counted in fixed updates; the returned action stops it.</summary>
+    public static Action WithDelayFixedUpdate(GameObject go, float seconds, Action action) =>
+      new Coroutine(behaviourFor(go), WithDelayFixedUpdateEnumerator(seconds, action)).stop;
 
     static IEnumerator WithDelayEnumerator(float seconds, Action action, TimeScale timeScale) {
       var end = timeScale.now() + seconds;

@@ -46,6 +46,9 @@ namespace com.beltelor.TLPLib.Data {
     public static Duration millis(this int v) => new Duration(v);
     public static Duration seconds(this int v) => Duration.fromSeconds(v);
     public static Duration seconds(this float v) => Duration.fromSeconds(v);
+    public static Duration second(this int v) => Duration.fromSeconds(v);
+    public static Duration second(this float v) => Duration.fromSeconds(v);
+    public static Duration hour(this int v) => Duration.fromSeconds(v * 3600);
     public static Duration toDuration(this TimeSpan ts) => new Duration(ts);
   }
 }

@@ -10,6 +10,8 @@ namespace com.beltelor.TLPLib.Data {
 
     public string url => _url;
 
+    public static implicit operator string(Url url) => url._url;
+
     public static Url operator +(Url a, Url b) => new Url(a._url + b._url);
     public static Url operator +(Url a, string b) => new Url(a._url + b);
     /// <summary>The URL with the path part added after a slash.</summary>

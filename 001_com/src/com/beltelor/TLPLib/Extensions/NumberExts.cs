@@ -13,18 +13,12 @@ namespace com.beltelor.TLPLib.Extensions {
       var r = a % b;
       return r < 0 ? r + b : r;
     }
-    public static Duration second(this int a) => Duration.fromSeconds(a);
-    public static Duration hour(this int a) => Duration.fromSeconds(a * 3600);
   }
 
   public static class LongExts {
     public static int toIntClamped(this long a) => a > int.MaxValue ? int.MaxValue : a < int.MinValue ? int.MinValue : (int) a;
     public static DateTime fromUnixTimestampInMilliseconds(this long ms) =>
       DateTimeOffset.FromUnixTimeMilliseconds(ms).UtcDateTime;
-  }
-
-  public static class FloatExts {
-    public static Duration second(this float a) => Duration.fromSeconds(a);
   }
 
   public static class DateTimeExts {

@@ -63,4 +63,34 @@ namespace com.beltelor.TLPLib.Functional {
       a => $"OneOf[A]({a})", b => $"OneOf[B]({b})", c => $"OneOf[C]({c})"
     );
   }
+
+  /// <summary>One of four values, A, B, C or D.</summary>
+  public readonly struct OneOf<A, B, C, D> {
+    readonly byte which;
+    readonly A _a;
+    readonly B _b;
+    readonly C _c;
+    readonly D _d;
+
+    public OneOf(A a) { which = 0; _a = a; _b = default; _c = default; _d = default; }
+    public OneOf(B b) { which = 1; _a = default; _b = b; _c = default; _d = default; }
+    public OneOf(C c) { which = 2; _a = default; _b = default; _c = c; _d = default; }
+    public OneOf(D d) { which = 3; _a = default; _b = default; _c = default; _d = d; }
+
+    public R fold<R>(Fn<A, R> onA, Fn<B, R> onB, Fn<C, R> onC, Fn<D, R> onD) {
+      switch (which) {
+        case 0: return onA(_a);
+        case 1: return onB(_b);
+        case 2: return onC(_c);
+        default: return onD(_d);
+      }
+    }
+
+    public static implicit operator OneOf<A, B, C, D>(A a) => new OneOf<A, B, C, D>(a);
+    public static implicit operator OneOf<A, B, C, D>(B b) => new OneOf<A, B, C, D>(b);
+    public static implicit operator OneOf<A, B, C, D>(C c) => new OneOf<A, B, C, D>(c);
+    public static implicit operator OneOf<A, B, C, D>(D d) => new OneOf<A, B, C, D>(d);
+
+    public override string ToString() => fold(a => $"OneOf[A]({a})", b => $"OneOf[B]({b})", c => $"OneOf[C]({c})", d => $"OneOf[D]({d})");
+  }
 }

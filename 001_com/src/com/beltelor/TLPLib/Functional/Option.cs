@@ -65,6 +65,7 @@ namespace com.beltelor.TLPLib.Functional {
       var b = f(value);
       return b.isSome ? new Option<C>(g(value, b.__unsafeGetValue)) : Option<C>.None;
     }
+    public Option<A> filter(bool keepValue) => keepValue ? this : None;
     public Option<A> filter(Fn<A, bool> predicate) => isSome && predicate(value) ? this : None;
     public bool exists(Fn<A, bool> predicate) => isSome && predicate(value);
     public bool exists(A a) => isSome && EqualityComparer<A>.Default.Equals(value, a);
@@ -81,6 +82,10 @@ namespace com.beltelor.TLPLib.Functional {
 
     public Either<A, B> toLeft<B>(B right) => isSome ? Either<A, B>.Left(value) : Either<A, B>.Right(right);
     public Either<B, A> toRight<B>(B left) => isSome ? Either<B, A>.Right(value) : Either<B, A>.Left(left);
+
+    public IEnumerable<A> asEnum() {
+      if (isSome) yield return value;
+    }
 
     public IEnumerable<A> asEnumerable() {
       if (isSome) yield return value;

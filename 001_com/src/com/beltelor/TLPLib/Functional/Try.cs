@@ -17,6 +17,15 @@ namespace com.beltelor.TLPLib.Functional {
     }
 
     public bool isSuccess => _exception == null;
+    public bool isError => _exception != null;
+    public Exception __unsafeException => _exception;
+
+    /// <summary>The value; on an error, None, and the error is logged.</summary>
+    public Option<A> getOrLog(string errorMessage, UnityEngine.Object context = null) {
+      if (isSuccess) return new Option<A>(_value);
+      Logger.ILogExts.error(Logger.Log.d, errorMessage, _exception, context);
+      return Option<A>.None;
+    }
     public Option<A> value => isSuccess ? new Option<A>(_value) : Option<A>.None;
     public Option<Exception> exception => isSuccess ? Option<Exception>.None : new Option<Exception>(_exception);
 

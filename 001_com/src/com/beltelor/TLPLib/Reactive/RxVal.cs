@@ -8,6 +8,9 @@ namespace com.beltelor.TLPLib.Reactive {
   /// change.</summary>
   public interface IRxVal<out A> : IObservable<A>, Data.Val<A> {
     new A value { get; }
+
+    /// <summary>The value, mapped.</summary>
+    new IRxVal<B> map<B>(Fn<A, B> mapper) => RxValOps.map(this, mapper);
   }
 
   /// <summary>An <see cref="IRxVal{A}"/> that can be set.</summary>

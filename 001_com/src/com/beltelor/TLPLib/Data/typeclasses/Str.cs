@@ -3,6 +3,11 @@ using System.Globalization;
 using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.TLPLib.Data.typeclasses {
+  /// <summary>Something that knows how to write itself as a string.</summary>
+  public interface IStr {
+    string asString();
+  }
+
   /// <summary>How to turn an A into a string.</summary>
   public interface Str<in A> {
     string asString(A a);
@@ -27,6 +32,7 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(bool v) => v ? "true" : "false";
     public static string s(Url v) => v.url;
     public static string s(Age v) => s(v.value);
+    public static string s(IStr v) => v.asString();
   }
 
   /// <summary>The same as extension methods: `5.s()`.</summary>
