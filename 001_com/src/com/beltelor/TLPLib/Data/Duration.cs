@@ -1,4 +1,5 @@
 using System;
+using com.beltelor.TLPLib.Data.typeclasses;
 using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.TLPLib.Data {
@@ -6,6 +7,21 @@ namespace com.beltelor.TLPLib.Data {
   [Serializable]
   public struct Duration : IEquatable<Duration>, IComparable<Duration> {
     public static readonly Duration zero = new Duration(0);
+
+    /// <summary>Kept as the number of milliseconds.</summary>
+    public static readonly ISerializedRW<Duration> serializedRW =
+      SerializedRW.integer.map(ms => F.some(new Duration(ms)), d => d.millis);
+
+    public static readonly Numeric<Duration> numeric = new DurationNumeric();
+
+    sealed class DurationNumeric : Numeric<Duration> {
+      public Duration add(Duration a1, Duration a2) => a1 + a2;
+      public Duration subtract(Duration a1, Duration a2) => a1 - a2;
+      public Duration mult(Duration a1, Duration a2) => new Duration(a1.millis * a2.millis);
+      public Duration div(Duration a1, Duration a2) => new Duration(a1.millis / a2.millis);
+      public Duration fromInt(int i) => new Duration(i);
+      public int Compare(Duration x, Duration y) => x.CompareTo(y);
+    }
 
     [UnityEngine.SerializeField] int _millis;
 

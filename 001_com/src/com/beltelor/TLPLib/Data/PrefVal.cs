@@ -80,36 +80,13 @@ namespace com.beltelor.TLPLib.Data {
         SerializedRW.immutableArray(rw).map(arr => F.some(arr.ToImmutableHashSet()), set => set.ToImmutableArray())
       );
 
-    public PrefVal<A> create<A>(
-      string key, A defaultVal, ISerializedRW<A> rw,
-      PrefVal.OnDeserializeFailure onDeserializeFailure = PrefVal.OnDeserializeFailure.ReturnDefault
-    ) => custom(key, defaultVal, rw, onDeserializeFailure);
+    public PrefVal<A> create<A>(string key, A defaultVal, IPrefValueRW<A> rw) =>
+      new PrefVal<A>(key, rw.read(key, defaultVal), rw.write);
 
-    /// <summary>Kept as the Base64 text of the value's bytes.</summary>
     public PrefVal<A> custom<A>(
       string key, A defaultVal, ISerializedRW<A> rw,
       PrefVal.OnDeserializeFailure onDeserializeFailure = PrefVal.OnDeserializeFailure.ReturnDefault
-    ) {
-      var initial = defaultVal;
-      if (PlayerPrefs.HasKey(key)) {
-        var stored = PlayerPrefs.GetString(key, "");
-        Option<DeserializeInfo<A>> deserialized;
-        try { deserialized = rw.deserialize(Convert.FromBase64String(stored), 0); }
-        catch (FormatException) { deserialized = Option<DeserializeInfo<A>>.None; }
-        if (deserialized.valueOut(out var info)) initial = info.value;
-        else switch (onDeserializeFailure) {
-          case PrefVal.OnDeserializeFailure.ThrowException:
-            throw new SerializationException($"Can't deserialize PrefVal '{key}' from '{stored}'");
-          case PrefVal.OnDeserializeFailure.ReturnDefault:
-            if (Log.d.isWarn()) Log.d.warn($"Can't deserialize PrefVal '{key}' from '{stored}', using the default.");
-            break;
-        }
-      }
-      return new PrefVal<A>(key, initial, (k, v) => {
-        PlayerPrefs.SetString(k, Convert.ToBase64String(rw.serialize(v)));
-        save();
-      });
-    }
+    ) => create(key, defaultVal, PrefValRW.custom(rw, onDeserializeFailure));
 
     public PrefVal<Option<A>> opt<A>(string key, Option<A> defaultVal, ISerializedRW<A> rw) =>
       custom(key, defaultVal, SerializedRW.opt(rw));
@@ -121,11 +98,53 @@ namespace com.beltelor.TLPLib.Data {
 }
 
 namespace com.beltelor.TLPLib.Data {
-  /// <summary>Serializers for values kept in prefs.</summary>
+  /// <summary>How a PrefVal reads its value from PlayerPrefs and writes it back.</summary>
+  public interface IPrefValueRW<A> {
+    A read(string key, A defaultVal);
+    void write(string key, A value);
+  }
+
   public static class PrefValRW {
-    public static ISerializedRW<Option<A>> opt<A>(
+    sealed class Custom<A> : IPrefValueRW<A> {
+      readonly ISerializedRW<A> rw;
+      readonly PrefVal.OnDeserializeFailure onDeserializeFailure;
+
+      public Custom(ISerializedRW<A> rw, PrefVal.OnDeserializeFailure onDeserializeFailure) {
+        this.rw = rw;
+        this.onDeserializeFailure = onDeserializeFailure;
+      }
+
+      public A read(string key, A defaultVal) {
+        if (!PlayerPrefs.HasKey(key)) return defaultVal;
+        var stored = PlayerPrefs.GetString(key, "");
+        Option<DeserializeInfo<A>> deserialized;
+        try { deserialized = rw.deserialize(Convert.FromBase64String(stored), 0); }
+        catch (FormatException) { deserialized = Option<DeserializeInfo<A>>.None; }
+        if (deserialized.valueOut(out var info)) return info.value;
+        switch (onDeserializeFailure) {
+          case PrefVal.OnDeserializeFailure.ThrowException:
+            throw new SerializationException($"Can't deserialize PrefVal '{key}' from '{stored}'");
+          case PrefVal.OnDeserializeFailure.ReturnDefault:
+            if (Log.d.isWarn()) Log.d.warn($"Can't deserialize PrefVal '{key}' from '{stored}', using the default.");
+            break;
+        }
+        return defaultVal;
+      }
+
+      /// <summary>Kept as the Base64 text of the value's bytes.</summary>
+      public void write(string key, A value) {
+        PlayerPrefs.SetString(key, Convert.ToBase64String(rw.serialize(value)));
+        PlayerPrefs.Save();
+      }
+    }
+
+    public static IPrefValueRW<A> custom<A>(
+      ISerializedRW<A> rw, PrefVal.OnDeserializeFailure onDeserializeFailure = PrefVal.OnDeserializeFailure.ReturnDefault
+    ) => new Custom<A>(rw, onDeserializeFailure);
+
+    public static IPrefValueRW<Option<A>> opt<A>(
       ISerializedRW<A> rw,
       PrefVal.OnDeserializeFailure onDeserializeFailure = PrefVal.OnDeserializeFailure.ReturnDefault
-    ) => SerializedRW.opt(rw);
+    ) => custom(SerializedRW.opt(rw), onDeserializeFailure);
   }
 }

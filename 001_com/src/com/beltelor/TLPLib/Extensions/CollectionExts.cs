@@ -159,7 +159,7 @@ namespace com.beltelor.TLPLib.Extensions {
     public static bool isEmpty<A>(this A[] arr) => arr.Length == 0;
   }
 
-  public static class IListExts {
+  public static class CollectionExts {
     public static Option<A> get<A>(this IList<A> list, int idx) =>
       idx >= 0 && idx < list.Count ? F.some(list[idx]) : Option<A>.None;
     public static Option<A> get<A>(this List<A> list, int idx) => get((IList<A>) list, idx);

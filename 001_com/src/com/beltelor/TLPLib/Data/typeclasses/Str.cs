@@ -49,6 +49,15 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(this Age v) => Str.s(v);
   }
 
+  /// <summary>Arithmetic on As.</summary>
+  public interface Numeric<A> : Comparable<A> {
+    A add(A a1, A a2);
+    A subtract(A a1, A a2);
+    A mult(A a1, A a2);
+    A div(A a1, A a2);
+    A fromInt(int i);
+  }
+
   /// <summary>How to order As.</summary>
   public interface Comparable<in A> : IComparer<A> {}
 
