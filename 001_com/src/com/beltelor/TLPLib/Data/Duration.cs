@@ -12,6 +12,10 @@ namespace com.beltelor.TLPLib.Data {
     public static readonly ISerializedRW<Duration> serializedRW =
       SerializedRW.integer.map(ms => F.some(new Duration(ms)), d => d.millis);
 
+    /// <summary>Read from a whole number of milliseconds, the unit a Duration is kept in.</summary>
+    public static readonly Configuration.Config.Parser<object, Duration> configParser =
+      Configuration.ConfigExts.map(Configuration.Config.intParser, (System.Func<int, Duration>) (ms => new Duration(ms)));
+
     public static readonly Numeric<Duration> numeric = new DurationNumeric();
 
     sealed class DurationNumeric : Numeric<Duration> {
@@ -34,6 +38,8 @@ namespace com.beltelor.TLPLib.Data {
 
     public static Duration fromSeconds(int seconds) => new Duration(seconds * 1000);
     public static Duration fromSeconds(float seconds) => new Duration((int) Math.Round(seconds * 1000));
+
+    public Duration max(Duration other) => _millis >= other._millis ? this : other;
 
     public static Duration operator +(Duration d1, Duration d2) => new Duration(d1._millis + d2._millis);
     public static Duration operator -(Duration d1, Duration d2) => new Duration(d1._millis - d2._millis);
