@@ -22,6 +22,9 @@ namespace com.beltelor.TLPLib.Collection {
   }
 
   public static class NonEmptyExts {
+    public static A head<A>(this NonEmpty<ImmutableArray<A>> ne) => ne.a[0];
+    public static A head<A>(this NonEmpty<ImmutableList<A>> ne) => ne.a[0];
+
     public static Option<NonEmpty<ImmutableArray<A>>> toNonEmpty<A>(this ImmutableArray<A> c) =>
       c.IsDefaultOrEmpty ? Option<NonEmpty<ImmutableArray<A>>>.None : F.some(NonEmpty<ImmutableArray<A>>.__unsafeNew(c));
 

@@ -20,6 +20,10 @@ namespace com.beltelor.TLPLib.Concurrent {
       return rx;
     }
 
+    /// <summary>The given value until the future completes, then the value of the RxVal it completes with.</summary>
+    public static IRxVal<A> toRxVal<A>(this Future<IRxVal<A>> future, A whileNotCompleted) =>
+      future.toRxVal(RxVal.cached(whileNotCompleted)).flatMap(rx => rx);
+
     /// <summary>Completes with the value that the collector takes; never if it takes none.</summary>
     public static Future<B> collect<A, B>(this Future<A> future, Fn<A, Option<B>> collector) =>
       future.flatMap(a => collector(a).fold(Future<B>.unfulfilled, Future<B>.successful));

@@ -191,6 +191,9 @@ namespace com.beltelor.TLPLib.Data {
       }
     );
 
+    public static ISerializedRW<ImmutableHashSet<A>> immutableHashSet<A>(this ISerializedRW<A> rw) =>
+      immutableArray(rw).map(arr => F.some(arr.ToImmutableHashSet()), set => set.ToImmutableArray());
+
     public static ISerializedRW<Tpl<A1, A2>> tpl<A1, A2>(ISerializedRW<A1> a1Rw, ISerializedRW<A2> a2Rw) =>
       and(a1Rw, a2Rw, (a1, a2) => F.t(a1, a2), t => t._1, t => t._2);
 

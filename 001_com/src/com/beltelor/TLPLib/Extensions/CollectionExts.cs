@@ -53,6 +53,11 @@ namespace com.beltelor.TLPLib.Extensions {
     public static V a<K, V>(this Dictionary<K, V> dict, K key) => a((IDictionary<K, V>) dict, key);
 
     public static IReadOnlyDictionary<K, V> asReadOnly<K, V>(this Dictionary<K, V> dict) => dict;
+
+    public static V getOrElse<K, V>(this IDictionary<K, V> dict, K key, V orElse) =>
+      dict.TryGetValue(key, out var v) ? v : orElse;
+    public static V getOrElse<K, V>(this Dictionary<K, V> dict, K key, V orElse) =>
+      dict.TryGetValue(key, out var v) ? v : orElse;
   }
 
   public static class IEnumerableExts {
@@ -110,6 +115,42 @@ namespace com.beltelor.TLPLib.Extensions {
         var b = collector(a, idx++);
         if (b.isSome) yield return b.__unsafeGetValue;
       }
+    }
+
+    public static Option<B> collectFirst<A, B>(this IEnumerable<A> e, Fn<A, Option<B>> collector) {
+      foreach (var a in e) {
+        var b = collector(a);
+        if (b.isSome) return b;
+      }
+      return Option<B>.None;
+    }
+
+    public static bool nonEmpty<A>(this IEnumerable<A> e) => e.Any();
+
+    public static IEnumerable<Tpl<A, B>> zip<A, B>(this IEnumerable<A> e, IEnumerable<B> other) =>
+      e.Zip(other, (a, b) => new Tpl<A, B>(a, b));
+
+    /// <summary>Ordered by the key; elements with equal keys keep their order.</summary>
+    public static IEnumerable<A> OrderBySafe<A, K>(this IEnumerable<A> e, Fn<A, K> key) =>
+      e.Select((a, idx) => F.t(a, idx)).OrderBy(t => key(t._1)).ThenBy(t => t._2).Select(t => t._1);
+
+    /// <summary>Up to count elements picked at random, in random order.</summary>
+    public static ImmutableList<A> takeRandomly<A>(this IEnumerable<A> e, int count, ref Data.Rng rng) {
+      var list = e.ToList();
+      list.shuffle(ref rng);
+      return list.Take(count).ToImmutableList();
+    }
+    public static ImmutableList<A> takeRandomly<A>(this IEnumerable<A> e, uint count, ref Data.Rng rng) =>
+      e.takeRandomly((int) count, ref rng);
+
+    /// <summary>Pairs each first part with the second part of another element, chosen at random.</summary>
+    public static ImmutableList<A> shuffleTuplePairs<A, X, Y>(
+      this IEnumerable<A> e, ref Data.Rng rng, Fn<A, X> getX, Fn<A, Y> getY, Fn<X, Y, A> make
+    ) {
+      var list = e.ToList();
+      var ys = list.Select(a => getY(a)).ToList();
+      ys.shuffle(ref rng);
+      return list.Select((a, idx) => make(getX(a), ys[idx])).ToImmutableList();
     }
 
     public static IEnumerable<A> flatten<A>(this IEnumerable<Option<A>> e) {
@@ -175,10 +216,24 @@ namespace com.beltelor.TLPLib.Extensions {
     public static Option<A> random<A>(this List<A> list) => random((IList<A>) list);
     public static Option<A> random<A>(this ImmutableArray<A> arr) => random((IList<A>) arr);
 
+    /// <summary>Shuffles the list in place (Fisher-Yates), with the generator handed back through rng.</summary>
+    public static void shuffle<A>(this IList<A> list, ref Data.Rng rng) {
+      for (var idx = list.Count - 1; idx > 0; idx--) {
+        var other = rng.nextIntInRange(new Data.Range(0, idx), out rng);
+        (list[idx], list[other]) = (list[other], list[idx]);
+      }
+    }
+    public static void shuffle<A>(this List<A> list, ref Data.Rng rng) => shuffle((IList<A>) list, ref rng);
+
     public static bool isEmpty<A>(this ICollection<A> c) => c.Count == 0;
     public static bool isEmpty<A>(this List<A> c) => c.Count == 0;
 
     public static A[] ToArray<A>(this ImmutableList<A> list) => Enumerable.ToArray(list);
+  }
+
+  public static class ImmutableArrayExts {
+    public static ImmutableArray<B> upcast<A, B>(this ImmutableArray<A> arr) where A : class, B =>
+      ImmutableArray<B>.CastUp(arr);
   }
 
   public static class ImmutableArrayBuilderExts {

@@ -15,6 +15,11 @@ namespace com.beltelor.TLPLib.Extensions {
     }
   }
 
+  public static class FloatExts {
+    public static int toIntClamped(this float a) =>
+      a >= int.MaxValue ? int.MaxValue : a <= int.MinValue ? int.MinValue : (int) a;
+  }
+
   public static class LongExts {
     public static int toIntClamped(this long a) => a > int.MaxValue ? int.MaxValue : a < int.MinValue ? int.MinValue : (int) a;
     public static DateTime fromUnixTimestampInMilliseconds(this long ms) =>

@@ -90,6 +90,8 @@ namespace com.beltelor.TLPLib.Extensions {
   }
 
   public static class TypeExts {
+    public static bool canBeUnityComponent(this Type type) => typeof(Component).IsAssignableFrom(type);
+
     /// <summary>The instance fields of the type and of its base types, private ones too.</summary>
     public static IEnumerable<FieldInfo> getAllFields(this Type type) {
       const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;

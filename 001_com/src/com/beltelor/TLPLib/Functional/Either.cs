@@ -69,6 +69,8 @@ namespace com.beltelor.TLPLib.Functional {
 
     public C fold<C>(Fn<A, C> onLeft, Fn<B, C> onRight) => isLeft ? onLeft(_left) : onRight(_right);
 
+    public void fold_(Act<A> onLeft, Act<B> onRight) => voidFold(onLeft, onRight);
+
     public void voidFold(Act<A> onLeft, Act<B> onRight) {
       if (isLeft) onLeft(_left);
       else onRight(_right);

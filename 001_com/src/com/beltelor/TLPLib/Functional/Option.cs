@@ -79,6 +79,7 @@ namespace com.beltelor.TLPLib.Functional {
     }
 
     public void each(Act<A> f) { if (isSome) f(value); }
+    public void forEach(Act<A> f) { if (isSome) f(value); }
 
     public Either<A, B> toLeft<B>(B right) => isSome ? Either<A, B>.Left(value) : Either<A, B>.Right(right);
     public Either<B, A> toRight<B>(B left) => isSome ? Either<B, A>.Right(value) : Either<B, A>.Left(left);

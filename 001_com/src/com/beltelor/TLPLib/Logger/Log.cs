@@ -9,6 +9,19 @@ namespace com.beltelor.TLPLib.Logger {
     Log.Level level { get; set; }
     bool willLog(Log.Level l);
     void log(Log.Level l, LogEntry entry);
+
+    bool isVerbose() => willLog(Log.Level.TRACE);
+    bool isDebug() => willLog(Log.Level.DEBUG);
+    bool isInfo() => willLog(Log.Level.INFO);
+    bool isWarn() => willLog(Log.Level.WARN);
+
+    void verbose(object msg, Object context = null) => ILogExts.log(this, Log.Level.TRACE, msg, context);
+    void debug(object msg, Object context = null) => ILogExts.log(this, Log.Level.DEBUG, msg, context);
+    void info(object msg, Object context = null) => ILogExts.log(this, Log.Level.INFO, msg, context);
+    void warn(object msg, Object context = null) => ILogExts.log(this, Log.Level.WARN, msg, context);
+    void error(object msg, Object context = null) => ILogExts.log(this, Log.Level.ERROR, msg, context);
+    void error(Exception ex, Object context = null) => ILogExts.error(this, ex, context);
+    void error(string msg, Exception ex, Object context = null) => ILogExts.error(this, msg, ex, context);
   }
 
   public static class Log {

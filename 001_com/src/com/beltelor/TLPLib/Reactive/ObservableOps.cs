@@ -83,6 +83,12 @@ namespace com.beltelor.TLPLib.Reactive {
     public static IObservable<A> changedValues<A>(this IObservable<A> o) =>
       o.changes().filter(t => !EqualityComparer<A>.Default.Equals(t._1, t._2)).map(t => t._2);
 
+    /// <summary>The events, with their values dropped.</summary>
+    public static IObservable<Unit> discardValue<A>(this IObservable<A> o) => o.map(_ => F.unit);
+
+    /// <summary>Completes with the given value on the first event.</summary>
+    public static Future<B> toFuture<A, B>(this IObservable<A> o, B value) => o.toFuture().map(_ => value);
+
     /// <summary>Completes with the first event.</summary>
     public static Future<A> toFuture<A>(this IObservable<A> o) => o.toFuture(1);
 

@@ -65,6 +65,25 @@ namespace com.beltelor.TLPLib.Reactive {
     /// <summary>A value that never changes.</summary>
     public static IRxVal<A> cached<A>(this A a) => RxVal.cached(a);
 
+    /// <summary>Subscribes to the changes only, not the current value.</summary>
+    public static ISubscription subscribeWithoutEmit<A>(this IRxVal<A> rx, IDisposableTracker tracker, Act<A> onEvent) {
+      var emitted = false;
+      var sub = rx.subscribe(tracker, a => { if (emitted) onEvent(a); });
+      emitted = true;
+      return sub;
+    }
+
+    /// <summary>(previous, current) for the current value (with no previous) and every change.</summary>
+    public static IObservable<Tpl<Option<A>, A>> changesOpt<A>(this IRxVal<A> rx) =>
+      new Observable<Tpl<Option<A>, A>>(obs => {
+        var last = Option<A>.None;
+        return rx.subscribe(NoOpDisposableTracker.instance, a => {
+          var prev = last;
+          last = F.some(a);
+          obs.push(F.t(prev, a));
+        });
+      });
+
     /// <summary>The same value, without the setter.</summary>
     public static IRxVal<A> asVal<A>(this IRxRef<A> rx) => rx;
 

@@ -6,6 +6,14 @@ namespace com.beltelor.TLPLib.Reactive {
     void unsubscribe();
   }
 
+  public static class ISubscriptionExts {
+    /// <summary>Gives the subscription to the tracker and hands it back.</summary>
+    public static ISubscription track(this ISubscription sub, dispose.IDisposableTracker tracker) {
+      tracker.track(sub);
+      return sub;
+    }
+  }
+
   /// <summary>Runs the given action once, on the first unsubscribe.</summary>
   public sealed class Subscription : ISubscription {
     public static readonly ISubscription empty = new Subscription(() => {});

@@ -33,6 +33,7 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(Url v) => v.url;
     public static string s(Age v) => s(v.value);
     public static string s(IStr v) => v.asString();
+    public static string s(Duration v) => v.ToString();
   }
 
   /// <summary>The same as extension methods: `5.s()`.</summary>
@@ -47,6 +48,7 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(this bool v) => Str.s(v);
     public static string s(this Url v) => Str.s(v);
     public static string s(this Age v) => Str.s(v);
+    public static string s(this Duration v) => Str.s(v);
   }
 
   /// <summary>Arithmetic on As.</summary>
