@@ -3,18 +3,9 @@ using System;
 using System.IO;
 
 namespace UnityEngine {
-  public enum RuntimePlatform {
-    OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-    LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
-  }
+  public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-  public enum SystemLanguage {
-    Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-    Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-    Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-    Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
-    Hungarian = Hugarian
-  }
+  public enum SystemLanguage { English = 10 }
 
   public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
@@ -24,6 +15,8 @@ namespace UnityEngine {
     public static bool isPlaying => true;
     public static string unityVersion => "2018.4.0f1";
     public static string identifier => "com.example.game";
+    public static string productName => "Game";
+    public static string version => "1.0.0";
     public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Data");
 
     public static string persistentDataPath {
