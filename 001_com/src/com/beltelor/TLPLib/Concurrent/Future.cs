@@ -173,21 +173,26 @@ namespace com.beltelor.TLPLib.Concurrent {
       });
     }
 
-    /// <summary>The first value of the futures that the collector turns into Some; None when every
-    /// future completed and the collector took none of them.</summary>
-    public static Future<Option<B>> firstOfSuccessfulCollect<A, B>(
-      this IEnumerable<Future<A>> enumerable, Fn<A, Option<B>> collector
+    /// <summary>The first Right of the futures; Left of the collected Lefts when every one of them is a Left.</summary>
+    public static Future<Either<C, B>> firstOfSuccessfulCollect<A, B, C>(
+      this IEnumerable<Future<Either<A, B>>> enumerable, Fn<IEnumerable<A>, C> collectErrors
     ) {
-      var futures = new List<Future<A>>(enumerable);
-      if (futures.Count == 0) return Future<Option<B>>.successful(Option<B>.None);
-      return Future<Option<B>>.async(p => {
+      var futures = new List<Future<Either<A, B>>>(enumerable);
+      if (futures.Count == 0) return Future<Either<C, B>>.successful(Either<C, B>.Left(collectErrors(new A[0])));
+      return Future<Either<C, B>>.async(p => {
+        var errors = new A[futures.Count];
         var left = futures.Count;
-        foreach (var future in futures) future.onComplete(a => {
-          left--;
-          var collected = collector(a);
-          if (collected.isSome) p.tryComplete(collected);
-          else if (left == 0) p.tryComplete(Option<B>.None);
-        });
+        for (var idx = 0; idx < futures.Count; idx++) {
+          var i = idx;
+          futures[idx].onComplete(e => {
+            left--;
+            if (e.isRight) p.tryComplete(Either<C, B>.Right(e.__unsafeGetRight));
+            else {
+              errors[i] = e.__unsafeGetLeft;
+              if (left == 0) p.tryComplete(Either<C, B>.Left(collectErrors(errors)));
+            }
+          });
+        }
       });
     }
 

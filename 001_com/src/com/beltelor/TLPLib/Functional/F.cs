@@ -63,7 +63,7 @@ namespace com.beltelor.TLPLib.Functional {
     public static A matchErr<A>(string name, string value) =>
       throw new ArgumentOutOfRangeException(name, value, $"Unknown {name} value: '{value}'");
 
-    public static Try<Unit> doTry(Act action) {
+    public static Try<Unit> doTry(Action action) {
       try {
         action();
         return new Try<Unit>(unit);

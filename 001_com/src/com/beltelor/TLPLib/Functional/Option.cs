@@ -73,7 +73,7 @@ namespace com.beltelor.TLPLib.Functional {
     public B fold<B>(B ifEmpty, Fn<A, B> ifNonEmpty) => isSome ? ifNonEmpty(value) : ifEmpty;
     public B fold<B>(Fn<B> ifEmpty, Fn<A, B> ifNonEmpty) => isSome ? ifNonEmpty(value) : ifEmpty();
 
-    public void voidFold(Act ifEmpty, Act<A> ifNonEmpty) {
+    public void voidFold(Action ifEmpty, Act<A> ifNonEmpty) {
       if (isSome) ifNonEmpty(value);
       else ifEmpty();
     }

@@ -22,10 +22,10 @@ namespace com.beltelor.TLPLib.Reactive {
   /// the sources may have changed. Subscribers hear of a new value only when it differs from the last.</summary>
   public class RxVal<A> : IRxVal<A> {
     readonly Fn<A> getter;
-    readonly Fn<Act, IDisposable> onSourcesChange;
+    readonly Fn<Action, IDisposable> onSourcesChange;
     int _subscribers;
 
-    public RxVal(Fn<A> getter, Fn<Act, IDisposable> onSourcesChange) {
+    public RxVal(Fn<A> getter, Fn<Action, IDisposable> onSourcesChange) {
       this.getter = getter;
       this.onSourcesChange = onSourcesChange;
     }
@@ -61,7 +61,7 @@ namespace com.beltelor.TLPLib.Reactive {
     public static IRxVal<A> a<A>(A value) => cached(value);
 
     /// <summary>Registers the callback on each source, for <see cref="RxVal{A}"/> built on them.</summary>
-    public static Fn<Act, IDisposable> onChangeOf<X>(IObservable<X> source) => onChange => {
+    public static Fn<Action, IDisposable> onChangeOf<X>(IObservable<X> source) => onChange => {
       var tracker = new DisposableTracker();
       source.subscribe(tracker, _ => onChange());
       return tracker;

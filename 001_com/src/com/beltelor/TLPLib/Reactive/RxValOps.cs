@@ -7,7 +7,7 @@ using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.TLPLib.Reactive {
   public static class RxValOps {
-    static Fn<Act, IDisposable> onChangeOfAll(params Fn<Act, IDisposable>[] sources) => onChange => {
+    static Fn<Action, IDisposable> onChangeOfAll(params Fn<Action, IDisposable>[] sources) => onChange => {
       var disposables = sources.Select(s => s(onChange)).ToArray();
       return new Subscription(() => { foreach (var d in disposables) d.Dispose(); });
     };
