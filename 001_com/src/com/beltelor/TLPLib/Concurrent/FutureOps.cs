@@ -48,6 +48,14 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static Future<Either<A, C>> mapT<A, B, C>(this Future<Either<A, B>> future, Fn<B, C> mapper) =>
       future.map(e => e.map(mapper));
 
+    /// <summary>The value inside the Some; never completes for None.</summary>
+    public static Future<A> extract<A>(this Future<Option<A>> future) =>
+      future.flatMap(opt => opt.fold(Future<A>.unfulfilled, Future<A>.successful));
+
+    /// <summary>None at once if there is no future, Some of its value when it completes otherwise.</summary>
+    public static Future<Option<A>> extract<A>(this Option<Future<A>> futureOpt) =>
+      futureOpt.fold(Future<Option<A>>.successful(Option<A>.None), f => f.map(F.some));
+
     /// <summary>A coroutine step that waits until the future completes.</summary>
     public static IEnumerator coroutineWait<A>(this Future<A> future) {
       while (!future.isCompleted) yield return null;

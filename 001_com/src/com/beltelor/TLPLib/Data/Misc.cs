@@ -14,6 +14,14 @@ namespace com.beltelor.TLPLib.Data {
       this.y = y;
     }
 
+    /// <summary>The points at most radius steps away on each axis, without this one.</summary>
+    public IEnumerable<Point2D> around(uint radius) {
+      var r = (int) radius;
+      for (var dy = -r; dy <= r; dy++)
+        for (var dx = -r; dx <= r; dx++)
+          if (dx != 0 || dy != 0) yield return new Point2D(x + dx, y + dy);
+    }
+
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.x + b.x, a.y + b.y);
     public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.x - b.x, a.y - b.y);
     public static bool operator ==(Point2D a, Point2D b) => a.Equals(b);
@@ -84,6 +92,11 @@ namespace com.beltelor.TLPLib.Data {
 
   public static class Ref {
     public static Ref<A> a<A>(A value) => new SimpleRef<A>(value);
+  }
+
+  public static class RefExts {
+    public static void clear<A>(this Ref<System.Collections.Immutable.ImmutableHashSet<A>> r) =>
+      r.value = System.Collections.Immutable.ImmutableHashSet<A>.Empty;
   }
 
   /// <summary>A prefab kept by the component that marks it.</summary>

@@ -127,6 +127,16 @@ namespace com.beltelor.TLPLib.Extensions {
 
     public static bool nonEmpty<A>(this IEnumerable<A> e) => e.Any();
 
+    /// <summary>Any, as a plain loop.</summary>
+    public static bool anyGCFree<A>(this IEnumerable<A> e, Fn<A, bool> predicate) {
+      foreach (var a in e) if (predicate(a)) return true;
+      return false;
+    }
+    public static bool anyGCFree<A>(this A[] arr, Fn<A, bool> predicate) {
+      foreach (var a in arr) if (predicate(a)) return true;
+      return false;
+    }
+
     public static IEnumerable<Tpl<A, B>> zip<A, B>(this IEnumerable<A> e, IEnumerable<B> other) =>
       e.Zip(other, (a, b) => new Tpl<A, B>(a, b));
 

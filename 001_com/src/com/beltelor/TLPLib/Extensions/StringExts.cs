@@ -27,6 +27,10 @@ namespace com.beltelor.TLPLib.Extensions {
     /// <summary>An ordinal StartsWith, without culture rules.</summary>
     public static bool StartsWithFast(this string s, string prefix) => s.StartsWith(prefix, StringComparison.Ordinal);
 
+    /// <summary>This, and the other after the separator if there is one.</summary>
+    public static string joinOpt(this string s, Option<string> other, string separator) =>
+      other.fold(s, o => s + separator + o);
+
     public static string toBase64(this string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
 
     public static Either<string, int> parseInt(this string s) =>

@@ -34,6 +34,30 @@ namespace com.beltelor.TLPLib.Extensions {
     public override string ToString() => $"{nameof(HSV)}({h}, {s}, {v})";
   }
 
+  public static class HSVExts {
+    /// <summary>Saturation and value multiplied.</summary>
+    public static HSV mult(this HSV hsv, float s, float v) => new HSV(hsv.h, hsv.s * s, hsv.v * v);
+  }
+
+  public static class SpriteExts {
+    /// <summary>The sprite replaced with one of the texture, keeping the pivot.</summary>
+    public static void replaceSpriteTexture(this SpriteRenderer renderer, Texture2D texture) =>
+      renderer.sprite = spriteOf(texture, renderer.sprite);
+    public static void replaceSpriteTexture(this Image image, Texture2D texture) =>
+      image.sprite = spriteOf(texture, image.sprite);
+
+    static Sprite spriteOf(Texture2D texture, Sprite old) {
+      var pivot = old ? new Vector2(old.pivot.x / old.rect.width, old.pivot.y / old.rect.height) : new Vector2(0.5f, 0.5f);
+      return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), pivot);
+    }
+  }
+
+  public static class PointerEventDataExts {
+    public static Option<Vector2> screenPointToLocalPointInRectangle(this PointerEventData data, RectTransform rt) =>
+      RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, data.position, data.pressEventCamera, out var local)
+        ? F.some(local) : Option<Vector2>.None;
+  }
+
   public static class GraphicExts {
     public static void applyAlpha(this Graphic g, float alpha) => g.color = g.color.withAlpha(alpha);
   }
@@ -57,6 +81,32 @@ namespace com.beltelor.TLPLib.Extensions {
       return a ? a : go.AddComponent<A>();
     }
 
+    /// <summary>Calls the action on the transform of the object and of everything below it.</summary>
+    public static void doRecursively(this GameObject go, Act<Transform> action) {
+      action(go.transform);
+      foreach (Transform child in go.transform) child.gameObject.doRecursively(action);
+    }
+
+    public static Option<A> GetComponentOption<A>(this GameObject go) where A : Component {
+      var a = go.GetComponent<A>();
+      return a ? F.some(a) : Option<A>.None;
+    }
+
+    /// <summary>As GetComponentOption; None for a destroyed object too.</summary>
+    public static Option<A> GetComponentSafe<A>(this GameObject go) where A : Component =>
+      go ? go.GetComponentOption<A>() : Option<A>.None;
+
+    public static Option<A> GetComponentInChildrenOption<A>(this GameObject go) where A : Component {
+      var a = go.GetComponentInChildren<A>();
+      return a ? F.some(a) : Option<A>.None;
+    }
+
+    /// <summary>Clicks the object's button as a tap on it would.</summary>
+    public static void simulateDefaultButtonClick(this GameObject go) {
+      var button = go.GetComponent<Button>();
+      if (button && button.interactable) button.onClick.Invoke();
+    }
+
     public static void setLayerRecursively(this GameObject go, int layer) {
       go.layer = layer;
       foreach (Transform child in go.transform) child.gameObject.setLayerRecursively(layer);
@@ -68,6 +118,11 @@ namespace com.beltelor.TLPLib.Extensions {
   }
 
   public static class ComponentExts {
+    public static Option<A> GetComponentInChildrenOption<A>(this Component c) where A : Component =>
+      c.gameObject.GetComponentInChildrenOption<A>();
+
+    public static void dontDestroyOnLoad(this Component c) => Object.DontDestroyOnLoad(c.gameObject);
+
     /// <summary>A copy of the object (as Object.Instantiate makes), placed as asked.</summary>
     public static A clone<A>(
       this A self, Vector3? pos = null, Quaternion? rot = null, Transform parent = null,
@@ -87,6 +142,22 @@ namespace com.beltelor.TLPLib.Extensions {
 
     public static Sprite toSprite(this Texture2D texture) =>
       Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+  }
+
+  public static class SceneExts {
+    /// <summary>The components of the type on every object of the scene, inactive ones too.</summary>
+    public static IEnumerable<A> findComponentsOfTypeAll<A>(this UnityEngine.SceneManagement.Scene scene) where A : Component {
+      foreach (var root in scene.GetRootGameObjects())
+        foreach (var a in root.GetComponentsInChildren<A>(true)) yield return a;
+    }
+  }
+
+  public static class FieldInfoExts {
+    /// <summary>Whether the engine would serialize the field: public or [SerializeField], not static,
+    /// readonly or [NonSerialized].</summary>
+    public static bool isSerializable(this FieldInfo field) =>
+      !field.IsStatic && !field.IsInitOnly && !field.IsNotSerialized &&
+      (field.IsPublic || field.GetCustomAttribute<SerializeField>() != null);
   }
 
   public static class TypeExts {

@@ -84,6 +84,10 @@ namespace com.beltelor.TLPLib.Reactive {
         });
       });
 
+    /// <summary>None if there is no RxVal, Some of its value otherwise.</summary>
+    public static IRxVal<Option<A>> extract<A>(this Option<IRxVal<A>> rxOpt) =>
+      rxOpt.fold(RxVal.cached(Option<A>.None), rx => rx.map(F.some));
+
     /// <summary>The same value, without the setter.</summary>
     public static IRxVal<A> asVal<A>(this IRxRef<A> rx) => rx;
 
