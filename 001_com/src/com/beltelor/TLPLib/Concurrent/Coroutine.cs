@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace com.beltelor.TLPLib.Concurrent {
   /// <summary>A coroutine running on a MonoBehaviour; disposing of it stops it.</summary>
-  public sealed class Coroutine : IDisposable {
+  public class Coroutine : IDisposable {
     readonly List<Action> onFinishActions = new List<Action>();
     MonoBehaviour behaviour;
     UnityEngine.Coroutine unityCoroutine;

@@ -1,0 +1,57 @@
+using System.Collections;
+using UnityEngine;
+
+namespace com.beltelor.TLPLib.Concurrent {
+  /// <summary>Waits the seconds in real time; the same object can be yielded again and waits anew.</summary>
+  public class WaitForSecondsRealtimeReusable : CustomYieldInstruction {
+    readonly float seconds;
+    float until = -1;
+
+    public WaitForSecondsRealtimeReusable(float seconds) { this.seconds = seconds; }
+
+    public override bool keepWaiting { get {
+      if (until < 0) until = Time.realtimeSinceStartup + seconds;
+      if (Time.realtimeSinceStartup < until) return true;
+      until = -1;
+      return false;
+    } }
+  }
+
+  /// <summary>Waits the seconds in unscaled game time (not slowed by Time.timeScale); reusable.</summary>
+  public class WaitForSecondsUnscaled : CustomYieldInstruction {
+    readonly float seconds;
+    float until = -1;
+
+    public WaitForSecondsUnscaled(float seconds) { this.seconds = seconds; }
+
+    public override bool keepWaiting { get {
+      if (until < 0) until = Time.unscaledTime + seconds;
+      if (Time.unscaledTime < until) return true;
+      until = -1;
+      return false;
+    } }
+  }
+
+  /// <summary>A coroutine started on the given behaviour.</summary>
+  public class UnityCoroutine : Coroutine {
+    public UnityCoroutine(MonoBehaviour behaviour, IEnumerator enumerator) : base(behaviour, enumerator) {}
+  }
+
+  /// <summary>A value whose making can be called off.</summary>
+  public struct Cancellable<A> {
+    public readonly A value;
+    readonly System.Action _cancel;
+
+    public Cancellable(A value, System.Action cancel) {
+      this.value = value;
+      _cancel = cancel;
+    }
+
+    public void cancel() => _cancel?.Invoke();
+  }
+
+  /// <summary>The result of something that was called off.</summary>
+  public struct Cancelled {
+    public override string ToString() => nameof(Cancelled);
+  }
+}
