@@ -14,9 +14,6 @@ namespace com.beltelor.TLPLib.Concurrent {
       this.execute = execute;
     }
 
-    public uint queued => (uint) queue.Count;
-    public uint runningTasks => running;
-
     public Future<Return> enqueue(Params p) {
       var future = Future<Return>.async(out var promise);
       queue.Enqueue(F.t(p, promise));

@@ -19,11 +19,6 @@ namespace com.beltelor.TLPLib.Data {
     public static readonly Numeric<Duration> numeric = new DurationNumeric();
 
     sealed class DurationNumeric : Numeric<Duration> {
-      public Duration add(Duration a1, Duration a2) => a1 + a2;
-      public Duration subtract(Duration a1, Duration a2) => a1 - a2;
-      public Duration mult(Duration a1, Duration a2) => new Duration(a1.millis * a2.millis);
-      public Duration div(Duration a1, Duration a2) => new Duration(a1.millis / a2.millis);
-      public Duration fromInt(int i) => new Duration(i);
       public int Compare(Duration x, Duration y) => x.CompareTo(y);
     }
 

@@ -56,11 +56,6 @@ namespace com.beltelor.TLPLib.Functional {
       return isLeft;
     }
 
-    public bool rightValueOut(out B b) {
-      b = _right;
-      return isRight;
-    }
-
     public Either<A, C> map<C>(Fn<B, C> f) => isRight ? Either<A, C>.Right(f(_right)) : Either<A, C>.Left(_left);
     public Either<A, C> mapRight<C>(Fn<B, C> f) => map(f);
     public Either<C, B> mapLeft<C>(Fn<A, C> f) => isLeft ? Either<C, B>.Left(f(_left)) : Either<C, B>.Right(_right);
@@ -78,8 +73,6 @@ namespace com.beltelor.TLPLib.Functional {
 
     public B getOrElse(B orElse) => isRight ? _right : orElse;
     public B getOrElse(Fn<B> orElse) => isRight ? _right : orElse();
-    public Option<B> toOpt() => rightValue;
-    public Either<B, A> swap => isRight ? Either<B, A>.Left(_right) : Either<B, A>.Right(_left);
 
     public static implicit operator Either<A, B>(A left) => Left(left);
     public static implicit operator Either<A, B>(B right) => Right(right);

@@ -44,7 +44,6 @@ namespace com.beltelor.TLPLib.Functional {
 
     public A getOrElse(A orElse) => isSome ? value : orElse;
     public A getOrElse(Fn<A> orElse) => isSome ? value : orElse();
-    public A getOrThrow(Fn<Exception> getEx) => isSome ? value : throw getEx();
     public A getOrThrow(string message) => isSome ? value : throw new InvalidOperationException(message);
 
     /// <summary>The empty option of this type.</summary>
@@ -55,8 +54,6 @@ namespace com.beltelor.TLPLib.Functional {
     public Option<C> zip<B, C>(Option<B> other, Fn<A, B, C> zipper) =>
       isSome && other.isSome ? new Option<C>(zipper(value, other.__unsafeGetValue)) : Option<C>.None;
 
-    public Option<A> orElse(Option<A> other) => isSome ? this : other;
-    public Option<A> orElse(Fn<Option<A>> other) => isSome ? this : other();
 
     public Option<B> map<B>(Fn<A, B> f) => isSome ? new Option<B>(f(value)) : Option<B>.None;
     public Option<B> flatMap<B>(Fn<A, Option<B>> f) => isSome ? f(value) : Option<B>.None;
@@ -81,14 +78,9 @@ namespace com.beltelor.TLPLib.Functional {
     public void each(Act<A> f) { if (isSome) f(value); }
     public void forEach(Act<A> f) { if (isSome) f(value); }
 
-    public Either<A, B> toLeft<B>(B right) => isSome ? Either<A, B>.Left(value) : Either<A, B>.Right(right);
-    public Either<B, A> toRight<B>(B left) => isSome ? Either<B, A>.Right(value) : Either<B, A>.Left(left);
+    public Either<A, B> toLeft<B>(Fn<B> right) => isSome ? Either<A, B>.Left(value) : Either<A, B>.Right(right());
 
     public IEnumerable<A> asEnum() {
-      if (isSome) yield return value;
-    }
-
-    public IEnumerable<A> asEnumerable() {
       if (isSome) yield return value;
     }
 
@@ -116,8 +108,6 @@ namespace com.beltelor.TLPLib.Functional {
   public static class OptionExts {
     public static Option<A> some<A>(this A a) => new Option<A>(a);
     public static Option<A> opt<A>(this A a) where A : class => a == null ? Option<A>.None : new Option<A>(a);
-    public static Option<A> toOption<A>(this A? a) where A : struct => a.HasValue ? new Option<A>(a.Value) : Option<A>.None;
-    public static A? toNullable<A>(this Option<A> opt) where A : struct => opt.isSome ? opt.__unsafeGetValue : (A?) null;
     public static A getOrNull<A>(this Option<A> opt) where A : class => opt.isSome ? opt.__unsafeGetValue : null;
   }
 }

@@ -11,13 +11,10 @@ namespace com.beltelor.TLPLib.Functional {
       _thisValue = thisValue; _thatValue = thatValue; hasThis = true; hasThat = true;
     }
 
-    public bool isThis => hasThis && !hasThat;
-    public bool isThat => hasThat && !hasThis;
-    public bool isBoth => hasThis && hasThat;
     public Option<A> thisValue => hasThis ? new Option<A>(_thisValue) : Option<A>.None;
     public Option<B> thatValue => hasThat ? new Option<B>(_thatValue) : Option<B>.None;
 
     public override string ToString() =>
-      isBoth ? $"Both({_thisValue}, {_thatValue})" : hasThis ? $"This({_thisValue})" : $"That({_thatValue})";
+      hasThis && hasThat ? $"Both({_thisValue}, {_thatValue})" : hasThis ? $"This({_thisValue})" : $"That({_thatValue})";
   }
 }

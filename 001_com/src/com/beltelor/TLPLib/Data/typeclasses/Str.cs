@@ -51,13 +51,8 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(this Duration v) => Str.s(v);
   }
 
-  /// <summary>Arithmetic on As.</summary>
+  /// <summary>A number-like type: ordered (the debug console asks for one with its number settings).</summary>
   public interface Numeric<A> : Comparable<A> {
-    A add(A a1, A a2);
-    A subtract(A a1, A a2);
-    A mult(A a1, A a2);
-    A div(A a1, A a2);
-    A fromInt(int i);
   }
 
   /// <summary>How to order As.</summary>
