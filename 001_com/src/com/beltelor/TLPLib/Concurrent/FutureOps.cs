@@ -56,6 +56,10 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static Future<Option<A>> extract<A>(this Option<Future<A>> futureOpt) =>
       futureOpt.fold(Future<Option<A>>.successful(Option<A>.None), f => f.map(F.some));
 
+    /// <summary>The Right value; a Left means the future never completes.</summary>
+    public static Future<B> dropError<A, B>(this Future<Either<A, B>> future) =>
+      future.flatMap(e => e.fold(_ => Future<B>.unfulfilled, Future<B>.successful));
+
     /// <summary>A coroutine step that waits until the future completes.</summary>
     public static IEnumerator coroutineWait<A>(this Future<A> future) {
       while (!future.isCompleted) yield return null;

@@ -1,4 +1,5 @@
 using System.Collections;
+using com.beltelor.TLPLib.Functional;
 using UnityEngine;
 
 namespace com.beltelor.TLPLib.Concurrent {
@@ -48,6 +49,12 @@ namespace com.beltelor.TLPLib.Concurrent {
     }
 
     public void cancel() => _cancel?.Invoke();
+  }
+
+  public static class CancellableExts {
+    /// <summary>The future, as one that is never called off: it does not complete if it was.</summary>
+    public static Future<A> asNonCancellable<A>(this Cancellable<Future<Either<Cancelled, A>>> c) =>
+      c.value.flatMap(e => e.fold(_ => Future<A>.unfulfilled, Future<A>.successful));
   }
 
   /// <summary>The result of something that was called off.</summary>

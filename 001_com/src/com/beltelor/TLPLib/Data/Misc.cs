@@ -118,12 +118,27 @@ namespace com.beltelor.TLPLib.Data {
   /// disabled.</summary>
   public class ActiveInstanceTracker<A> {
     readonly HashSet<A> _active = new HashSet<A>();
+    readonly List<Tpl<Act<A>, Act<A>>> listeners = new List<Tpl<Act<A>, Act<A>>>();
 
     public IReadOnlyCollection<A> active => _active;
 
-    public void onEnable(A a) => _active.Add(a);
-    public void onDisable(A a) => _active.Remove(a);
+    public void onEnable(A a) {
+      if (!_active.Add(a)) return;
+      foreach (var l in listeners.ToArray()) l._1(a);
+    }
 
-    public void track(A a) => _active.Add(a);
+    public void onDisable(A a) {
+      if (!_active.Remove(a)) return;
+      foreach (var l in listeners.ToArray()) l._2?.Invoke(a);
+    }
+
+    /// <summary>Calls runOnEnabled for every active instance now and for every one enabled later,
+    /// runOnDisabled for every one disabled, until the tracker disposes of it.</summary>
+    public void track(dispose.IDisposableTracker tracker, Act<A> runOnEnabled, Act<A> runOnDisabled = null) {
+      var listener = F.t(runOnEnabled, runOnDisabled);
+      listeners.Add(listener);
+      tracker.track(new Reactive.Subscription(() => listeners.Remove(listener)));
+      foreach (var a in new List<A>(_active)) runOnEnabled(a);
+    }
   }
 }

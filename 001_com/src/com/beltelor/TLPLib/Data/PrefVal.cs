@@ -88,8 +88,10 @@ namespace com.beltelor.TLPLib.Data {
       PrefVal.OnDeserializeFailure onDeserializeFailure = PrefVal.OnDeserializeFailure.ReturnDefault
     ) => create(key, defaultVal, PrefValRW.custom(rw, onDeserializeFailure));
 
-    public PrefVal<Option<A>> opt<A>(string key, Option<A> defaultVal, ISerializedRW<A> rw) =>
-      custom(key, defaultVal, SerializedRW.opt(rw));
+    public PrefVal<Option<A>> opt<A>(
+      string key, Option<A> defaultVal, ISerializedRW<A> rw,
+      PrefVal.OnDeserializeFailure onDeserializeFailure = PrefVal.OnDeserializeFailure.ReturnDefault
+    ) => custom(key, defaultVal, SerializedRW.opt(rw), onDeserializeFailure);
   }
 
   public class SerializationException : Exception {

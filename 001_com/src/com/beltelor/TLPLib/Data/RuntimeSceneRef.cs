@@ -23,9 +23,9 @@ namespace com.beltelor.TLPLib.Data {
   /// <summary>A scene with a component of type A on one of its root objects.</summary>
   [Serializable]
   public class RuntimeSceneRefWithComponent<A> : RuntimeSceneRef where A : Component {
-    /// <summary>Loads the scene next to the open ones; completes with the component once it is loaded.</summary>
-    public Future<A> load() => Future<A>.async(p => {
-      var op = SceneManager.LoadSceneAsync(scenePath, LoadSceneMode.Additive);
+    /// <summary>Loads the scene (next to the open ones by default); completes with the component once it is loaded.</summary>
+    public Future<A> load(LoadSceneMode mode = LoadSceneMode.Additive) => Future<A>.async(p => {
+      var op = SceneManager.LoadSceneAsync(scenePath, mode);
       op.completed += _ => {
         var scene = SceneManager.GetSceneByPath(scenePath);
         foreach (var root in scene.GetRootGameObjects()) {

@@ -53,9 +53,11 @@ namespace com.beltelor.TLPLib.Extensions {
   }
 
   public static class PointerEventDataExts {
-    public static Option<Vector2> screenPointToLocalPointInRectangle(this PointerEventData data, RectTransform rt) =>
-      RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, data.position, data.pressEventCamera, out var local)
-        ? F.some(local) : Option<Vector2>.None;
+    /// <summary>Where the pointer is in the rectangle's local space.</summary>
+    public static Vector2 screenPointToLocalPointInRectangle(this PointerEventData data, RectTransform rt) {
+      RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, data.position, data.pressEventCamera, out var local);
+      return local;
+    }
   }
 
   public static class GraphicExts {

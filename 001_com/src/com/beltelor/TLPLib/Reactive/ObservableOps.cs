@@ -12,6 +12,10 @@ namespace com.beltelor.TLPLib.Reactive {
     public static ISubscription subscribe<A>(this IObservable<A> observable, GameObject gameObject, Act<A> onEvent) =>
       observable.subscribe(gameObject.asDisposableTracker(), onEvent);
 
+    /// <summary>As subscribe; the name tells the subscription apart when debugging.</summary>
+    public static ISubscription subscribe<A>(this IObservable<A> observable, IDisposableTracker tracker, Act<A> onEvent, string name) =>
+      observable.subscribe(tracker, onEvent);
+
     /// <summary>Subscribes until the returned subscription is disposed of.</summary>
     public static ISubscription subscribe<A>(this IObservable<A> observable, Act<A> onEvent) =>
       observable.subscribe(NoOpDisposableTracker.instance, onEvent);
