@@ -14,6 +14,14 @@ namespace com.beltelor.TLPLib.Data {
       this.y = y;
     }
 
+    /// <summary>The points at most radius steps away on each axis, without this one.</summary>
+    public IEnumerable<Point2D> around(uint radius) {
+      var r = (int) radius;
+      for (var dy = -r; dy <= r; dy++)
+        for (var dx = -r; dx <= r; dx++)
+          if (dx != 0 || dy != 0) yield return new Point2D(x + dx, y + dy);
+    }
+
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.x + b.x, a.y + b.y);
     public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.x - b.x, a.y - b.y);
     public static bool operator ==(Point2D a, Point2D b) => a.Equals(b);
@@ -86,6 +94,11 @@ namespace com.beltelor.TLPLib.Data {
     public static Ref<A> a<A>(A value) => new SimpleRef<A>(value);
   }
 
+  public static class RefExts {
+    public static void clear<A>(this Ref<System.Collections.Immutable.ImmutableHashSet<A>> r) =>
+      r.value = System.Collections.Immutable.ImmutableHashSet<A>.Empty;
+  }
+
   /// <summary>A prefab kept by the component that marks it.</summary>
   [Serializable]
   public class TagPrefab<A> where A : UnityEngine.Object {
@@ -105,12 +118,27 @@ namespace com.beltelor.TLPLib.Data {
   /// disabled.</summary>
   public class ActiveInstanceTracker<A> {
     readonly HashSet<A> _active = new HashSet<A>();
+    readonly List<Tpl<Act<A>, Act<A>>> listeners = new List<Tpl<Act<A>, Act<A>>>();
 
     public IReadOnlyCollection<A> active => _active;
 
-    public void onEnable(A a) => _active.Add(a);
-    public void onDisable(A a) => _active.Remove(a);
+    public void onEnable(A a) {
+      if (!_active.Add(a)) return;
+      foreach (var l in listeners.ToArray()) l._1(a);
+    }
 
-    public void track(A a) => _active.Add(a);
+    public void onDisable(A a) {
+      if (!_active.Remove(a)) return;
+      foreach (var l in listeners.ToArray()) l._2?.Invoke(a);
+    }
+
+    /// <summary>Calls runOnEnabled for every active instance now and for every one enabled later,
+    /// runOnDisabled for every one disabled, until the tracker disposes of it.</summary>
+    public void track(dispose.IDisposableTracker tracker, Act<A> runOnEnabled, Act<A> runOnDisabled = null) {
+      var listener = F.t(runOnEnabled, runOnDisabled);
+      listeners.Add(listener);
+      tracker.track(new Reactive.Subscription(() => listeners.Remove(listener)));
+      foreach (var a in new List<A>(_active)) runOnEnabled(a);
+    }
   }
 }

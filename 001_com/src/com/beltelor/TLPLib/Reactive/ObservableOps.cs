@@ -12,6 +12,10 @@ namespace com.beltelor.TLPLib.Reactive {
     public static ISubscription subscribe<A>(this IObservable<A> observable, GameObject gameObject, Act<A> onEvent) =>
       observable.subscribe(gameObject.asDisposableTracker(), onEvent);
 
+    /// <summary>As subscribe; the name tells the subscription apart when debugging.</summary>
+    public static ISubscription subscribe<A>(this IObservable<A> observable, IDisposableTracker tracker, Act<A> onEvent, string name) =>
+      observable.subscribe(tracker, onEvent);
+
     /// <summary>Subscribes until the returned subscription is disposed of.</summary>
     public static ISubscription subscribe<A>(this IObservable<A> observable, Act<A> onEvent) =>
       observable.subscribe(NoOpDisposableTracker.instance, onEvent);
@@ -82,6 +86,12 @@ namespace com.beltelor.TLPLib.Reactive {
     /// <summary>The events that differ from the one before.</summary>
     public static IObservable<A> changedValues<A>(this IObservable<A> o) =>
       o.changes().filter(t => !EqualityComparer<A>.Default.Equals(t._1, t._2)).map(t => t._2);
+
+    /// <summary>The events, with their values dropped.</summary>
+    public static IObservable<Unit> discardValue<A>(this IObservable<A> o) => o.map(_ => F.unit);
+
+    /// <summary>Completes with the given value on the first event.</summary>
+    public static Future<B> toFuture<A, B>(this IObservable<A> o, B value) => o.toFuture().map(_ => value);
 
     /// <summary>Completes with the first event.</summary>
     public static Future<A> toFuture<A>(this IObservable<A> o) => o.toFuture(1);

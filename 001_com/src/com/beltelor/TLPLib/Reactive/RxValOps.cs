@@ -7,7 +7,7 @@ using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.TLPLib.Reactive {
   public static class RxValOps {
-    static Fn<Act, IDisposable> onChangeOfAll(params Fn<Act, IDisposable>[] sources) => onChange => {
+    static Fn<Action, IDisposable> onChangeOfAll(params Fn<Action, IDisposable>[] sources) => onChange => {
       var disposables = sources.Select(s => s(onChange)).ToArray();
       return new Subscription(() => { foreach (var d in disposables) d.Dispose(); });
     };
@@ -64,6 +64,29 @@ namespace com.beltelor.TLPLib.Reactive {
 
     /// <summary>A value that never changes.</summary>
     public static IRxVal<A> cached<A>(this A a) => RxVal.cached(a);
+
+    /// <summary>Subscribes to the changes only, not the current value.</summary>
+    public static ISubscription subscribeWithoutEmit<A>(this IRxVal<A> rx, IDisposableTracker tracker, Act<A> onEvent) {
+      var emitted = false;
+      var sub = rx.subscribe(tracker, a => { if (emitted) onEvent(a); });
+      emitted = true;
+      return sub;
+    }
+
+    /// <summary>(previous, current) for the current value (with no previous) and every change.</summary>
+    public static IObservable<Tpl<Option<A>, A>> changesOpt<A>(this IRxVal<A> rx) =>
+      new Observable<Tpl<Option<A>, A>>(obs => {
+        var last = Option<A>.None;
+        return rx.subscribe(NoOpDisposableTracker.instance, a => {
+          var prev = last;
+          last = F.some(a);
+          obs.push(F.t(prev, a));
+        });
+      });
+
+    /// <summary>None if there is no RxVal, Some of its value otherwise.</summary>
+    public static IRxVal<Option<A>> extract<A>(this Option<IRxVal<A>> rxOpt) =>
+      rxOpt.fold(RxVal.cached(Option<A>.None), rx => rx.map(F.some));
 
     /// <summary>The same value, without the setter.</summary>
     public static IRxVal<A> asVal<A>(this IRxRef<A> rx) => rx;

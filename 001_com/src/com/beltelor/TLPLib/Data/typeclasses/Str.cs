@@ -3,6 +3,11 @@ using System.Globalization;
 using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.TLPLib.Data.typeclasses {
+  /// <summary>Something that knows how to write itself as a string.</summary>
+  public interface IStr {
+    string asString();
+  }
+
   /// <summary>How to turn an A into a string.</summary>
   public interface Str<in A> {
     string asString(A a);
@@ -27,6 +32,8 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(bool v) => v ? "true" : "false";
     public static string s(Url v) => v.url;
     public static string s(Age v) => s(v.value);
+    public static string s(IStr v) => v.asString();
+    public static string s(Duration v) => v.ToString();
   }
 
   /// <summary>The same as extension methods: `5.s()`.</summary>
@@ -41,6 +48,11 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(this bool v) => Str.s(v);
     public static string s(this Url v) => Str.s(v);
     public static string s(this Age v) => Str.s(v);
+    public static string s(this Duration v) => Str.s(v);
+  }
+
+  /// <summary>A number-like type: ordered (the debug console asks for one with its number settings).</summary>
+  public interface Numeric<A> : Comparable<A> {
   }
 
   /// <summary>How to order As.</summary>
