@@ -1,3 +1,4 @@
+using System;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Functional;
