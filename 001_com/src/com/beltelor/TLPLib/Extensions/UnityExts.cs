@@ -83,11 +83,15 @@ namespace com.beltelor.TLPLib.Extensions {
   }
 
   public static class Texture2DExts {
+    public static bool isSupported(TextureFormat format) => SystemInfo.SupportsTextureFormat(format);
+
     public static Sprite toSprite(this Texture2D texture) =>
       Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
   }
 
   public static class TypeExts {
+    public static bool canBeUnityComponent(this Type type) => typeof(Component).IsAssignableFrom(type);
+
     /// <summary>The instance fields of the type and of its base types, private ones too.</summary>
     public static IEnumerable<FieldInfo> getAllFields(this Type type) {
       const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;

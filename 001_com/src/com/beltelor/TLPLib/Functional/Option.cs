@@ -65,6 +65,7 @@ namespace com.beltelor.TLPLib.Functional {
       var b = f(value);
       return b.isSome ? new Option<C>(g(value, b.__unsafeGetValue)) : Option<C>.None;
     }
+    public Option<A> filter(bool keepValue) => keepValue ? this : None;
     public Option<A> filter(Fn<A, bool> predicate) => isSome && predicate(value) ? this : None;
     public bool exists(Fn<A, bool> predicate) => isSome && predicate(value);
     public bool exists(A a) => isSome && EqualityComparer<A>.Default.Equals(value, a);
@@ -78,9 +79,14 @@ namespace com.beltelor.TLPLib.Functional {
     }
 
     public void each(Act<A> f) { if (isSome) f(value); }
+    public void forEach(Act<A> f) { if (isSome) f(value); }
 
     public Either<A, B> toLeft<B>(B right) => isSome ? Either<A, B>.Left(value) : Either<A, B>.Right(right);
     public Either<B, A> toRight<B>(B left) => isSome ? Either<B, A>.Right(value) : Either<B, A>.Left(left);
+
+    public IEnumerable<A> asEnum() {
+      if (isSome) yield return value;
+    }
 
     public IEnumerable<A> asEnumerable() {
       if (isSome) yield return value;
@@ -99,6 +105,8 @@ namespace com.beltelor.TLPLib.Functional {
     public override int GetHashCode() => isSome ? EqualityComparer<A>.Default.GetHashCode(value) : -1;
     public static bool operator ==(Option<A> a, Option<A> b) => a.Equals(b);
     public static bool operator !=(Option<A> a, Option<A> b) => !a.Equals(b);
+    /// <summary>This if it is Some, the other otherwise; with true/false it makes `a || b` work.</summary>
+    public static Option<A> operator |(Option<A> a, Option<A> b) => a.isSome ? a : b;
     public static bool operator true(Option<A> opt) => opt.isSome;
     public static bool operator false(Option<A> opt) => opt.isNone;
 
@@ -111,6 +119,5 @@ namespace com.beltelor.TLPLib.Functional {
     public static Option<A> toOption<A>(this A? a) where A : struct => a.HasValue ? new Option<A>(a.Value) : Option<A>.None;
     public static A? toNullable<A>(this Option<A> opt) where A : struct => opt.isSome ? opt.__unsafeGetValue : (A?) null;
     public static A getOrNull<A>(this Option<A> opt) where A : class => opt.isSome ? opt.__unsafeGetValue : null;
-    public static Option<A> flatten<A>(this Option<Option<A>> opt) => Option.flatten(opt);
   }
 }

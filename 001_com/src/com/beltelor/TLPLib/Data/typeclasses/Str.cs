@@ -3,6 +3,11 @@ using System.Globalization;
 using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.TLPLib.Data.typeclasses {
+  /// <summary>Something that knows how to write itself as a string.</summary>
+  public interface IStr {
+    string asString();
+  }
+
   /// <summary>How to turn an A into a string.</summary>
   public interface Str<in A> {
     string asString(A a);
@@ -26,6 +31,9 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(double v) => v.ToString(CultureInfo.InvariantCulture);
     public static string s(bool v) => v ? "true" : "false";
     public static string s(Url v) => v.url;
+    public static string s(Age v) => s(v.value);
+    public static string s(IStr v) => v.asString();
+    public static string s(Duration v) => v.ToString();
   }
 
   /// <summary>The same as extension methods: `5.s()`.</summary>
@@ -39,6 +47,17 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(this double v) => Str.s(v);
     public static string s(this bool v) => Str.s(v);
     public static string s(this Url v) => Str.s(v);
+    public static string s(this Age v) => Str.s(v);
+    public static string s(this Duration v) => Str.s(v);
+  }
+
+  /// <summary>Arithmetic on As.</summary>
+  public interface Numeric<A> : Comparable<A> {
+    A add(A a1, A a2);
+    A subtract(A a1, A a2);
+    A mult(A a1, A a2);
+    A div(A a1, A a2);
+    A fromInt(int i);
   }
 
   /// <summary>How to order As.</summary>
