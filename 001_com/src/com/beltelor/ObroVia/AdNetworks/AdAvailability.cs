@@ -1,5 +1,9 @@
 namespace com.beltelor.ObroVia.AdNetworks {
-  public enum AdAvailability { NotAvailable, Available, LimitReached }
+  public enum AdAvailability {
+    NotAvailable, Available, LimitReached, Loading, NO_CONNECTION,
+
+    AVAILABLE = Available, Ready = Available, NOT_AVAILABLE = NotAvailable
+  }
 
   public static class AdAvailabilityExt {
     public static bool isAvailable(this AdAvailability availability) => availability == AdAvailability.Available;

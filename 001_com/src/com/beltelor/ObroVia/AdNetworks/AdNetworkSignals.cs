@@ -15,6 +15,8 @@ namespace com.beltelor.ObroVia.AdNetworks {
       False,
       WithSpinner,
       WithoutSpinner,
+
+      Nothing = False
     }
 
     public readonly IRxVal<DisableUIInput> disableUiInput;
