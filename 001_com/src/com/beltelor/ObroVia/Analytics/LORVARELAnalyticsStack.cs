@@ -21,7 +21,7 @@ namespace com.beltelor.ObroVia.Analytics {
       // The whitelist wraps the keep-alive stage, so filtered-out events never reach it and do not
       // restart the timer. Keep-alive events skip the whitelist.
       Option<LORVARELAnalyticsPipelineStage<IConvertableToGA>> ga =
-        deps.gaClient.map(
+        deps.gaClient.map<LORVARELAnalyticsPipelineStage<IConvertableToGA>>(
           client => {
             var gaReporter = new LORVARELAnalyticsGAReporter(client);
             return new LORVARELAnalyticsWhitelist<IConvertableToGA, Unit>(
@@ -39,10 +39,10 @@ namespace com.beltelor.ObroVia.Analytics {
 
       // Firebase and Flurry get neither a keep-alive nor a whitelist.
       Option<LORVARELAnalyticsPipelineStage<IFirebaseEvent>> firebase =
-        deps.firebaseAnalytics.map(a => new LORVARELAnalyticsFirebaseReporter(a, log));
+        deps.firebaseAnalytics.map<LORVARELAnalyticsPipelineStage<IFirebaseEvent>>(a => new LORVARELAnalyticsFirebaseReporter(a, log));
 
       Option<LORVARELAnalyticsPipelineStage<IFlurryEvent>> flurry =
-        deps.flurry.map(a => new LORVARELAnalyticsFlurryReporter(a));
+        deps.flurry.map<LORVARELAnalyticsPipelineStage<IFlurryEvent>>(a => new LORVARELAnalyticsFlurryReporter(a));
 
       // Crunchy gets a keep-alive when useKeepAlive is set, but no whitelist.
       Option<LORVARELAnalyticsPipelineStage<ICrunchyEvent, LazyVal<Future<bool>>>> crunchy_ =
