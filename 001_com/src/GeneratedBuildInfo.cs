@@ -1,6 +1,7 @@
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Utilities;
 using UnityEngine;
 
 /// <summary>
@@ -12,7 +13,7 @@ public static class GeneratedBuildInfo {
 
   public static string bundleIdentifier => Application.identifier;
   public static string productName => Application.productName;
-  public static readonly VersionNumber bundleVersion = new VersionNumber(Application.version);
+  public static readonly VersionNumber bundleVersion = VersionNumber.parse(Application.version);
   /// <summary>Names the game in config requests and cache file names.</summary>
   public const string productShortName = "fkrs";
 
