@@ -22,13 +22,11 @@ namespace com.beltelor.ObroVia.Analytics {
   public interface IConvertableToGATiming : IConvertableToGA { GATiming toGA(); }
   public interface IConvertableToGATimings : IConvertableToGA { IEnumerable<GATiming> toGA(); }
 
-  public interface IFirebaseEvent : IAnalyticsEvent {
-    string eventName { get; }
+  public interface IFirebaseEvent : INamedAnalyticsEvent {
     IDictionary<string, OneOf<string, long, double>> firebaseParams();
   }
 
-  public interface IFlurryEvent : IAnalyticsEvent {
-    string eventName { get; }
+  public interface IFlurryEvent : INamedAnalyticsEvent {
     IDictionary<string, string> flurryParams();
   }
 
