@@ -1,3 +1,4 @@
+using System;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
@@ -34,7 +35,7 @@ namespace Assets.modules.screen_controller {
   }
 
   /// <summary>A screen that the screen controller and its history stack can show.</summary>
-  public interface IUsableScreen : IScreen { }
+  public interface IUsableScreen : IScreen, IDisposable { }
   public interface IUsableScreen<ScreenType> : IScreen<ScreenType>, IUsableScreen { }
 
   /// <summary>The scene that belongs to a screen (see ScreenAssociatedScene).</summary>

@@ -36,12 +36,12 @@ namespace com.beltelor.ObroVia.Analytics {
       );
 
     public AE_FacebookPurchase(
-      double price, string priceCurrencyCode, string sku, Type type
+      double price, string currency, string itemSku, Type itemType
     ) {
       this.price = price;
-      this.priceCurrencyCode = priceCurrencyCode;
-      this.sku = sku;
-      this.type = type;
+      this.priceCurrencyCode = currency;
+      this.sku = itemSku;
+      this.type = itemType;
     }
 
     public override string ToString() =>

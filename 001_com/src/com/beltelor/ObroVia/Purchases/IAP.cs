@@ -35,7 +35,9 @@ namespace com.beltelor.ObroVia.Purchases {
     public enum Type : byte {
               Consumable,
               Permanent,
-              Subscription
+              Subscription,
+
+              NonConsumable = Permanent
             }
 
     #region Form

@@ -243,7 +243,7 @@ namespace com.beltelor.ObroVia.tlpiab.subscriptions {
         this.purchaseToken = purchaseToken;
       }
 
-      public static Either<string, AndroidSubscriptionToken> apply(string appSku, string purchaseSku, string purchaseToken) {
+      public static Either<string, AndroidSubscriptionToken> a(string appSku, string purchaseSku, string purchaseToken) {
         string err(string name) => $"{name} can't be empty";
 
         if (appSku.isNullOrEmpty()) return err("appSku");
@@ -293,7 +293,7 @@ namespace com.beltelor.ObroVia.tlpiab.subscriptions {
       public readonly DateTime expirationDate;
       private readonly string dataHash; // MD5
 
-      public static AndroidSharedSubscriptionData apply(ImmutableArray<string> emails, DateTime expirationDate) {
+      public static AndroidSharedSubscriptionData a(ImmutableArray<string> emails, DateTime expirationDate) {
         var emailHashes = emails.map(hashEmail);
         return new AndroidSharedSubscriptionData(emailHashes, expirationDate, calculateHash(emailHashes, expirationDate));
       }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
@@ -25,6 +27,29 @@ namespace com.beltelor.ObroVia.tlpiab.subscriptions {
         readonly IRxRef<bool> contactedServerThisSession = RxRef.a(false);
 
         public abstract Future<Option<bool>> checkIfSubscribed();
+
+        /// <summary>
+        /// The last known state is kept per handler, so it outlives the session. The subscription
+        /// counts as active while the known state holds an end date that has not passed yet. Until
+        /// the server has answered this session, a purchase the store reports or the data shared
+        /// for this device's accounts (subscriptionActiveWhileOffline) also counts.
+        /// </summary>
+        protected SubscriptionHandlerBase(
+            IAPStateProvider iab, string uniqueId, ICollection<SubscriptionIAP> iaps,
+            bool subscriptionActiveWhileOffline
+        ) {
+            _state = PrefVal.player.custom(
+                $"subscription-state|{uniqueId}", State.noInfo, stateRW, PrefVal.OnDeserializeFailure.ReturnDefault
+            );
+            purchasedFromIab = iaps.Select(iap => iab.getState(iap).isPurchasedBool()).anyOf();
+            subscriptionActive = _state
+                .zip(purchasedFromIab, (st, purchased) => F.t(st, purchased))
+                .zip(contactedServerThisSession, (t, contacted) => {
+                    var (st, purchased) = t;
+                    var hasValidDate = st.s.cValue.exists(d => d.date > DateTime.Now);
+                    return hasValidDate || (!contacted && (purchased || subscriptionActiveWhileOffline));
+                });
+        }
 
         protected void updateState(State newState) {
             _state.value = newState;

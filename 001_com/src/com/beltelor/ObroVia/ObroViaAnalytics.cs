@@ -1,4 +1,5 @@
 using System;
+using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Data;
 using com.beltelor.ObroVia.FacebookCore;
 using com.beltelor.ObroVia.firebase.analytics;
@@ -9,7 +10,7 @@ using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
 
-namespace com.beltelor.ObroVia.Analytics {
+namespace com.beltelor.ObroVia {
   /// <summary>Who this player is to analytics, and how the game's analytics stack is put together.</summary>
   public static class ObroViaAnalytics {
     /// <summary>How often a keep-alive goes out while no other event is reported.</summary>
