@@ -11,7 +11,7 @@ using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Filesystem;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
-using static com.beltelor.TLPLib.Logger.Reporting.SentryAPI;
+using com.beltelor.TLPLib.Logger.Reporting;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Utilities;
 using com.beltelor.TLPLib.Utilities.UI;
