@@ -3,7 +3,7 @@ using TLP.MB.KeepInScene.Attributes;
 using UnityEngine;
 using GenerationAttributes;
 using com.beltelor.TLPLib.Functional;
-using Code.Blocks.MiningTools;
+using static Code.Blocks.MiningTools;
 using Db;
 using UnityEngine.UI;
 

@@ -5,7 +5,7 @@ using UnityEngine;
 using GenerationAttributes;
 using System;
 using com.beltelor.TLPLib.Functional;
-using Code.Blocks.MiningTools;
+using static Code.Blocks.MiningTools;
 using Code.Blocks;
 using Db;
 

@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Ar = Db.Arithmetic;
 using System.Collections.Immutable;
-using Code.Blocks.MiningTools;
+using static Code.Blocks.MiningTools;
 
 /// <summary>
 /// Helpers for treating upgrades of different data types through one shared base type.

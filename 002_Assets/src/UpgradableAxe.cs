@@ -1,6 +1,6 @@
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Extensions;
-using Code.Blocks.MiningTools;
+using static Code.Blocks.MiningTools;
 using UnityEngine;
 
 

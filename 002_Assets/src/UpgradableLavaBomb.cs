@@ -1,5 +1,5 @@
 using com.beltelor.TLPLib.Functional;
-using Code.Blocks.MiningTools;
+using static Code.Blocks.MiningTools;
 using UnityEngine;
 
 [CreateAssetMenu(menuName = "Minecraft/Upgradable/LavaBomb")]

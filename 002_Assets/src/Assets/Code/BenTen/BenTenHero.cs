@@ -4,7 +4,7 @@ using System.Collections.Immutable;
 using Assets.Code.CarVisuals;
 using Assets.Code.Configuration;
 using Assets.Code.Screens.PlayUI;
-using Assets.Code.Screens.PlayUI.Modules.LoopingAttacksModule;
+using static Assets.Code.Screens.PlayUI.Modules.LoopingAttacksModule;
 using Assets.modules.code_events.Events;
 using JetBrains.Annotations;
 using Assets.Code.Cars;

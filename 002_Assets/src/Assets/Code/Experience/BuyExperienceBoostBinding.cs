@@ -1,7 +1,7 @@
 using com.beltelor.TLPLib.Binding;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Components.dispose;
-using Assets.Code.GameType.GameIAPs;
+using static Assets.Code.GameType.GameIAPs;
 using com.beltelor.TLPLib.Concurrent;
 using Assets.Code.Screens.Events;
 using com.beltelor.TLPLib.Reactive;

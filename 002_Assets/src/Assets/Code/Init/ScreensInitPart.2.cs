@@ -16,7 +16,7 @@ using Assets.Code.Screens.Factories;
 using Assets.Code.Screens.LevelFinish;
 using Assets.Code.Screens.PlayUI;
 using Assets.modules.screen_controller;
-using Code.Screens.AboutScreen;
+using static Code.Screens.AboutScreen;
 using Code.Screens.Forwarded;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Analytics;

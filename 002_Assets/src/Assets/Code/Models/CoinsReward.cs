@@ -1,4 +1,4 @@
-using Assets.Code.Level;
+using static Assets.Code.Level;
 using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Models {

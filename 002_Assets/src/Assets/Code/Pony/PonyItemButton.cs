@@ -1,5 +1,5 @@
 using Assets.Code.Screens;
-using Assets.Code.Screens.PonyCustomizeScreen;
+using static Assets.Code.Screens.PonyCustomizeScreen;
 using Assets.Code.Spine;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Assets.Code.Screens.PonyCustomizeScreen;
+using static Assets.Code.Screens.PonyCustomizeScreen;
 
 namespace Assets.Code.Pony {
   public struct PonyItemData {

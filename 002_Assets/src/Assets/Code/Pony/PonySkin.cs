@@ -5,7 +5,7 @@ using Code.Extensions;
 using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using Assets.Code.Screens;
-using Assets.Code.Screens.PonyCustomizeScreen;
+using static Assets.Code.Screens.PonyCustomizeScreen;
 using Assets.Code.Spine;
 using Spine;
 using Spine.Unity;

@@ -3,7 +3,7 @@ using UnityEngine;
 using Assets.Code.Cars;
 using Assets.Code.Screens;
 using Assets.Code.Screens.PlayScreen.Init;
-using Assets.Code.Screens.PlayUI.SolvoNorPlayUI;
+using static Assets.Code.Screens.PlayUI.SolvoNorPlayUI;
 using Assets.modules.code_events.Events;
 
 namespace Assets.Code.SolvoNor {

@@ -1,5 +1,5 @@
 using System;
-using com.beltelor.ObroVia.Purchases.SubscriptionIAP.GooglePlay;
+using static com.beltelor.ObroVia.Purchases.SubscriptionIAP.GooglePlay;
 using com.beltelor.TLPLib.Components;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using AdvancedInspector;
-using Assets.Code.BenTen.BenTenAbilityMelee;
+using static Assets.Code.BenTen.BenTenAbilityMelee;
 using Assets.Code.Screens.PlayUI;
 using Assets.modules.code_events.Events;
 using Assets.modules.module_sounds;

@@ -4,7 +4,7 @@ using Assets.Code.Currency;
 using Assets.Code.Currency.PlayerInventoryItem.VirtualCoins;
 using Assets.Code.Fs;
 using Assets.Code.Init;
-using Assets.Code.Init.ScreensInitPart;
+using static Assets.Code.Init.ScreensInitPart;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Shop;
 using Assets.modules.core.extensions;

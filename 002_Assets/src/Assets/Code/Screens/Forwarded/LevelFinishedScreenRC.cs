@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Assets.Code.Cars.Customizable;
 using Assets.Code.Configuration;
 using Assets.Code.Currency;
-using Assets.Code.Experience.LevelUpModule;
+using static Assets.Code.Experience.LevelUpModule;
 using Assets.Code.Init;
 using Assets.Code.Models;
 using Assets.Code.Screens.LevelFinish;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using Assets.Code.Cars.Customizable;
-using Assets.Code.Configuration.CoinsSettings;
+using static Assets.Code.Configuration.CoinsSettings;
 using Assets.Code.Currency;
 using Assets.Code.Models;
 using Assets.Code.Screens.Events;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Immutable;
 using JetBrains.Annotations;
 using Assets.Code.Experience;
-using Assets.Code.Init.PurchasesInitPartFKRs;
+using static Assets.Code.Init.PurchasesInitPartFKRs;
 using Assets.Code.Models;
 using Assets.modules.async;
 using Assets.Code.Screens.Factories;
@@ -21,7 +21,7 @@ using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.unity_serialization;
 using UnityEngine;
-using Assets.Code.GameType.GameIAPs;
+using static Assets.Code.GameType.GameIAPs;
 using Assets.Code.Currency;
 using Assets.Code.Configuration;
 

@@ -1,7 +1,7 @@
 using System;
 using JetBrains.Annotations;
 using Assets.Code.Init;
-using Assets.Code.Init.PurchasesInitPartFKRs;
+using static Assets.Code.Init.PurchasesInitPartFKRs;
 using Assets.Code.Models;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.enums;
@@ -21,7 +21,7 @@ using Assets.Code.Currency;
 using Assets.Code.Currency.Level;
 using Assets.Code.EventsEvaluating.user_state;
 using Assets.Code.EventsEvaluating;
-using Assets.Code.GameType.GameIAPs;
+using static Assets.Code.GameType.GameIAPs;
 using ScreenWithCoinsViewOpt = com.beltelor.TLPLib.Functional.Option<Assets.Code.Screens.IScreenWithCoinsView>;
 using Assets.Code.Ads;
 
