@@ -103,7 +103,7 @@ namespace Assets.Code.Screens {
     }
 
     FloatingWindow makeMascotInfoWindow(string text) {
-      var window = FloatingWindow.a(text, dialogFactory.strict.pool);
+      var window = FloatingWindow.create(text, dialogFactory.strict.pool);
       var windowGo = window.gameObject;
       var windowTransform = windowGo.GetComponent<RectTransform>();
       // Keeps local values and stretches the window to fill dialogPosSmall exactly.
