@@ -231,7 +231,7 @@ namespace Assets.Code.Screens {
               carUnlocksControllerOpt,
               canvasCamera, mouse,
               ggPromotion,
-              buyAvailable: lorvarelIabOpt.fold<IRxVal<bool>>(
+              inAppPurchasesEnabled: lorvarelIabOpt.fold<IRxVal<bool>>(
                 RxVal.cached(false),
                 iab => iab.billingSupported.toRxVal().map(opt => Option.flatten(opt).isSome)
               ),
