@@ -6,6 +6,7 @@ using Assets.Code.Daily;
 using Assets.Code.Models;
 using Assets.Code.Screens;
 using Assets.Code.Screens.Forwarded;
+using Assets.Code.Screens.LevelFinish;
 using Code.Screens.Forwarded;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.TLPLib.Collection;
@@ -48,7 +49,7 @@ namespace Assets.Code {
     [SerializeField, NotNull] NotificationTextsLists _notificationTexts;
     [SerializeField, NotNull] CarSelectScreenBase _carSelectScreenPrefab;
     [SerializeField, NotNull] LevelSelectScreen _levelSelectScreenPrefab;
-    [SerializeField, NotNull] LevelFinishedScreen _finishScreenPrefab;
+    [SerializeField, NotNull] LevelFinishedScreenNormal _finishScreenPrefab;
     [SerializeField, NotNull] BackgroundColorsOption _backgroundColors;
     [SerializeField, NotNull] PermanentIAPOption _iap;
 
@@ -64,7 +65,7 @@ namespace Assets.Code {
     public NotificationTextsLists notificationTexts => _notificationTexts;
     public CarSelectScreenBase carSelectScreenPrefab => _carSelectScreenPrefab;
     public LevelSelectScreen levelSelectScreenPrefab => _levelSelectScreenPrefab;
-    public LevelFinishedScreen finishScreenPrefab => _finishScreenPrefab;
+    public LevelFinishedScreenNormal finishScreenPrefab => _finishScreenPrefab;
     public UnityOption<BackgroundColors> backgroundColors => _backgroundColors;
     /// <summary>Some when the world can be bought in the store.</summary>
     public Option<PermanentIAP> iap => _iap.value;
