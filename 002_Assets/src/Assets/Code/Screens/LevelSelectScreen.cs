@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using Assets.Code.Models;
+using Assets.Code.Screens.enums;
+using Assets.Code.Screens.Events;
+using Code.UI;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using JetBrains.Annotations;
+using UnityEngine;
+
+namespace Assets.Code.Screens {
+  /// <summary>
+  /// Lists the levels of the selected world, one button a level. A click on a level that can be
+  /// played picks it.
+  /// </summary>
+  public class LevelSelectScreen : ScreenBehaviour {
+    [SerializeField, NotNull] LevelButtonBase _levelButtonPrefab;
+    [SerializeField, NotNull] RectTransform _levelButtonsParent;
+
+    public Init createScreen(
+      com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream, WorldModel world,
+      Camera canvasCamera, IRxVal<ScreenPosition> mouse
+    ) => new Init(this, world);
+
+    public class Init : DefaultScreen, GameUsableScreen, ScreensBinding.IWorldBoundedScreen {
+      readonly LevelSelectScreen backing;
+      readonly WorldModel world;
+      readonly DisposableTracker tracker = new DisposableTracker();
+      readonly List<LevelButtonBase> buttons = new List<LevelButtonBase>();
+      readonly Subject<LevelId> _levelClick = new Subject<LevelId>();
+
+      /// <summary>The level the player picked.</summary>
+      public IObservable<LevelId> levelClick => _levelClick;
+
+      public Init(LevelSelectScreen backing, WorldModel world) : base(ScreensEnum.LevelSelect) {
+        this.backing = backing;
+        this.world = world;
+        for (var idx = 0; idx < world.binding.numberOfLevels; idx++) {
+          var levelId = new LevelId(idx);
+          var button = backing._levelButtonPrefab.clone(parent: backing._levelButtonsParent);
+          button.onClick.subscribe(tracker, _ => {
+            if (world.canPlayLevel(levelId)) _levelClick.push(levelId);
+          });
+          buttons.Add(button);
+        }
+      }
+
+      public override GameObject gameObject => backing.gameObject;
+      public Option<IScreenWithCoinsView> asScreenWithCoinsView => F.none_;
+
+      /// <summary>Buttons show the world's state as it is each time the screen opens.</summary>
+      public override void onEnter() {
+        base.onEnter();
+        for (var idx = 0; idx < buttons.Count; idx++) buttons[idx].setWorld(world, new LevelId(idx));
+      }
+
+      public void disposeWorldBoundedScreen() => tracker.Dispose();
+      public void Dispose() {}
+    }
+  }
+}
