@@ -262,9 +262,9 @@ namespace Assets.Code.Init {
           ),
           buyBoxButton: F.loggedLazy("BuyBoxButton", () => new BuyBoxButton.Init(
             gameData.currencyModule.lotteryButton.prefab.clone(parent: args.additionalButtonsPanel),
-            premiumCurrency: coinsCurrencyModule.model.rx,
-            lotteryTicketPrice: gameConfig.coins.lottery.boxPrice,
-            gameFreeBoxes: gameState.gameFreeBoxes.rxBoxes
+            coins: coinsCurrencyModule.model.rx,
+            lotteryBoxPrice: gameConfig.coins.lottery.boxPrice,
+            freeBoxes: gameState.gameFreeBoxes.rxBoxes
           )),
           coinsCurrencyModule,
           premiumCurrencyModuleOpt,
