@@ -24,4 +24,16 @@ namespace Assets.Code.GameType {
     public override bool Equals(object obj) => obj is DailyCarRewardEnabled other && Equals(other);
     public override int GetHashCode() => value.GetHashCode();
   }
+
+  /// <summary>Whether finishing a world's last level opens the next world.</summary>
+  public struct UnlockNextWorldUponFinishingLastLevelOfCurrentWorld : IEquatable<UnlockNextWorldUponFinishingLastLevelOfCurrentWorld> {
+    public readonly bool value;
+
+    public UnlockNextWorldUponFinishingLastLevelOfCurrentWorld(bool value) { this.value = value; }
+
+    public override string ToString() => $"{nameof(UnlockNextWorldUponFinishingLastLevelOfCurrentWorld)}({value})";
+    public bool Equals(UnlockNextWorldUponFinishingLastLevelOfCurrentWorld other) => value == other.value;
+    public override bool Equals(object obj) => obj is UnlockNextWorldUponFinishingLastLevelOfCurrentWorld other && Equals(other);
+    public override int GetHashCode() => value.GetHashCode();
+  }
 }
