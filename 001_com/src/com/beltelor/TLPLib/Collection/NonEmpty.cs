@@ -6,6 +6,7 @@ namespace com.beltelor.TLPLib.Collection {
   /// <summary>A collection known to hold at least one element.</summary>
   public readonly struct NonEmpty<C> {
     public readonly C a;
+    public C __unsafeGetRaw => a;
 
     NonEmpty(C a) { this.a = a; }
 
@@ -21,6 +22,9 @@ namespace com.beltelor.TLPLib.Collection {
   }
 
   public static class NonEmptyExts {
+    public static A head<A>(this NonEmpty<ImmutableArray<A>> ne) => ne.a[0];
+    public static A head<A>(this NonEmpty<ImmutableList<A>> ne) => ne.a[0];
+
     public static Option<NonEmpty<ImmutableArray<A>>> toNonEmpty<A>(this ImmutableArray<A> c) =>
       c.IsDefaultOrEmpty ? Option<NonEmpty<ImmutableArray<A>>>.None : F.some(NonEmpty<ImmutableArray<A>>.__unsafeNew(c));
 

@@ -14,6 +14,14 @@ namespace com.beltelor.TLPLib.Data {
       this.y = y;
     }
 
+    /// <summary>The points at most radius steps away on each axis, without this one.</summary>
+    public IEnumerable<Point2D> around(uint radius) {
+      var r = (int) radius;
+      for (var dy = -r; dy <= r; dy++)
+        for (var dx = -r; dx <= r; dx++)
+          if (dx != 0 || dy != 0) yield return new Point2D(x + dx, y + dy);
+    }
+
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.x + b.x, a.y + b.y);
     public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.x - b.x, a.y - b.y);
     public static bool operator ==(Point2D a, Point2D b) => a.Equals(b);
@@ -54,6 +62,12 @@ namespace com.beltelor.TLPLib.Data {
 
     public ErrorMsg(string s) { this.s = s; }
 
+    /// <summary>With logError, also logged as an error now, with the context object.</summary>
+    public ErrorMsg(string s, UnityEngine.Object context, bool logError = false) {
+      this.s = s;
+      if (logError) Logger.ILogExts.error(Logger.Log.d, s, context);
+    }
+
     public bool Equals(ErrorMsg other) => s == other.s;
     public override bool Equals(object obj) => obj is ErrorMsg other && Equals(other);
     public override int GetHashCode() => s != null ? s.GetHashCode() : 0;
@@ -78,6 +92,11 @@ namespace com.beltelor.TLPLib.Data {
 
   public static class Ref {
     public static Ref<A> a<A>(A value) => new SimpleRef<A>(value);
+  }
+
+  public static class RefExts {
+    public static void clear<A>(this Ref<System.Collections.Immutable.ImmutableHashSet<A>> r) =>
+      r.value = System.Collections.Immutable.ImmutableHashSet<A>.Empty;
   }
 
   /// <summary>A prefab kept by the component that marks it.</summary>

@@ -47,6 +47,14 @@ namespace com.beltelor.TLPLib.Functional {
     public A getOrThrow(Fn<Exception> getEx) => isSome ? value : throw getEx();
     public A getOrThrow(string message) => isSome ? value : throw new InvalidOperationException(message);
 
+    /// <summary>The empty option of this type.</summary>
+    public Option<A> none => None;
+
+    public Option<Tpl<A, B>> zip<B>(Option<B> other) =>
+      isSome && other.isSome ? new Option<Tpl<A, B>>(new Tpl<A, B>(value, other.__unsafeGetValue)) : Option<Tpl<A, B>>.None;
+    public Option<C> zip<B, C>(Option<B> other, Fn<A, B, C> zipper) =>
+      isSome && other.isSome ? new Option<C>(zipper(value, other.__unsafeGetValue)) : Option<C>.None;
+
     public Option<A> orElse(Option<A> other) => isSome ? this : other;
     public Option<A> orElse(Fn<Option<A>> other) => isSome ? this : other();
 
@@ -57,6 +65,7 @@ namespace com.beltelor.TLPLib.Functional {
       var b = f(value);
       return b.isSome ? new Option<C>(g(value, b.__unsafeGetValue)) : Option<C>.None;
     }
+    public Option<A> filter(bool keepValue) => keepValue ? this : None;
     public Option<A> filter(Fn<A, bool> predicate) => isSome && predicate(value) ? this : None;
     public bool exists(Fn<A, bool> predicate) => isSome && predicate(value);
     public bool exists(A a) => isSome && EqualityComparer<A>.Default.Equals(value, a);
@@ -64,15 +73,20 @@ namespace com.beltelor.TLPLib.Functional {
     public B fold<B>(B ifEmpty, Fn<A, B> ifNonEmpty) => isSome ? ifNonEmpty(value) : ifEmpty;
     public B fold<B>(Fn<B> ifEmpty, Fn<A, B> ifNonEmpty) => isSome ? ifNonEmpty(value) : ifEmpty();
 
-    public void voidFold(Act ifEmpty, Act<A> ifNonEmpty) {
+    public void voidFold(Action ifEmpty, Act<A> ifNonEmpty) {
       if (isSome) ifNonEmpty(value);
       else ifEmpty();
     }
 
     public void each(Act<A> f) { if (isSome) f(value); }
+    public void forEach(Act<A> f) { if (isSome) f(value); }
 
     public Either<A, B> toLeft<B>(B right) => isSome ? Either<A, B>.Left(value) : Either<A, B>.Right(right);
     public Either<B, A> toRight<B>(B left) => isSome ? Either<B, A>.Right(value) : Either<B, A>.Left(left);
+
+    public IEnumerable<A> asEnum() {
+      if (isSome) yield return value;
+    }
 
     public IEnumerable<A> asEnumerable() {
       if (isSome) yield return value;
@@ -91,6 +105,8 @@ namespace com.beltelor.TLPLib.Functional {
     public override int GetHashCode() => isSome ? EqualityComparer<A>.Default.GetHashCode(value) : -1;
     public static bool operator ==(Option<A> a, Option<A> b) => a.Equals(b);
     public static bool operator !=(Option<A> a, Option<A> b) => !a.Equals(b);
+    /// <summary>This if it is Some, the other otherwise; with true/false it makes `a || b` work.</summary>
+    public static Option<A> operator |(Option<A> a, Option<A> b) => a.isSome ? a : b;
     public static bool operator true(Option<A> opt) => opt.isSome;
     public static bool operator false(Option<A> opt) => opt.isNone;
 
@@ -103,6 +119,5 @@ namespace com.beltelor.TLPLib.Functional {
     public static Option<A> toOption<A>(this A? a) where A : struct => a.HasValue ? new Option<A>(a.Value) : Option<A>.None;
     public static A? toNullable<A>(this Option<A> opt) where A : struct => opt.isSome ? opt.__unsafeGetValue : (A?) null;
     public static A getOrNull<A>(this Option<A> opt) where A : class => opt.isSome ? opt.__unsafeGetValue : null;
-    public static Option<A> flatten<A>(this Option<Option<A>> opt) => Option.flatten(opt);
   }
 }

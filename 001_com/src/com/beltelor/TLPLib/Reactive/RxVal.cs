@@ -6,12 +6,15 @@ using com.beltelor.TLPLib.Functional;
 namespace com.beltelor.TLPLib.Reactive {
   /// <summary>A value that changes over time. Subscribing gets the current value first, then every
   /// change.</summary>
-  public interface IRxVal<out A> : IObservable<A> {
-    A value { get; }
+  public interface IRxVal<out A> : IObservable<A>, Data.Val<A> {
+    new A value { get; }
+
+    /// <summary>The value, mapped.</summary>
+    new IRxVal<B> map<B>(Fn<A, B> mapper) => RxValOps.map(this, mapper);
   }
 
   /// <summary>An <see cref="IRxVal{A}"/> that can be set.</summary>
-  public interface IRxRef<A> : IRxVal<A> {
+  public interface IRxRef<A> : IRxVal<A>, Data.Ref<A> {
     new A value { get; set; }
   }
 
@@ -19,10 +22,10 @@ namespace com.beltelor.TLPLib.Reactive {
   /// the sources may have changed. Subscribers hear of a new value only when it differs from the last.</summary>
   public class RxVal<A> : IRxVal<A> {
     readonly Fn<A> getter;
-    readonly Fn<Act, IDisposable> onSourcesChange;
+    readonly Fn<Action, IDisposable> onSourcesChange;
     int _subscribers;
 
-    public RxVal(Fn<A> getter, Fn<Act, IDisposable> onSourcesChange) {
+    public RxVal(Fn<A> getter, Fn<Action, IDisposable> onSourcesChange) {
       this.getter = getter;
       this.onSourcesChange = onSourcesChange;
     }
@@ -58,7 +61,7 @@ namespace com.beltelor.TLPLib.Reactive {
     public static IRxVal<A> a<A>(A value) => cached(value);
 
     /// <summary>Registers the callback on each source, for <see cref="RxVal{A}"/> built on them.</summary>
-    public static Fn<Act, IDisposable> onChangeOf<X>(IObservable<X> source) => onChange => {
+    public static Fn<Action, IDisposable> onChangeOf<X>(IObservable<X> source) => onChange => {
       var tracker = new DisposableTracker();
       source.subscribe(tracker, _ => onChange());
       return tracker;
@@ -68,14 +71,18 @@ namespace com.beltelor.TLPLib.Reactive {
 
   /// <summary>A settable value; setting a value equal to the current one tells nobody.</summary>
   public class RxRef<A> : Observable<A>, IRxRef<A> {
+    readonly IEqualityComparer<A> comparer;
     A _value;
 
-    public RxRef(A initial) { _value = initial; }
+    public RxRef(A initial, IEqualityComparer<A> comparer = null) {
+      _value = initial;
+      this.comparer = comparer ?? EqualityComparer<A>.Default;
+    }
 
     public A value {
       get => _value;
       set {
-        if (EqualityComparer<A>.Default.Equals(_value, value)) return;
+        if (comparer.Equals(_value, value)) return;
         _value = value;
         submit(value);
       }
@@ -92,5 +99,7 @@ namespace com.beltelor.TLPLib.Reactive {
 
   public static class RxRef {
     public static IRxRef<A> a<A>(A value) => new RxRef<A>(value);
+    /// <summary>With the comparer that tells whether a new value is a change (null: the default one).</summary>
+    public static IRxRef<A> a<A>(A value, IEqualityComparer<A> comparer) => new RxRef<A>(value, comparer);
   }
 }
