@@ -251,7 +251,7 @@ namespace Assets.Code.Screens {
 			void createCar(Vector3 position, BalloonCar car) {
 				var carInstance = GameObject.Instantiate(backing.carPrefab);
 				carInstance.init(
-					useAcceleration: true,
+					realPlayer: true,
 					carInitData: new BaseCar.CarInitData(
 						car.binding.sprites, car.binding.sprites.defaultCarParts(),
 						carMaterialFactory, Option<BaseCar.PlayerCarSpecificInitData>.None
