@@ -261,7 +261,7 @@ namespace Assets.Code.MiniGames {
               sprite.spawnCarParts(
                 new CarSprites.LoaderArgs(
                   parts: sprite.defaultCarParts(),
-                  mask: none<UnityLayer>(),
+                  layer: none<UnityLayer>(),
                   materialFactory: carMaterialFactory
                 )
               );

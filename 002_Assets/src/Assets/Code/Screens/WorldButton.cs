@@ -1,3 +1,4 @@
+using System.Linq;
 using Assets.Code.Cars.Customizable;
 using Assets.Code.Models;
 using com.beltelor.TLPLib.Components;
@@ -32,7 +33,7 @@ namespace Assets.Code.Screens {
         backing._number.text = number.ToString();
         backing._name.text = world.name;
         if (backing._car) {
-          foreach (var car in world.carsSkinModels.value.headOption())
+          foreach (var car in F.opt(world.carsSkinModels.value.FirstOrDefault()))
             backing._car.setCarWithCurrentParts(car, carMaterialFactory);
         }
         world.isUnlocked.subscribe(backing.gameObject, _ => refreshGameObjects());

@@ -28,7 +28,7 @@ namespace Assets.Code.Screens.Factories {
       string text, string buttonText, ModalDialog.ButtonType buttonType = ModalDialog.ButtonType.POSITIVE
     ) => ModalDialog.run(
       text,
-      new These<ModalDialog.ButtonData, ModalDialog.ButtonData>(new ModalDialog.ButtonData(buttonText, buttonType)),
+      new These<ModalDialog.ButtonData, ModalDialog.ButtonData>(thisValue: new ModalDialog.ButtonData(buttonText, buttonType)),
       pool, ModalDialog.BA_NoOp.instance
     );
   }
