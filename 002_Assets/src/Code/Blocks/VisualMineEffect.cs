@@ -8,6 +8,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 
 namespace Code.Blocks {
+  using com.beltelor.TLPLib.Reactive;
   public class VisualMineEffect : MonoBehaviour {
     [Serializable]
     public class TweenParameters {

@@ -15,6 +15,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Code.Screens {
+  using com.beltelor.TLPLib.Reactive;
   public abstract class AboutScreen : ScreenBehaviour {
     [SerializeField, NotNull] private UIClickForwarder close;
     [SerializeField, NotNull] private Text _versionNumber;

@@ -11,6 +11,7 @@ using UnityEngine;
 using F = com.beltelor.TLPLib.Functional.F;
 
 namespace Code.Screens {
+  using com.beltelor.TLPLib.Reactive;
   public class AboutScreenEltanix : AboutScreen {
     [SerializeField, NotNull] private RalletecLegalInfoBinding legalInfoBinding;
 

@@ -12,6 +12,7 @@ using UnityEngine.Serialization;
 using UnityEngine.UI;
 
 namespace Assets.modules.legacy_block_bar {
+    using com.beltelor.TLPLib.Reactive;
     /// <summary>
     /// Segmented bar whose first block is the template; extra blocks are clones of it, appended in
     /// order, and removed only from the end.

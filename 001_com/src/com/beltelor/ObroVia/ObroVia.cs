@@ -35,6 +35,7 @@ using com.beltelor.ObroVia.Init;
 using com.beltelor.ObroVia.Android;
 
 namespace com.beltelor.ObroVia {
+  using com.beltelor.TLPLib.Reactive;
   public class ObroVia {
     public static readonly string appVersion;
     public static readonly PrefVal<bool> adNetworkLogging = PrefVal.player.boolean("ObroVia_adNetworkLogging");

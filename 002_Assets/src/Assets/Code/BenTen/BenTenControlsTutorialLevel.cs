@@ -21,6 +21,7 @@ using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Assets.Code.BenTen {
+  using com.beltelor.TLPLib.Reactive;
   public class BenTenControlsTutorialLevel : Level {
     public class Init : IDisposable {
       readonly DisposableTracker tracker = new DisposableTracker();

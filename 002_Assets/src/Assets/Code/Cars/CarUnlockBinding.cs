@@ -19,6 +19,7 @@ using UnityEngine.UI;
 using static com.beltelor.TLPLib.Functional.F;
 
 namespace Assets.Code.Cars {
+  using com.beltelor.TLPLib.Reactive;
   /// <summary>
   /// Unity component for the next-car unlock panel; Init binds it to the reactive unlock state, and
   /// the sequences below drive the unlock effects.

@@ -17,6 +17,7 @@ using UnityEngine;
 using unity_setting_handles;
 
 namespace Assets.Code.Cars {
+	using com.beltelor.TLPLib.Reactive;
 	/// <summary>
 	/// Skateboard vehicle that does its own tilt limiting. It reports railing, speed and obstacle
 	/// hits as reactive values, and switches continuous sounds by animation state.

@@ -11,6 +11,7 @@ using UnityEngine.UI;
 using com.beltelor.TLPLib.dispose;
 
 namespace Assets.Code.Currency {
+  using com.beltelor.TLPLib.Reactive;
   public class BuyBoxButton : MonoBehaviour {
     [SerializeField, NotNull] DOTweenAnimation grayBoxRotateAnimation;
     [SerializeField, NotNull] DOTweenAnimation[] enabledBoxAnimations;

@@ -20,6 +20,7 @@ using Coroutine = com.beltelor.TLPLib.Concurrent.Coroutine;
 
 
 namespace Assets.Code.Currency {
+  using com.beltelor.TLPLib.Reactive;
 
   /// <summary>
   /// Coin counter view. Init wires it to a currency value and drives its text, plus icon and pop

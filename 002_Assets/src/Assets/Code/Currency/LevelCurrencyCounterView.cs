@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using com.beltelor.TLPLib.Tween.fun_tween;
 
 namespace Assets.Code.Currency {
+  using com.beltelor.TLPLib.Reactive;
   public class LevelCurrencyCounterView : MonoBehaviour {
     [SerializeField, NotNull] Text _count;
     [SerializeField, NotNull] Image _image;

@@ -23,6 +23,7 @@ using static Assets.modules.screen_controller.IScreenExts;
 using static Assets.Code.Screens.enums.ScreensEnum;
 
 namespace Assets.Code.MiniGames {
+  using com.beltelor.TLPLib.Reactive;
   public class ColoringBookBinding : ScreenBehaviour {
     [SerializeField, NotNull] [NonEmpty] MiniGameButtonWithColoringScreenRef[] _colorableImages;
     public IEnumerable<MiniGameButtonWithColoringScreenRef> colorableImages => _colorableImages;

@@ -17,6 +17,7 @@ using Assets.modules.legal_gates;
 using com.beltelor.TLPLib.Data;
 
 namespace Assets.Code.Screens {
+  using com.beltelor.TLPLib.Reactive;
   public class AboutScreenFKR : AboutScreen {
     [SerializeField, NotNull] UIClickForwarder termsOfService;
     [SerializeField, NotNull] UIClickForwarder privacyPolicy;

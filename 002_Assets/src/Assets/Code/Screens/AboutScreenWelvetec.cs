@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Assets.Code.Screens {
+  using com.beltelor.TLPLib.Reactive;
   public class AboutScreenWelvetec : AboutScreen {
     [SerializeField, NotNull] UIClickForwarder privacyPolicy;
     [SerializeField, NotNull] Image promoImage;

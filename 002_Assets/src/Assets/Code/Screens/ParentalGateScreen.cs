@@ -16,6 +16,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Assets.Code.Screens {
+  using com.beltelor.TLPLib.Reactive;
   public class ParentalGateScreen : ScreenBehaviour {
     [SerializeField] private GameObject grid = null;
     [SerializeField] private ParentalButton button = null;

@@ -57,6 +57,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Assets.Code.Screens {
+  using com.beltelor.TLPLib.Reactive;
   public class ScreensBinding : MonoBehaviour {
     [SerializeField] StartScreen start;
     [SerializeField] WorldSelectScreen worldSelect;

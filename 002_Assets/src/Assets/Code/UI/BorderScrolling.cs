@@ -6,6 +6,7 @@ using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.dispose;
 
 namespace Assets.Code.UI {
+    using com.beltelor.TLPLib.Reactive;
     /// <summary>
     /// Emits a scroll direction on every frame the pointer is inside either edge hover zone.
     /// </summary>

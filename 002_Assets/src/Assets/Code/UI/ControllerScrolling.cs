@@ -11,6 +11,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 
 namespace Assets.Code.UI {
+    using com.beltelor.TLPLib.Reactive;
     public class ControllerScrolling : MonoBehaviour {
         [SerializeField] BorderScrollingOpt borderScrollingOpt;
         [SerializeField, NotNull] GameObject container;

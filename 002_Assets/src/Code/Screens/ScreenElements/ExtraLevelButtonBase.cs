@@ -11,6 +11,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 
 namespace Code.Screens.ScreenElements {
+  using com.beltelor.TLPLib.Reactive;
   [Serializable]
   public class ExtraLevelButtonPrefab : TagPrefab<ExtraLevelButtonBase> {}
 

@@ -11,6 +11,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 
 namespace Code.Screens.ScreenElements {
+  using com.beltelor.TLPLib.Reactive;
   public class ExtraLevelButtonMinecraft : ExtraLevelButtonBase {
     [SerializeField, NotNull, Help(HelpType.Info, "Gameobject which indicates extra level is unlocked and was played")]
     GameObject _visited;

@@ -14,6 +14,7 @@ using com.beltelor.TLPLib.Tween.fun_tween.path;
 using UnityEngine;
 
 namespace Code.Screens.ScreenElements {
+  using com.beltelor.TLPLib.Reactive;
   /// <summary>
   /// The button starts in the locked look. Refreshes then pick between locked, has-gems and
   /// no-gems-left.

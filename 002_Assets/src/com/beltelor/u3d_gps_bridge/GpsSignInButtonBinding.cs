@@ -8,6 +8,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 
 namespace com.beltelor.u3d_gps_bridge {
+  using com.beltelor.TLPLib.Reactive;
   public class GpsSignInButtonBinding : MonoBehaviour {
     [SerializeField, NotNull] GameObject _signInButtonIcon;
     [SerializeField, NotNull] UIClickForwarder _onClick;

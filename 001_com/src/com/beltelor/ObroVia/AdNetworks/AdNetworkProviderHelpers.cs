@@ -17,6 +17,7 @@ using com.beltelor.TLPLib.Extensions;
 using Coroutine = com.beltelor.TLPLib.Concurrent.Coroutine;
 
 namespace com.beltelor.ObroVia.AdNetworks {
+  using com.beltelor.TLPLib.Reactive;
   /// <summary>
   /// Static helpers that wrap provider-specific ad calls into the waterfall's common function
   /// types.

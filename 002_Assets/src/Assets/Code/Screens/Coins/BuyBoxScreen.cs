@@ -21,6 +21,7 @@ using ButtonCommonData = Assets.Code.Screens.Dialog.ModalDialog.ButtonCommonData
 using BA_Code = Assets.Code.Screens.Dialog.ModalDialog.BA_Code;
 
 namespace Assets.Code.Screens.Coins {
+  using com.beltelor.TLPLib.Reactive;
   public class BuyBoxScreen : ScreenBehaviour {
     public class Init : DefaultScreen, GameUsableScreen, IScreenWithCoinsView {
       readonly BuyBoxScreen backing;

@@ -10,6 +10,7 @@ using GenerationAttributes;
 using UnityEngine;
 
 namespace Assets.Code.Screens.Dialog {
+    using com.beltelor.TLPLib.Reactive;
     public class FloatingWindow : IDisposable {
         public static readonly Vector2 DEFAULT_SIZE = new Vector2(600, 350);
 

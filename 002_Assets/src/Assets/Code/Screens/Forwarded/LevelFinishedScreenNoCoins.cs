@@ -26,6 +26,7 @@ using Assets.Code.Cars.Customizable;
 using Assets.Code.Currency;
 
 namespace Assets.Code.Screens.Forwarded {
+using com.beltelor.TLPLib.Reactive;
 // LevelFinishedScreenNoCoins
 public class LevelFinishedScreenNoCoins: LevelFinishedScreen {
     /// <summary>

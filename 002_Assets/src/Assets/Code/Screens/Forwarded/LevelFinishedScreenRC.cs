@@ -23,6 +23,7 @@ using com.beltelor.TLPLib.Reactive;
 using DG.Tweening;
 
 namespace Assets.Code.Screens.Forwarded {
+  using com.beltelor.TLPLib.Reactive;
   public class LevelFinishedScreenRC : LevelFinishedScreenWithCoins {
     [SerializeField, NotNull] private WinningBoxRc winningBoxRc;
 

@@ -12,6 +12,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Assets.Code.Screens.LevelFinish {
+    using com.beltelor.TLPLib.Reactive;
     public class WatchIncentivizedAdButton : MonoBehaviour, IMB_OnEnable {
         [SerializeField, NotNull] private GameObject active;
         [SerializeField, NotNull] private GameObject inactive;

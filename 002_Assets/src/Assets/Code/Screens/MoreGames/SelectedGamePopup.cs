@@ -21,6 +21,7 @@ using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Components;
 
 namespace Assets.Code.Screens.MoreGames {
+  using com.beltelor.TLPLib.Reactive;
   public class SelectedGamePopup : MonoBehaviour {
     [SerializeField, NotNull]
     ImageFromWWW selectedImageFromWww;

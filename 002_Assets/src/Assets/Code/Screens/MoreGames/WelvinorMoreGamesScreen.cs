@@ -16,6 +16,7 @@ using ReadonlyL = com.beltelor.TLPLib.Reactive.Readonly<Loot>;
 using ReadonlyWP = com.beltelor.TLPLib.Reactive.Readonly<WorldPositionMeters>;
 using ReadonlyKCD = com.beltelor.TLPLib.Reactive.Readonly<KeyboardCheckDirection>;
 namespace Assets.Code.Screens.MoreGames {
+using com.beltelor.TLPLib.Reactive;
 /// <summary>
 /// Serializable wrapper so the manager prefab can be assigned in the inspector.
 /// </summary>

@@ -8,6 +8,7 @@ using com.beltelor.TLPLib.Reactive;
 using UnityEngine.UI;
 
 namespace Assets.Code.Screens.ScreenElements {
+  using com.beltelor.TLPLib.Reactive;
   /// <summary>
   /// Serialized scene references for the tutorial overlay: the cut-out, the parent above the tint,
   /// and the tint itself.

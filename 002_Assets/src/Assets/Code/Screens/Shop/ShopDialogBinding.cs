@@ -26,6 +26,7 @@ using Assets.Code.Currency;
 using Assets.Code.Configuration;
 
 namespace Assets.Code.Screens.Shop {
+    using com.beltelor.TLPLib.Reactive;
     public class ShopDialogBinding : MonoBehaviour {
         [SerializeField] [NotNull] private UnityOptionUIClickForwarder _coinsButton;
         [SerializeField] [NotNull] private UnityOptionUIClickForwarder _gemsButton;

@@ -26,6 +26,7 @@ using ScreenWithCoinsViewOpt = com.beltelor.TLPLib.Functional.Option<Assets.Code
 using Assets.Code.Ads;
 
 namespace Assets.Code.Screens.Shop {
+    using com.beltelor.TLPLib.Reactive;
     public class ShopScreen : ScreenBehaviour {
         public class Init : DefaultScreen {
 

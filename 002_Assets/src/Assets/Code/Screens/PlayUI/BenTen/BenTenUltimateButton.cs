@@ -22,6 +22,7 @@ using ReadonlyL = com.beltelor.TLPLib.Reactive.Readonly<Loot>;
 using ReadonlyWP = com.beltelor.TLPLib.Reactive.Readonly<WorldPositionMeters>;
 using ReadonlyKCD = com.beltelor.TLPLib.Reactive.Readonly<KeyboardCheckDirection>;
 namespace Assets.Code.Screens.PlayUI.BenTen {
+using com.beltelor.TLPLib.Reactive;
 public class BenTenUltimateButton : MonoBehaviour {
   [SerializeField, NotNull] UIClickForwarder _button;
   [SerializeField, NonEmpty, NotNull] Image[] _imagesToTint;

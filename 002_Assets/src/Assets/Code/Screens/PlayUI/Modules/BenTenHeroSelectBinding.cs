@@ -15,6 +15,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Assets.Code.Screens.PlayUI.Modules {
+  using com.beltelor.TLPLib.Reactive;
   /// <summary>
   /// Selection screen for the five heroes; the nested Init wires buttons, preview clone and
   /// spinning lines and owns every subscription it makes.
