@@ -13,6 +13,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 using Spine.Unity;
 using com.beltelor.TLPLib.Utilities;
+using Coroutine = com.beltelor.TLPLib.Concurrent.Coroutine;
 
 namespace Assets.Code.CarAnimations
 {

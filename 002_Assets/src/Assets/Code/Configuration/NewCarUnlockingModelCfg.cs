@@ -3,6 +3,7 @@ using com.beltelor.TLPLib.Configuration;
 using com.beltelor.TLPLib.Data;
 
 namespace Assets.Code.Configuration {
+  using com.beltelor.TLPLib.Data;
   [Serializable]
   public struct NewCarUnlockingModelCfg {
     /// <summary>

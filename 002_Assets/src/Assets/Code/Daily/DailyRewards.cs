@@ -30,6 +30,7 @@ using com.beltelor.ObroVia.Analytics;
 using UnityEngine;
 using AdPlacement = com.beltelor.ObroVia.AdNetworks.RewardedPlacement;
 using com.beltelor.ObroVia.LocalNotifications;
+using DefaultScreen = Assets.Code.Screens.DefaultScreen;
 
 namespace Assets.Code.Daily {
 

@@ -21,6 +21,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 using static Assets.modules.screen_controller.IScreenExts;
 using static Assets.Code.Screens.enums.ScreensEnum;
+using DefaultScreen = Assets.Code.Screens.DefaultScreen;
 
 namespace Assets.Code.MiniGames {
   using com.beltelor.TLPLib.Reactive;

@@ -32,6 +32,7 @@ using UnityEngine;
 using Assets.Code.Screens.MatchShapesGame;
 using com.beltelor.ObroVia.AdNetworks;
 using Assets.Code.Ads;
+using DefaultScreen = Assets.Code.Screens.DefaultScreen;
 
 
 namespace Assets.Code.MiniGames {

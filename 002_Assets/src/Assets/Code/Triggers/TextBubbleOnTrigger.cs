@@ -15,6 +15,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Events;
 using static com.beltelor.TLPLib.Functional.F;
+using Coroutine = UnityEngine.Coroutine;
 
 namespace Assets.Code.Triggers {
   /// <summary>

@@ -6,6 +6,7 @@ using com.beltelor.ObroVia.Analytics;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Functional;
+using DefaultScreen = Assets.Code.Screens.DefaultScreen;
 
 namespace Code.Screens.MiniGames {
   /// <summary>

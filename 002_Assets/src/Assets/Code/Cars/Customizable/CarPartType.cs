@@ -8,6 +8,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 
 namespace Assets.Code.Cars.Customizable {
+  using JetBrains.Annotations;
   /// <summary>
   /// Asset describing a kind of car part; subclasses decide whether the part may be left empty.
   /// </summary>

@@ -18,6 +18,7 @@ using static UnityEngine.Object;
 using Duration = com.beltelor.TLPLib.Data.Duration;
 
 namespace Assets.Code.Cars.Projectiles {
+  using JetBrains.Annotations;
   /// <summary>
   /// Shared attack base: fires events, may pause steering, and may schedule a dash.
   /// </summary>

@@ -19,6 +19,7 @@ using UnityEngine.UI;
 using static com.beltelor.TLPLib.Functional.F;
 
 namespace Assets.Code.Screens.PlayUI.Modules {
+  using com.beltelor.TLPLib.Data;
   #pragma warning disable 0649
 
   public class LoopingAttacksModule : CooldownModule {
