@@ -8,6 +8,8 @@ namespace com.beltelor.TLPLib.Collection {
     public readonly C a;
     public C __unsafeGetRaw => a;
 
+    public static implicit operator C(NonEmpty<C> ne) => ne.a;
+
     NonEmpty(C a) { this.a = a; }
 
     /// <summary>Only for collections checked to be non-empty.</summary>

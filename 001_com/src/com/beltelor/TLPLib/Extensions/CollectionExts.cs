@@ -163,6 +163,8 @@ namespace com.beltelor.TLPLib.Extensions {
       return list.Select((a, idx) => make(getX(a), ys[idx])).ToImmutableList();
     }
 
+    public static IEnumerable<A> flatten<A>(this IEnumerable<IEnumerable<A>> e) => e.SelectMany(a => a);
+
     public static IEnumerable<A> flatten<A>(this IEnumerable<Option<A>> e) {
       foreach (var opt in e) if (opt.isSome) yield return opt.__unsafeGetValue;
     }

@@ -27,9 +27,9 @@ namespace com.beltelor.TLPLib.Extensions {
     /// <summary>An ordinal StartsWith, without culture rules.</summary>
     public static bool StartsWithFast(this string s, string prefix) => s.StartsWith(prefix, StringComparison.Ordinal);
 
-    /// <summary>This, and the other after the separator if there is one.</summary>
-    public static string joinOpt(this string s, Option<string> other, string separator) =>
-      other.fold(s, o => s + separator + o);
+    /// <summary>This, and the other after the separator unless the other is empty.</summary>
+    public static string joinOpt(this string s, string other, string separator) =>
+      string.IsNullOrEmpty(other) ? s : s + separator + other;
 
     public static string toBase64(this string s) => Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
 

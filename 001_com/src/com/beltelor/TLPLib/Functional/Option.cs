@@ -13,7 +13,7 @@ namespace com.beltelor.TLPLib.Functional {
   }
 
   /// <summary>A value that may be there (Some) or not (None).</summary>
-  public readonly struct Option<A> : IEquatable<Option<A>> {
+  public readonly struct Option<A> : IEquatable<Option<A>>, IEnumerable<A> {
     public static readonly Option<A> None = new Option<A>();
 
     readonly A value;
@@ -62,6 +62,12 @@ namespace com.beltelor.TLPLib.Functional {
       var b = f(value);
       return b.isSome ? new Option<C>(g(value, b.__unsafeGetValue)) : Option<C>.None;
     }
+    // For query expressions: `from a in optA from b in optB select f(a, b)`.
+    public Option<B> Select<B>(Fn<A, B> f) => map(f);
+    public Option<B> SelectMany<B>(Fn<A, Option<B>> f) => flatMap(f);
+    public Option<C> SelectMany<B, C>(Fn<A, Option<B>> f, Fn<A, B, C> g) => flatMap(f, g);
+    public Option<A> Where(Fn<A, bool> predicate) => filter(predicate);
+
     public Option<A> filter(bool keepValue) => keepValue ? this : None;
     public Option<A> filter(Fn<A, bool> predicate) => isSome && predicate(value) ? this : None;
     public bool exists(Fn<A, bool> predicate) => isSome && predicate(value);
@@ -88,6 +94,7 @@ namespace com.beltelor.TLPLib.Functional {
     public IEnumerator<A> GetEnumerator() {
       if (isSome) yield return value;
     }
+    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
     public static implicit operator Option<A>(Option.None _) => None;
 
