@@ -120,6 +120,9 @@ namespace com.beltelor.TLPLib.Extensions {
   }
 
   public static class ComponentExts {
+    public static Option<A> GetComponentOption<A>(this Component c) where A : Component =>
+      c.gameObject.GetComponentOption<A>();
+
     public static Option<A> GetComponentInChildrenOption<A>(this Component c) where A : Component =>
       c.gameObject.GetComponentInChildrenOption<A>();
 

@@ -87,6 +87,18 @@ namespace com.beltelor.TLPLib.Reactive {
     public static IObservable<A> changedValues<A>(this IObservable<A> o) =>
       o.changes().filter(t => !EqualityComparer<A>.Default.Equals(t._1, t._2)).map(t => t._2);
 
+    /// <summary>An event, then none until the duration (in game time) has passed.</summary>
+    public static IObservable<A> onceEvery<A>(this IObservable<A> o, Data.Duration duration) =>
+      new Observable<A>(obs => {
+        var nextAllowed = float.MinValue;
+        return o.subscribe(NoOpDisposableTracker.instance, a => {
+          var now = Time.time;
+          if (now < nextAllowed) return;
+          nextAllowed = now + duration.seconds;
+          obs.push(a);
+        });
+      });
+
     /// <summary>The events, with their values dropped.</summary>
     public static IObservable<Unit> discardValue<A>(this IObservable<A> o) => o.map(_ => F.unit);
 

@@ -38,12 +38,17 @@ namespace com.beltelor.TLPLib.Reactive {
       var comparer = EqualityComparer<A>.Default;
       _subscribers++;
       onEvent(last);
+      // The sources tell of their current values while being subscribed to; the value was just
+      // given, so those are not changes.
+      var subscribing = true;
       var changes = onSourcesChange(() => {
+        if (subscribing) return;
         var current = getter();
         if (comparer.Equals(current, last)) return;
         last = current;
         onEvent(current);
       });
+      subscribing = false;
       var sub = new Subscription(() => {
         _subscribers--;
         changes.Dispose();

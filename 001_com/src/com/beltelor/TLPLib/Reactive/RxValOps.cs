@@ -110,9 +110,5 @@ namespace com.beltelor.TLPLib.Reactive {
     /// <summary>Completes with the first value that the collector takes.</summary>
     public static Future<B> collect<A, B>(this IRxVal<A> rx, Fn<A, Option<B>> collector) =>
       ObservableOps.collect(rx, collector).toFuture();
-
-    /// <summary>Completes with the first value that passes the predicate (the current one if it does).</summary>
-    public static Future<A> filter<A>(this IRxVal<A> rx, Fn<A, bool> predicate) =>
-      ObservableOps.filter(rx, predicate).toFuture();
   }
 }
