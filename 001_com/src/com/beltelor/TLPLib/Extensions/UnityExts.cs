@@ -115,7 +115,7 @@ namespace com.beltelor.TLPLib.Extensions {
     }
 
     /// <summary>The clicks the object gets from the UI.</summary>
-    public static Reactive.IObservable<Unit> uiClick(this GameObject go) =>
+    public static global::IObservable<Unit> uiClick(this GameObject go) =>
       go.EnsureComponent<UIClickForwarder>().onClick.map(_ => F.unit);
   }
 
