@@ -57,6 +57,7 @@ namespace com.beltelor.TLPLib.Functional {
     public static bool invert(bool b) => !b;
     public static bool and2(bool a, bool b) => a && b;
     public static bool or2(bool a, bool b) => a || b;
+    public static float add2F(float a, float b) => a + b;
     public static Fn<A, B> thiz<A, B>(Fn<A, B> f) => f;
 
     public static A throws<A>(Exception ex) => throw ex;
