@@ -58,6 +58,9 @@ namespace com.beltelor.TLPLib.Functional {
 
     public Either<A, C> map<C>(Fn<B, C> f) => isRight ? Either<A, C>.Right(f(_right)) : Either<A, C>.Left(_left);
     public Either<A, C> mapRight<C>(Fn<B, C> f) => map(f);
+    /// <summary>Maps whichever side there is.</summary>
+    public Either<C, D> map<C, D>(Fn<A, C> onLeft, Fn<B, D> onRight) =>
+      isLeft ? Either<C, D>.Left(onLeft(_left)) : Either<C, D>.Right(onRight(_right));
     public Either<C, B> mapLeft<C>(Fn<A, C> f) => isLeft ? Either<C, B>.Left(f(_left)) : Either<C, B>.Right(_right);
     public Either<A, C> flatMap<C>(Fn<B, Either<A, C>> f) => isRight ? f(_right) : Either<A, C>.Left(_left);
     public Either<A, C> flatMapRight<C>(Fn<B, Either<A, C>> f) => flatMap(f);
