@@ -74,6 +74,13 @@ namespace com.beltelor.TLPLib.Concurrent {
       return new Future<A>(impl);
     }
 
+    /// <summary>The body gets the promise and the future it completes.</summary>
+    public static Future<A> async(Act<Promise<A>, Future<A>> body) {
+      var future = async(out Promise<A> promise);
+      body(promise, future);
+      return future;
+    }
+
     public static Future<A> async(Act<Promise<A>> body) {
       var future = async(out Promise<A> promise);
       body(promise);

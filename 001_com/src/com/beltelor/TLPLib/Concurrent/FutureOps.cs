@@ -60,6 +60,12 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static Future<B> dropError<A, B>(this Future<Either<A, B>> future) =>
       future.flatMap(e => e.fold(_ => Future<B>.unfulfilled, Future<B>.successful));
 
+    /// <summary>Completes with the operation when it is done.</summary>
+    public static Future<UnityEngine.AsyncOperation> toFuture(this UnityEngine.AsyncOperation op) =>
+      op.isDone
+        ? Future<UnityEngine.AsyncOperation>.successful(op)
+        : Future<UnityEngine.AsyncOperation>.async(p => op.completed += o => p.tryComplete(o));
+
     /// <summary>A coroutine step that waits until the future completes.</summary>
     public static IEnumerator coroutineWait<A>(this Future<A> future) {
       while (!future.isCompleted) yield return null;

@@ -126,7 +126,7 @@ namespace com.beltelor.TLPLib.Data {
       }, comapper);
 
     /// <summary>A byte telling whether there is a value, then the value.</summary>
-    public static ISerializedRW<Option<A>> opt<A>(ISerializedRW<A> rw) => lambda(
+    public static ISerializedRW<Option<A>> opt<A>(this ISerializedRW<A> rw) => lambda(
       opt => opt.isSome ? concat(new byte[] { 1 }, rw.serialize(opt.__unsafeGetValue)) : new byte[] { 0 },
       (bytes, start) => {
         if (start >= bytes.Length) return Option<DeserializeInfo<Option<A>>>.None;

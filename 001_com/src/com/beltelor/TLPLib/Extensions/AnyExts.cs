@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using com.beltelor.TLPLib.Functional;
 
@@ -18,6 +19,8 @@ namespace com.beltelor.TLPLib.Extensions {
     public static void forSideEffects<A>(this A a) {}
 
     public static B upcast<A, B>(this A a, B example) where A : B => a;
+    public static B upcast<A, B>(this A a) where A : B => a;
+    public static IEnumerable<B> upcast<A, B>(this A[] arr) where A : B => arr.Select(a => (B) a);
 
     public static Tpl<A, B> t<A, B>(this A a, B b) => new Tpl<A, B>(a, b);
 

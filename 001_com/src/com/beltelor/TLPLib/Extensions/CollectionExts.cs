@@ -127,6 +127,9 @@ namespace com.beltelor.TLPLib.Extensions {
 
     public static bool nonEmpty<A>(this IEnumerable<A> e) => e.Any();
 
+    /// <summary>The elements, then the one given.</summary>
+    public static IEnumerable<A> Concat<A>(this IEnumerable<A> e, A a) => e.Append(a);
+
     /// <summary>Any, as a plain loop.</summary>
     public static bool anyGCFree<A>(this IEnumerable<A> e, Fn<A, bool> predicate) {
       foreach (var a in e) if (predicate(a)) return true;

@@ -107,8 +107,5 @@ namespace com.beltelor.TLPLib.Reactive {
       return result;
     }
 
-    /// <summary>Completes with the first value that the collector takes.</summary>
-    public static Future<B> collect<A, B>(this IRxVal<A> rx, Fn<A, Option<B>> collector) =>
-      ObservableOps.collect(rx, collector).toFuture();
   }
 }
