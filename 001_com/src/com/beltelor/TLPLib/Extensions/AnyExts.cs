@@ -5,7 +5,9 @@ using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.TLPLib.Extensions {
   public static class AnyExts {
-    public static Option<A> some<A>(A a) => new Option<A>(a);
+    /// <summary>Some(a), for files that import this class statically. The unused parameter makes F.some the
+    /// one picked where both classes are imported.</summary>
+    public static Option<A> some<A>(A a, Unit unused = default) => new Option<A>(a);
 
     public static B mapVal<A, B>(this A a, Fn<A, B> f) => f(a);
 

@@ -13,30 +13,18 @@ namespace com.beltelor.TLPLib.Extensions {
   public static class ColorExts {
     public static Color withAlpha(this Color c, float alpha) => new Color(c.r, c.g, c.b, alpha);
 
-    public static HSV RGBToHSV(this Color c) {
+    /// <summary>The colour in HSV, kept in a Color: r is the hue, g the saturation, b the value.</summary>
+    public static Color RGBToHSV(this Color c) {
       Color.RGBToHSV(c, out var h, out var s, out var v);
-      return new HSV(h, s, v);
+      return new Color(h, s, v, c.a);
     }
 
-    public static Color HSVToRGB(this HSV hsv) => Color.HSVToRGB(hsv.h, hsv.s, hsv.v);
-  }
+    /// <summary>Back from a colour made by <see cref="RGBToHSV"/>.</summary>
+    public static Color HSVToRGB(this Color hsv) => Color.HSVToRGB(hsv.r, hsv.g, hsv.b).withAlpha(hsv.a);
 
-  /// <summary>Hue, saturation and value, each 0 to 1.</summary>
-  public struct HSV {
-    public readonly float h, s, v;
-
-    public HSV(float h, float s, float v) {
-      this.h = h;
-      this.s = s;
-      this.v = v;
-    }
-
-    public override string ToString() => $"{nameof(HSV)}({h}, {s}, {v})";
-  }
-
-  public static class HSVExts {
-    /// <summary>Saturation and value multiplied.</summary>
-    public static HSV mult(this HSV hsv, float s, float v) => new HSV(hsv.h, hsv.s * s, hsv.v * v);
+    /// <summary>On a colour made by <see cref="RGBToHSV"/>: the value and the saturation multiplied.</summary>
+    public static Color mult(this Color hsv, float value, float saturation) =>
+      new Color(hsv.r, hsv.g * saturation, hsv.b * value, hsv.a);
   }
 
   public static class SpriteExts {
@@ -120,6 +108,8 @@ namespace com.beltelor.TLPLib.Extensions {
   }
 
   public static class ComponentExts {
+    public static global::IObservable<Unit> uiClick(this Component c) => c.gameObject.uiClick();
+
     public static Option<A> GetComponentOption<A>(this Component c) where A : Component =>
       c.gameObject.GetComponentOption<A>();
 
