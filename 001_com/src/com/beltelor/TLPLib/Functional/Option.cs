@@ -115,6 +115,10 @@ namespace com.beltelor.TLPLib.Functional {
   public static class OptionExts {
     public static Option<A> some<A>(this A a) => new Option<A>(a);
     public static Option<A> opt<A>(this A a) where A : class => a == null ? Option<A>.None : new Option<A>(a);
+    /// <summary>Some(value) if true, None otherwise, for files that import Functional alone. The unused
+    /// parameter makes Extensions.BoolExts.opt the one picked where both are imported.</summary>
+    public static Option<A> opt<A>(this bool condition, A value, Unit unused = default) =>
+      condition ? new Option<A>(value) : Option<A>.None;
     public static A getOrNull<A>(this Option<A> opt) where A : class => opt.isSome ? opt.__unsafeGetValue : null;
   }
 }
