@@ -1,10 +1,13 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using com.beltelor.TLPLib.Functional;
 
 namespace com.beltelor.TLPLib.Extensions {
   public static class AnyExts {
-    public static Option<A> some<A>(A a) => new Option<A>(a);
+    /// <summary>Some(a), for files that import this class statically. The unused parameter makes F.some the
+    /// one picked where both classes are imported.</summary>
+    public static Option<A> some<A>(A a, Unit unused = default) => new Option<A>(a);
 
     public static B mapVal<A, B>(this A a, Fn<A, B> f) => f(a);
 
@@ -18,6 +21,8 @@ namespace com.beltelor.TLPLib.Extensions {
     public static void forSideEffects<A>(this A a) {}
 
     public static B upcast<A, B>(this A a, B example) where A : B => a;
+    public static B upcast<A, B>(this A a) where A : B => a;
+    public static IEnumerable<B> upcast<A, B>(this A[] arr) where A : B => arr.Select(a => (B) a);
 
     public static Tpl<A, B> t<A, B>(this A a, B b) => new Tpl<A, B>(a, b);
 
