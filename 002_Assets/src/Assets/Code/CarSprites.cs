@@ -67,6 +67,13 @@ namespace Assets.Code {
       foreach (var a in parts.accessories) yield return a.binding;
     }
 
+    /// <summary>Where a part is put on the car.</summary>
+    [Serializable]
+    public class PartPlacement {
+      [SerializeField] Transform _placementSpot;
+      public Transform placementSpot => _placementSpot;
+    }
+
     [Serializable] public class TransformsOption : UnityOption<Transform[]> {}
 
     [Serializable]
@@ -82,7 +89,7 @@ namespace Assets.Code {
     [SerializeField] AccessoryPartBinding[] _defaultAccessories = new AccessoryPartBinding[0];
     /// <summary>Parts this car can be customized with, beside the ones all cars share.</summary>
     [SerializeField] CarPartGroup[] _partGroups = new CarPartGroup[0];
-    [SerializeField] Transform _bodyPlacement;
+    [SerializeField, NotNull] PartPlacement _bodyPlacement;
     [SerializeField, NotNull] TransformsOption _rightWheelPlacements, _leftWheelPlacements;
     [SerializeField] CarPartSlot[] _slots = new CarPartSlot[0];
     [SerializeField] WeaponPosition[] _weaponPositions = new WeaponPosition[0];
@@ -91,6 +98,9 @@ namespace Assets.Code {
 
     readonly List<CarPartSprites> spawned = new List<CarPartSprites>();
 
+    public PartPlacement bodyPlacement => _bodyPlacement;
+    /// <summary>The parts spawned into this car.</summary>
+    public IReadOnlyList<CarPartSprites> parts => spawned;
     public UnityOption<Transform[]> rightWheelPlacements => _rightWheelPlacements;
     public UnityOption<Transform[]> leftWheelPlacements => _leftWheelPlacements;
     public CarSlots allSlots => new CarSlots(_slots.ToImmutableArray());
@@ -146,7 +156,7 @@ namespace Assets.Code {
         spawned.Add(instance);
       }
 
-      place(args.parts.body, _bodyPlacement);
+      place(args.parts.body, _bodyPlacement == null ? null : _bodyPlacement.placementSpot);
       foreach (var wheels in args.parts.rightWheels)
         foreach (var placements in _rightWheelPlacements.value)
           foreach (var placement in placements) place(wheels, placement);
