@@ -3,6 +3,7 @@ namespace unity_setting_handles {
   public static class Tags {
     public const string
       Untagged = "Untagged",
+      Finish = "Finish",
       Targetable = "Targetable",
       fire = "fire",
       mud = "mud",

@@ -76,6 +76,8 @@ namespace Assets.Code.Cars {
     public Option<PlayerCar> maybePlayerCar { get; private set; } = Option<PlayerCar>.None;
     /// <summary>Triggers the car drives through.</summary>
     public IObservable<Collider2D> carTrigger => _carTrigger;
+    /// <summary>The finish line the car drives through (a trigger tagged Finish).</summary>
+    public IObservable<Collider2D> finishTrigger => _carTrigger.filter(c => c.CompareTag(unity_setting_handles.Tags.Finish));
     public IObservable<Collision2D> collisionEnters => _collisionEnters;
     public IObservable<Unit> onFixedUpdate => _onFixedUpdate;
     /// <summary>Set while something changed the car's look (for example it got sick).</summary>
