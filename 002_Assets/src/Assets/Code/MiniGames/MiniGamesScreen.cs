@@ -121,7 +121,7 @@ namespace Assets.Code.MiniGames {
       private readonly LoadingCoverBinding.Init loading;
       private readonly Camera mainCamera;
       private readonly com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream;
-      private readonly LazyVal<Factories.DialogFactory> dialogFactory;
+      private readonly LazyVal<Screens.Factories.DialogFactory> dialogFactory;
       private readonly NonEmpty<ImmutableList<CarBinding>> cars;
       private readonly RewardedAds ads;
       private readonly MiniGamesCfg cfg;
@@ -162,7 +162,7 @@ namespace Assets.Code.MiniGames {
         MiniGamesScreen backing, LoadingCoverBinding.Init loading,
         NonEmpty<ImmutableList<CarBinding>> cars, com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream,
         Camera mainCamera,
-        LazyVal<Factories.DialogFactory> dialogFactory, MiniGamesCfg cfg, RewardedAds ads, IRxVal<bool> bannerIsShowing,
+        LazyVal<Screens.Factories.DialogFactory> dialogFactory, MiniGamesCfg cfg, RewardedAds ads, IRxVal<bool> bannerIsShowing,
         Customizable.CarMaterialFactory carMaterialFactory, LORVARELAnalytics analytics,
         Option<VirtualCoinsModule.Init> maybeGameCoins
       ) : base(ScreensEnum.MiniGames) {
@@ -329,7 +329,7 @@ namespace Assets.Code.MiniGames {
       /// <summary>
       /// The player sees a generic message while the real error goes only to the log.
       /// </summary>
-      private static void logMiniGameError(ErrorMsg errorMessage, Factories.DialogFactory dialogFactory) {
+      private static void logMiniGameError(ErrorMsg errorMessage, Screens.Factories.DialogFactory dialogFactory) {
         dialogFactory.createShortInfo(ERROR_MESSAGE_TO_USER, "Close", ModalDialog.ButtonType.NEGATIVE);
         Log.d.error(errorMessage.s);
       }
