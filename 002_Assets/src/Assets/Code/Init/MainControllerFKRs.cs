@@ -226,7 +226,7 @@ namespace Assets.Code.Init {
       // Lazy, so the controller and its check over all cars are created only when first requested.
       var carUnlocksController = F.lazy(() => new CarUnlocksController(
         gameConfig.carSelectCfg.newCarUnlockingModel,
-        isCarsLeft: () => args.commonArgs.modelsInitPart.allCars.models.Any(car => !car.isUnlocked.value),
+        areThereLockedCars: () => args.commonArgs.modelsInitPart.allCars.models.Any(car => !car.isUnlocked.value),
         notifications: notifications,
         analytics: args.analytics
       ));
