@@ -175,11 +175,11 @@ namespace Assets.Code.Configuration {
     /// </summary>
     static readonly Parser<Object, MiniGamesCfg.MiniGamesButtonType> miniGamesButtonTypeParser =
       stringParser.flatMap((path, s) =>
-        s == "small" ? some(MiniGamesCfg.MiniGamesButtonType.SMALL) :
-        s == "large" ? some(MiniGamesCfg.MiniGamesButtonType.LARGE) :
-        s == "small-and-world" ? some(MiniGamesCfg.MiniGamesButtonType.SMALL_AND_WORLD) :
-        s == "large-and-world" ? some(MiniGamesCfg.MiniGamesButtonType.LARGE_AND_WORLD) :
-        s == "world-only" ? some(MiniGamesCfg.MiniGamesButtonType.WORLD_ONLY) :
+        s == "small" ? some(MiniGamesCfg.MiniGamesButtonType.StartScreenSmall) :
+        s == "large" ? some(MiniGamesCfg.MiniGamesButtonType.StartScreenLarge) :
+        s == "small-and-world" ? some(MiniGamesCfg.MiniGamesButtonType.StartScreenSmallAndWorldSelect) :
+        s == "large-and-world" ? some(MiniGamesCfg.MiniGamesButtonType.StartScreenLargeAndWorldSelect) :
+        s == "world-only" ? some(MiniGamesCfg.MiniGamesButtonType.WorldSelectOnly) :
         Option<MiniGamesCfg.MiniGamesButtonType>.None
       );
 

@@ -74,7 +74,7 @@ namespace Assets.Code.Init {
           if (LocalNotificationScheduler.checkUserDataIsLocalNotification(notification.userData))
             args.analytics.report(new AE_LocalNotificationOpened(
               localNotificationId: new LocalNotificationId(notification.id),
-              date: DateTime.Now,
+              at: DateTime.Now,
               userData: notification.userData
             ));
         }
