@@ -8,7 +8,7 @@ using Assets.Code.Daily;
 using Assets.Code.Daily.Configuration;
 using Assets.Code.Experience;
 using Assets.Code.GameType;
-using Assets.Code.GameType.CurrencyModule;
+using static Assets.Code.GameType.CurrencyModule;
 using Assets.Code.Init.LocalNotification;
 using Assets.Code.Init.Wires;
 using Assets.Code.Init.Wires.DailyRewards;
