@@ -1,4 +1,4 @@
-using Assets.Code.Cars.BaseCar;
+using static Assets.Code.Cars.BaseCar;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using JetBrains.Annotations;

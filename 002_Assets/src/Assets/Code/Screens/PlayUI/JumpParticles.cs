@@ -1,4 +1,4 @@
-using Assets.Code.Cars.BaseCar;
+using static Assets.Code.Cars.BaseCar;
 using JetBrains.Annotations;
 using UnityEngine;
 
