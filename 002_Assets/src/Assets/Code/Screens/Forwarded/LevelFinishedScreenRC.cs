@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Assets.Code.Cars.Customizable;
 using Assets.Code.Configuration;
 using Assets.Code.Currency;
-using static Assets.Code.Experience.LevelUpModule;
+using Assets.Code.Experience;
 using Assets.Code.Init;
 using Assets.Code.Models;
 using Assets.Code.Screens.LevelFinish;
