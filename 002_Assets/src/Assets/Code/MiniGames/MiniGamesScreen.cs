@@ -126,7 +126,7 @@ namespace Assets.Code.MiniGames {
       private readonly RewardedAds ads;
       private readonly MiniGamesCfg cfg;
       private readonly IRxVal<bool> bannerIsShowing;
-      private readonly Customizable.CarMaterialFactory carMaterialFactory;
+      private readonly Cars.Customizable.CarMaterialFactory carMaterialFactory;
       private readonly LORVARELAnalytics analytics;
       private readonly Option<VirtualCoinsModule.Init> maybeGameCoins;
 
@@ -163,7 +163,7 @@ namespace Assets.Code.MiniGames {
         NonEmpty<ImmutableList<CarBinding>> cars, com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream,
         Camera mainCamera,
         LazyVal<Screens.Factories.DialogFactory> dialogFactory, MiniGamesCfg cfg, RewardedAds ads, IRxVal<bool> bannerIsShowing,
-        Customizable.CarMaterialFactory carMaterialFactory, LORVARELAnalytics analytics,
+        Cars.Customizable.CarMaterialFactory carMaterialFactory, LORVARELAnalytics analytics,
         Option<VirtualCoinsModule.Init> maybeGameCoins
       ) : base(ScreensEnum.MiniGames) {
         this.backing = backing;
