@@ -115,11 +115,14 @@ namespace com.beltelor.TLPLib.Extensions {
     }
 
     /// <summary>The clicks the object gets from the UI.</summary>
-    public static Reactive.IObservable<Unit> uiClick(this GameObject go) =>
+    public static global::IObservable<Unit> uiClick(this GameObject go) =>
       go.EnsureComponent<UIClickForwarder>().onClick.map(_ => F.unit);
   }
 
   public static class ComponentExts {
+    public static Option<A> GetComponentOption<A>(this Component c) where A : Component =>
+      c.gameObject.GetComponentOption<A>();
+
     public static Option<A> GetComponentInChildrenOption<A>(this Component c) where A : Component =>
       c.gameObject.GetComponentInChildrenOption<A>();
 
