@@ -23,7 +23,7 @@ public static class Upgradable {
     /// LevelData&lt;D&gt; with the same data and price, and level order is kept.
     /// </summary>
     public static IUpgradable<D, LevelData<D>> toGeneric<Data, DataWithPrice, D>(
-        this IUpgradable<Data, DataWithPrice> upg, D exampleForTypeInference
+        this IUpgradable<Data, DataWithPrice> upg, D exampleForTypeInference = default
     ) 
         where Data : D
         where DataWithPrice : LevelData<Data>

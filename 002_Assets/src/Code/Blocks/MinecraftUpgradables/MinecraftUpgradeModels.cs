@@ -33,7 +33,7 @@ namespace Code.Blocks.MinecraftUpgradables {
     /// <summary>
     /// Follows the creature spawner's current level and is recomputed whenever that level changes.
     /// </summary>
-    public readonly IRxVal<NonEmpty<ImmutableArray<Code.Blocks.ConsumableItems.Creature>>> creatureSpawnRoster;
+    public readonly IRxVal<NonEmpty<ImmutableArray<Creature>>> creatureSpawnRoster;
 
     public MinecraftUpgradeModels(
       UpgradableBackpack backpack,
