@@ -1,9 +1,9 @@
 namespace Assets.MiniScripts {
-    using Code.Screens.PlayScreen;
+    using static Code.Screens.PlayScreen;
     using com.beltelor.TLPLib.Concurrent;
     using UnityEngine;
     using Assets.modules.code_events.Events;
-    using Code.Screens.PlayScreen.Init;
+    using static Code.Screens.PlayScreen.Init;
     using NotNull = JetBrains.Annotations.NotNullAttribute;
 
     [AddComponentMenu("")]

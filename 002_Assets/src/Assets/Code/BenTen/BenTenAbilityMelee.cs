@@ -2,7 +2,7 @@ using System;
 using Assets.Code.Cars;
 using Assets.Code.Cars.Projectiles;
 using Assets.Code.Configuration;
-using Assets.Code.Screens.PlayScreen;
+using static Assets.Code.Screens.PlayScreen;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.Utils;
 using com.beltelor.TLPLib.Components.Interfaces;

@@ -1,6 +1,6 @@
 using Assets.Code.Cars;
 using Assets.Code.Cars.Projectiles;
-using Assets.Code.Screens.PlayScreen;
+using static Assets.Code.Screens.PlayScreen;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;

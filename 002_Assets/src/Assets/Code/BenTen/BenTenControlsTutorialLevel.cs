@@ -1,6 +1,6 @@
 using System;
 using Assets.Code.Init;
-using Assets.Code.Screens.PlayScreen.Init.LevelInit;
+using static Assets.Code.Screens.PlayScreen.Init.LevelInit;
 using Assets.Code.Utils;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Analytics;

@@ -5,7 +5,7 @@ using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 using Assets.Code.Cars;
 using Assets.Code.Screens;
-using Assets.Code.Screens.PlayScreen.Init;
+using static Assets.Code.Screens.PlayScreen.Init;
 using Assets.modules.code_events.Events;
 
 namespace Assets.Code.SolvoNor {

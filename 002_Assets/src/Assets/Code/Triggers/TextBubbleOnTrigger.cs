@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Assets.Code.Cars;
 using Assets.Code.Screens;
-using Assets.Code.Screens.PlayScreen.Init;
+using static Assets.Code.Screens.PlayScreen.Init;
 using Assets.Code.Screens.PlayUI;
 using com.beltelor.TLPLib.Collection;
 using com.beltelor.TLPLib.Components;

@@ -1,5 +1,5 @@
 using Assets.Code.Screens;
-using Assets.Code.Screens.PlayScreen.Init;
+using static Assets.Code.Screens.PlayScreen.Init;
 using Assets.Code.Screens.PlayUI;
 using Assets.modules.code_events.Events;
 using com.beltelor.ObroVia.Components.Controller;

@@ -1,4 +1,4 @@
-using Assets.Code.Screens.PlayScreen;
+using Assets.Code.Screens;
 using UnityEngine;
 
 namespace Assets.Code.Utils

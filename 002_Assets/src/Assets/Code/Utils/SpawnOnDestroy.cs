@@ -1,5 +1,6 @@
-using Assets.Code.Screens.PlayScreen;
-using Assets.Code.Screens.PlayScreen.Init;
+using Assets.Code.Screens;
+using static Assets.Code.Screens.PlayScreen;
+using static Assets.Code.Screens.PlayScreen.Init;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Extensions;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using Assets.Code.Screens.PlayScreen;
+using static Assets.Code.Screens.PlayScreen;
 using Assets.Code.Transformers;
 using Assets.modules.module_sounds;
 using JetBrains.Annotations;

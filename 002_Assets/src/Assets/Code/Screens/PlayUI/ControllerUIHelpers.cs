@@ -4,6 +4,7 @@ using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using UnityEngine.UI;
+using static Assets.Code.Screens.PlayUI.PlayUI;
 
 namespace Assets.Code.Screens.PlayUI {
   /// <summary>

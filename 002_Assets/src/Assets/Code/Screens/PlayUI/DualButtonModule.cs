@@ -11,6 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using static com.beltelor.TLPLib.Functional.F;
 using Object = UnityEngine.Object;
+using static Assets.Code.Screens.PlayUI.PlayUI;
 
 namespace Assets.Code.Screens.PlayUI {
   [Serializable]

@@ -1,5 +1,5 @@
-using Assets.Code.Screens.PlayScreen;
-using Assets.Code.Screens.PlayScreen.Init;
+using Assets.Code.Screens;
+using static Assets.Code.Screens.PlayScreen.Init;
 using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 

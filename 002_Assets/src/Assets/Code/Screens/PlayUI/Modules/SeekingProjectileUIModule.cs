@@ -13,6 +13,7 @@ using com.beltelor.ObroVia.Components.Controller;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
+using static Assets.Code.Screens.PlayUI.PlayUI;
 
 namespace Assets.Code.Screens.PlayUI.Modules {
   /// <summary>

@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using Assets.Code.Cars;
+using Assets.Code.Cars.Customizable;
+using Assets.Code.Currency;
+using Assets.Code.Screens.Bindings;
+using Assets.Code.Screens.enums;
+using Assets.Code.Screens.Factories;
+using Assets.Code.Screens.PlayUI;
+using Assets.modules.module_sounds;
+using com.beltelor.ObroVia.AdNetworks;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using UnityEngine;
+using ButtonState = Assets.Code.Screens.PlayUI.PlayUI.ButtonState;
+using PauseState = Assets.Code.Screens.PlayUI.PlayUI.PauseState;
+using HealthBindingState = Assets.Code.Screens.PlayUI.StandardPlayUIBase.HealthBindingState;
+using Random = UnityEngine.Random;
+
+namespace Assets.Code.Screens {
+  /// <summary>
+  /// The screen on which a level is played. The screen itself stays; each level played on it is a
+  /// <see cref="Init.LevelInit"/>, which the level's own objects reach through
+  /// <see cref="instance"/> while it lasts.
+  /// </summary>
+  public class PlayScreen : ScreenBehaviour {
+    /// <summary>Turns the movement controls on or off, for example while an attack plays.</summary>
+    public delegate void EnableMovementControls(ButtonState state);
+
+    /// <summary>How far a level has come: played, past the finish line, over.</summary>
+    public enum PlayState : byte { PLAYING, FINISHED, ENDED }
+
+    /// <summary>Whether the level drives the car by itself, and which way.</summary>
+    public enum AutoMovement : byte { None, Forward, Backward }
+
+    static readonly IRxRef<Option<Init.LevelInit>> _rxInstance = RxRef.a(F.none<Init.LevelInit>());
+    static readonly List<Act<Init.LevelInit>> onInitialized = new List<Act<Init.LevelInit>>();
+
+    /// <summary>The level being played, if any.</summary>
+    public static IRxVal<Option<Init.LevelInit>> rxInstance => _rxInstance;
+    public static Option<Init.LevelInit> instance => _rxInstance.value;
+    /// <summary>The car the player drives in the level being played.</summary>
+    public static Option<BaseCar> carInstance => instance.map(level => level.car);
+
+    /// <summary>Runs the action for the level being played, or else once the next level is set up.</summary>
+    public static void onPlayScreenInitialized(Act<Init.LevelInit> act) {
+      foreach (var level in instance) {
+        act(level);
+        return;
+      }
+      onInitialized.Add(act);
+    }
+
+    public class Init : DefaultScreen, GameUsableScreen {
+      readonly PlayScreen backing;
+      readonly Camera mainCamera, canvasCamera;
+      readonly Option<TagPrefab<RevivePopupBinding>> revivePopupPrefab;
+      readonly RewardedAds ads;
+      readonly Option<VirtualCoinsModule.Init> coinsModuleOpt;
+      readonly Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt;
+      readonly Option<LevelCoinsData> levelCoinDataOpt;
+      readonly Option<LevelPremiumCurrencyData> levelPremiumCurrencyDataOpt;
+      readonly CarMaterialFactory carMaterialFactory;
+      readonly LazyVal<DialogFactory> dialogFactory;
+      readonly LORVARELAnalytics analytics;
+      readonly Option<SoundInfo> weaponSelectSound;
+
+      public Init(
+        Camera mainCamera, PlayScreen backing, Option<TagPrefab<RevivePopupBinding>> revivePopupPrefab,
+        RewardedAds ads,
+        Option<VirtualCoinsModule.Init> coinsModuleOpt,
+        Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt,
+        Option<LevelCoinsData> levelCoinDataOpt,
+        Option<LevelPremiumCurrencyData> levelPremiumCurrencyDataOpt,
+        CarMaterialFactory carMaterialFactory,
+        Camera canvasCamera,
+        LazyVal<DialogFactory> dialogFactory,
+        LORVARELAnalytics analytics,
+        Option<SoundInfo> weaponSelectSound
+      ) : base(ScreensEnum.Play) {
+        this.mainCamera = mainCamera;
+        this.backing = backing;
+        this.revivePopupPrefab = revivePopupPrefab;
+        this.ads = ads;
+        this.coinsModuleOpt = coinsModuleOpt;
+        this.premiumCurrencyModuleOpt = premiumCurrencyModuleOpt;
+        this.levelCoinDataOpt = levelCoinDataOpt;
+        this.levelPremiumCurrencyDataOpt = levelPremiumCurrencyDataOpt;
+        this.carMaterialFactory = carMaterialFactory;
+        this.canvasCamera = canvasCamera;
+        this.dialogFactory = dialogFactory;
+        this.analytics = analytics;
+        this.weaponSelectSound = weaponSelectSound;
+      }
+
+      public override GameObject gameObject => backing.gameObject;
+
+      /// <summary>The coins are not shown while a level is played.</summary>
+      public Option<IScreenWithCoinsView> asScreenWithCoinsView => F.none<IScreenWithCoinsView>();
+
+      /// <summary>Leaving the screen ends the level played on it.</summary>
+      public override void onLeave() {
+        foreach (var level in instance) level.Dispose();
+        base.onLeave();
+      }
+
+      public void Dispose() {
+        foreach (var level in instance) level.Dispose();
+      }
+
+      /// <summary>
+      /// One level played on the screen: the player's car, the play UI that drives it, the level's
+      /// health if it has one, and how far the level has come (past the finish line the level
+      /// finishes, and it is over once the finish delay has passed).
+      /// </summary>
+      public class LevelInit : IDisposable {
+        /// <summary>How long, and how hard, a push from the level shakes the camera.</summary>
+        const float FORCE_SHAKE_SECONDS = 0.2f, FORCE_SHAKE_MAGNITUDE = 0.1f;
+
+        /// <summary>The health of a level that has one.</summary>
+        public class HealthManager {
+          public readonly uint maxHealth;
+          public readonly IRxRef<uint> currentHealth;
+          float invincibleUntil = float.MinValue;
+
+          public HealthManager(uint maxHealth) {
+            this.maxHealth = maxHealth;
+            currentHealth = RxRef.a(maxHealth);
+          }
+
+          /// <summary>False while an invincibility cooldown runs.</summary>
+          public bool isVulnerable() => Time.time >= invincibleUntil;
+
+          public void setInvincibilityCooldown(float seconds) => invincibleUntil = Time.time + seconds;
+
+          public override string ToString() =>
+            $"{nameof(HealthManager)}({nameof(currentHealth)}: {currentHealth.value}/{maxHealth})";
+        }
+
+        readonly DisposableTracker tracker = new DisposableTracker();
+        readonly IRxRef<PlayState> _playState = RxRef.a(PlayState.PLAYING);
+        readonly IRxRef<AutoMovement> autoMovement = RxRef.a(AutoMovement.None);
+        readonly Vector3 cameraRestPosition;
+        bool disposed;
+
+        public readonly BaseCar car;
+        public readonly Camera mainCamera;
+        public readonly StandardPlayUIBase.Init playUIInit;
+        public readonly Option<HealthManager> healthOpt;
+
+        /// <summary>Set to shake the camera for that long, that hard.</summary>
+        public float customShakeSeconds, customShakeMagnitude;
+
+        public IRxVal<PlayState> playState => _playState;
+        public IRxVal<PauseState> pauseState => playUIInit.pauseState;
+
+        /// <summary>
+        /// Sets the level up on the screen: the play UI is made for the car, and from now on the
+        /// level is the screen's <see cref="instance"/>.
+        /// </summary>
+        public LevelInit(
+          Init screen, BaseCar car,
+          Fn<StandardPlayUIParameters, StandardPlayUIBase.Init> createPlayUI,
+          Option<uint> maxHealth, Duration finishDelay, Action goHome, Action restart
+        ) {
+          foreach (var previous in instance) previous.Dispose();
+
+          this.car = car;
+          mainCamera = screen.mainCamera;
+          cameraRestPosition = mainCamera.transform.localPosition;
+          healthOpt = maxHealth.map(max => new HealthManager(max));
+          playUIInit = createPlayUI(new StandardPlayUIParameters(
+            new StandardPlayUIBase.StandardPlayUIBaseParameters(car), autoMovement, goHome, restart
+          ));
+          tracker.track(playUIInit);
+          foreach (var health in healthOpt) {
+            if (playUIInit is StandardPlayUI.Init standard)
+              standard.bindHealth(health.currentHealth, RxVal.cached(health.maxHealth));
+          }
+
+          _playState.subscribe(tracker, playUIInit.setProgressState);
+          car.finishTrigger.subscribe(tracker, _ => {
+            if (_playState.value != PlayState.PLAYING) return;
+            _playState.value = PlayState.FINISHED;
+            tracker.track(Future.delay(finishDelay, F.unit).onCompleteCancellable(__ => _playState.value = PlayState.ENDED));
+          });
+          tracker.track(ASync.EveryFrame(screen.backing, () => {
+            shakeCamera();
+            return !disposed;
+          }));
+
+          _rxInstance.value = this.some();
+          var waiting = onInitialized.ToArray();
+          onInitialized.Clear();
+          foreach (var act in waiting) act(this);
+        }
+
+        void shakeCamera() {
+          if (customShakeSeconds <= 0) return;
+          customShakeSeconds -= Time.deltaTime;
+          mainCamera.transform.localPosition = customShakeSeconds > 0
+            ? cameraRestPosition + (Vector3) (Random.insideUnitCircle * customShakeMagnitude)
+            : cameraRestPosition;
+        }
+
+        /// <summary>The level pushed the car: the camera shakes a little.</summary>
+        public void gotForce() {
+          if (customShakeSeconds < FORCE_SHAKE_SECONDS) {
+            customShakeSeconds = FORCE_SHAKE_SECONDS;
+            customShakeMagnitude = FORCE_SHAKE_MAGNITUDE;
+          }
+        }
+
+        public void setControlsActive(bool go, bool tilt, bool actions, HealthBindingState healthBinding) =>
+          setControlsState(state(go), state(tilt), state(actions), healthBinding);
+
+        static ButtonState state(bool enabled) => enabled ? ButtonState.Enabled : ButtonState.Disabled;
+
+        public void setControlsState(ButtonState go, ButtonState tilt, ButtonState actions, HealthBindingState healthBinding) =>
+          playUIInit.setControlsState(go, tilt, actions, healthBinding);
+
+        public void setAutoMovement(AutoMovement movement) => autoMovement.value = movement;
+
+        public void Dispose() {
+          if (disposed) return;
+          disposed = true;
+          tracker.Dispose();
+          if (mainCamera) mainCamera.transform.localPosition = cameraRestPosition;
+          if (instance.exists(level => level == this)) _rxInstance.value = F.none<LevelInit>();
+        }
+      }
+    }
+  }
+}
