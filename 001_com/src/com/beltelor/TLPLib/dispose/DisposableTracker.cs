@@ -45,3 +45,8 @@ namespace com.beltelor.TLPLib.dispose {
     public void Dispose() {}
   }
 }
+
+namespace com.beltelor.TLPLib.dispose {
+  /// <summary>Extensions on disposables; the files name it (in a using alias) and call none yet.</summary>
+  public static class DisposableExts {}
+}

@@ -1,0 +1,13 @@
+namespace com.beltelor.TLPLib.Data {
+  /// <summary>Who made the device and which model it is.</summary>
+  public struct DeviceInfo {
+    public readonly string manufacturer, modelCode;
+
+    public DeviceInfo(string manufacturer, string modelCode) {
+      this.manufacturer = manufacturer;
+      this.modelCode = modelCode;
+    }
+
+    public override string ToString() => $"{nameof(DeviceInfo)}({manufacturer}, {modelCode})";
+  }
+}
