@@ -57,7 +57,11 @@ namespace com.beltelor.TLPLib.Extensions {
     public static Vector3 withY(this Vector3 v, float y) => new Vector3(v.x, y, v.z);
     public static Vector3 withZ(this Vector3 v, float z) => new Vector3(v.x, v.y, z);
     public static Vector3 addX(this Vector3 v, float x) => new Vector3(v.x + x, v.y, v.z);
+    public static Vector3 addZ(this Vector3 v, float z) => new Vector3(v.x, v.y, v.z + z);
     public static Vector2 addY(this Vector2 v, float y) => new Vector2(v.x, v.y + y);
+    /// <summary>The angle in degrees from this vector to the other, counterclockwise positive.</summary>
+    public static float signedAngle(this Vector2 from, Vector2 to) =>
+      (float) (Math.Atan2(from.x * to.y - from.y * to.x, from.x * to.x + from.y * to.y) * 180 / Math.PI);
 
     /// <summary>The vector with the given components replaced.</summary>
     public static Vector3 with3(this Vector3 v, Option<float> x = default, Option<float> y = default, Option<float> z = default) =>
