@@ -35,11 +35,9 @@ namespace com.beltelor.TLPLib.Collection {
 
   public static class Enumerable2 {
     /// <summary>The results of calling the function with 0 to count - 1, called as the sequence is walked.</summary>
-    public static IEnumerable<A> fromImperative<A>(this int count, Fn<int, A> f) {
+    public static IEnumerable<A> fromImperative<A>(int count, Fn<int, A> f) {
       for (var idx = 0; idx < count; idx++) yield return f(idx);
     }
-    public static IEnumerable<A> fromImperative<A>(this uint count, Fn<uint, A> f) {
-      for (var idx = 0u; idx < count; idx++) yield return f(idx);
-    }
+    public static IEnumerable<A> fromImperative<A>(uint count, Fn<uint, A> f) => count.fromImperative(f);
   }
 }

@@ -76,4 +76,11 @@ namespace com.beltelor.TLPLib.Functional {
       public void Dispose() {}
     }
   }
+
+  public static class CountExts {
+    /// <summary>The results of calling the function with 0 to count - 1, called as the sequence is walked.</summary>
+    public static IEnumerable<A> fromImperative<A>(this uint count, Fn<uint, A> f) {
+      for (var idx = 0u; idx < count; idx++) yield return f(idx);
+    }
+  }
 }
