@@ -1,10 +1,7 @@
-using TLP.MB;
-using TLP.MB.KeepInScene.Attributes;
 using UnityEngine;
 using GenerationAttributes;
 using com.beltelor.TLPLib.Functional;
 using static Code.Blocks.MiningTools;
-using Db;
 using UnityEngine.UI;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using TLP.MB;
-using TLP.MB.KeepInScene.Attributes;
 using UnityEngine.UI;
 using UnityEngine;
 using GenerationAttributes;
@@ -7,7 +5,6 @@ using System;
 using com.beltelor.TLPLib.Functional;
 using static Code.Blocks.MiningTools;
 using Code.Blocks;
-using Db;
 
 [Serializable]
 public class MiningSpeedData : UpgradeDataWithVisual {

@@ -1,5 +1,4 @@
 using System;
-using Assets.beltelor.ObroVia.scripts.modules.science_client.events;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;

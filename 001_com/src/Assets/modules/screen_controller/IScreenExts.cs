@@ -2,7 +2,6 @@ using System.Linq;
 using com.beltelor.TLPLib.Extensions;
 using System.Collections.Generic;
 using System;
-using Assets.modules.screen_controller.add_ons.fader;
 using com.beltelor.TLPLib.Attributes;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Functional;

@@ -1,6 +1,5 @@
 using Assets.Code.Init;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.ObroVia.GameObjects;
 using UnityEngine;
 
 namespace Assets.Code.Utils

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TLPLib;
 using System;
 using com.beltelor.TLPLib.Concurrent;
 

@@ -1,5 +1,3 @@
-using com.beltelor.TLPLib.Collision;
-using com.beltelor.TLPLib.Physics;
 using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 

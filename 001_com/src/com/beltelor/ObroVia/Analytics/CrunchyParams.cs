@@ -1,7 +1,5 @@
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.ObroVia.AdNetworks;
-using com.beltelor.ObroVia.DeviceCountries;
-using com.beltelor.ObroVia.IAP;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Data.typeclasses;
 using com.beltelor.TLPLib.Functional;

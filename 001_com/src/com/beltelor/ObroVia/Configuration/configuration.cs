@@ -1,11 +1,8 @@
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.AdNetworks.waterfall_controller;
-using com.beltelor.ObroVia.Configuration.GatherAndApplyConfig;
-using com.beltelor.ObroVia.Util;
 using com.beltelor.TLPLib.Configuration;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Future;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Utilities;
 using UnityEngine;

@@ -107,12 +107,12 @@ namespace com.beltelor.TLPLib.Extensions {
     }
 
     /// <summary>The clicks the object gets from the UI.</summary>
-    public static global::IObservable<Unit> uiClick(this GameObject go) =>
+    public static com.beltelor.TLPLib.Reactive.IObservable<Unit> uiClick(this GameObject go) =>
       go.EnsureComponent<UIClickForwarder>().onClick.map(_ => F.unit);
   }
 
   public static class ComponentExts {
-    public static global::IObservable<Unit> uiClick(this Component c) => c.gameObject.uiClick();
+    public static com.beltelor.TLPLib.Reactive.IObservable<Unit> uiClick(this Component c) => c.gameObject.uiClick();
 
     public static Option<A> GetComponentOption<A>(this Component c) where A : Component =>
       c.gameObject.GetComponentOption<A>();

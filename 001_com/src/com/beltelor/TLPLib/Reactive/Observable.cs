@@ -15,12 +15,12 @@ namespace com.beltelor.TLPLib.Reactive {
     ISubscription subscribe(IDisposableTracker tracker, Act<A> onEvent);
 
     /// <summary>The events, mapped.</summary>
-    global::IObservable<B> map<B>(Fn<A, B> mapper) => ObservableOps.map(this, mapper);
+    IObservable<B> map<B>(Fn<A, B> mapper) => ObservableOps.map(this, mapper);
   }
 
   /// <summary>An observable whose events come from a function that subscribes to its sources.</summary>
-  public class Observable<A> : global::IObservable<A> {
-    public static readonly global::IObservable<A> empty = new Observable<A>(_ => Subscription.empty);
+  public class Observable<A> : IObservable<A> {
+    public static readonly IObservable<A> empty = new Observable<A>(_ => Subscription.empty);
 
     readonly List<Act<A>> observers = new List<Act<A>>();
     readonly Fn<IObserver<A>, ISubscription> subscribeToSource;
@@ -66,14 +66,14 @@ namespace com.beltelor.TLPLib.Reactive {
   }
 
   /// <summary>An observable you push events into.</summary>
-  public class Subject<A> : Observable<A>, global::IObserver<A> {
+  public class Subject<A> : Observable<A>, IObserver<A> {
     public void push(A value) => submit(value);
   }
 
   public static class Observable {
-    public static global::IObservable<A> empty<A>() => Observable<A>.empty;
+    public static IObservable<A> empty<A>() => Observable<A>.empty;
 
-    static readonly Lazy<global::IObservable<Unit>> _everyFrame = new Lazy<global::IObservable<Unit>>(() =>
+    static readonly Lazy<IObservable<Unit>> _everyFrame = new Lazy<IObservable<Unit>>(() =>
       new Observable<Unit>(obs => {
         var disposable = Concurrent.ASync.EveryFrame(() => {
           obs.push(F.unit);
@@ -83,10 +83,10 @@ namespace com.beltelor.TLPLib.Reactive {
       })
     );
     /// <summary>An event every frame, while someone listens.</summary>
-    public static global::IObservable<Unit> everyFrame => _everyFrame.Value;
+    public static IObservable<Unit> everyFrame => _everyFrame.Value;
 
     /// <summary>The events of all the given observables.</summary>
-    public static global::IObservable<A> joinAll<A>(IEnumerable<IObservable<A>> observables) {
+    public static IObservable<A> joinAll<A>(IEnumerable<IObservable<A>> observables) {
       var list = new List<IObservable<A>>(observables);
       return new Observable<A>(obs => {
         var tracker = new DisposableTracker();

@@ -34,19 +34,19 @@ namespace com.beltelor.TLPLib.Reactive {
       return sub;
     }
 
-    public static global::IObservable<B> map<A, B>(this IObservable<A> o, Fn<A, B> mapper) =>
+    public static IObservable<B> map<A, B>(this IObservable<A> o, Fn<A, B> mapper) =>
       new Observable<B>(obs => o.subscribe(NoOpDisposableTracker.instance, a => obs.push(mapper(a))));
 
-    public static global::IObservable<A> filter<A>(this IObservable<A> o, Fn<A, bool> predicate) =>
+    public static IObservable<A> filter<A>(this IObservable<A> o, Fn<A, bool> predicate) =>
       new Observable<A>(obs => o.subscribe(NoOpDisposableTracker.instance, a => { if (predicate(a)) obs.push(a); }));
 
-    public static global::IObservable<B> collect<A, B>(this IObservable<A> o, Fn<A, Option<B>> collector) =>
+    public static IObservable<B> collect<A, B>(this IObservable<A> o, Fn<A, Option<B>> collector) =>
       new Observable<B>(obs => o.subscribe(NoOpDisposableTracker.instance, a => {
         var b = collector(a);
         if (b.isSome) obs.push(b.__unsafeGetValue);
       }));
 
-    public static global::IObservable<B> flatMap<A, B>(this IObservable<A> o, Fn<A, IObservable<B>> mapper) =>
+    public static IObservable<B> flatMap<A, B>(this IObservable<A> o, Fn<A, IObservable<B>> mapper) =>
       new Observable<B>(obs => {
         var inner = new DisposableTracker();
         var outer = o.subscribe(NoOpDisposableTracker.instance, a => mapper(a).subscribe(inner, obs.push));
@@ -57,20 +57,20 @@ namespace com.beltelor.TLPLib.Reactive {
       });
 
     /// <summary>The events of both.</summary>
-    public static global::IObservable<A> join<A>(this IObservable<A> o, IObservable<A> other) =>
+    public static IObservable<A> join<A>(this IObservable<A> o, IObservable<A> other) =>
       new[] { o, other }.joinAll();
 
-    public static global::IObservable<A> joinAll<A>(this IObservable<A> o, IEnumerable<IObservable<A>> others) {
+    public static IObservable<A> joinAll<A>(this IObservable<A> o, IEnumerable<IObservable<A>> others) {
       var all = new List<IObservable<A>> { o };
       all.AddRange(others);
       return all.joinAll();
     }
 
-    public static global::IObservable<A> joinAll<A>(this IEnumerable<IObservable<A>> observables) =>
+    public static IObservable<A> joinAll<A>(this IEnumerable<IObservable<A>> observables) =>
       Observable.joinAll(observables);
 
     /// <summary>(previous, current) for every event after the first.</summary>
-    public static global::IObservable<Tpl<A, A>> changes<A>(this IObservable<A> o) =>
+    public static IObservable<Tpl<A, A>> changes<A>(this IObservable<A> o) =>
       new Observable<Tpl<A, A>>(obs => {
         var last = Option<A>.None;
         return o.subscribe(NoOpDisposableTracker.instance, a => {
@@ -80,15 +80,15 @@ namespace com.beltelor.TLPLib.Reactive {
       });
 
     /// <summary>The events whose change from the previous event passes the predicate.</summary>
-    public static global::IObservable<A> changes<A>(this IObservable<A> o, Fn<A, A, bool> predicate) =>
+    public static IObservable<A> changes<A>(this IObservable<A> o, Fn<A, A, bool> predicate) =>
       o.changes().filter(t => predicate(t._1, t._2)).map(t => t._2);
 
     /// <summary>The events that differ from the one before.</summary>
-    public static global::IObservable<A> changedValues<A>(this IObservable<A> o) =>
+    public static IObservable<A> changedValues<A>(this IObservable<A> o) =>
       o.changes().filter(t => !EqualityComparer<A>.Default.Equals(t._1, t._2)).map(t => t._2);
 
     /// <summary>An event, then none until the duration (in game time) has passed.</summary>
-    public static global::IObservable<A> onceEvery<A>(this IObservable<A> o, Data.Duration duration) =>
+    public static IObservable<A> onceEvery<A>(this IObservable<A> o, Data.Duration duration) =>
       new Observable<A>(obs => {
         var nextAllowed = float.MinValue;
         return o.subscribe(NoOpDisposableTracker.instance, a => {
@@ -100,7 +100,7 @@ namespace com.beltelor.TLPLib.Reactive {
       });
 
     /// <summary>The events, with their values dropped.</summary>
-    public static global::IObservable<Unit> discardValue<A>(this IObservable<A> o) => o.map(_ => F.unit);
+    public static IObservable<Unit> discardValue<A>(this IObservable<A> o) => o.map(_ => F.unit);
 
     /// <summary>Completes with the given value on the first event.</summary>
     public static Future<B> toFuture<A, B>(this IObservable<A> o, B value) => o.toFuture().map(_ => value);
@@ -137,11 +137,11 @@ namespace com.beltelor.TLPLib.Reactive {
     public static IRxVal<B> toRxVal<A, B>(this IObservable<A> o, B initial, Fn<A, B> mapper) =>
       o.map(mapper).toRxVal(initial);
 
-    public static global::IObservable<Tpl<A, B>> zip<A, B>(this IObservable<A> o, IObservable<B> other) =>
+    public static IObservable<Tpl<A, B>> zip<A, B>(this IObservable<A> o, IObservable<B> other) =>
       o.zip(other, F.t);
 
     /// <summary>Once both have had an event, an event for each new event of either, with the last of the other.</summary>
-    public static global::IObservable<R> zip<A, B, R>(this IObservable<A> o, IObservable<B> other, Fn<A, B, R> zipper) =>
+    public static IObservable<R> zip<A, B, R>(this IObservable<A> o, IObservable<B> other, Fn<A, B, R> zipper) =>
       new Observable<R>(obs => {
         var lastA = Option<A>.None;
         var lastB = Option<B>.None;

@@ -6,7 +6,7 @@ using com.beltelor.TLPLib.Functional;
 namespace com.beltelor.TLPLib.Reactive {
   /// <summary>A value that changes over time. Subscribing gets the current value first, then every
   /// change.</summary>
-  public interface IRxVal<out A> : global::IObservable<A>, Data.Val<A> {
+  public interface IRxVal<out A> : IObservable<A>, Data.Val<A> {
     new A value { get; }
 
     /// <summary>The value, mapped.</summary>

@@ -74,7 +74,7 @@ namespace com.beltelor.TLPLib.Reactive {
     }
 
     /// <summary>(previous, current) for the current value (with no previous) and every change.</summary>
-    public static global::IObservable<Tpl<Option<A>, A>> changesOpt<A>(this IRxVal<A> rx) =>
+    public static IObservable<Tpl<Option<A>, A>> changesOpt<A>(this IRxVal<A> rx) =>
       new Observable<Tpl<Option<A>, A>>(obs => {
         var last = Option<A>.None;
         return rx.subscribe(NoOpDisposableTracker.instance, a => {

@@ -1,6 +1,5 @@
 using Assets.Code.Screens.enums;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Screens;
 using JetBrains.Annotations;
 using System.Collections.Immutable;
 

@@ -1,6 +1,5 @@
 using System;
 using Assets.Code.Models;
-using Assets.Code.Models.Api.Rc;
 using com.beltelor.TLPLib.Functional;
 using DG.Tweening;
 using JetBrains.Annotations;

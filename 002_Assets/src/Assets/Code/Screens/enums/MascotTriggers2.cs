@@ -1,4 +1,3 @@
-using Assets.Code.Screens.gui.mascot;
 using com.beltelor.TLPLib.Functional;
 
 namespace Assets.Code.Screens.enums { 
