@@ -22,7 +22,7 @@ namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller
     public static bool isAdExpired<A>(this IAdStatus<A> state) => state is AdStatus<A>.AdExpired;
 
     /** Apply to got ad value only. */
-    public static IAdStatus<A> mapGotAd<A>(this IAdStatus<A> state, System.Fn<A, A> f) =>
+    public static IAdStatus<A> mapGotAd<A>(this IAdStatus<A> state, Fn<A, A> f) =>
       state.gotAdValue().fold(state, value => AdStatus<A>.GotAd.a(f(value)));
   }
 }
