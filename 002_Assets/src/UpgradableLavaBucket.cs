@@ -6,7 +6,7 @@ using UnityEngine;
 
 [CreateAssetMenu(menuName = "Minecraft/Upgradable/LavaBucket")]
 public class UpgradableLavaBucket : UpgradableSO<MiningSpeedData, MiningSpeedDataWithPrice> {
-    public override Option<MiningTool> miningTool => MiningTool.Lava.some();
+    public override Option<MiningTool> miningTool => MiningTool.LavaBucket.some();
     /// <summary>
     /// Save key for stored progress; renaming it detaches existing saved data.
     /// </summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 
 [CreateAssetMenu(menuName = "Minecraft/Upgradable/WaterBucket")]
 public class UpgradableWaterBucket : UpgradableSO<MiningSpeedData, MiningSpeedDataWithPrice> { 
-    public override Option<MiningTool> miningTool => MiningTool.Water.some();
+    public override Option<MiningTool> miningTool => MiningTool.WaterBucket.some();
     /// <summary>
     /// Save key for stored progress; renaming it detaches existing saved data.
     /// </summary>

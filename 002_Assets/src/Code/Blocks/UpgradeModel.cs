@@ -59,4 +59,14 @@ namespace Code.Blocks {
         $"but only {upgradable.levels.Count} upgrades are available. Ignoring");
     }
   }
+
+  /// <summary>
+  /// Lets callers write UpgradeModel.a&lt;Data, DataWithPrice&gt;(upgradable).
+  /// </summary>
+  public static class UpgradeModel {
+    public static UpgradeModel<Data, DataWithPrice> a<Data, DataWithPrice>(
+      IUpgradable<Data, DataWithPrice> upgradable
+    ) where Data : UpgradeDataWithVisual where DataWithPrice : LevelData<Data> =>
+      UpgradeModel<Data, DataWithPrice>.a(upgradable);
+  }
 }

@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.Serialization;
 
 namespace Assets.MiniScripts.Util {
-    using NotNull = NotNullAttribute;
 
     public class ObjectHealthManager : MonoBehaviour, IMB_Start {
         [SerializeField] private int maxHp;

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Code.Blocks {
+  /// <summary>
+  /// The mined blocks the player carries, counted by type.
+  /// </summary>
+  public class BlockInventory : MonoBehaviour {
+    public class Init {
+      readonly BlockInventory backing;
+      readonly Dictionary<BlockType, uint> amounts = new Dictionary<BlockType, uint>();
+
+      public Init(BlockInventory backing) {
+        this.backing = backing;
+      }
+
+      /// <summary>0 for a type the inventory holds none of.</summary>
+      public uint amountOfBlocks(BlockType type) => amounts.TryGetValue(type, out var amount) ? amount : 0;
+    }
+  }
+}
