@@ -28,6 +28,7 @@ namespace UnityEngine.EventSystems {
 
     public InputButton button { get; set; }
     public Vector2 position { get; set; }
+    public Camera pressEventCamera { get; set; }
 
     public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
   }
