@@ -30,7 +30,7 @@ namespace UnityEngine {
     public Color32[] GetPixels32() => (Color32[]) pixels.Clone();
     /// <summary>Nothing is rendered, so the pixels read back are blank.</summary>
     public void ReadPixels(Rect source, int destX, int destY) { }
-    public void Apply() { }
+    public void Apply(bool updateMipmaps = true) { }
 
     /// <summary>The pixels as an RGBA PNG file (rows bottom-up as Unity keeps them).</summary>
     public byte[] EncodeToPNG() {
