@@ -8,7 +8,7 @@ using Assets.Code.Daily;
 using Assets.Code.Daily.Configuration;
 using Assets.Code.Experience;
 using Assets.Code.GameType;
-using Assets.Code.GameType.CurrencyModule;
+using static Assets.Code.GameType.CurrencyModule;
 using Assets.Code.Init.LocalNotification;
 using Assets.Code.Init.Wires;
 using Assets.Code.Init.Wires.DailyRewards;
@@ -74,7 +74,7 @@ namespace Assets.Code.Init {
           if (LocalNotificationScheduler.checkUserDataIsLocalNotification(notification.userData))
             args.analytics.report(new AE_LocalNotificationOpened(
               localNotificationId: new LocalNotificationId(notification.id),
-              date: DateTime.Now,
+              at: DateTime.Now,
               userData: notification.userData
             ));
         }
@@ -226,7 +226,7 @@ namespace Assets.Code.Init {
       // Lazy, so the controller and its check over all cars are created only when first requested.
       var carUnlocksController = F.lazy(() => new CarUnlocksController(
         gameConfig.carSelectCfg.newCarUnlockingModel,
-        isCarsLeft: () => args.commonArgs.modelsInitPart.allCars.models.Any(car => !car.isUnlocked.value),
+        areThereLockedCars: () => args.commonArgs.modelsInitPart.allCars.models.Any(car => !car.isUnlocked.value),
         notifications: notifications,
         analytics: args.analytics
       ));
@@ -262,9 +262,9 @@ namespace Assets.Code.Init {
           ),
           buyBoxButton: F.loggedLazy("BuyBoxButton", () => new BuyBoxButton.Init(
             gameData.currencyModule.lotteryButton.prefab.clone(parent: args.additionalButtonsPanel),
-            premiumCurrency: coinsCurrencyModule.model.rx,
-            lotteryTicketPrice: gameConfig.coins.lottery.boxPrice,
-            gameFreeBoxes: gameState.gameFreeBoxes.rxBoxes
+            coins: coinsCurrencyModule.model.rx,
+            lotteryBoxPrice: gameConfig.coins.lottery.boxPrice,
+            freeBoxes: gameState.gameFreeBoxes.rxBoxes
           )),
           coinsCurrencyModule,
           premiumCurrencyModuleOpt,

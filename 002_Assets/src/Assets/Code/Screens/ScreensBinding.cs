@@ -57,6 +57,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Assets.Code.Screens {
+  using com.beltelor.TLPLib.Reactive;
   public class ScreensBinding : MonoBehaviour {
     [SerializeField] StartScreen start;
     [SerializeField] WorldSelectScreen worldSelect;
@@ -231,7 +232,7 @@ namespace Assets.Code.Screens {
               carUnlocksControllerOpt,
               canvasCamera, mouse,
               ggPromotion,
-              buyAvailable: lorvarelIabOpt.fold<IRxVal<bool>>(
+              inAppPurchasesEnabled: lorvarelIabOpt.fold<IRxVal<bool>>(
                 RxVal.cached(false),
                 iab => iab.billingSupported.toRxVal().map(opt => Option.flatten(opt).isSome)
               ),

@@ -6,7 +6,7 @@ using com.beltelor.TLPLib.Functional;
 namespace com.beltelor.TLPLib.Reactive {
   /// <summary>A value that changes over time. Subscribing gets the current value first, then every
   /// change.</summary>
-  public interface IRxVal<out A> : IObservable<A>, Data.Val<A> {
+  public interface IRxVal<out A> : global::IObservable<A>, Data.Val<A> {
     new A value { get; }
 
     /// <summary>The value, mapped.</summary>
@@ -38,12 +38,17 @@ namespace com.beltelor.TLPLib.Reactive {
       var comparer = EqualityComparer<A>.Default;
       _subscribers++;
       onEvent(last);
+      // The sources tell of their current values while being subscribed to; the value was just
+      // given, so those are not changes.
+      var subscribing = true;
       var changes = onSourcesChange(() => {
+        if (subscribing) return;
         var current = getter();
         if (comparer.Equals(current, last)) return;
         last = current;
         onEvent(current);
       });
+      subscribing = false;
       var sub = new Subscription(() => {
         _subscribers--;
         changes.Dispose();

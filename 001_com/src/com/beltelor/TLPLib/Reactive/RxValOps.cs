@@ -74,7 +74,7 @@ namespace com.beltelor.TLPLib.Reactive {
     }
 
     /// <summary>(previous, current) for the current value (with no previous) and every change.</summary>
-    public static IObservable<Tpl<Option<A>, A>> changesOpt<A>(this IRxVal<A> rx) =>
+    public static global::IObservable<Tpl<Option<A>, A>> changesOpt<A>(this IRxVal<A> rx) =>
       new Observable<Tpl<Option<A>, A>>(obs => {
         var last = Option<A>.None;
         return rx.subscribe(NoOpDisposableTracker.instance, a => {
@@ -107,12 +107,5 @@ namespace com.beltelor.TLPLib.Reactive {
       return result;
     }
 
-    /// <summary>Completes with the first value that the collector takes.</summary>
-    public static Future<B> collect<A, B>(this IRxVal<A> rx, Fn<A, Option<B>> collector) =>
-      ObservableOps.collect(rx, collector).toFuture();
-
-    /// <summary>Completes with the first value that passes the predicate (the current one if it does).</summary>
-    public static Future<A> filter<A>(this IRxVal<A> rx, Fn<A, bool> predicate) =>
-      ObservableOps.filter(rx, predicate).toFuture();
   }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using AdvancedInspector;
-using Assets.Code.BenTen.BenTenAbilityMelee;
+using static Assets.Code.BenTen.BenTenAbilityMelee;
 using Assets.Code.Screens.PlayUI;
 using Assets.modules.code_events.Events;
 using Assets.modules.module_sounds;
@@ -18,6 +18,7 @@ using static UnityEngine.Object;
 using Duration = com.beltelor.TLPLib.Data.Duration;
 
 namespace Assets.Code.Cars.Projectiles {
+  using JetBrains.Annotations;
   /// <summary>
   /// Shared attack base: fires events, may pause steering, and may schedule a dash.
   /// </summary>

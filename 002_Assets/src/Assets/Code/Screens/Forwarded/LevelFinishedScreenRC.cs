@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Assets.Code.Cars.Customizable;
 using Assets.Code.Configuration;
 using Assets.Code.Currency;
-using Assets.Code.Experience.LevelUpModule;
+using Assets.Code.Experience;
 using Assets.Code.Init;
 using Assets.Code.Models;
 using Assets.Code.Screens.LevelFinish;
@@ -23,6 +23,7 @@ using com.beltelor.TLPLib.Reactive;
 using DG.Tweening;
 
 namespace Assets.Code.Screens.Forwarded {
+  using com.beltelor.TLPLib.Reactive;
   public class LevelFinishedScreenRC : LevelFinishedScreenWithCoins {
     [SerializeField, NotNull] private WinningBoxRc winningBoxRc;
 

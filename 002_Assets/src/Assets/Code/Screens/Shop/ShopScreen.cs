@@ -1,7 +1,7 @@
 using System;
 using JetBrains.Annotations;
 using Assets.Code.Init;
-using Assets.Code.Init.PurchasesInitPartFKRs;
+using static Assets.Code.Init.PurchasesInitPartFKRs;
 using Assets.Code.Models;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.enums;
@@ -21,11 +21,12 @@ using Assets.Code.Currency;
 using Assets.Code.Currency.Level;
 using Assets.Code.EventsEvaluating.user_state;
 using Assets.Code.EventsEvaluating;
-using Assets.Code.GameType.GameIAPs;
+using static Assets.Code.GameType.GameIAPs;
 using ScreenWithCoinsViewOpt = com.beltelor.TLPLib.Functional.Option<Assets.Code.Screens.IScreenWithCoinsView>;
 using Assets.Code.Ads;
 
 namespace Assets.Code.Screens.Shop {
+    using com.beltelor.TLPLib.Reactive;
     public class ShopScreen : ScreenBehaviour {
         public class Init : DefaultScreen {
 
