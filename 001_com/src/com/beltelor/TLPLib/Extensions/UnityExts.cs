@@ -13,30 +13,18 @@ namespace com.beltelor.TLPLib.Extensions {
   public static class ColorExts {
     public static Color withAlpha(this Color c, float alpha) => new Color(c.r, c.g, c.b, alpha);
 
-    public static HSV RGBToHSV(this Color c) {
+    /// <summary>The colour in HSV, kept in a Color: r is the hue, g the saturation, b the value.</summary>
+    public static Color RGBToHSV(this Color c) {
       Color.RGBToHSV(c, out var h, out var s, out var v);
-      return new HSV(h, s, v);
+      return new Color(h, s, v, c.a);
     }
 
-    public static Color HSVToRGB(this HSV hsv) => Color.HSVToRGB(hsv.h, hsv.s, hsv.v);
-  }
+    /// <summary>Back from a colour made by <see cref="RGBToHSV"/>.</summary>
+    public static Color HSVToRGB(this Color hsv) => Color.HSVToRGB(hsv.r, hsv.g, hsv.b).withAlpha(hsv.a);
 
-  /// <summary>Hue, saturation and value, each 0 to 1.</summary>
-  public struct HSV {
-    public readonly float h, s, v;
-
-    public HSV(float h, float s, float v) {
-      this.h = h;
-      this.s = s;
-      this.v = v;
-    }
-
-    public override string ToString() => $"{nameof(HSV)}({h}, {s}, {v})";
-  }
-
-  public static class HSVExts {
-    /// <summary>Saturation and value multiplied.</summary>
-    public static HSV mult(this HSV hsv, float s, float v) => new HSV(hsv.h, hsv.s * s, hsv.v * v);
+    /// <summary>On a colour made by <see cref="RGBToHSV"/>: the value and the saturation multiplied.</summary>
+    public static Color mult(this Color hsv, float value, float saturation) =>
+      new Color(hsv.r, hsv.g * saturation, hsv.b * value, hsv.a);
   }
 
   public static class SpriteExts {
@@ -69,7 +57,11 @@ namespace com.beltelor.TLPLib.Extensions {
     public static Vector3 withY(this Vector3 v, float y) => new Vector3(v.x, y, v.z);
     public static Vector3 withZ(this Vector3 v, float z) => new Vector3(v.x, v.y, z);
     public static Vector3 addX(this Vector3 v, float x) => new Vector3(v.x + x, v.y, v.z);
+    public static Vector3 addZ(this Vector3 v, float z) => new Vector3(v.x, v.y, v.z + z);
     public static Vector2 addY(this Vector2 v, float y) => new Vector2(v.x, v.y + y);
+    /// <summary>The angle in degrees from this vector to the other, counterclockwise positive.</summary>
+    public static float signedAngle(this Vector2 from, Vector2 to) =>
+      (float) (Math.Atan2(from.x * to.y - from.y * to.x, from.x * to.x + from.y * to.y) * 180 / Math.PI);
 
     /// <summary>The vector with the given components replaced.</summary>
     public static Vector3 with3(this Vector3 v, Option<float> x = default, Option<float> y = default, Option<float> z = default) =>
@@ -120,6 +112,8 @@ namespace com.beltelor.TLPLib.Extensions {
   }
 
   public static class ComponentExts {
+    public static global::IObservable<Unit> uiClick(this Component c) => c.gameObject.uiClick();
+
     public static Option<A> GetComponentOption<A>(this Component c) where A : Component =>
       c.gameObject.GetComponentOption<A>();
 
