@@ -1,0 +1,96 @@
+using System.Collections.Immutable;
+using Assets.Code.GameType;
+using Assets.Code.Models;
+using Assets.Code.Screens;
+using Assets.Code.Screens.Factories;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.Purchases;
+using com.beltelor.ObroVia.tlpiab;
+using com.beltelor.ObroVia.tlpiab.subscriptions;
+using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+
+namespace Assets.Code.Init {
+  /// <summary>What the purchases part is built from.</summary>
+  public class PurchasesInitPartArgs {
+    public readonly MainControllerInitArgs mainArgs;
+    public readonly GameIAPs iab;
+    public readonly ScreensInitPart screensInitPart;
+
+    public PurchasesInitPartArgs(MainControllerInitArgs args, GameIAPs iab, ScreensInitPart screensInitPart) {
+      mainArgs = args;
+      this.iab = iab;
+      this.screensInitPart = screensInitPart;
+    }
+
+    public override string ToString() =>
+      $"{nameof(PurchasesInitPartArgs)}({nameof(iab)}: {iab}, {nameof(screensInitPart)}: {screensInitPart})";
+  }
+
+  /// <summary>
+  /// The purchases part of the main controller: once the store says billing is supported, it
+  /// wires the game's buy buttons to the store, every purchase behind the parental gate.
+  /// </summary>
+  public abstract class PurchasesInitPart {
+    protected readonly PurchasesInitPartArgs args;
+    protected readonly IDisposableTracker tracker = new DisposableTracker();
+
+    protected PurchasesInitPart(PurchasesInitPartArgs args) { this.args = args; }
+
+    protected ScreensInitPart screensInitPart => args.screensInitPart;
+    protected ScreensBinding.Init screens => screensInitPart.screens;
+    protected ScreenController sc => screensInitPart.sc;
+    protected LORVARELAnalytics analytics => args.mainArgs.analytics;
+    protected IRxRef<WorldModel> selectedWorld => screensInitPart.selectedWorld;
+    protected Option<ITLPIAB> lorvarelIabOpt => args.mainArgs.iab;
+    protected LazyVal<DialogFactory> dialogFactory => args.mainArgs.dialogFactory;
+    protected bool useParentalGate => screensInitPart.useParentalGate;
+
+    public virtual void init() {
+      foreach (var iab in lorvarelIabOpt) {
+        iab.billingSupported.onComplete(supportedOpt => {
+          foreach (var supported in supportedOpt) onBillingSupported(
+            args.mainArgs.subscriptions, supported, args.mainArgs.commonArgs.modelsInitPart.wModels,
+            screens.settings.map(settings => settings.noAds)
+          );
+        });
+      }
+    }
+
+    protected virtual void onBillingSupported(
+      Option<ISubscriptionHandler> subscriptions, ITLPSupportedIAB iab, ImmutableArray<WorldModel> wModels,
+      LazyVal<UIClickForwarder> noAdsButton
+    ) {
+      noAdsButton.onComplete(button => button.onClick.subscribe(tracker, _ =>
+        purchaseItem(sc, useParentalGate, analytics, iab, args.iab.noAds, screens, dialogFactory)
+      ));
+    }
+
+    protected abstract void onItemPurchaseComplete(ITLPSupportedIAB iab, IAP iap, bool purchaseSuccessful);
+
+    /// <summary>Buys the whole game.</summary>
+    protected void buyAllClicked(ITLPSupportedIAB iab, bool fromBanner) =>
+      purchaseItem(sc, useParentalGate, analytics, iab, args.iab.fullGame, screens, dialogFactory);
+
+    /// <summary>
+    /// Asks the store for the item, behind the parental gate where it is used. Completes with
+    /// whether it was bought; a failed gate never completes it.
+    /// </summary>
+    protected Future<bool> purchaseItem(
+      ScreenController sc, bool useParentalGate, LORVARELAnalytics analytics, ITLPSupportedIAB iab, IAP iap,
+      ScreensBinding.Init screens, LazyVal<DialogFactory> dialogFactory
+    ) => Future<bool>.async(promise => {
+      void buy() => iab.purchase(iap).onComplete(result => {
+        var successful = result.isSome;
+        onItemPurchaseComplete(iab, iap, successful);
+        promise.complete(successful);
+      });
+
+      if (useParentalGate) sc.goToNextScreen(screens.parentalGate.strict.show(buy, iap.ToString()));
+      else buy();
+    });
+  }
+}
