@@ -3,31 +3,20 @@ using System.Collections.Immutable;
 using System.Linq;
 using Assets.Code.Configuration;
 using Assets.Code.Currency;
-using Assets.Code.Features.AdsRewardsAtStartOfLevel;
 using Assets.Code.GameType;
 using Assets.Code.MiniGames;
 using Assets.Code.Models;
 using Assets.Code.Screens;
-using Assets.Code.Screens.Binding.Unity;
-using Assets.Code.Screens.Binding.Unity.SubScreens;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Factories;
 using Assets.Code.UI;
-using Assets.Code.WorldScroll;
 using Assets.modules.module_sounds;
-using Assets.modules.module_tracking;
 using Assets.modules.screen_controller;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
-using com.beltelor.ObroVia.Features.TLPEvent;
-using com.beltelor.ObroVia.Features.TLPEvent.Init;
-using com.beltelor.ObroVia.Helpers;
-using com.beltelor.ObroVia.Helpers.Init;
 using com.beltelor.ObroVia.Init;
-using com.beltelor.ObroVia.Prefabs;
 using com.beltelor.ObroVia.tlpiab;
-using com.beltelor.ObroVia.Utilities;
 using com.beltelor.TLPLib;
 using com.beltelor.TLPLib.Collection;
 using com.beltelor.TLPLib.dispose;
@@ -36,9 +25,6 @@ using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
 using Code;
-using Common.Constants;
-using Common.Helpers;
-using GenerationAttributes.Default;
 using unity_setting_handles;
 using UnityEngine;
 using UnityEngine.UI;
@@ -90,7 +76,7 @@ namespace Assets.Code.Init {
     public bool useParentalGate => args.useParentalGate;
 
     private LoadState loadState;
-    private TryMoreGamesTLPModule.Init moreGames { get; set; }
+    private TryMoreGamesLORVARELModule.Init moreGames { get; set; }
     public ScreensBinding.Init screens { get; private set; }
     private RateUs rateUs => args.rateUs;
     private RectTransform additionalButtonsPanel => args.additionalButtonsPanel;
