@@ -12,6 +12,7 @@ using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Services;
 using com.beltelor.ObroVia.user_consent;
 using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Configuration;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
@@ -104,24 +105,29 @@ namespace Assets.Code.Init {
       // The cursor goes on over the main scene's canvas.
       if (canvasRx != null) canvasRx.value = main.canvas;
 
-      var gameConfigs = immediateConfig.flatMap(cfg => cfg.future.value.flatMap(_ => _.rightValue));
+      var gameConfig = immediateConfig
+        .flatMap(cfg => cfg.future.value.flatMap(_ => _.rightValue))
+        .flatMap(json => Config.parseJson(json.jsonWithUrl.json).rightValue);
+      // The main controller hands back what to run once the loader is gone.
+      var onInitializationFinishedF = Future<Action>.async(out var onInitializationFinishedP);
+      var args = mainControllerInitArgs(
+        main, initData, screenDataP, onInitializationFinishedP, consent, gamePrefs, gameConfig,
+        controllerMouseCursor, controllerMouseCursorInScreens
+      );
       var init = main.gameData switch {
-        DataForGameTypeFKR fkrData => gameConfigs.flatMap(json => ObroViaLoader.parse(json, FKRsGameConfig.parser))
-          .fold(
+        DataForGameTypeFKR fkrData =>
+          gameConfig.flatMap(cfg => cfg.eitherAs(FKRsGameConfig.parser).rightValue).fold<IEnumerator>(
             () => { Log.d.error($"[{nameof(Loader)}] No game config, the game can't start"); return null; },
-            gameConfig => MainControllerFKRs.init(
-              mainControllerInitArgs(main, initData, screenDataP, consent, gamePrefs), gameConfig, fkrData
-            )
+            fkrConfig => MainControllerFKRs.init(args, fkrConfig, fkrData)
           ),
-        DataForGameTypePony ponyData => MainControllerPony.init(
-          mainControllerInitArgs(main, initData, screenDataP, consent, gamePrefs), ponyData
-        ),
+        DataForGameTypePony ponyData => MainControllerPony.init(args, ponyData),
         _ => unknownFlavor<IEnumerator>()
       };
       if (init == null) yield break;
       yield return init;
 
       SceneManager.UnloadSceneAsync(loaderScene.name);
+      foreach (var onFinished in onInitializationFinishedF.value) onFinished();
     }
   }
 }

@@ -54,7 +54,7 @@ namespace Assets.Code.Init {
         iab.billingSupported.onComplete(supportedOpt => {
           foreach (var supported in supportedOpt) onBillingSupported(
             args.mainArgs.subscriptions, supported, args.mainArgs.commonArgs.modelsInitPart.wModels,
-            screens.settings.map(settings => settings.noAds)
+            screens.settings.project(settings => settings.noAds)
           );
         });
       }

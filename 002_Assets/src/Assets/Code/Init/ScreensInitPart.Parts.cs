@@ -30,10 +30,10 @@ namespace Assets.Code.Init {
     protected virtual Option<VirtualPremiumCurrencyModule.Init> maybePremiumCurrencyModuleOpt => F.none_;
     protected virtual Option<LevelUpModule.Init> levelUpModule => F.none_;
 
-    Option<CreateMiniGamesWorldFn> createMinigamesWorld => miniGamesOpt.map<MiniGamesInitData, CreateMiniGamesWorldFn>(
+    Option<CreateMiniGamesWorldFn> createMinigamesWorld => miniGamesOpt.map<CreateMiniGamesWorldFn>(
       miniGames => parent => {
         var button = miniGames.data.buttonPrefabWorld.clone(parent: parent);
-        var clicks = button.clickForwarder.onClick.subscribe(_ => sc.goToNextScreen(miniGames.init.strict));
+        var clicks = button.clickForwarder.onClick.subscribe(tracker, _ => sc.goToNextScreen(miniGames.init.strict));
         return F.t(button, clicks);
       }
     );
