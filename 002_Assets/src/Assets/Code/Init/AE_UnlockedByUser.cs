@@ -1,11 +1,11 @@
 namespace Assets.Code.Init {
+  using System.Collections.Generic;
   using com.beltelor.GoogleAnalytics;
   using com.beltelor.ObroVia.Analytics;
   using com.beltelor.ObroVia.firebase.analytics;
   using com.beltelor.TLPLib.Data.typeclasses;
   using com.beltelor.TLPLib.Extensions;
   using com.beltelor.TLPLib.Functional;
-  using Extensions;
   using UnityEngine.Scripting;
 
   #pragma warning disable 618
@@ -53,13 +53,13 @@ namespace Assets.Code.Init {
     /// </summary>
     public GAEvent toGA() => new GAEvent(eventName, $"{method.s(Method_.str)} {(successful ? "success" : "failure")}", name);
 
-    public virtual FirebaseEvent.Params firebaseParams() =>
+    public virtual IDictionary<string, OneOf<string, long, double>> firebaseParams() =>
       FirebaseEvent.createEmptyParams()
         .addAnd("method", method.s(Method_.str).firebaseParam())
         .addAnd("successful", successful.s().firebaseParam())
         .addAnd("price", price.toLong().firebaseParam());
 
-    public virtual FlurryEvent.Params flurryParams() =>
+    public virtual IDictionary<string, string> flurryParams() =>
       FlurryEvent.createEmptyParams()
         .addAnd("method", method.s(Method_.str))
         .addAnd("successful", successful.s())

@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Configuration;
 using Assets.Code.GameType;
-using Assets.Code.GlobalStuff;
 using Assets.Code.Models;
 using Assets.Code.Screens;
 using Assets.Code.Screens.enums;

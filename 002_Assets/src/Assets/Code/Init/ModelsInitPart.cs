@@ -6,7 +6,6 @@ using Assets.Code.Cars;
 using Assets.Code.Cars.Customizable;
 using Assets.Code.Configuration;
 using Assets.Code.GameType;
-using Assets.Code.Imports;
 using Assets.Code.Models;
 using Assets.Code.Weapons;
 using Code;
