@@ -1,0 +1,21 @@
+using Assets.Code.Models;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.Purchases;
+using com.beltelor.ObroVia.tlpiab;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+
+namespace Assets.Code.Init {
+  /// <summary>Purchases part of the Pony game type: the common purchases, on a game with no coins.</summary>
+  public class PurchasesInitPartPony : PurchasesInitPart {
+    public PurchasesInitPartPony(PurchasesInitPartArgs args, ScreensInitPartPony screensPart) : base(args) {}
+
+    protected override void onItemPurchaseComplete(ITLPSupportedIAB iab, IAP iap, bool purchaseSuccessful) {
+      analytics.report(new AE_StoreIAP(
+        screensInitPart.args.gamePrefs, 0, Option<CarsSkinModel>.None, purchaseSuccessful,
+        Option<uint>.None, iap.price(iab.store.storeKind).ToString().some(),
+        sc.active.value.analyticsScreenName()
+      ));
+    }
+  }
+}

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using Assets.Code.Configuration;
+using Assets.Code.Currency;
+using Assets.Code.Daily;
+using Assets.Code.Experience;
+using Assets.Code.GameType;
+using Assets.Code.Models;
+using Assets.Code.Screens.enums;
+using Assets.Code.Screens.Lottery;
+using Assets.Code.Screens.Shop;
+using Assets.modules.screen_controller;
+using com.beltelor.ObroVia.Components.MouseCursor;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.user_consent;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
+using UnityEngine;
+using static Assets.Code.GameType.CurrencyModule;
+
+namespace Assets.Code.Init {
+  /// <summary>Screens part of the FKRs game type: the common screens plus its currency screens.</summary>
+  public class ScreensInitPartFKR : ScreensInitPart {
+    public class ScreensInitPartArgsFKR {
+      public readonly ScreensInitPartArgs baseArgs;
+      public readonly DataForGameTypeFKR data;
+      public readonly FKRsGameConfig gameConfig;
+      public readonly FKRsStateModel gameState;
+      public readonly LotteryScreenPrefab lotteryScreen;
+      public readonly DailyRewards dailyRewards;
+      public readonly Promise<IRxVal<bool>> disableCurrencyViewPlusIcon;
+      public readonly LazyVal<BuyBoxButton.Init> buyBoxButton;
+      public readonly ShopDialog createShopDialog;
+      public readonly Option<LevelUpModule.Init> levelUpModule;
+      public readonly VirtualCoinsModule.Init coinsModule;
+      public readonly Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt;
+
+      public ScreensInitPartArgsFKR(
+        ScreensInitPartArgs baseArgs, DataForGameTypeFKR data, FKRsGameConfig gameConfig,
+        FKRsStateModel gameState, LotteryScreenPrefab lotteryScreen, DailyRewards dailyRewards,
+        Promise<IRxVal<bool>> disableCurrencyViewPlusIcon, LazyVal<BuyBoxButton.Init> buyBoxButton,
+        ShopDialog createShopDialog, Option<LevelUpModule.Init> levelUpModule,
+        VirtualCoinsModule.Init coinsModule, Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt
+      ) {
+        this.baseArgs = baseArgs;
+        this.data = data;
+        this.gameConfig = gameConfig;
+        this.gameState = gameState;
+        this.lotteryScreen = lotteryScreen;
+        this.dailyRewards = dailyRewards;
+        this.disableCurrencyViewPlusIcon = disableCurrencyViewPlusIcon;
+        this.buyBoxButton = buyBoxButton;
+        this.createShopDialog = createShopDialog;
+        this.levelUpModule = levelUpModule;
+        this.coinsModule = coinsModule;
+        this.premiumCurrencyModuleOpt = premiumCurrencyModuleOpt;
+      }
+
+      public override string ToString() =>
+        $"{nameof(ScreensInitPartArgsFKR)}({nameof(baseArgs)}: {baseArgs}, {nameof(gameConfig)}: {gameConfig})";
+    }
+
+    readonly ScreensInitPartArgsFKR fkrArgs;
+    public readonly LazyVal<ShopScreen.Init> shopScreen;
+    public readonly LazyVal<LotteryScreen.Init> lotteryScreen;
+
+    public ScreensInitPartFKR(ScreensInitPartArgsFKR args) : this(args, screens(args)) {}
+
+    ScreensInitPartFKR(
+      ScreensInitPartArgsFKR args,
+      Tpl<LazyVal<ShopScreen.Init>, LazyVal<LotteryScreen.Init>> screens
+    ) : base(args.baseArgs, new [] {
+      screens._1.upcast<ShopScreen.Init, IScreen<ScreensEnum>>(),
+      screens._2.upcast<LotteryScreen.Init, IScreen<ScreensEnum>>()
+    }) {
+      fkrArgs = args;
+      shopScreen = screens._1;
+      lotteryScreen = screens._2;
+    }
+
+    static Tpl<LazyVal<ShopScreen.Init>, LazyVal<LotteryScreen.Init>> screens(ScreensInitPartArgsFKR args) {
+      var baseArgs = args.baseArgs;
+      // The shop screen is a plain holder: its dialog comes from the game type's shop dialog.
+      var shop = F.loggedLazy("ShopScreen", () => {
+        var go = new GameObject(nameof(ShopScreen));
+        go.transform.SetParent(baseArgs.screens.transform, false);
+        return new ShopScreen.Init(
+          go.AddComponent<ShopScreen>(), args.createShopDialog, baseArgs.eventStream,
+          baseArgs.adsPart.ads, args.coinsModule, args.premiumCurrencyModuleOpt
+        );
+      });
+      var lottery = F.loggedLazy("LotteryScreen", () => new LotteryScreen.Init(
+        args.lotteryScreen.prefab.clone(), args.coinsModule.model, args.coinsModule.view.strict,
+        args.gameConfig.coins.lottery, args.gameState.gameFreeBoxes, baseArgs.eventStream,
+        baseArgs.selectedWorld, baseArgs.carMaterialFactory
+      ));
+      return F.t(shop, lottery);
+    }
+
+    protected override Option<ShopDialog> createShopDialog() => fkrArgs.createShopDialog.some();
+    protected override Option<VirtualCoinsModule.Init> maybeCoinsModuleOpt => fkrArgs.coinsModule.some();
+    protected override Option<VirtualPremiumCurrencyModule.Init> maybePremiumCurrencyModuleOpt =>
+      fkrArgs.premiumCurrencyModuleOpt;
+    protected override Option<LevelUpModule.Init> levelUpModule => fkrArgs.levelUpModule;
+
+    public override void init(
+      Camera canvasCamera, ControllerMouseCursor.Init controllerMouseCursor,
+      IRxRef<bool> cmcInScreens, Promise<Fn<CurrentScreenInfo>> screenDataP,
+      ITiming timing, IRxVal<bool> subscribedToValsaViaKids,
+      IRxRef<float> cameraBackgroundScale, DataCollectionConsent lawSet
+    ) {
+      base.init(
+        canvasCamera, controllerMouseCursor, cmcInScreens, screenDataP, timing, subscribedToValsaViaKids,
+        cameraBackgroundScale, lawSet
+      );
+      // The currency views' plus icon leads to the shop: it is off while the shop is shown.
+      fkrArgs.disableCurrencyViewPlusIcon.complete(sc.active.map(screen => screen.screenType == ScreensEnum.Shop));
+    }
+  }
+}
