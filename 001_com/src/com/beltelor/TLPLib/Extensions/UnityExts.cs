@@ -57,7 +57,11 @@ namespace com.beltelor.TLPLib.Extensions {
     public static Vector3 withY(this Vector3 v, float y) => new Vector3(v.x, y, v.z);
     public static Vector3 withZ(this Vector3 v, float z) => new Vector3(v.x, v.y, z);
     public static Vector3 addX(this Vector3 v, float x) => new Vector3(v.x + x, v.y, v.z);
+    public static Vector3 addZ(this Vector3 v, float z) => new Vector3(v.x, v.y, v.z + z);
     public static Vector2 addY(this Vector2 v, float y) => new Vector2(v.x, v.y + y);
+    /// <summary>The angle in degrees from this vector to the other, counterclockwise positive.</summary>
+    public static float signedAngle(this Vector2 from, Vector2 to) =>
+      (float) (Math.Atan2(from.x * to.y - from.y * to.x, from.x * to.x + from.y * to.y) * 180 / Math.PI);
 
     /// <summary>The vector with the given components replaced.</summary>
     public static Vector3 with3(this Vector3 v, Option<float> x = default, Option<float> y = default, Option<float> z = default) =>
@@ -103,12 +107,12 @@ namespace com.beltelor.TLPLib.Extensions {
     }
 
     /// <summary>The clicks the object gets from the UI.</summary>
-    public static global::IObservable<Unit> uiClick(this GameObject go) =>
+    public static com.beltelor.TLPLib.Reactive.IObservable<Unit> uiClick(this GameObject go) =>
       go.EnsureComponent<UIClickForwarder>().onClick.map(_ => F.unit);
   }
 
   public static class ComponentExts {
-    public static global::IObservable<Unit> uiClick(this Component c) => c.gameObject.uiClick();
+    public static com.beltelor.TLPLib.Reactive.IObservable<Unit> uiClick(this Component c) => c.gameObject.uiClick();
 
     public static Option<A> GetComponentOption<A>(this Component c) where A : Component =>
       c.gameObject.GetComponentOption<A>();
