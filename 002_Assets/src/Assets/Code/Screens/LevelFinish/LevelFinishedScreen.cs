@@ -18,6 +18,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Assets.Code.Screens.LevelFinish {
+  using com.beltelor.TLPLib.Reactive;
   /// <summary>
   /// The level finished screen of a level played for time and stars: the complete or failed view,
   /// the time it took, the stars, and the buttons that lead on. What is shown, and in which order,

@@ -24,6 +24,7 @@ using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
 namespace Assets.Code.Screens.LevelFinish {
+  using com.beltelor.TLPLib.Reactive;
   /// <summary>
   /// A level finished screen that rewards a won level: mostly with coins (as many as the car drove
   /// far, times a random bar), sometimes with a car that is not unlocked yet. Coins can be doubled

@@ -6,6 +6,7 @@ using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 
 namespace Assets.Code.Screens.PlayUI {
+  using com.beltelor.TLPLib.Reactive;
   /// <summary>
   /// A play UI with the three kinds of controls (go, tilt/cancel and actions) and a health bar.
   /// Each control has the state the level gives it and the state the UI itself overrides it with;
