@@ -87,7 +87,7 @@ namespace Assets.Code.Cars {
     /// <summary>Set once the car was first driven.</summary>
     public bool startedDriving { get; private set; }
     /// <summary>Set when the car can't go on (for example it lies on its roof).</summary>
-    public bool lost { get; protected set; }
+    public bool lost { get; set; }
     /// <summary>Physics frames since a wheel last touched something.</summary>
     public virtual int framesSinceLastWheelCollision => 0;
 

@@ -42,11 +42,11 @@ namespace Assets.Code.Screens.PlayUI {
 
         var goButton = new PlayUIButton(
           backing, new[] { backing._goZone.gameObject }, new[] { InputController.playerActions.right },
-          new[] { KeyCode.RightArrow, KeyCode.D }, () => goActive.value.isEnabled()
+          null, () => goActive.value.isEnabled()
         );
         var cancelButton = new PlayUIButton(
           backing, new[] { backing._cancelZone.gameObject }, new[] { InputController.playerActions.left },
-          new[] { KeyCode.LeftArrow, KeyCode.A }, () => tiltActive.value.isEnabled()
+          null, () => tiltActive.value.isEnabled()
         );
         goActive.subscribe(tracker, s => backing._goButtonImageGO.SetActive(s.enabledOrVisuals()));
         tiltActive.subscribe(tracker, s => backing._cancelButtonImageGO.SetActive(s.enabledOrVisuals()));
