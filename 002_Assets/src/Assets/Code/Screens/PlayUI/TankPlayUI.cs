@@ -1,7 +1,5 @@
 using Assets.Code.Cars.Projectiles;
 using Assets.Code.Screens.PlayUI.Modules;
-using Common;
-using Common.Records;
 using JetBrains.Annotations;
 using UnityEngine;
 
