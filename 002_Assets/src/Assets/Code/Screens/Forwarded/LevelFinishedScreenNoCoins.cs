@@ -1,9 +1,7 @@
 using System;
-using Assets.Code.AdNetworks;
 using Assets.Code.Configuration;
 using Assets.Code.Experience;
 using Assets.Code.Models;
-using Assets.Code.Screens.CarSelect;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.LevelFinish;
@@ -17,8 +15,6 @@ using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Components.ui;
-using com.beltelor.TLPLib.Debug;
-using Assets.Code.Services.Music;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.TLPLib.Reactive;

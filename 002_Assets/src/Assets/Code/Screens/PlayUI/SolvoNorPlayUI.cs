@@ -1,6 +1,7 @@
 namespace Assets.Code.Screens.PlayUI {
   using System;
   using Assets.Code.Cars;
+  using Assets.Code.Screens.PlayUI.Modules;
   using Assets.Code.SolvoNor;
   using Assets.Code.Weapons;
   using Assets.modules.code_events.Events;

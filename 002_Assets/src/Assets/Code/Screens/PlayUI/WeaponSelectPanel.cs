@@ -100,7 +100,7 @@ namespace Assets.Code.Screens.PlayUI {
                 );
               }
             ).ToImmutableArray();
-            List<ButtonWithNewTag> selectedButtons;
+            List<ButtonWithNewTag> selectedButtons = null;
 
             // ReSharper disable once ConvertToLocalFunction
             Action onSetStates = () => {

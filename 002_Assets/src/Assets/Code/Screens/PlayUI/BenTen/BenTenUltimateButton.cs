@@ -1,9 +1,6 @@
 using System;
-using Assets.modules.module_language;
-using Components;
 using com.beltelor.ObroVia.Components.Controller;
 using com.beltelor.TLPLib.Components;
-using com.beltelor.TLPLib.Components.Interfaces.Resizable;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Extensions;
