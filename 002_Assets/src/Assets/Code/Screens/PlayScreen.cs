@@ -57,17 +57,7 @@ namespace Assets.Code.Screens {
 
     public class Init : DefaultScreen, GameUsableScreen {
       readonly PlayScreen backing;
-      readonly Camera mainCamera, canvasCamera;
-      readonly Option<TagPrefab<RevivePopupBinding>> revivePopupPrefab;
-      readonly RewardedAds ads;
-      readonly Option<VirtualCoinsModule.Init> coinsModuleOpt;
-      readonly Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt;
-      readonly Option<LevelCoinsData> levelCoinDataOpt;
-      readonly Option<LevelPremiumCurrencyData> levelPremiumCurrencyDataOpt;
-      readonly CarMaterialFactory carMaterialFactory;
-      readonly LazyVal<DialogFactory> dialogFactory;
-      readonly LORVARELAnalytics analytics;
-      readonly Option<SoundInfo> weaponSelectSound;
+      readonly Camera mainCamera;
 
       public Init(
         Camera mainCamera, PlayScreen backing, Option<TagPrefab<RevivePopupBinding>> revivePopupPrefab,
@@ -82,19 +72,10 @@ namespace Assets.Code.Screens {
         LORVARELAnalytics analytics,
         Option<SoundInfo> weaponSelectSound
       ) : base(ScreensEnum.Play) {
+        // The revive popup, the coins picked up in a level and the weapon select sound are not
+        // set up by the screen itself: nothing that a level uses asks it for them.
         this.mainCamera = mainCamera;
         this.backing = backing;
-        this.revivePopupPrefab = revivePopupPrefab;
-        this.ads = ads;
-        this.coinsModuleOpt = coinsModuleOpt;
-        this.premiumCurrencyModuleOpt = premiumCurrencyModuleOpt;
-        this.levelCoinDataOpt = levelCoinDataOpt;
-        this.levelPremiumCurrencyDataOpt = levelPremiumCurrencyDataOpt;
-        this.carMaterialFactory = carMaterialFactory;
-        this.canvasCamera = canvasCamera;
-        this.dialogFactory = dialogFactory;
-        this.analytics = analytics;
-        this.weaponSelectSound = weaponSelectSound;
       }
 
       public override GameObject gameObject => backing.gameObject;
@@ -144,7 +125,8 @@ namespace Assets.Code.Screens {
         readonly DisposableTracker tracker = new DisposableTracker();
         readonly IRxRef<PlayState> _playState = RxRef.a(PlayState.PLAYING);
         readonly IRxRef<AutoMovement> autoMovement = RxRef.a(AutoMovement.None);
-        readonly Vector3 cameraRestPosition;
+        /// <summary>Where the shake put the camera, and by how much it moved it.</summary>
+        Vector3 shakenPosition, shakeOffset;
         bool disposed;
 
         public readonly BaseCar car;
@@ -171,7 +153,6 @@ namespace Assets.Code.Screens {
 
           this.car = car;
           mainCamera = screen.mainCamera;
-          cameraRestPosition = mainCamera.transform.localPosition;
           healthOpt = maxHealth.map(max => new HealthManager(max));
           playUIInit = createPlayUI(new StandardPlayUIParameters(
             new StandardPlayUIBase.StandardPlayUIBaseParameters(car), autoMovement, goHome, restart
@@ -199,12 +180,26 @@ namespace Assets.Code.Screens {
           foreach (var act in waiting) act(this);
         }
 
+        /// <summary>
+        /// Moves the camera off by a random offset each frame while the shake lasts. The last
+        /// offset is taken back first, unless something else (a camera that follows the car) has
+        /// moved the camera since.
+        /// </summary>
         void shakeCamera() {
+          unshake();
           if (customShakeSeconds <= 0) return;
           customShakeSeconds -= Time.deltaTime;
-          mainCamera.transform.localPosition = customShakeSeconds > 0
-            ? cameraRestPosition + (Vector3) (Random.insideUnitCircle * customShakeMagnitude)
-            : cameraRestPosition;
+          if (customShakeSeconds <= 0) return;
+          var t = mainCamera.transform;
+          shakeOffset = Random.insideUnitCircle * customShakeMagnitude;
+          t.localPosition += shakeOffset;
+          shakenPosition = t.localPosition;
+        }
+
+        void unshake() {
+          var t = mainCamera.transform;
+          if (shakeOffset != Vector3.zero && t.localPosition == shakenPosition) t.localPosition -= shakeOffset;
+          shakeOffset = Vector3.zero;
         }
 
         /// <summary>The level pushed the car: the camera shakes a little.</summary>
@@ -229,7 +224,7 @@ namespace Assets.Code.Screens {
           if (disposed) return;
           disposed = true;
           tracker.Dispose();
-          if (mainCamera) mainCamera.transform.localPosition = cameraRestPosition;
+          if (mainCamera) unshake();
           if (instance.exists(level => level == this)) _rxInstance.value = F.none<LevelInit>();
         }
       }
