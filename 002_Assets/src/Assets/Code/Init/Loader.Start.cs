@@ -63,15 +63,14 @@ namespace Assets.Code.Init {
       yield return loadMain();
       loadProgress(Option<string>.None);
 
-      var mainOpt = SceneManager.GetSceneByPath(mainScene.sceneName)
+      var main = SceneManager.GetSceneByPath(mainScene.sceneName)
         .GetRootGameObjects()
         .Select(go => go.GetComponentInChildren<Main>())
         .FirstOrDefault(m => m != null);
-      if (mainOpt == null) {
+      if (main == null) {
         Log.d.error($"[{nameof(Loader)}] No {nameof(Main)} in scene {mainScene.sceneName}");
         yield break;
       }
-      var main = mainOpt;
       setOptimizedDefaultUIShader(main.optimizedUIDefaultShader);
 
       var stageStarted = new Stopwatch();
@@ -105,19 +104,31 @@ namespace Assets.Code.Init {
       // The cursor goes on over the main scene's canvas.
       if (canvasRx != null) canvasRx.value = main.canvas;
 
+      // The game's config holds both its common part and its game type's part.
       var gameConfig = immediateConfig
         .flatMap(cfg => cfg.future.value.flatMap(_ => _.rightValue))
         .flatMap(json => Config.parseJson(json.jsonWithUrl.json).rightValue);
+      var gameConfigCommonOpt = gameConfig.flatMap(cfg => cfg.eitherAs(GameConfigCommon.parser).rightValue);
+      if (gameConfigCommonOpt.isNone) {
+        Log.d.error($"[{nameof(Loader)}] No game config, the game can't start");
+        yield break;
+      }
+
       // The main controller hands back what to run once the loader is gone.
       var onInitializationFinishedF = Future<Action>.async(out var onInitializationFinishedP);
       var args = mainControllerInitArgs(
-        main, initData, screenDataP, onInitializationFinishedP, consent, gamePrefs, gameConfig,
-        controllerMouseCursor, controllerMouseCursorInScreens
+        main, initData, gameConfigCommonOpt.get,
+        ObroViaLoader.lorvarelConfig(
+          initData.deviceGeocoding, consent.ageRef.value,
+          Duration.fromSeconds(waitForBackgroundFetchForCaching), analytics, Log.@default
+        ),
+        ObroViaLoader.xpromoConfig(analytics, Log.@default),
+        stageReporting, onInitializationFinishedP, screenDataP, consent, gamePrefs
       );
       var init = main.gameData switch {
         DataForGameTypeFKR fkrData =>
           gameConfig.flatMap(cfg => cfg.eitherAs(FKRsGameConfig.parser).rightValue).fold<IEnumerator>(
-            () => { Log.d.error($"[{nameof(Loader)}] No game config, the game can't start"); return null; },
+            () => { Log.d.error($"[{nameof(Loader)}] No FKRs game config, the game can't start"); return null; },
             fkrConfig => MainControllerFKRs.init(args, fkrConfig, fkrData)
           ),
         DataForGameTypePony ponyData => MainControllerPony.init(args, ponyData),

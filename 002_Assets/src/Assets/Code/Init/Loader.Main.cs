@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Diagnostics;
+using System.Linq;
+using Assets.Code.Configuration;
+using Assets.Code.Models;
+using Assets.Code.Screens;
+using Assets.Code.Screens.enums;
+using Assets.Code.Screens.Events;
+using Assets.Code.Screens.Factories;
+using Assets.modules.module_sounds;
+using Assets.modules.screen_controller;
+using com.beltelor.ObroVia.AdNetworks;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.Configuration;
+using com.beltelor.ObroVia.Init;
+using com.beltelor.ObroVia.Purchases;
+using com.beltelor.ObroVia.tlpiab;
+using com.beltelor.ObroVia.tlpiab.subscriptions;
+using com.beltelor.ObroVia.u3d_gps_bridge;
+using com.beltelor.ObroVia.user_consent;
+using com.beltelor.ObroVia.welvinor;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Pools;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
+using UnityEngine;
+
+namespace Assets.Code.Init {
+  public partial class Loader {
+    /// <summary>Times the main controller's start in the loader's stopwatch log.</summary>
+    class LoaderTiming : ITiming {
+      class Scope {
+        public readonly string name;
+        public readonly Stopwatch watch = Stopwatch.StartNew();
+        public uint iterations;
+        public Scope(string name) { this.name = name; }
+      }
+
+      readonly Loader loader;
+      readonly Stack<Scope> scopes = new Stack<Scope>();
+
+      public LoaderTiming(Loader loader) { this.loader = loader; }
+
+      public void openScope(string name) => scopes.Push(new Scope(name));
+
+      public void closeScope() {
+        var scope = scopes.Pop();
+        var duration = new Duration((int) scope.watch.ElapsedMilliseconds);
+        loader.registerTime(
+          scope.name, duration,
+          stageStr: scope.iterations == 0 ? null : $"stage={duration.millis}ms iterations={scope.iterations}"
+        );
+      }
+
+      public void scopeIteration() {
+        if (scopes.Count != 0) scopes.Peek().iterations++;
+      }
+
+      public IDisposable frameScope(string name) {
+        openScope(name);
+        return new Subscription(closeScope);
+      }
+    }
+
+    /// <summary>
+    /// What the main controller is started with: the main scene's objects, the fetched configs,
+    /// the store, the ads and the player's models.
+    /// </summary>
+    MainControllerInitArgs mainControllerInitArgs(
+      Main main, InitData initData, GameConfigCommon gameConfigCommon,
+      IDelayedInitSubsystem<LORVARELConfig> lorvarelConfig,
+      IDelayedInitSubsystem<TLPXPromoStatefulConfig> xpromoConfig,
+      StageReporting<InitStageName> stageReporting,
+      Promise<Action> onInitializationFinishedP, Promise<Fn<CurrentScreenInfo>> screenDataP,
+      DataCollectionConsent consent, GamePrefs gamePrefs
+    ) {
+      var analytics = initData.analytics;
+      var log = Log.@default;
+      var gameData = main.gameData;
+      var timing = new LoaderTiming(this);
+      var tracker = new DisposableTracker();
+
+      // A build without a store has no in-app billing.
+      var iab = GeneratedBuildInfo.iapStore.map(store => {
+        var iaps = gameData.allIAPs(store).Select(_ => _.iap).ToImmutableArray();
+        return TLPIAB.create(
+          analytics, Option<TLPIAB.InitData>.None, iaps,
+          initData.sweetPricing.flatMap(sp => sp.toInitialized(store, iaps)), store
+        );
+      });
+      IRxVal<bool> purchased(IAP item) => iab.fold(
+        RxVal.cached(false),
+        _ => _.billingSupported.toRxVal().flatMap(supported => supported.flatten().fold(
+          RxVal.cached(false), s => s.isPurchased(item)
+        ))
+      );
+      var fullGamePurchased = purchased(gameData.gameIAPs.fullGame);
+      var adsDisabled = purchased(gameData.gameIAPs.noAds).zip(fullGamePurchased, F.or2);
+
+      // This build is no pro version, opens its worlds as they are played and has no weekly unlock.
+      var unlockedFeatures = new UnlockedFeatures(
+        fullGamePurchased, isProVersion: false, allWorldsUnlocked: false, weeklyWorldUnlockEnabled: false,
+        Application.platform,
+        gameConfigCommon.unlockNextWorldUponFinishingLastLevelOfCurrentWorld
+          .getOrElse(new UnlockNextWorldUponFinishingLastLevelOfCurrentWorld(false))
+      );
+
+      var leaderboardsAchievementsOpt = main.leaderboardsAchievementsSO.leaderboardsAchievementsOpt.value;
+      var gpsBinding = GpsBinding.instance;
+      var carSkinModelFactory = CarsSkinModel.createFactory(
+        Option<ModelsInitPart.CustomizationInitData>.None, fullGamePurchased
+      );
+      var modelsInitPart = new ModelsInitPart(
+        gameData,
+        iab.flatMap(_ => _.billingSupported.value.flatten()).map(_ => (IAPStateProvider) _),
+        adsDisabled, analytics, timing, F.none_, unlockedFeatures,
+        Option<ModelsInitPart.CustomizationInitData>.None, carSkinModelFactory,
+        gameConfigCommon.worldsDisplayMode, gamePrefs, gpsBinding,
+        leaderboardsAchievementsOpt.map(_ => _.achievements)
+      );
+
+      var backgroundAudio = main.backgroundAudio;
+      var commonArgs = new MainControllerCommonArgs(
+        tracker, stageReporting, timing, gameData, main.background, main.menuTerrain,
+        new BackgroundMusicPlayer(backgroundAudio.clip, backgroundAudio.volume, backgroundAudio),
+        modelsInitPart, main.canvasCamera, controllerMouseCursor, controllerMouseCursorInScreens,
+        main.gyroBackgroundParent, main.mainCamera, onInitializationFinishedP, screenDataP,
+        subscriptionActive: RxVal.cached(false), main.carMaterialFactory, carSkinModelFactory,
+        main.defaultCarDriveAudio, consent
+      );
+
+      var ads = new AdsSubsystem(DelayedInitSubsystem.create<LORVARELConfig, LORVARELAds>(
+        () => lorvarelConfig.future.value,
+        cfg => LORVARELAdsInitializer.initialize(
+          cfg, analytics, timing, log,
+          new AdTargetingData(
+            Option<Gender>.None, consent.ageRef.value, consent.adTargetingDataCollectionAllowed.value
+          ),
+          F.lazy(() => Instantiate(main.bannerAdViewPrefab)),
+          F.lazy(() => Instantiate(main.interstitialAdViewPrefab)),
+          adsDisabled.map(disabled => disabled ? OperationMode.NoAds : OperationMode.AllAds)
+        ),
+        nameof(LORVARELAds), log, analytics
+      ));
+
+      var dialogFactory = F.lazy(() => new DialogFactory(GameObjectPool.a(
+        GameObjectPool.Init<DialogBinding>.withReparenting(
+          nameof(DialogFactory), () => Instantiate(gameData.gamePrefabs.dialogPrefab, main.canvasForeground),
+          main.canvasForeground
+        )
+      )));
+
+      return new MainControllerInitArgs(
+        main.screens, iab, main.rateUs, main.additionalButtonsPanel, main.offerwallButtonPositions,
+        unlockedFeatures, analytics, ads, lorvarelConfig, gameConfigCommon, dialogFactory, xpromoConfig,
+        new Subject<ScreenEvent>(), commonArgs,
+        // Back presses wait while the loading cover is shown.
+        new ScreenController<GameUsableScreen, ScreenEvent, ScreensEnum>.IgnoreBackClicks(
+          () => main.loadingCoverBinding.gameObject.activeSelf
+        ),
+        // This flavour has no promotion.
+        F.none_, main.loadingCoverBinding,
+        Option<ISubscriptionHandler>.None, adsDisabled, gpsBinding, main.canvas.transform,
+        WelvinorAPI.instance, leaderboardsAchievementsOpt
+      );
+    }
+  }
+}
