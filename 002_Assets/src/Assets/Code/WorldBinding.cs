@@ -1,3 +1,4 @@
+using com.beltelor.ObroVia.LocalNotifications;
 using System;
 using System.Collections.Immutable;
 using System.Linq;
@@ -62,7 +63,9 @@ namespace Assets.Code {
     public int unlockedCarCount => _unlockedCarCount;
     public ImmutableList<ExtraLevelId> extraLevels =>
       _extraLevels.Select(_ => new ExtraLevelId(_.prefKey, _.collectableGems.value)).ToImmutableList();
-    public NotificationTextsLists notificationTexts => _notificationTexts;
+    /// <summary>A random one of the world's unlock notification texts.</summary>
+    public NotificationTexts notificationTexts =>
+      _notificationTexts.randomLocalNotificationText("A new world is open!", "Come and play it now.");
     public CarSelectScreenBase carSelectScreenPrefab => _carSelectScreenPrefab;
     public LevelSelectScreen levelSelectScreenPrefab => _levelSelectScreenPrefab;
     public LevelFinishedScreenNormal finishScreenPrefab => _finishScreenPrefab;

@@ -238,6 +238,12 @@ namespace Assets.Code.Init {
     readonly ImmutableArray<WorldModel> wModels;
     readonly FKRsGameConfig gameConfig;
 
+    public AdsInitPartFKRs(AdsInitPartArgs args, ImmutableArray<WorldModel> wModels, FKRsGameConfig gameConfig)
+      : base(args, ImmutableHashSet<ScreensEnum>.Empty) {
+      this.wModels = wModels;
+      this.gameConfig = gameConfig;
+    }
+
     public override void init() {
       // Banner tracking from the base class is set up before the daily unlock.
       base.init();

@@ -58,7 +58,7 @@ namespace Assets.Code.Init {
           // logged.
           if (LocalNotificationScheduler.checkUserDataIsLocalNotification(notification.userData))
             args.analytics.report(new AE_LocalNotificationOpened(
-              localNotificationId: new LocalNotificationId(notification.id),
+              id: new LocalNotificationId(notification.id),
               at: DateTime.Now,
               userData: notification.userData
             ));

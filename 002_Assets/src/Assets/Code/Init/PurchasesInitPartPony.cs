@@ -1,4 +1,5 @@
 using Assets.Code.Models;
+using Assets.modules.screen_controller;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.ObroVia.tlpiab;
