@@ -38,6 +38,6 @@ namespace com.beltelor.TLPLib.Collection {
     public static IEnumerable<A> fromImperative<A>(int count, Fn<int, A> f) {
       for (var idx = 0; idx < count; idx++) yield return f(idx);
     }
-    public static IEnumerable<A> fromImperative<A>(uint count, Fn<int, A> f) => fromImperative((int) count, f);
+    public static IEnumerable<A> fromImperative<A>(uint count, Fn<uint, A> f) => count.fromImperative(f);
   }
 }
