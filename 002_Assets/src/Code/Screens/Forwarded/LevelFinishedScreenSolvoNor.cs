@@ -53,7 +53,7 @@ public class LevelFinishedScreenSolvoNor : LevelFinishedScreenRC {
     IObserver<ScreenEvent> eventStream, WorldModel world, IGameSpecificConfig config, GameConfigCommon commonConfig,
     LORVARELAnalytics analytics, Option<SoundInfo> watchAdToGetMoreCoinsSound, RewardedAds ads, CarMaterialFactory carMaterialFactory,
     Option<FreeCoinsPopupPrefab> freeCoins, Option<LevelUpModule.Init> levelUpModule, Option<VirtualCoinsModule.Init> coinsModuleOpt,
-    Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt, Option<System.Fn<Future<Unit>>> permissionAskerOpt
+    Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt, Option<Fn<Future<Unit>>> permissionAskerOpt
   ) {
     return new Init(
       this, eventStream, world, (FKRsGameConfig) config, commonConfig, analytics, watchAdToGetMoreCoinsSound, ads, carMaterialFactory,
@@ -105,7 +105,7 @@ public class LevelFinishedScreenSolvoNor : LevelFinishedScreenRC {
       Option<SoundInfo> watchAdToGetMoreCoinsSound, RewardedAds ads,
       CarMaterialFactory carMaterialFactory, Option<LevelUpModule.Init> levelUpModule,
       Option<VirtualCoinsModule.Init> coinsModuleOpt, Option<VirtualPremiumCurrencyModule.Init> premiumCurrencyModuleOpt,
-      Option<System.Fn<Future<Unit>>> permissionAskerOpt
+      Option<Fn<Future<Unit>>> permissionAskerOpt
     ) : base(
       backing, eventStream, world, config, commonConfig, analytics, 
       watchAdToGetMoreCoinsSound, ads, carMaterialFactory, F.none_, 
