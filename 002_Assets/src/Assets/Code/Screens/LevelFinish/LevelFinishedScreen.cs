@@ -73,12 +73,14 @@ namespace Assets.Code.Screens.LevelFinish {
       public virtual void prepareForShowing(Either<ExtraLevelId, LevelId> levelId, LevelCompletedNormalData data) {
         hideAll();
         shownData = data.some();
-        workflow = () => (
-          data.commonData.state.isWon()
-            ? showCompleteScreen().flatMap(_ => refreshTimers(data)).flatMap(_ => showStars())
-            : showFailedScreen().flatMap(_ => refreshTimers(data))
-        ).flatMap(_ => showButtonsAndRateUs());
+        workflow = () => showResult(data).flatMap(_ => showButtonsAndRateUs());
       }
+
+      /// <summary>The complete view with the time and the stars, or the failed view with the time.</summary>
+      protected Future<Unit> showResult(LevelCompletedNormalData data) =>
+        data.commonData.state.isWon()
+          ? showCompleteScreen().flatMap(_ => refreshTimers(data)).flatMap(_ => showStars())
+          : showFailedScreen().flatMap(_ => refreshTimers(data));
 
       protected void hideAll() {
         backing._completeView.SetActive(false);

@@ -110,8 +110,9 @@ namespace Assets.Code.Screens.LevelFinish {
       }
 
       /// <summary>
-      /// As the base screen, and after a win the level's winnings are drawn and given: the coins
-      /// count up (the ad to double them is offered), or the car won is shown.
+      /// As the base screen, and after a win the level's winnings are drawn and given before the
+      /// buttons show: the coins count up (the ad to double them is offered), or the car won is
+      /// shown. Skipping the animation shows the time without the stars.
       /// </summary>
       public void prepareForShowing(
         Either<ExtraLevelId, LevelId> levelId, LevelCompletedFkrData data, bool skipTimeAndStarsAnimation
@@ -138,9 +139,12 @@ namespace Assets.Code.Screens.LevelFinish {
         });
         _winnings.value = won;
 
-        var showLevel = workflow;
-        workflow = () => (skipTimeAndStarsAnimation ? Future.successful(F.unit) : showLevel())
-          .flatMap(_ => won.fold(giveCar, giveCoins));
+        // The winnings come between the level's result and the buttons.
+        workflow = () => (
+          skipTimeAndStarsAnimation
+            ? showCompleteScreen().flatMap(_ => refreshTimers(data.levelCompleteData))
+            : showResult(data.levelCompleteData)
+        ).flatMap(_ => won.fold(giveCar, giveCoins)).flatMap(_ => showButtonsAndRateUs());
       }
 
       /// <summary>
