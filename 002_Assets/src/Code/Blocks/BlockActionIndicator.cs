@@ -1,7 +1,7 @@
 using System.Linq;
 using AdvancedInspector;
 using Assets.Code.Screens.PlayUI;
-using Assets.Code.Screens.PlayUI.MinecraftPlayUI.Init;
+using static Assets.Code.Screens.PlayUI.MinecraftPlayUI.Init;
 using Assets.modules.code_events.Events;
 using com.beltelor.TLPLib.Components.API;
 using com.beltelor.TLPLib.Components.Forwarders;

@@ -4,7 +4,7 @@ using System.Collections.Immutable;
 using AdvancedInspector;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.Utils;
-using Assets.Code.Screens.PlayUI.MinecraftPlayUI.Init;
+using static Assets.Code.Screens.PlayUI.MinecraftPlayUI.Init;
 using Assets.modules.code_events.Events;
 using com.beltelor.TLPLib.Collection;
 using com.beltelor.TLPLib.Components.Forwarders;
