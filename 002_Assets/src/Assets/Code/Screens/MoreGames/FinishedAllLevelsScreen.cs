@@ -13,11 +13,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using ReadonlyWL = com.beltelor.TLPLib.Reactive.Readonly<WorldLengthMeters>;
 using ReadonlyWG = com.beltelor.TLPLib.Reactive.Readonly<float>;
-using ReadonlyL = com.beltelor.TLPLib.Reactive.Readonly<Loot>;
-using ReadonlyWP = com.beltelor.TLPLib.Reactive.Readonly<WorldPositionMeters>;
-using ReadonlyKCD = com.beltelor.TLPLib.Reactive.Readonly<KeyboardCheckDirection>;
 namespace Assets.Code.Screens.MoreGames {
 public class FinishedAllLevelsScreen : ScreenBehaviour {
   [SerializeField, NotNull] UIClickForwarder tryButton;

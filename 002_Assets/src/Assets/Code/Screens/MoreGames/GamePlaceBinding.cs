@@ -12,11 +12,7 @@ using Smooth.Dispose;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using ReadonlyWL = com.beltelor.TLPLib.Reactive.Readonly<WorldLengthMeters>;
 using ReadonlyWG = com.beltelor.TLPLib.Reactive.Readonly<float>;
-using ReadonlyL = com.beltelor.TLPLib.Reactive.Readonly<Loot>;
-using ReadonlyWP = com.beltelor.TLPLib.Reactive.Readonly<WorldPositionMeters>;
-using ReadonlyKCD = com.beltelor.TLPLib.Reactive.Readonly<KeyboardCheckDirection>;
 namespace Assets.Code.Screens.MoreGames {
 public class GamePlaceBinding : MonoBehaviour {
   [SerializeField, NotNull] ImageFromWWW _image;

@@ -10,11 +10,7 @@ using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
-using ReadonlyWL = com.beltelor.TLPLib.Reactive.Readonly<WorldLengthMeters>;
 using ReadonlyWG = com.beltelor.TLPLib.Reactive.Readonly<float>;
-using ReadonlyL = com.beltelor.TLPLib.Reactive.Readonly<Loot>;
-using ReadonlyWP = com.beltelor.TLPLib.Reactive.Readonly<WorldPositionMeters>;
-using ReadonlyKCD = com.beltelor.TLPLib.Reactive.Readonly<KeyboardCheckDirection>;
 namespace Assets.Code.Screens.MoreGames {
 using com.beltelor.TLPLib.Reactive;
 /// <summary>
