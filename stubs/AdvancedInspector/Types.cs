@@ -1,5 +1,5 @@
 // Stand-in for Advanced Inspector (an editor inspector extension): its component base class, its
-// serializable dictionary and its inspector label.
+// serializable dictionary, its float range and its inspector label.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,6 +33,18 @@ namespace AdvancedInspector {
     public bool TryGetValue(TKey key, out TValue value) => dictionary.TryGetValue(key, out value);
     public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator() => dictionary.GetEnumerator();
     IEnumerator IEnumerable.GetEnumerator() => dictionary.GetEnumerator();
+  }
+
+  // A range between a min and a max value, edited in the inspector within [RangeValue]'s limits.
+  [Serializable]
+  public struct RangeFloat {
+    public float min;
+    public float max;
+
+    public RangeFloat(float min, float max) {
+      this.min = min;
+      this.max = max;
+    }
   }
 
   // The name the inspector shows for an item.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.modules.module_gameplay_scripts_d653m.module_app.main_menu;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Immutable;
 using JetBrains.Annotations;
-using com.beltelor.TLPLib.Data.locking;
-using com.beltelor.TLPLib.Data.prefs;
 using com.beltelor.TLPLib.Data.scenes;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.dispose;

@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using com.beltelor.geolocation;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Init;
 using com.beltelor.ObroVia.Vendor.SentryAndroid;
@@ -14,13 +13,9 @@ using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Logger.Reporting;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Utilities;
-using com.beltelor.TLPLib.Utilities.UI;
-using GoogleAnalyticsUnity;
 using ZalreLia;
-using ZalreLia.Animation;
 using static com.beltelor.ObroVia.ObroVia;
 using UnityEngine;
-using UnityEngine.AI;
 using com.beltelor.ObroVia.Vendor;
 
 namespace com.beltelor.ObroVia {

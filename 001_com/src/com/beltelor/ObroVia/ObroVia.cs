@@ -19,7 +19,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using com.beltelor.GoogleAnalytics;
 using com.beltelor.TLPLib.dispose;
-using com.beltelor.TLPLib.Concurrent.utils;
 using com.beltelor.TLPLib.Concurrent.unity_web_request;
 using com.beltelor.TLPLib.Android.Bindings.com.beltelor.tlplib;
 using com.beltelor.TLPLib.Android.Bindings.android.telephony;
@@ -28,9 +27,7 @@ using com.beltelor.ObroVia.Data;
 using com.beltelor.TLPLib.Android;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.ObroVia.Analytics.events;
 using com.beltelor.ObroVia.AdNetworks.waterfall_controller;
-using com.beltelor.ObroVia.Analytics.events.internals;
 using com.beltelor.ObroVia.Init;
 using com.beltelor.ObroVia.Android;
 

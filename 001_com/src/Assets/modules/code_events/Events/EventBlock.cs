@@ -1,6 +1,5 @@
 using AdvancedInspector;
 using JetBrains.Annotations;
-using com.beltelor.TLPLib.Unity;
 using UnityEngine;
 using com.beltelor.TLPLib.validations;
 

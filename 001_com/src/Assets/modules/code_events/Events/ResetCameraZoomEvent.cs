@@ -1,4 +1,3 @@
-using com.beltelor.TLPLib.Geometry;
 using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;

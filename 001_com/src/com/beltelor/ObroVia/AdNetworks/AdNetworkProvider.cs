@@ -8,7 +8,6 @@ using com.beltelor.ObroVia.lorvarel_adnet.views;
 using com.beltelor.ObroVia.user_consent;
 using com.beltelor.TLPLib.Components.DebugConsole;
 using com.beltelor.TLPLib.Concurrent;
-using com.beltelor.TLPLib.Concurrent.utils;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Extensions;
@@ -17,8 +16,6 @@ using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Utilities;
 using UnityEngine;
-using Utils;
-using Utils.ads;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   using static AdNetwork_;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
-using com.beltelor.ObroVia.LevelManager_;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
@@ -10,7 +9,6 @@ using JetBrains.Annotations;
 using UnityEngine;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Utilities;
-using static com.beltelor.TLPLib.Debug.ObjectExts;
 
 namespace com.beltelor.ObroVia.AdNetworks {
   [Record]

@@ -1,7 +1,6 @@
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.lorvarel_adnet.views;
-using com.beltelor.ObroVia.Utilities;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
@@ -9,7 +8,6 @@ using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Utilities;
 using JetBrains.Annotations;
-using com.beltelor.ObroVia.LevelManager_;
 using GenerationAttributes;
 using UnityEngine;
 using static com.beltelor.TLPLib.Functional.F;

@@ -3,15 +3,12 @@ using Newtonsoft.Json.Linq;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Data;
 using System.Collections.Immutable;
-using com.beltelor.ObroVia.Behaviours;
 using com.beltelor.ObroVia.Utils;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.ObroVia.Ads;
 using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.Data.typed;
 using UnityEngine;
 
 namespace com.beltelor.ObroVia.Configuration {

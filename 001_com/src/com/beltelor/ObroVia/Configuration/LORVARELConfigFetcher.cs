@@ -3,7 +3,6 @@ using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
 using System.Collections.Immutable;
 using UnityEngine;
-using com.beltelor.TLPLib.Readable;
 using com.beltelor.ObroVia.Data;
 using com.beltelor.TLPLib.Logger;
 

@@ -1,5 +1,5 @@
 namespace com.beltelor.ObroVia.Configuration {
-	using System.Collections.Generic; using System.Linq; using com.beltelor.ObroVia.Data; using System.Collections.Immutable; using com.beltelor.TLPLib.Configuration; using com.beltelor.TLPLib.Configuration.json; using com.beltelor.TLPLib.Data; using com.beltelor.TLPLib.Functional;
+	using System.Collections.Generic; using System.Linq; using com.beltelor.ObroVia.Data; using System.Collections.Immutable; using com.beltelor.TLPLib.Configuration; using com.beltelor.TLPLib.Data; using com.beltelor.TLPLib.Functional;
 	public struct TLPXPromoConfig {
 		public readonly ImmutableArray<XPromoGridButtonSettings> apps;
 		public readonly TLPXPromoSharedConfig shared;

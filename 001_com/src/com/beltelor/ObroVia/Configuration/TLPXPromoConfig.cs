@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.Data;
 using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Data.typed;
 using com.beltelor.TLPLib.Reactive;
 
 namespace com.beltelor.ObroVia.Configuration {

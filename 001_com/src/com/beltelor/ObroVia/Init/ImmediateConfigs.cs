@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.ObroVia.Bootstrapping;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Init;
 using com.beltelor.TLPLib.Data;

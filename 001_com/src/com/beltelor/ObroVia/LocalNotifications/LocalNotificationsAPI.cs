@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Exceptions;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;

@@ -1,7 +1,6 @@
 namespace com.beltelor.ObroVia.sweet_pricing {
   using System.Collections.Immutable;
   using Purchases;
-  using TLPLib.Async;
   using TLPLib.Functional;
   using static com.beltelor.TLPLib.Functional.F;
 

@@ -1,6 +1,5 @@
 namespace com.beltelor.ObroVia.sweet_pricing {
   using System.Collections.Generic;
-  using com.beltelor.TLPLib.Async;
   using com.beltelor.TLPLib.Functional;
 
   public struct SweetPricingInitialized {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
-using com.beltelor.ObroVia.AdNetworks.config;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data.typeclasses;
 using com.beltelor.TLPLib.dispose;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CollectionExts = com.beltelor.TLPLib.Extensions.CollectionExts;
 using UnityEngine;
 using com.beltelor.TLPLib.Android;
-using com.beltelor.TLPLib.Android.Bindings.com.android.vending.billing.Sync;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
@@ -11,11 +10,9 @@ using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Utilities;
 using com.beltelor.ObroVia.Analytics;
-using com.beltelor.ObroVia.tlpiab.iap.android.tlpLib;
 using com.beltelor.ObroVia.tlpiab.subscriptions.android;
 using com.beltelor.ObroVia.Purchases;
 using static com.beltelor.ObroVia.Purchases.IAP;
-using tlplib.configs;
 using Option=com.beltelor.TLPLib.Functional.Option;
 
 

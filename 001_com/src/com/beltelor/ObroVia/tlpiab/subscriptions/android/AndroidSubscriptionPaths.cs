@@ -5,14 +5,11 @@ using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Filesystem;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Android.Bindings.com.android.vending.billing;
-using com.beltelor.TLPLib.Android.Bindings.com.android.vending.billing.Sync;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Utilities;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Purchases;
-using tlplib.configs;
 using Option=com.beltelor.TLPLib.Functional.Option;
 using Environment=com.beltelor.TLPLib.Android.Bindings.android.os.Environment;
 
