@@ -140,4 +140,9 @@ namespace com.beltelor.ObroVia.AdNetworks {
     public static readonly Str<AdNetwork> str =
       new Str.LambdaStr<AdNetwork>(n => map[n]);
   }
+
+  public static class AdNetworkExts {
+    /// <summary>The network's name, as <see cref="AdNetwork_.str"/> gives it.</summary>
+    public static string str(this AdNetwork network) => AdNetwork_.str.asString(network);
+  }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
 using UnityEngine;
@@ -13,40 +14,16 @@ namespace com.beltelor.TLPLib.Concurrent {
   public static class ITimeContextExts {
     public static ITimeContext orDefault(this ITimeContext tc) => tc ?? TimeContext.playMode;
 
-    /// <summary>Runs the action every given duration until disposed of.</summary>
-    public static IDisposable every(this ITimeContext tc, Duration duration, Action action, string name = null) {
-      var repeater = new Repeater(tc, duration, action, name);
-      repeater.schedule();
-      return repeater;
-    }
+    /// <summary>Calls the function every given duration, the first time after it, until it returns
+    /// false or the coroutine is stopped.</summary>
+    public static Coroutine every(this ITimeContext tc, Duration duration, Fn<bool> f, string name = null) =>
+      ASync.StartCoroutine(everyEnumerator(tc, duration, f));
 
-    sealed class Repeater : IDisposable {
-      readonly ITimeContext tc;
-      readonly Duration duration;
-      readonly Action action;
-      readonly string name;
-      IDisposable current;
-      bool disposed;
-
-      public Repeater(ITimeContext tc, Duration duration, Action action, string name) {
-        this.tc = tc;
-        this.duration = duration;
-        this.action = action;
-        this.name = name;
-      }
-
-      public void schedule() {
-        current = tc.after(duration, () => {
-          if (disposed) return;
-          action();
-          if (!disposed) schedule();
-        }, name);
-      }
-
-      public void Dispose() {
-        disposed = true;
-        current?.Dispose();
-      }
+    static IEnumerator everyEnumerator(ITimeContext tc, Duration duration, Fn<bool> f) {
+      do {
+        var end = tc.passedSinceStartup.seconds + duration.seconds;
+        while (tc.passedSinceStartup.seconds < end) yield return null;
+      } while (f());
     }
   }
 
@@ -55,9 +32,8 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static readonly TimeContext playMode = new TimeContext(TimeScale.Unity);
     /// <summary>Real time.</summary>
     public static readonly TimeContext unscaledTime = new TimeContext(TimeScale.UnscaledTime);
-    /// <summary>Real time; frames, and so this clock's actions, stop while the app is paused behind an
-    /// ad.</summary>
-    public static readonly TimeContext realTimeButPauseWhenAdIsShowing = new TimeContext(TimeScale.UnscaledTime);
+    /// <summary>Real time that stands still while an ad is showing.</summary>
+    public static ITimeContext realTimeButPauseWhenAdIsShowing => RealTimeButPauseWhenAdIsShowing.instance;
 
     readonly TimeScale timeScale;
     readonly Option<MonoBehaviour> behaviour;
@@ -73,5 +49,39 @@ namespace com.beltelor.TLPLib.Concurrent {
 
     public IDisposable after(Duration duration, Action action, string name = null) =>
       ASync.WithDelay(duration, action, behaviour.getOrElse((MonoBehaviour) null), timeScale);
+  }
+
+  /// <summary>Real time that stands still while paused; the ad code pauses it while an ad is
+  /// showing, so timers by it do not run out behind the ad.</summary>
+  public class RealTimeButPauseWhenAdIsShowing : ITimeContext {
+    public static readonly RealTimeButPauseWhenAdIsShowing instance = new RealTimeButPauseWhenAdIsShowing();
+
+    float pausedFor;
+    Option<float> pausedAt = Functional.F.none<float>();
+
+    RealTimeButPauseWhenAdIsShowing() {}
+
+    public void setPaused(bool paused) {
+      var now = Time.realtimeSinceStartup;
+      if (paused) {
+        if (pausedAt.isNone) pausedAt = Functional.F.some(now);
+      }
+      else {
+        foreach (var at in pausedAt) pausedFor += now - at;
+        pausedAt = Functional.F.none<float>();
+      }
+    }
+
+    public Duration passedSinceStartup =>
+      Duration.fromSeconds(pausedAt.getOrElse(Time.realtimeSinceStartup) - pausedFor);
+
+    public IDisposable after(Duration duration, Action action, string name = null) =>
+      ASync.StartCoroutine(afterEnumerator(duration, action));
+
+    IEnumerator afterEnumerator(Duration duration, Action action) {
+      var end = passedSinceStartup.seconds + duration.seconds;
+      while (passedSinceStartup.seconds < end) yield return null;
+      action();
+    }
   }
 }

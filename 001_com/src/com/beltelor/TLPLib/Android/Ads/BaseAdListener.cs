@@ -37,7 +37,7 @@ namespace com.beltelor.TLPLib.Android.Ads {
     void load();
     bool ready { get; }
     void show();
-    /// <summary>The user watched the ad to the end.</summary>
-    event Action adWatched;
+    /// <summary>The ad was closed; true if the user watched it to the end.</summary>
+    event Action<bool> adWatched;
   }
 }
