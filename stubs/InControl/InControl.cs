@@ -1,5 +1,5 @@
 // Stand-in for InControl (game controller input): the device list with its events, and player
-// actions. No controller is attached to the stand-in, so the list stays empty and no action is
+// actions with their default bindings. No controller is attached to the stand-in, so the list stays empty and no action is
 // ever pressed.
 using System;
 using System.Collections.Generic;
@@ -7,6 +7,12 @@ using System.Collections.ObjectModel;
 
 namespace InControl {
   public class InputDevice { }
+
+  // The controls of a controller that an action can be bound to.
+  public enum InputControlType { LeftStickUp, LeftStickDown, LeftStickLeft, LeftStickRight, Action1, Action2, Action3, Action4 }
+
+  // Keyboard keys that an action can be bound to.
+  public enum Key { Key0 }
 
   public static class InputManager {
     static readonly List<InputDevice> devices = new List<InputDevice>();
@@ -23,7 +29,14 @@ namespace InControl {
   public class PlayerAction {
     public string Name { get; }
 
+    readonly List<InputControlType> defaultControlBindings = new List<InputControlType>();
+    readonly List<Key[]> defaultKeyBindings = new List<Key[]>();
+
     public PlayerAction(string name, PlayerActionSet owner) { Name = name; }
+
+    public void AddDefaultBinding(InputControlType control) => defaultControlBindings.Add(control);
+    // The keys pressed together.
+    public void AddDefaultBinding(params Key[] keys) => defaultKeyBindings.Add(keys);
 
     public float Value => 0;
     public bool IsPressed => Value != 0;

@@ -55,6 +55,7 @@ namespace OnePF {
     public static void restoreTransactions() {
       foreach (var purchase in owned.ToArray())
         OpenIABEventManager.transactionRestored(purchase.Sku);
+      OpenIABEventManager.restoreSucceeded();
     }
   }
 }

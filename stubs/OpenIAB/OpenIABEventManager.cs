@@ -13,6 +13,8 @@ namespace OnePF {
     public static event Action<Purchase> consumePurchaseSucceededEvent;
     public static event Action<string> consumePurchaseFailedEvent;
     public static event Action<string> transactionRestoredEvent;
+    public static event Action restoreSucceededEvent;
+    public static event Action<string> restoreFailedEvent;
 
     internal static void billingSupported() => billingSupportedEvent?.Invoke();
     internal static void queryInventorySucceeded(Inventory inventory) =>
@@ -24,5 +26,6 @@ namespace OnePF {
       consumePurchaseSucceededEvent?.Invoke(purchase);
     internal static void consumePurchaseFailed(string error) => consumePurchaseFailedEvent?.Invoke(error);
     internal static void transactionRestored(string sku) => transactionRestoredEvent?.Invoke(sku);
+    internal static void restoreSucceeded() => restoreSucceededEvent?.Invoke();
   }
 }
