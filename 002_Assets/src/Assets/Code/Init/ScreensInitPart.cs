@@ -135,8 +135,8 @@ namespace Assets.Code.Init {
         additionalScreens.Concat(miniGamesOpt.map(_ => _.init.upcast<MiniGamesScreen.Init, IScreen<ScreensEnum>>())).ToArray();
 
       selectedWorld = args.selectedWorld;
-      loadTLPConfigAt = args.gameConfigCommon.init.initTLPConfigAtNthLevelLoad;
-      loadTLPAdsAt = args.gameConfigCommon.init.initTLPAdsAtNthLevelLoad;
+      loadTLPConfigAt = args.gameConfigCommon.init.initLORVARELConfigAtNthLevelLoad;
+      loadTLPAdsAt = args.gameConfigCommon.init.initLORVARELAdsAtNthLevelLoad;
       // This checks only mini-game data and config, not cars, so the world select screen can be
       // used even when miniGamesOpt is none for lack of supporting cars.
       var useMiniGamesInWorldSelect = args.gameData.miniGamesData.isSome && args.gameConfig.miniGames.fold(false, a => a.miniGamesButtonType.showInWorldSelect());

@@ -42,12 +42,12 @@ namespace Assets.Code.Screens.MoreGames {
 
     public class Init : IDisposable {
       readonly DisposableTracker dt = new DisposableTracker();
-      public readonly TLPMoreGamesScreen.BackButtonBehavior backBehavior;
+      public readonly LORVARELMoreGamesScreen.BackButtonBehavior backBehavior;
       readonly SelectedGamePopup backing;
 
       public Init(
         SelectedGamePopup backing, XPromoGridButtonStatefulSettings statefulButtonSetting,
-        Future<Texture2D> iconTexture, TLPMoreGamesScreen.BackButtonBehavior backBehavior,
+        Future<Texture2D> iconTexture, LORVARELMoreGamesScreen.BackButtonBehavior backBehavior,
         LORVARELAnalytics analytics
       ) {
         this.backing = backing;
