@@ -228,7 +228,7 @@ namespace Assets.Code.Init {
           .flatMap(nsdk => nsdk.showVideo(placement.value))
           .map(adResultF => new RewardedAdResult(
             AdNetwork.Beltarix,
-            adResultF.map(adResult => adResult.reason == BeltarixApi.AdCloseReason.ad_complete)
+            adResultF.map(adResult => adResult.reason == BeltarixApi.AdCloseReason.Finished)
           ));
       }
     }

@@ -9,6 +9,11 @@ namespace com.beltelor.ObroVia.Purchases {
   public abstract class VirtualCurrencyIAP : ConsumableIAP {
     [SerializeField] uint _amount;
     public uint amount => _amount;
+    /// <summary>Given for free on top of amount.</summary>
+    [SerializeField] uint _extraAmount;
+    public uint extraAmount => _extraAmount;
+    /// <summary>What the player is credited: amount and the free extra.</summary>
+    public int totalAmount => (int) (_amount + _extraAmount);
 
     public override string ToString() => $"{GetType().Name}({uniqueId}, {nameof(amount)}: {amount})";
   }
