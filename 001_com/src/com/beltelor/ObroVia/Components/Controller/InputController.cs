@@ -1,4 +1,8 @@
+using System.Collections.Immutable;
+using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Reactive;
 using InControl;
+using JetBrains.Annotations;
 
 namespace com.beltelor.ObroVia.Components.Controller {
   /// <summary>The game controller's buttons and sticks, as the game names them.</summary>
@@ -33,5 +37,29 @@ namespace com.beltelor.ObroVia.Components.Controller {
     }
 
     public static readonly PlayerActions playerActions = new PlayerActions();
+
+    /// <summary>The sideways directions a controller scrolls by.</summary>
+    public enum Trigger : byte { Left, Right }
+
+    public static readonly ImmutableArray<Trigger> triggersList = ImmutableArray.Create(Trigger.Left, Trigger.Right);
+
+    static PlayerAction action(PlayerActions actions, Trigger trigger) =>
+      trigger == Trigger.Left ? actions.left : actions.right;
+
+    /// <summary>
+    /// Emits a trigger each frame its action is held (whileHeld) or the frame it is pressed.
+    /// Actions are read from the given set, the shared playerActions when it is null.
+    /// </summary>
+    public static IObservable<Trigger> track(
+      ImmutableArray<Trigger> triggers, [CanBeNull] PlayerActions actions, bool whileHeld
+    ) {
+      var set = actions ?? playerActions;
+      return new Observable<Trigger>(obs => Observable.everyFrame.subscribe(NoOpDisposableTracker.instance, _ => {
+        foreach (var trigger in triggers) {
+          var a = action(set, trigger);
+          if (whileHeld ? a.IsPressed : a.WasPressed) obs.push(trigger);
+        }
+      }));
+    }
   }
 }
