@@ -1,5 +1,3 @@
-using TLP.MB;
-using TLP.MB.KeepInScene.Attributes;
 using UnityEngine.UI;
 using UnityEngine;
 using GenerationAttributes;

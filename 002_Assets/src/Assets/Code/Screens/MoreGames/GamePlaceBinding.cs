@@ -1,5 +1,4 @@
 using System;
-using Components;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Components.ui;
 using com.beltelor.TLPLib.Concurrent;
