@@ -226,10 +226,10 @@ namespace Code.Blocks {
           showMiningAnimations = startOrForceStops.join(stops).toRxVal(MiningAnimations.Stop);
 
           tracker.track(new VisualMineEffect.Init(
-            effect: effect,
-            data: upgradeModel.currentLevel.map(level => level.data.visual),
-            showAnimationsTrigger: showMiningAnimations,
-            animationEnded: miningAnimationEnd
+            backing: effect,
+            spriteChanged: upgradeModel.currentLevel.map(level => level.data.visual),
+            showMiningTool: showMiningAnimations,
+            miningAnimationEnd: miningAnimationEnd
           ));
         }
       }
