@@ -101,8 +101,9 @@ namespace Code.Blocks {
     bool isFree(Point2D point) => minecraftPlayZone.insideZone(point) && !isPositionTaken(point);
 
     /// <summary>
-    /// Lower rows move first, so a falling column moves together. Liquid that cannot fall keeps
-    /// flowing the way its pressure points; without pressure it tries left, then right.
+    /// Lower rows move first, so a falling column moves together. Liquid that cannot fall flows
+    /// sideways, the way its pressure points first, but only off a ledge (the cell below the side
+    /// is free) or while it rests on liquid, so a pool spreads until flat and then stays.
     /// </summary>
     void moveBlocks(Fn<Block, bool> which, float duration) {
       var moving = data.blocksWithPosition.Where(bwp => which(bwp.block))
@@ -114,16 +115,19 @@ namespace Code.Blocks {
         if (isFree(pos + down)) { move(block, pos + down, duration); continue; }
         var liquid = block as LiquidBlock;
         if (!liquid) continue;
-        if (liquid.pressure != LiquidBlock.Pressure.ToRight && isFree(pos + left)) {
-          liquid.pressure = LiquidBlock.Pressure.ToLeft;
-          move(block, pos + left, duration);
-        }
-        else if (liquid.pressure != LiquidBlock.Pressure.ToLeft && isFree(pos + right)) {
-          liquid.pressure = LiquidBlock.Pressure.ToRight;
-          move(block, pos + right, duration);
-        }
+        var onLiquid = isPositionTakenByLiquid(pos + down);
+        bool canFlow(Point2D side) => isFree(side) && (onLiquid || isFree(side + down));
+        var rightFirst = liquid.pressure == LiquidBlock.Pressure.ToRight;
+        if (!rightFirst && canFlow(pos + left)) flow(liquid, pos + left, LiquidBlock.Pressure.ToLeft, duration);
+        else if (canFlow(pos + right)) flow(liquid, pos + right, LiquidBlock.Pressure.ToRight, duration);
+        else if (rightFirst && canFlow(pos + left)) flow(liquid, pos + left, LiquidBlock.Pressure.ToLeft, duration);
         else liquid.pressure = LiquidBlock.Pressure.None;
       }
+    }
+
+    void flow(LiquidBlock liquid, Point2D to, LiquidBlock.Pressure pressure, float duration) {
+      liquid.pressure = pressure;
+      move(liquid, to, duration);
     }
 
     void move(Block block, Point2D to, float duration) {
