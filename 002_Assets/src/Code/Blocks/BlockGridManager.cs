@@ -14,7 +14,7 @@ namespace Code.Blocks {
   /// disabled or destroyed. Moving blocks (sand, liquid) fall one cell a tick inside the play
   /// zone, liquid also flows sideways; a block that moves onto a black hole's cell falls into it.
   /// Block streams drop a new block every spawnTime while their cell is free. Neighbours that
-  /// meet run their interactions.
+  /// meet run their interactions. When the grid goes, the creature spawners' creatures go too.
   /// </summary>
   public class BlockGridManager : MonoBehaviour, IMB_OnDestroy {
     public class BlockGridManagerArgs {
@@ -36,10 +36,6 @@ namespace Code.Blocks {
         this.blackholeInstances = blackholeInstances;
         this.blockStreamInstances = blockStreamInstances;
       }
-
-      public override string ToString() =>
-        $"{nameof(BlockGridManagerArgs)}(liquidMoveTickSeconds: {liquidMoveTickSeconds}, " +
-        $"sandMoveTickSeconds: {sandMoveTickSeconds})";
     }
 
     static readonly Point2D up = new Point2D(0, 1), right = new Point2D(1, 0),
@@ -47,6 +43,7 @@ namespace Code.Blocks {
 
     readonly DisposableTracker tracker = new DisposableTracker();
     ActiveInstanceTracker<BlackHole> blackHoles = BlackHole.instances;
+    CreatureSpawner[] creatureSpawners = new CreatureSpawner[0];
 
     public BlockGridData data { get; } = new BlockGridData();
     /// <summary>The bounding box of the blocks the level starts with; moving blocks stay inside.</summary>
@@ -57,6 +54,7 @@ namespace Code.Blocks {
     /// </summary>
     public void init(BlockGridManagerArgs args) {
       blackHoles = args.blackholeInstances;
+      creatureSpawners = args.creatureSpawners;
       args.blockInstances.track(tracker, onBlockEnabled, onBlockDisabled);
       minecraftPlayZone = MinecraftPlayZone.createZone(data.blocksWithPosition.ToImmutableList());
       tracker.track(ASync.EveryXSeconds(args.liquidMoveTickSeconds, this, () => {
@@ -75,7 +73,11 @@ namespace Code.Blocks {
       ));
     }
 
-    public void OnDestroy() => tracker.Dispose();
+    /// <summary>The level is over: its ticks stop and the spawners' creatures go with it.</summary>
+    public void OnDestroy() {
+      tracker.Dispose();
+      foreach (var spawner in creatureSpawners) if (spawner) spawner.killCreatures();
+    }
 
     void onBlockEnabled(Block block) {
       var pos = worldToGridPos(block.transform.position);

@@ -7,12 +7,7 @@ namespace Code.Blocks {
   /// </summary>
   public class BlockInventory : MonoBehaviour {
     public class Init {
-      readonly BlockInventory backing;
       readonly Dictionary<BlockType, uint> amounts = new Dictionary<BlockType, uint>();
-
-      public Init(BlockInventory backing) {
-        this.backing = backing;
-      }
 
       /// <summary>0 for a type the inventory holds none of.</summary>
       public uint amountOfBlocks(BlockType type) => amounts.TryGetValue(type, out var amount) ? amount : 0;

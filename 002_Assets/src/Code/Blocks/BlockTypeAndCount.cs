@@ -8,7 +8,5 @@ namespace Code.Blocks {
       this.type = type;
       this.count = count;
     }
-
-    public override string ToString() => $"{nameof(BlockTypeAndCount)}(type: {type}, count: {count})";
   }
 }

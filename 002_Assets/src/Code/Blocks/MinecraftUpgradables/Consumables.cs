@@ -38,6 +38,5 @@ namespace Code.Blocks.MinecraftUpgradables {
       this.turret = turret;
       this.laser = laser;
     }
-
   }
 }
