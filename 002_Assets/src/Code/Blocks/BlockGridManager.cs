@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.TLPLib.Components.Interfaces;
@@ -44,6 +46,8 @@ namespace Code.Blocks {
     readonly DisposableTracker tracker = new DisposableTracker();
     ActiveInstanceTracker<BlackHole> blackHoles = BlackHole.instances;
     CreatureSpawner[] creatureSpawners = new CreatureSpawner[0];
+    /// <summary>The spawning of each enabled stream, stopped when the stream is disabled.</summary>
+    readonly Dictionary<BlockStream, IDisposable> streams = new Dictionary<BlockStream, IDisposable>();
 
     public BlockGridData data { get; } = new BlockGridData();
     /// <summary>The bounding box of the blocks the level starts with; moving blocks stay inside.</summary>
@@ -65,17 +69,22 @@ namespace Code.Blocks {
         moveBlocks(b => b.isMovingBlock && !(b is LiquidBlock), args.sandMoveTickSeconds);
         return true;
       }));
-      args.blockStreamInstances.track(tracker, stream => tracker.track(
+      args.blockStreamInstances.track(tracker, stream => streams[stream] =
         ASync.EveryXSeconds(stream.spawnTime, stream, () => {
           if (!isPositionTaken(worldToGridPos(stream.transform.position))) stream.spawnBlock();
           return true;
-        })
-      ));
+        }),
+        stream => {
+          if (streams.TryGetValue(stream, out var spawning)) spawning.Dispose();
+          streams.Remove(stream);
+        }
+      );
     }
 
     /// <summary>The level is over: its ticks stop and the spawners' creatures go with it.</summary>
     public void OnDestroy() {
       tracker.Dispose();
+      foreach (var spawning in streams.Values) spawning.Dispose();
       foreach (var spawner in creatureSpawners) if (spawner) spawner.killCreatures();
     }
 
