@@ -1,28 +1,18 @@
-// Stand-in for the Unity engine: AnimationCurve (with Keyframe) and Gradient (with its keys).
+// Stand-in for the Unity engine: AnimationCurve and Gradient.
 using System;
 using System.Linq;
 
 namespace UnityEngine {
   [Serializable]
-  public struct Keyframe {
+  internal struct Keyframe {
     public float time, value, inTangent, outTangent;
-    public Keyframe(float time, float value) : this(time, value, 0, 0) { }
-    public Keyframe(float time, float value, float inTangent, float outTangent) {
-      this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-    }
+    public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
   }
 
   [Serializable]
   public class AnimationCurve {
     [SerializeField] Keyframe[] m_Curve;
-    public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-    public Keyframe[] keys {
-      get => (Keyframe[]) m_Curve.Clone();
-      set => m_Curve = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray();
-    }
-    public int length => m_Curve.Length;
-    public Keyframe this[int index] => m_Curve[index];
+    internal AnimationCurve(params Keyframe[] keys) { m_Curve = keys.OrderBy(k => k.time).ToArray(); }
 
     public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
       new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
@@ -46,23 +36,10 @@ namespace UnityEngine {
   }
 
   [Serializable]
-  public struct GradientColorKey {
-    public Color color;
-    public float time;
-    public GradientColorKey(Color col, float time) { color = col; this.time = time; }
-  }
-
-  [Serializable]
-  public struct GradientAlphaKey {
-    public float alpha, time;
-    public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
-  }
-
-  [Serializable]
   public class Gradient {
-    [SerializeField] GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
-    [SerializeField] GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-
+    // (time, colour) and (time, alpha) keys, as the inspector sets them; white by default
+    [SerializeField] (float time, Color color)[] m_ColorKeys = { (0, Color.white), (1, Color.white) };
+    [SerializeField] (float time, float alpha)[] m_AlphaKeys = { (0, 1), (1, 1) };
 
     public Color Evaluate(float time) {
       var c = eval(m_ColorKeys.Select(k => (k.time, (Vector4) k.color)).ToArray(), time);
@@ -70,7 +47,7 @@ namespace UnityEngine {
       return new Color(c.x, c.y, c.z, a.x);
     }
 
-    Vector4 eval((float time, Vector4 v)[] keys, float t) {
+    static Vector4 eval((float time, Vector4 v)[] keys, float t) {
       if (keys.Length == 0) return new Vector4(1, 1, 1, 1);
       if (t <= keys[0].time) return keys[0].v;
       for (var i = 1; i < keys.Length; i++)

@@ -20,7 +20,6 @@ namespace UnityEngine {
   public static class SystemInfo {
     public static string deviceModel => "Desktop";
     public static bool supportsAccelerometer => false;
-    public static string operatingSystem => Environment.OSVersion.ToString();
     // stable for this machine and user, as Unity's desktop players make it
     public static string deviceUniqueIdentifier => Convert.ToHexString(
       SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
