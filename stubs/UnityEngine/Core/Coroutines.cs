@@ -48,7 +48,6 @@ namespace UnityEngine {
     bool _isDone;
     public bool isDone => _isDone;
     public float progress => _isDone ? 1 : 0;
-    public int priority { get; set; }
     public event Action<AsyncOperation> completed {
       add { if (_isDone) value(this); else _completed += value; }
       remove => _completed -= value;

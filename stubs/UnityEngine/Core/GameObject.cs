@@ -21,7 +21,7 @@ namespace UnityEngine {
     public GameObject(string name) : this(name, new Type[0]) { }
     public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform))) {
       foreach (var t in components)
-        if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
+        if (t != typeof(Transform) && t != typeof(RectTransform)) addComponent(t);
     }
     internal GameObject(string name, bool rect) {
       this.name = name;
@@ -43,8 +43,8 @@ namespace UnityEngine {
 
     public bool CompareTag(string tag) => this.tag == tag;
 
-    public T AddComponent<T>() where T : Component => (T) AddComponent(typeof(T));
-    public Component AddComponent(Type type) {
+    public T AddComponent<T>() where T : Component => (T) addComponent(typeof(T));
+    internal Component addComponent(Type type) {
       if (type == typeof(RectTransform)) {
         if (transform is RectTransform) return null;
         var rt = new RectTransform();
@@ -54,7 +54,7 @@ namespace UnityEngine {
         return rt;
       }
       foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-        if (GetComponent(req.type) == null) AddComponent(req.type);
+        if (GetComponent(req.type) == null) addComponent(req.type);
       var c = (Component) Activator.CreateInstance(type, true);
       c.gameObject = this;
       components.Add(c);

@@ -10,11 +10,10 @@ using System.Text.Json;
 
 namespace UnityEngine {
   public static class JsonUtility {
-    public static string ToJson(object obj) => ToJson(obj, false);
-    public static string ToJson(object obj, bool prettyPrint) {
+    public static string ToJson(object obj) {
       if (obj == null) return "";
       using (var ms = new MemoryStream()) {
-        using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = prettyPrint, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping })) writeObject(w, obj, 0);
+        using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping })) writeObject(w, obj, 0);
         return Encoding.UTF8.GetString(ms.ToArray());
       }
     }

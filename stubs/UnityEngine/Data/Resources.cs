@@ -3,9 +3,8 @@ using System;
 
 namespace UnityEngine {
   public static class Resources {
-    public static Object Load(string path) => Load(path, typeof(Object));
-    public static T Load<T>(string path) where T : Object => (T) Load(path, typeof(T));
-    public static Object Load(string path, Type type) {
+    public static T Load<T>(string path) where T : Object => (T) load(path, typeof(T));
+    static Object load(string path, Type type) {
       if (!EngineHost.resources.TryGetValue(path, out var obj) || !obj) return null;
       if (type.IsInstanceOfType(obj)) return obj;
       return obj is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;

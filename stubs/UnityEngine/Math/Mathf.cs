@@ -16,10 +16,8 @@ namespace UnityEngine {
     public static float Abs(float f) => Math.Abs(f);
     public static int Abs(int v) => Math.Abs(v);
     public static float Min(float a, float b) => a < b ? a : b;
-    public static float Min(params float[] values) { var m = values[0]; foreach (var v in values) if (v < m) m = v; return m; }
     public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
-    public static float Max(params float[] values) { var m = values[0]; foreach (var v in values) if (v > m) m = v; return m; }
     public static int Max(int a, int b) => a > b ? a : b;
     public static float Pow(float f, float p) => (float) Math.Pow(f, p);
     public static float Floor(float f) => (float) Math.Floor(f);

@@ -14,10 +14,6 @@ namespace UnityEngine {
     public static Vector2 left => new Vector2(-1, 0);
     public static Vector2 right => new Vector2(1, 0);
 
-    public float this[int i] {
-      get => i == 0 ? x : i == 1 ? y : throw new IndexOutOfRangeException();
-      set { if (i == 0) x = value; else if (i == 1) y = value; else throw new IndexOutOfRangeException(); }
-    }
     public float magnitude => (float) Math.Sqrt(x * x + y * y);
     public float sqrMagnitude => x * x + y * y;
     public Vector2 normalized { get { var m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -42,7 +38,6 @@ namespace UnityEngine {
     public override bool Equals(object o) => o is Vector2 v && Equals(v);
     public override int GetHashCode() => HashCode.Combine(x, y);
     public override string ToString() => $"({x:F1}, {y:F1})";
-    public string ToString(string format) => $"({x.ToString(format)}, {y.ToString(format)})";
   }
 
   [Serializable]
@@ -91,14 +86,12 @@ namespace UnityEngine {
     public override bool Equals(object o) => o is Vector3 v && Equals(v);
     public override int GetHashCode() => HashCode.Combine(x, y, z);
     public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
-    public string ToString(string format) => $"({x.ToString(format)}, {y.ToString(format)}, {z.ToString(format)})";
   }
 
   [Serializable]
   public struct Vector4 : IEquatable<Vector4> {
     public float x, y, z, w;
     public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-    public Vector4(float x, float y, float z) : this(x, y, z, 0) { }
 
 
     public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
