@@ -228,7 +228,7 @@ namespace Assets.Code.Init {
           .flatMap(nsdk => nsdk.showVideo(placement.value))
           .map(adResultF => new RewardedAdResult(
             AdNetwork.Beltarix,
-            adResultF.map(adResult => adResult.reason == BeltarixApi.AdCloseReason.ad_complete)
+            adResultF.map(adResult => adResult.reason == BeltarixApi.AdCloseReason.Finished)
           ));
       }
     }
@@ -237,6 +237,12 @@ namespace Assets.Code.Init {
   public class AdsInitPartFKRs : AdsInitPart {
     readonly ImmutableArray<WorldModel> wModels;
     readonly FKRsGameConfig gameConfig;
+
+    public AdsInitPartFKRs(AdsInitPartArgs args, ImmutableArray<WorldModel> wModels, FKRsGameConfig gameConfig)
+      : base(args, ImmutableHashSet<ScreensEnum>.Empty) {
+      this.wModels = wModels;
+      this.gameConfig = gameConfig;
+    }
 
     public override void init() {
       // Banner tracking from the base class is set up before the daily unlock.

@@ -1,9 +1,6 @@
 using System;
-using Assets.modules.module_language;
-using Components;
 using com.beltelor.ObroVia.Components.Controller;
 using com.beltelor.TLPLib.Components;
-using com.beltelor.TLPLib.Components.Interfaces.Resizable;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Extensions;
@@ -16,11 +13,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using ReadonlyWL = com.beltelor.TLPLib.Reactive.Readonly<WorldLengthMeters>;
 using ReadonlyWG = com.beltelor.TLPLib.Reactive.Readonly<float>;
-using ReadonlyL = com.beltelor.TLPLib.Reactive.Readonly<Loot>;
-using ReadonlyWP = com.beltelor.TLPLib.Reactive.Readonly<WorldPositionMeters>;
-using ReadonlyKCD = com.beltelor.TLPLib.Reactive.Readonly<KeyboardCheckDirection>;
 using static Assets.Code.Screens.PlayUI.PlayUI;
 namespace Assets.Code.Screens.PlayUI.BenTen {
 using com.beltelor.TLPLib.Reactive;
