@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine: UnityEngine.Networking (UnityWebRequest and its handlers), WWW and
-// WWWForm. Requests do real HTTP with HttpClient on a worker thread; the frame loop sees them end
-// through isDone. When the environment variable UNITY_URL_BASE is set (e.g. http://127.0.0.1:8080),
-// the scheme, host and port of every request's URL are replaced by it, so runs and tests talk to
-// this machine; unset, URLs are used as they are.
+// WWWForm. Requests do real HTTP with HttpClient. A WWW runs on a worker thread and the frame loop
+// sees it end through isDone. UnityWebRequest.SendWebRequest waits for the answer, so its
+// operation is done (and its completed callbacks run) on the caller's thread, as the game expects
+// of the main thread. When the environment variable UNITY_URL_BASE is set (e.g.
+// http://127.0.0.1:8080), the scheme, host and port of every request's URL are replaced by it, so
+// runs and tests talk to this machine; unset, URLs are used as they are.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +17,8 @@ using UnityEngine.Networking;
 namespace UnityEngine.Networking {
   /// <summary>One HTTP exchange, run on a worker thread; the results are read once done.</summary>
   sealed class HttpTransfer {
-    static readonly HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true });
+    static readonly HttpClient client =
+      new HttpClient(new SocketsHttpHandler { AllowAutoRedirect = true, ConnectTimeout = TimeSpan.FromSeconds(10) });
 
     volatile bool _done;
     public bool done => _done;
@@ -35,11 +38,13 @@ namespace UnityEngine.Networking {
       return new UriBuilder(uri) { Scheme = to.Scheme, Host = to.Host, Port = to.Port }.Uri.AbsoluteUri;
     }
 
+    Task running;
+
     public void start(
       string method, string url, byte[] upload, string contentType, IEnumerable<KeyValuePair<string, string>> requestHeaders,
       int timeoutSeconds
     ) {
-      Task.Run(async () => {
+      running = Task.Run(async () => {
         try {
           var msg = new HttpRequestMessage(new HttpMethod(method), rewrite(url));
           if (upload != null) {
@@ -70,11 +75,10 @@ namespace UnityEngine.Networking {
         catch (OperationCanceledException) { networkError = "Request timeout"; }
         catch (Exception e) { networkError = e.InnerException?.Message ?? e.Message; }
         _done = true;
-        onDone?.Invoke();
       });
     }
 
-    public Action onDone;
+    public void wait() { running.Wait(); }
 
     public void abort() { cancel.Cancel(); }
   }
@@ -101,7 +105,6 @@ namespace UnityEngine.Networking {
     public UploadHandlerRaw(byte[] data) { this.data = data; }
   }
 
-  /// <summary>Ends (isDone, completed) on the worker thread when the exchange ends.</summary>
   public class UnityWebRequestAsyncOperation : AsyncOperation {
     public UnityWebRequest webRequest { get; internal set; }
   }
@@ -113,7 +116,6 @@ namespace UnityEngine.Networking {
     public DownloadHandler downloadHandler { get; set; }
     public UploadHandler uploadHandler { get; set; }
 
-    readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>();
     HttpTransfer transfer;
 
     public UnityWebRequest(string url, string method) {
@@ -140,16 +142,15 @@ namespace UnityEngine.Networking {
       return request;
     }
 
-    public void SetRequestHeader(string name, string value) { requestHeaders[name] = value; }
-
     public UnityWebRequestAsyncOperation SendWebRequest() {
       var op = new UnityWebRequestAsyncOperation { webRequest = this };
       if (transfer == null) {
-        transfer = new HttpTransfer { onDone = op.finish };
+        transfer = new HttpTransfer();
         if (downloadHandler != null) downloadHandler.transfer = transfer;
-        transfer.start(method, url, uploadHandler?.data, uploadHandler?.contentType, requestHeaders, timeout);
+        transfer.start(method, url, uploadHandler?.data, uploadHandler?.contentType, new Dictionary<string, string>(), timeout);
+        transfer.wait();
       }
-      else if (transfer.done) op.finish();
+      op.finish();
       return op;
     }
 
@@ -165,11 +166,6 @@ namespace UnityEngine.Networking {
 
     public string GetResponseHeader(string name) =>
       isDone && transfer.headers.TryGetValue(name, out var value) ? value : null;
-
-    public Dictionary<string, string> GetResponseHeaders() =>
-      isDone ? new Dictionary<string, string>(transfer.headers) : null;
-
-    public void Abort() { transfer?.abort(); }
 
     public void Dispose() { }
   }
