@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.TLPLib.Components.Interfaces;
@@ -14,7 +16,7 @@ namespace Code.Blocks {
   /// disabled or destroyed. Moving blocks (sand, liquid) fall one cell a tick inside the play
   /// zone, liquid also flows sideways; a block that moves onto a black hole's cell falls into it.
   /// Block streams drop a new block every spawnTime while their cell is free. Neighbours that
-  /// meet run their interactions.
+  /// meet run their interactions. When the grid goes, the creature spawners' creatures go too.
   /// </summary>
   public class BlockGridManager : MonoBehaviour, IMB_OnDestroy {
     public class BlockGridManagerArgs {
@@ -36,10 +38,6 @@ namespace Code.Blocks {
         this.blackholeInstances = blackholeInstances;
         this.blockStreamInstances = blockStreamInstances;
       }
-
-      public override string ToString() =>
-        $"{nameof(BlockGridManagerArgs)}(liquidMoveTickSeconds: {liquidMoveTickSeconds}, " +
-        $"sandMoveTickSeconds: {sandMoveTickSeconds})";
     }
 
     static readonly Point2D up = new Point2D(0, 1), right = new Point2D(1, 0),
@@ -47,6 +45,9 @@ namespace Code.Blocks {
 
     readonly DisposableTracker tracker = new DisposableTracker();
     ActiveInstanceTracker<BlackHole> blackHoles = BlackHole.instances;
+    CreatureSpawner[] creatureSpawners = new CreatureSpawner[0];
+    /// <summary>The spawning of each enabled stream, stopped when the stream is disabled.</summary>
+    readonly Dictionary<BlockStream, IDisposable> streams = new Dictionary<BlockStream, IDisposable>();
 
     public BlockGridData data { get; } = new BlockGridData();
     /// <summary>The bounding box of the blocks the level starts with; moving blocks stay inside.</summary>
@@ -57,6 +58,7 @@ namespace Code.Blocks {
     /// </summary>
     public void init(BlockGridManagerArgs args) {
       blackHoles = args.blackholeInstances;
+      creatureSpawners = args.creatureSpawners;
       args.blockInstances.track(tracker, onBlockEnabled, onBlockDisabled);
       minecraftPlayZone = MinecraftPlayZone.createZone(data.blocksWithPosition.ToImmutableList());
       tracker.track(ASync.EveryXSeconds(args.liquidMoveTickSeconds, this, () => {
@@ -67,15 +69,24 @@ namespace Code.Blocks {
         moveBlocks(b => b.isMovingBlock && !(b is LiquidBlock), args.sandMoveTickSeconds);
         return true;
       }));
-      args.blockStreamInstances.track(tracker, stream => tracker.track(
+      args.blockStreamInstances.track(tracker, stream => streams[stream] =
         ASync.EveryXSeconds(stream.spawnTime, stream, () => {
           if (!isPositionTaken(worldToGridPos(stream.transform.position))) stream.spawnBlock();
           return true;
-        })
-      ));
+        }),
+        stream => {
+          if (streams.TryGetValue(stream, out var spawning)) spawning.Dispose();
+          streams.Remove(stream);
+        }
+      );
     }
 
-    public void OnDestroy() => tracker.Dispose();
+    /// <summary>The level is over: its ticks stop and the spawners' creatures go with it.</summary>
+    public void OnDestroy() {
+      tracker.Dispose();
+      foreach (var spawning in streams.Values) spawning.Dispose();
+      foreach (var spawner in creatureSpawners) if (spawner) spawner.killCreatures();
+    }
 
     void onBlockEnabled(Block block) {
       var pos = worldToGridPos(block.transform.position);
@@ -101,8 +112,9 @@ namespace Code.Blocks {
     bool isFree(Point2D point) => minecraftPlayZone.insideZone(point) && !isPositionTaken(point);
 
     /// <summary>
-    /// Lower rows move first, so a falling column moves together. Liquid that cannot fall keeps
-    /// flowing the way its pressure points; without pressure it tries left, then right.
+    /// Lower rows move first, so a falling column moves together. Liquid that cannot fall flows
+    /// sideways, the way its pressure points first, but only off a ledge (the cell below the side
+    /// is free) or while it rests on liquid, so a pool spreads until flat and then stays.
     /// </summary>
     void moveBlocks(Fn<Block, bool> which, float duration) {
       var moving = data.blocksWithPosition.Where(bwp => which(bwp.block))
@@ -114,16 +126,19 @@ namespace Code.Blocks {
         if (isFree(pos + down)) { move(block, pos + down, duration); continue; }
         var liquid = block as LiquidBlock;
         if (!liquid) continue;
-        if (liquid.pressure != LiquidBlock.Pressure.ToRight && isFree(pos + left)) {
-          liquid.pressure = LiquidBlock.Pressure.ToLeft;
-          move(block, pos + left, duration);
-        }
-        else if (liquid.pressure != LiquidBlock.Pressure.ToLeft && isFree(pos + right)) {
-          liquid.pressure = LiquidBlock.Pressure.ToRight;
-          move(block, pos + right, duration);
-        }
+        var onLiquid = isPositionTakenByLiquid(pos + down);
+        bool canFlow(Point2D side) => isFree(side) && (onLiquid || isFree(side + down));
+        var rightFirst = liquid.pressure == LiquidBlock.Pressure.ToRight;
+        if (!rightFirst && canFlow(pos + left)) flow(liquid, pos + left, LiquidBlock.Pressure.ToLeft, duration);
+        else if (canFlow(pos + right)) flow(liquid, pos + right, LiquidBlock.Pressure.ToRight, duration);
+        else if (rightFirst && canFlow(pos + left)) flow(liquid, pos + left, LiquidBlock.Pressure.ToLeft, duration);
         else liquid.pressure = LiquidBlock.Pressure.None;
       }
+    }
+
+    void flow(LiquidBlock liquid, Point2D to, LiquidBlock.Pressure pressure, float duration) {
+      liquid.pressure = pressure;
+      move(liquid, to, duration);
     }
 
     void move(Block block, Point2D to, float duration) {
