@@ -12,7 +12,7 @@ namespace Code.UI {
     [SerializeField, NotNull] protected Text label;
     [SerializeField, NotNull] UIClickForwarder _click;
 
-    public IObservable<PointerEventData> onClick => _click.onClick;
+    public IObservable<Unit> onClick => _click.onClick;
 
     /// <summary>Shows the level of this world.</summary>
     public virtual void setWorld(WorldModel world, LevelId levelId) {
