@@ -1,5 +1,6 @@
 using System;
 using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.Android;
 using com.beltelor.ObroVia.Data;
 using com.beltelor.ObroVia.FacebookCore;
 using com.beltelor.ObroVia.firebase.analytics;
@@ -29,6 +30,10 @@ namespace com.beltelor.ObroVia {
     /// into stable groups (for example below or above half of the range).
     /// </summary>
     public static readonly PrefVal<int> segment = createSegment();
+
+    /// <summary>The device's advertising id; None off Android.</summary>
+    public static Option<AndroidAdvertisingIdClientInfo> androidAdvertisingIdClientInfo =>
+      AndroidAdvertisingIdClientInfo.read();
 
     static PrefVal<string> createClientId() {
       var pref = PrefVal.player.str("ObroViaAnalytics_clientId", "");
