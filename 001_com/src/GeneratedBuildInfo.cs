@@ -1,5 +1,6 @@
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Data.scenes;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Utilities;
 using UnityEngine;
@@ -32,6 +33,9 @@ public static class GeneratedBuildInfo {
   public static readonly Option<Url> customXPromoTestConfig = Option<Url>.None;
   public static readonly Option<Url> xpromoUrl = Option<Url>.None;
   public static readonly Option<Url> moreGamesUrl = Option<Url>.None;
+
+  /// <summary>The scene with nothing in it, loaded in place of the last scene when that one goes.</summary>
+  public static readonly SceneName emptyScene = new SceneName("Empty");
 }
 
 /// <summary>Which game this build is.</summary>
