@@ -59,9 +59,6 @@ namespace Assets.modules.legal_gates {
   [Serializable]
   public class ConsentAndAgeGatePrefab : com.beltelor.TLPLib.Data.TagPrefab<ConsentAndAgeGate> { }
 
-  /// <summary>The partner's own legal gate screen; the game starts it through its prefab.</summary>
-  public class RalletecLegalGateBinding : MonoBehaviour { }
-
   /// <summary>The game's own legal gates: the consent and age gate, then the GDPR dialog.</summary>
   [Serializable]
   public class TlpLegalGates {

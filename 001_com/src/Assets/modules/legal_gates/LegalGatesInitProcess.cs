@@ -71,5 +71,5 @@ namespace Assets.modules.legal_gates {
   }
 
   [Serializable]
-  public class RalletecLegalGateBindingPrefab : TagPrefab<RalletecLegalGateBinding> { }
+  public partial class RalletecLegalGateBindingPrefab : TagPrefab<RalletecLegalGateBinding> { }
 }
