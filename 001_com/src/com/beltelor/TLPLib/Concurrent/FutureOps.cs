@@ -48,6 +48,10 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static Future<Either<A, C>> mapT<A, B, C>(this Future<Either<A, B>> future, Fn<B, C> mapper) =>
       future.map(e => e.map(mapper));
 
+    /// <summary>Maps the value inside the Some.</summary>
+    public static Future<Option<B>> mapT<A, B>(this Future<Option<A>> future, Fn<A, B> mapper) =>
+      future.map(opt => opt.map(mapper));
+
     /// <summary>The value inside the Some; never completes for None.</summary>
     public static Future<A> extract<A>(this Future<Option<A>> future) =>
       future.flatMap(opt => opt.fold(Future<A>.unfulfilled, Future<A>.successful));

@@ -26,6 +26,11 @@ namespace com.beltelor.TLPLib.Extensions {
 
     public static Tpl<A, B> t<A, B>(this A a, B b) => new Tpl<A, B>(a, b);
 
+    /// <summary>A sequence of this one value.</summary>
+    public static IEnumerable<A> Yield<A>(this A a) {
+      yield return a;
+    }
+
     /// <summary>The value as text, with the elements of collections written out.</summary>
     public static string asDebugString<A>(this A a) {
       if (a == null) return "null";

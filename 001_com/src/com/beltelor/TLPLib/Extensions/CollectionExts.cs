@@ -249,6 +249,12 @@ namespace com.beltelor.TLPLib.Extensions {
   public static class ImmutableArrayExts {
     public static ImmutableArray<B> upcast<A, B>(this ImmutableArray<A> arr) where A : class, B =>
       ImmutableArray<B>.CastUp(arr);
+
+    public static ImmutableArray<B> map<A, B>(this ImmutableArray<A> arr, Fn<A, B> mapper) {
+      var b = ImmutableArray.CreateBuilder<B>(arr.Length);
+      foreach (var a in arr) b.Add(mapper(a));
+      return b.MoveToImmutable();
+    }
   }
 
   public static class ImmutableArrayBuilderExts {

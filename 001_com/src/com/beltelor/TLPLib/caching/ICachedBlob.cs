@@ -67,7 +67,7 @@ namespace com.beltelor.TLPLib.caching {
   }
 
   public static class FileCachedBlob {
-    public static FileCachedBlob<A> a<A>(ISerializedRW<A> rw, PathStr path, A defaultValue) =>
+    public static ICachedBlob<A> a<A>(ISerializedRW<A> rw, PathStr path, A defaultValue) =>
       new FileCachedBlob<A>(rw, path, defaultValue);
   }
 }

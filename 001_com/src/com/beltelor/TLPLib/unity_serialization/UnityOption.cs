@@ -1,4 +1,5 @@
 using System;
+using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
 using UnityEngine;
 
@@ -8,7 +9,7 @@ namespace com.beltelor.TLPLib.unity_serialization {
   /// serialize open generic types, so fields use a closed subclass (UnityOptionFloat, ...).
   /// </summary>
   [Serializable]
-  public abstract class UnityOption<A> {
+  public abstract class UnityOption<A> : Ref<Option<A>> {
     [SerializeField] bool _isSome;
     [SerializeField] A _value;
 
@@ -21,7 +22,16 @@ namespace com.beltelor.TLPLib.unity_serialization {
     public bool isSome => _isSome;
     public bool isNone => !_isSome;
     public A __unsafeGetValue => _value;
-    public Option<A> value => _isSome ? F.some(_value) : Option<A>.None;
+    public Option<A> value {
+      get => _isSome ? F.some(_value) : Option<A>.None;
+      set {
+        _isSome = value.isSome;
+        _value = value.isSome ? value.__unsafeGetValue : default(A);
+      }
+    }
+
+    /// <summary>A field the engine has not filled in yet holds None.</summary>
+    public static implicit operator Option<A>(UnityOption<A> o) => o == null ? Option<A>.None : o.value;
 
     public override string ToString() => value.ToString();
   }

@@ -213,25 +213,6 @@ namespace com.beltelor.ObroVia.tlpiab.subscriptions {
       public override string ToString() => $"{nameof(CheckResponse)}({state})";
     }
 
-    public static class SerializationToFile {
-      public static void saveToFile<A>(ICachedBlob<Option<A>> cachedBlob, A obj) {
-        if (Log.d.isInfo()) Log.d.info($"{nameof(saveToFile)}({nameof(cachedBlob)} = {cachedBlob}, {nameof(obj)} = {obj})");
-        var signToFileResult = cachedBlob.store(obj.some());
-        if (signToFileResult.isError) Log.d.error($"Exception in {nameof(saveToFile)}", signToFileResult.__unsafeException);
-      }
-
-      public static void deleteFile<A>(ICachedBlob<Option<A>> cachedBlob) {
-        var signToFileResult = cachedBlob.clear();
-        if (signToFileResult.isError) Log.d.error($"Exception in {nameof(deleteFile)}", signToFileResult.__unsafeException);
-      }
-
-      public static Option<A> readFromFile<A>(ICachedBlob<Option<A>> cachedBlob) {
-        var dataFileContentResult = cachedBlob.read();
-        return dataFileContentResult
-          .flatMap(t => t.getOrLog("Error in readFromFile").flatten());
-      }
-    }
-
     public struct AndroidSubscriptionToken : IEquatable<AndroidSubscriptionToken> {
       public readonly string appSku;
       public readonly string purchaseSku;
@@ -351,6 +332,25 @@ namespace com.beltelor.ObroVia.tlpiab.subscriptions {
         (emailHashes, expirationDate, dataHash) => new AndroidSharedSubscriptionData(emailHashes, expirationDate, dataHash),
         data => data.emailHashes, data => data.expirationDate, data => data.dataHash
       );
+    }
+  }
+
+  public static class SerializationToFile {
+    public static void saveToFile<A>(this ICachedBlob<Option<A>> cachedBlob, A obj) {
+      if (Log.d.isInfo()) Log.d.info($"{nameof(saveToFile)}({nameof(cachedBlob)} = {cachedBlob}, {nameof(obj)} = {obj})");
+      var signToFileResult = cachedBlob.store(obj.some());
+      if (signToFileResult.isError) Log.d.error($"Exception in {nameof(saveToFile)}", signToFileResult.__unsafeException);
+    }
+
+    public static void deleteFile<A>(this ICachedBlob<Option<A>> cachedBlob) {
+      var signToFileResult = cachedBlob.clear();
+      if (signToFileResult.isError) Log.d.error($"Exception in {nameof(deleteFile)}", signToFileResult.__unsafeException);
+    }
+
+    public static Option<A> readFromFile<A>(this ICachedBlob<Option<A>> cachedBlob) {
+      var dataFileContentResult = cachedBlob.read();
+      return dataFileContentResult
+        .flatMap(t => t.getOrLog("Error in readFromFile").flatten());
     }
   }
 }
