@@ -1,7 +1,7 @@
 using System.Linq;
 using AdvancedInspector;
 using Assets.Code.Screens.PlayUI;
-using Assets.Code.Screens.PlayUI.MinecraftPlayUI.Init;
+using static Assets.Code.Screens.PlayUI.MinecraftPlayUI.Init;
 using Assets.modules.code_events.Events;
 using com.beltelor.TLPLib.Components.API;
 using com.beltelor.TLPLib.Components.Forwarders;
@@ -226,10 +226,10 @@ namespace Code.Blocks {
           showMiningAnimations = startOrForceStops.join(stops).toRxVal(MiningAnimations.Stop);
 
           tracker.track(new VisualMineEffect.Init(
-            effect: effect,
-            data: upgradeModel.currentLevel.map(level => level.data.visual),
-            showAnimationsTrigger: showMiningAnimations,
-            animationEnded: miningAnimationEnd
+            backing: effect,
+            spriteChanged: upgradeModel.currentLevel.map(level => level.data.visual),
+            showMiningTool: showMiningAnimations,
+            miningAnimationEnd: miningAnimationEnd
           ));
         }
       }

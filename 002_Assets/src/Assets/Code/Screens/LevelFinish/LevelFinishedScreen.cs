@@ -18,6 +18,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Assets.Code.Screens.LevelFinish {
+  using com.beltelor.TLPLib.Reactive;
   /// <summary>
   /// The level finished screen of a level played for time and stars: the complete or failed view,
   /// the time it took, the stars, and the buttons that lead on. What is shown, and in which order,
@@ -72,12 +73,14 @@ namespace Assets.Code.Screens.LevelFinish {
       public virtual void prepareForShowing(Either<ExtraLevelId, LevelId> levelId, LevelCompletedNormalData data) {
         hideAll();
         shownData = data.some();
-        workflow = () => (
-          data.commonData.state.isWon()
-            ? showCompleteScreen().flatMap(_ => refreshTimers(data)).flatMap(_ => showStars())
-            : showFailedScreen().flatMap(_ => refreshTimers(data))
-        ).flatMap(_ => showButtonsAndRateUs());
+        workflow = () => showResult(data).flatMap(_ => showButtonsAndRateUs());
       }
+
+      /// <summary>The complete view with the time and the stars, or the failed view with the time.</summary>
+      protected Future<Unit> showResult(LevelCompletedNormalData data) =>
+        data.commonData.state.isWon()
+          ? showCompleteScreen().flatMap(_ => refreshTimers(data)).flatMap(_ => showStars())
+          : showFailedScreen().flatMap(_ => refreshTimers(data));
 
       protected void hideAll() {
         backing._completeView.SetActive(false);
