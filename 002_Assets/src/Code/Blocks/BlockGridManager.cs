@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using com.beltelor.TLPLib.Components.Interfaces;
@@ -14,7 +16,7 @@ namespace Code.Blocks {
   /// disabled or destroyed. Moving blocks (sand, liquid) fall one cell a tick inside the play
   /// zone, liquid also flows sideways; a block that moves onto a black hole's cell falls into it.
   /// Block streams drop a new block every spawnTime while their cell is free. Neighbours that
-  /// meet run their interactions.
+  /// meet run their interactions. When the grid goes, the creature spawners' creatures go too.
   /// </summary>
   public class BlockGridManager : MonoBehaviour, IMB_OnDestroy {
     public class BlockGridManagerArgs {
@@ -36,10 +38,6 @@ namespace Code.Blocks {
         this.blackholeInstances = blackholeInstances;
         this.blockStreamInstances = blockStreamInstances;
       }
-
-      public override string ToString() =>
-        $"{nameof(BlockGridManagerArgs)}(liquidMoveTickSeconds: {liquidMoveTickSeconds}, " +
-        $"sandMoveTickSeconds: {sandMoveTickSeconds})";
     }
 
     static readonly Point2D up = new Point2D(0, 1), right = new Point2D(1, 0),
@@ -47,6 +45,9 @@ namespace Code.Blocks {
 
     readonly DisposableTracker tracker = new DisposableTracker();
     ActiveInstanceTracker<BlackHole> blackHoles = BlackHole.instances;
+    CreatureSpawner[] creatureSpawners = new CreatureSpawner[0];
+    /// <summary>The spawning of each enabled stream, stopped when the stream is disabled.</summary>
+    readonly Dictionary<BlockStream, IDisposable> streams = new Dictionary<BlockStream, IDisposable>();
 
     public BlockGridData data { get; } = new BlockGridData();
     /// <summary>The bounding box of the blocks the level starts with; moving blocks stay inside.</summary>
@@ -57,6 +58,7 @@ namespace Code.Blocks {
     /// </summary>
     public void init(BlockGridManagerArgs args) {
       blackHoles = args.blackholeInstances;
+      creatureSpawners = args.creatureSpawners;
       args.blockInstances.track(tracker, onBlockEnabled, onBlockDisabled);
       minecraftPlayZone = MinecraftPlayZone.createZone(data.blocksWithPosition.ToImmutableList());
       tracker.track(ASync.EveryXSeconds(args.liquidMoveTickSeconds, this, () => {
@@ -67,15 +69,24 @@ namespace Code.Blocks {
         moveBlocks(b => b.isMovingBlock && !(b is LiquidBlock), args.sandMoveTickSeconds);
         return true;
       }));
-      args.blockStreamInstances.track(tracker, stream => tracker.track(
+      args.blockStreamInstances.track(tracker, stream => streams[stream] =
         ASync.EveryXSeconds(stream.spawnTime, stream, () => {
           if (!isPositionTaken(worldToGridPos(stream.transform.position))) stream.spawnBlock();
           return true;
-        })
-      ));
+        }),
+        stream => {
+          if (streams.TryGetValue(stream, out var spawning)) spawning.Dispose();
+          streams.Remove(stream);
+        }
+      );
     }
 
-    public void OnDestroy() => tracker.Dispose();
+    /// <summary>The level is over: its ticks stop and the spawners' creatures go with it.</summary>
+    public void OnDestroy() {
+      tracker.Dispose();
+      foreach (var spawning in streams.Values) spawning.Dispose();
+      foreach (var spawner in creatureSpawners) if (spawner) spawner.killCreatures();
+    }
 
     void onBlockEnabled(Block block) {
       var pos = worldToGridPos(block.transform.position);
