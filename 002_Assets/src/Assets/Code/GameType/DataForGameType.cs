@@ -27,6 +27,7 @@ namespace Assets.Code.GameType {
     [Serializable] public class PlayIconEither : UnityEither<Sprite, UIClickForwarder> {}
     [Serializable] public class SoundModuleOption : UnityOption<SoundModule> {}
     [Serializable] public class SpriteOption : UnityOption<Sprite> {}
+    [Serializable] public class LogoUIOption : UnityOption<Assets.Code.UI.LogoUIBinding> {}
 
     [SerializeField, NotNull] WorldBinding[] _worlds = new WorldBinding[0];
     [SerializeField, NotNull] GamePrefabs _gamePrefabs;
@@ -37,6 +38,10 @@ namespace Assets.Code.GameType {
     [SerializeField, NotNull] AboutScreen.AboutScreenPrefab _aboutScreen;
     [SerializeField, NotNull] MascotPrefab _mascot;
     [SerializeField, NotNull] TryMoreGamesLORVARELModule _tryMoreGamesLORVARELModule;
+    [SerializeField, NotNull] PlayIconEither _playIcon;
+    [SerializeField, NotNull] LogoUIOption _logoUI;
+    [SerializeField, NotNull] GameObject _settingsButton;
+    [SerializeField, NotNull] UnityOptionGameObject _aboutButtonOpt;
 
     public ImmutableList<WorldBinding> worlds => _worlds.ToImmutableList();
     public GamePrefabs gamePrefabs => _gamePrefabs;
@@ -47,6 +52,11 @@ namespace Assets.Code.GameType {
     public AboutScreen.AboutScreenPrefab aboutScreen => _aboutScreen;
     public MascotPrefab mascot => _mascot;
     public TryMoreGamesLORVARELModule tryMoreGamesLORVARELModule => _tryMoreGamesLORVARELModule;
+    /// <summary>The start screen's play button, its logo, and its settings and about buttons.</summary>
+    public PlayIconEither playIcon => _playIcon;
+    public Option<Assets.Code.UI.LogoUIBinding> logoUI => _logoUI.value;
+    public GameObject settingsButton => _settingsButton;
+    public UnityOptionGameObject aboutButtonOpt => _aboutButtonOpt;
 
     public abstract Option<MiniGamesData> miniGamesData { get; }
     public abstract Option<CustomizationData> customizationData { get; }

@@ -31,6 +31,10 @@ namespace com.beltelor.TLPLib.Reactive {
         });
       });
 
+    /// <summary>None while there is no value, else the value of the RxVal that it maps to.</summary>
+    public static IRxVal<Option<B>> optFlatMap<A, B>(this IRxVal<Option<A>> rx, Fn<A, IRxVal<B>> mapper) =>
+      rx.flatMap(opt => opt.fold(RxVal.cached(Option<B>.None), a => mapper(a).map(F.some)));
+
     public static IRxVal<Tpl<A, B>> zip<A, B>(this IRxVal<A> a, IRxVal<B> b) => a.zip(b, F.t);
 
     public static IRxVal<R> zip<A, B, R>(this IRxVal<A> a, IRxVal<B> b, Fn<A, B, R> zipper) =>

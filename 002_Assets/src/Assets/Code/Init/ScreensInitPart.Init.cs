@@ -1,0 +1,352 @@
+using System;
+using System.Collections.Immutable;
+using System.Linq;
+using Assets.Code.Cars;
+using Assets.Code.GameType;
+using Assets.Code.Models;
+using Assets.Code.Screens;
+using Assets.Code.Screens.enums;
+using Assets.Code.Screens.Events;
+using Assets.Code.Screens.MoreGames;
+using Assets.Code.Screens.PlayUI;
+using Assets.modules.screen_controller;
+using Code.Screens.Forwarded;
+using com.beltelor.ObroVia;
+using com.beltelor.ObroVia.Analytics;
+using com.beltelor.ObroVia.Components.MouseCursor;
+using com.beltelor.ObroVia.user_consent;
+using com.beltelor.TLPLib.Concurrent;
+using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
+using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Reactive;
+using com.beltelor.TLPLib.Utilities;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Assets.Code.Init {
+  public abstract partial class ScreensInitPart {
+    /// <summary>How long a level goes on once the car is past the finish line.</summary>
+    static readonly Duration LEVEL_FINISH_DELAY = 1500.millis();
+
+    /// <summary>
+    /// Builds the screens and the screen controller, and moves between the screens as they ask:
+    /// start, world select (games with more than one world), car select, level select and play.
+    /// </summary>
+    public virtual void init(
+      Camera canvasCamera, ControllerMouseCursor.Init controllerMouseCursor,
+      IRxRef<bool> cmcInScreens, Promise<Fn<CurrentScreenInfo>> screenDataP,
+      ITiming timing, IRxVal<bool> subscribedToValsaViaKids,
+      IRxRef<float> cameraBackgroundScale, DataCollectionConsent lawSet
+    ) {
+      loadState = new LoadState();
+      levelsLoaded = 0;
+      selectedLevel = new LevelId(0);
+      _cameraBackgroundScale = cameraBackgroundScale;
+
+      using (timing.frameScope("moreGames")) {
+        moreGames = new TryMoreGamesLORVARELModule.Init(
+          gameData.tryMoreGamesLORVARELModule, analytics,
+          args.lorvarelXPromoConfig, eventStream, canvasCamera,
+          controllerMouseCursor.cursorPosition, gameData.voiceOver.flatMap(sm => sm.finishedAllLevels),
+          subscribedToValsaViaKids
+        );
+      }
+      using (timing.frameScope("screens")) {
+        var fkrGameDataOpt = F.opt(gameData as DataForGameTypeFKR);
+        screens = new ScreensBinding.Init(
+          args.screens, additionalScreens.Concat(moreGames.screens),
+          start => new StartScreen.Init(
+            start, args.lorvarelXPromoConfig, gameData.logoUI, gameData.playIcon, eventStream,
+            args.ggPromotion, createStartScreenMiniGamesButton, args.mainArgs.unlockedFeatures,
+            args.mainArgs.gpsBinding, args.leaderboardsAchievementsOpt, analytics, gamePrefs,
+            adsPart.adsDisabled, adsPart.rewardedAds, gameData.settingsButton, gameData.aboutButtonOpt,
+            // The shop button needs the game type's shop screen, which the start screen can't open.
+            F.none<GameObject>(),
+            enableCoinsView: maybeCoinsModuleOpt.isSome
+          ),
+          settings => new SettingsScreen.Init(settings, iabOpt, analytics, eventStream, dialogFactory),
+          parentalGate => new ParentalGateScreen.Init(parentalGate, analytics, dialogFactory, eventStream),
+          wModels, selectedWorld, analytics, args.gameConfig,
+          // Nothing is done to every screen besides what the screens binding does itself.
+          args.gameConfigCommon, adsPart.rewardedAds, _ => {},
+          eventStream, gameData.gamePrefabs.revivePopupPrefab,
+          gameData.voiceOver.flatMap(sm => sm.watchAdToGetMoreCoins), args.mainCamera, canvasCamera,
+          controllerMouseCursor.cursorPosition, dialogFactory,
+          args.carUnlocksController, args.ggPromotion,
+          miniGamesOpt.SelectMany(miniGamesInitData => createMinigamesWorld, (miniGames, createMiniGamesWorldFn) => createMiniGamesWorldFn),
+          iabOpt,
+          args.carMaterialFactory, lawSet,
+          gameData.promoImage.value,
+          gameData.gamePrefabs.worldSelectButtonPrefab,
+          gameData.gamePrefabs.buyAllBannerPrefab,
+          gameData.maybeFreeCoinsPopup,
+          gameData.settingsSreen,
+          gameData.aboutScreen,
+          args.canvasTransform,
+          fkrGameDataOpt.map(_ => _.currencyModule.levelCoinsData),
+          fkrGameDataOpt.flatMap(_ => _.currencyModule.levelPremiumCurrencyDataOpt.value),
+          maybeCoinsModuleOpt,
+          maybePremiumCurrencyModuleOpt,
+          levelUpModule,
+          selectedCar, gameData.voiceOver.flatMap(sm => sm.weaponSelectSound.value),
+          args.gamePrefs,
+          adsPart.ads.beltarix.map<Fn<Future<Unit>>>(maybeBeltarixF_ => () =>
+            Future.a<Unit>(p => {
+              // With Beltarix ads but no current instance, the future completes at once, so callers
+              // never wait on a permission prompt that will not be shown.
+              if (maybeBeltarixF_.value.valueOut(out var beltarixF_))
+                beltarixF_.askForPermissions.strict.onComplete(_ => p.complete(F.unit));
+              else
+                p.complete(F.unit);
+            })
+          )
+        );
+      }
+      using (timing.frameScope("ScreenController")) {
+        sc = new ScreenController(
+          analytics, new InitialScreen(), eventStream, args.mainArgs.ignoreBackPresses, null
+        );
+      }
+
+      // The black background shows only when the active screen asks for one and the selected world
+      // has background colors; a world without colors hides it even on screens that use it.
+      var mBackgroundColorsRx = selectedWorld.map(wm => wm.binding.backgroundColors.value);
+      sc.active.zip(mBackgroundColorsRx, (screen, bgColors) =>
+        screen.useBackground && bgColors.isSome
+      ).subscribe(screens.blackBackground.gameObject, screens.blackBackground.gameObject.SetActive);
+      mBackgroundColorsRx.subscribe(tracker, mBgColors => {
+        // A world without colors keeps the last ones.
+        foreach (var bgColors in mBgColors) {
+          screens.blackBackground.color = bgColors.top;
+          screens.whiteBackground.color = bgColors.bottom;
+        }
+      });
+
+      // Resolved with a function, so every caller reads the screen that is active at its call.
+      screenDataP.complete(() => new CurrentScreenInfo(
+        sc.active.value.analyticsScreenName(), sc.active.value.analyticsAdditionalData
+      ));
+      sc.active.subscribe(tracker, screen => {
+        LORVARELSettings.currentScreen = screen.analyticsScreenName().some();
+        isStartScreen.value = screen.screenType == ScreensEnum.Start;
+        // The controller's cursor is for the menus; a level is driven with the play UI.
+        cmcInScreens.value = screen.screenType != ScreensEnum.Play;
+      });
+
+      backButton = gameData.gamePrefabs.backButton.clone(parent: additionalButtonsPanel);
+      sc.active.subscribe(tracker, screen => backButton.gameObject.SetActive(screen.backButtonEnabled));
+      backButton.gameObject.uiClick().subscribe(backButton.gameObject, _ => {
+        // Back clicks go where the device's back key goes.
+        if (sc.active.value.backButtonEnabled) sc.userClickedBack();
+      });
+
+      settingsButton = screens.start.settings;
+      settingsButton.gameObject.uiClick().subscribe(settingsButton.gameObject, _ => sc.goToNextScreen(screens.settings.strict));
+      // The about button is optional; when the start screen has none, nothing is subscribed.
+      foreach (var aboutButton in screens.start.aboutButtonOpt) {
+        aboutButton.uiClick().subscribe(aboutButton, _ => sc.goToNextScreen(screens.about.strict));
+      }
+
+      screens.start.startClick.subscribe(screens.start.gameObject, _ => {
+        if (useWorldSelectScreen) sc.goToNextScreen(screens.worldSelect.strict);
+        else sc.goToNextScreen(screens.carSelect.strict.value);
+      });
+      screens.worldSelect.onComplete(worldSelect => worldSelect.worldClick.subscribe(worldSelect.gameObject, world => {
+        selectedWorld.value = world;
+        // A locked world is opened on the unlock screen; the purchases part goes on to car select
+        // from there once the world is bought.
+        if (world.isUnlocked.value) sc.goToNextScreen(screens.carSelect.strict.value);
+        else sc.goToNextScreen(screens.worldUnlock.strict);
+      }));
+      // Car select and level select are made anew for each world: each new one is subscribed.
+      screens.carSelect.onComplete(carSelectRx => carSelectRx.subscribe(tracker, carSelect =>
+        carSelect.carClick.subscribe(carSelect.gameObject, car => {
+          selectedCar.value = car.some();
+          sc.goToNextScreen(screens.levelSelect.strict.value);
+        })
+      ));
+      screens.levelSelect.onComplete(levelSelectRx => levelSelectRx.subscribe(tracker, levelSelect =>
+        levelSelect.levelClick.subscribe(levelSelect.gameObject, level => startLevel(level))
+      ));
+
+      // Only one screen event is handled a frame; a second one in the same frame (a double tap) is
+      // dropped, and so is every event while the active screen blocks them.
+      var lastScreenEventFrame = int.MinValue;
+      var blockScreenEvents = sc.active.flatMap(s => s.blockScreenEvents);
+      sc.eventStream.subscribe(tracker, evt => {
+        if (lastScreenEventFrame == Time.frameCount) {
+          Log.d.debug($"[ScreenEvent] blocked event {evt} due to event in this frame");
+          return;
+        }
+        if (blockScreenEvents.value) {
+          Log.d.debug($"[ScreenEvent] blocked event {evt} due to blockScreenEvents blocker");
+          return;
+        }
+        lastScreenEventFrame = Time.frameCount;
+        onScreenEvent(evt);
+      });
+
+      // Without in-app billing the value falls back to a constant false, so the no-ads button
+      // stays hidden. It shows only while ads are still on and billing is supported.
+      var billingSupported = iabOpt.map(a =>
+        a.billingSupported.toRxVal().map(billingOpt => billingOpt.flatten().isSome)
+      ).getOrElse(RxVal.cached(false));
+      showNoAdsButton = adsPart.adsDisabled.zip(billingSupported, (disabled, supported) => !disabled && supported);
+      screens.settings.onComplete(settings => showNoAdsButton.subscribe(settings.gameObject, settings.noAds.gameObject.SetActive));
+
+      // The cross-promo shows only when no banner shows, no offerwall button or offerwall is
+      // present, and the build has a more-games URL.
+      isBannerShowing.zip(doShowOfferwallButton, adsPart.offerwallF.toRxVal(), (bannerShowing, showOfferwallButton, offerwallOpt) =>
+        !bannerShowing && !showOfferwallButton && !offerwallOpt.isSome && GeneratedBuildInfo.moreGamesUrl.isSome
+      ).subscribe(screens.start.gameObject, screens.start.setTLPXPromoVisible);
+
+      PlayScreen.rxInstance.optFlatMap(levelInit => levelInit.pauseState)
+        .map(opt => opt.fold(false, ps => ps == PlayUI.PauseState.PLAYING))
+        .zip(args.loading.isActive, (isPlaying, loadingActive) => !isPlaying && !loadingActive)
+        .subscribe(tracker, isActive => {
+          Log.d.debug($"{(isActive ? "Activating" : "Deactivating")} no ads controller");
+        });
+    }
+
+    /// <summary>The start screen's mini games button, where the config puts it there.</summary>
+    Option<StartScreen.Init.CreateMiniGameButton> createStartScreenMiniGamesButton =>
+      miniGamesOpt.flatMap(miniGames => {
+        var type = miniGames.cfg.miniGamesButtonType;
+        var large = type.showStartScreenLargeButton();
+        if (!large && !type.showStartScreenSmallButton()) return F.none<StartScreen.Init.CreateMiniGameButton>();
+        return F.some<StartScreen.Init.CreateMiniGameButton>((smallContainer, largeContainer) => {
+          var button = (large ? miniGames.data.buttonPrefabLarge : miniGames.data.buttonPrefabSmall)
+            .clone(parent: large ? largeContainer : smallContainer);
+          button.onClick.subscribe(tracker, _ => sc.goToNextScreen(miniGames.init.strict));
+          return (RectTransform) button.transform;
+        });
+      });
+
+    /// <summary>Goes where the screen event asks.</summary>
+    void onScreenEvent(ScreenEvent evt) {
+      switch (evt) {
+        case ScreenEventChangeToScreen change:
+          sc.goToNextScreen(change.screen);
+          break;
+        case ScreenEventBackClicked back:
+          // A back with no tags goes to the screen the player navigates back to (start or level
+          // select). With tags, a history that holds a tagged screen goes back just once.
+          if (back.skipIfContainsAnyOfTheseTags.IsEmpty)
+            sc.backToTags(ImmutableSortedSet.Create(ScreenTag.navigateBack), ScreenTags.tagsFor);
+          else sc.back();
+          break;
+        case StartScreenBack _:
+          Application.Quit();
+          break;
+        case ScreenEventHomeClicked _:
+          sc.backTo(screens.start);
+          break;
+        case ScreenEventLevelSelectClicked _:
+          sc.goToNextScreen(screens.levelSelect.strict.value);
+          break;
+        case ScreenEventAboutButtonClick _:
+          sc.goToNextScreen(screens.about.strict);
+          break;
+        case ScreenEventNextLevelClicked next:
+          foreach (var screenType in next.goToOnNextPress) {
+            foreach (var screen in screenOf(screenType)) sc.goToNextScreen(screen);
+            return;
+          }
+          startNextLevel();
+          break;
+        case ScreenEventMoreGamesClicked moreGamesClicked:
+          sc.goToNextScreen(new LORVARELMoreGamesScreen.Init(
+            moreGames.moreGames.strict, moreGamesClicked.fromScreen, moreGamesClicked.gameToOpen
+          ));
+          break;
+        case ScreenEventOpenUrl openUrl:
+          // Links lead out of the game: behind the parental gate where it is used.
+          void open() => StartScreen.openUrl(openUrl.url, analytics);
+          if (useParentalGate) sc.goToNextScreen(screens.parentalGate.strict.show(open, openUrl.callSource));
+          else open();
+          break;
+        case ScreenEventNoAdsClicked _:
+          _onNoAdsClicked.push(F.unit);
+          break;
+        case ScreenEventBuyExpBoostClicked _:
+          _buyExpBoostClicked.push(F.unit);
+          break;
+        default:
+          if (Log.d.isDebug()) Log.d.debug($"[ScreenEvent] not handled here: {evt}");
+          break;
+      }
+    }
+
+    /// <summary>The screen of the type that a screen event names, where the game has it.</summary>
+    Option<GameUsableScreen> screenOf(ScreensEnum screenType) {
+      switch (screenType) {
+        case ScreensEnum.Start: return F.some<GameUsableScreen>(screens.start);
+        case ScreensEnum.WorldSelect: return F.some<GameUsableScreen>(screens.worldSelect.strict);
+        case ScreensEnum.CarSelect: return F.opt<GameUsableScreen>(screens.carSelect.strict.value as GameUsableScreen);
+        case ScreensEnum.LevelSelect: return F.some<GameUsableScreen>(screens.levelSelect.strict.value);
+        case ScreensEnum.Settings: return F.some<GameUsableScreen>(screens.settings.strict);
+        case ScreensEnum.About: return F.some<GameUsableScreen>(screens.about.strict);
+        case ScreensEnum.FinishedAllLevels: return F.some<GameUsableScreen>(moreGames.finishedAllLevels.strict);
+        default:
+          Log.d.error($"[ScreenEvent] no screen of type {screenType}");
+          return F.none<GameUsableScreen>();
+      }
+    }
+
+    /// <summary>The level after the one played, or the level select once the world is done.</summary>
+    void startNextLevel() {
+      var world = selectedWorld.value;
+      var next = selectedLevel.fold(_ => F.none<LevelId>(), level => new LevelId(level.value + 1).some())
+        .filter(level => level.value < world.binding.numberOfLevels && world.canPlayLevel(level));
+      foreach (var level in next) {
+        startLevel(level);
+        return;
+      }
+      if (world.worldIsCompleted.value && wModels.All(w => w.worldIsCompleted.value))
+        sc.goToNextScreen(moreGames.finishedAllLevels.strict);
+      else sc.goToNextScreen(screens.levelSelect.strict.value);
+    }
+
+    /// <summary>
+    /// Plays the level of the selected world with the selected car: the world's scene is loaded
+    /// beside the menus, and the level is set up on the play screen once it is there.
+    /// </summary>
+    void startLevel(LevelId level) {
+      selectedLevel = level;
+      levelsLoaded++;
+      // The remote config and the ads start only after this many levels, to keep the first ones quick.
+      if (levelsLoaded >= loadTLPConfigAt) tlpConfig.tryInit();
+      if (levelsLoaded >= loadTLPAdsAt) foreach (var ads in adsPart.ads.lorvarel) ads.tryInit();
+
+      var world = selectedWorld.value;
+      var play = screens.play.strict;
+      sc.goToNextScreen(play);
+      SceneManager.LoadSceneAsync(world.binding.sceneName, LoadSceneMode.Additive).toFuture().onComplete(_ => {
+        // The player left the play screen while the level loaded.
+        if (!ReferenceEquals(sc.active.value, play)) return;
+        var carOpt = selectedCar.value.flatMap(car => car.binding.carPrefabOverride.value).map(prefab => prefab.clone())
+          || (() => F.opt(UnityEngine.Object.FindObjectOfType<BaseCar>()));
+        var playUIOpt = play.gameObject.GetComponentInChildrenOption<StandardPlayUI>();
+        if (!carOpt.valueOut(out var car) || !playUIOpt.valueOut(out var playUI)) {
+          Log.d.error($"[{nameof(ScreensInitPart)}] level {level} of {world} has no car or no play UI");
+          sc.goToNextScreen(screens.levelSelect.strict.value);
+          return;
+        }
+        var levelInit = new PlayScreen.Init.LevelInit(
+          play, car, parameters => new StandardPlayUI.Init(playUI, parameters), F.none<uint>(),
+          LEVEL_FINISH_DELAY,
+          goHome: () => sc.goToNextScreen(screens.levelSelect.strict.value),
+          restart: () => startLevel(level)
+        );
+        levelInit.playState.subscribe(tracker, state => {
+          if (state != PlayScreen.PlayState.ENDED) return;
+          // Finishing the last open level opens the next one.
+          if (world.levelsCompleted.value == level.value) world.levelsCompleted.value = level.value + 1;
+          sc.goToNextScreen(screens.levelFinished.strict.value);
+        });
+      });
+    }
+  }
+}
