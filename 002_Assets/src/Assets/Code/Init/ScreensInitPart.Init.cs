@@ -3,6 +3,7 @@ using System.Collections.Immutable;
 using System.Linq;
 using Assets.Code.Cars;
 using Assets.Code.GameType;
+using Assets.Code.MiniGames;
 using Assets.Code.Models;
 using Assets.Code.Screens;
 using Assets.Code.Screens.enums;
@@ -257,7 +258,7 @@ namespace Assets.Code.Init {
           startNextLevel();
           break;
         case ScreenEventMoreGamesClicked moreGamesClicked:
-          sc.goToNextScreen(new LORVARELMoreGamesScreen.Init(
+          sc.goToNextScreen(new LORVARELMoreGamesScreen.InitBase.Init(
             moreGames.moreGames.strict, moreGamesClicked.fromScreen, moreGamesClicked.gameToOpen
           ));
           break;
@@ -326,16 +327,18 @@ namespace Assets.Code.Init {
       SceneManager.LoadSceneAsync(world.binding.sceneName, LoadSceneMode.Additive).toFuture().onComplete(_ => {
         // The player left the play screen while the level loaded.
         if (!ReferenceEquals(sc.active.value, play)) return;
-        var carOpt = selectedCar.value.flatMap(car => car.binding.carPrefabOverride.value).map(prefab => prefab.clone())
-          || (() => F.opt(UnityEngine.Object.FindObjectOfType<BaseCar>()));
+        // The selected car's own prefab where it has one, else the car that the level's scene holds.
+        var carOpt = selectedCar.value.flatMap(car => car.binding.carPrefabOverride.value).map(prefab => prefab.clone());
+        if (carOpt.isNone) carOpt = F.opt(UnityEngine.Object.FindObjectOfType<BaseCar>());
         var playUIOpt = play.gameObject.GetComponentInChildrenOption<StandardPlayUI>();
-        if (!carOpt.valueOut(out var car) || !playUIOpt.valueOut(out var playUI)) {
+        if (carOpt.isNone || playUIOpt.isNone) {
           Log.d.error($"[{nameof(ScreensInitPart)}] level {level} of {world} has no car or no play UI");
           sc.goToNextScreen(screens.levelSelect.strict.value);
           return;
         }
+        var playUI = playUIOpt.get;
         var levelInit = new PlayScreen.Init.LevelInit(
-          play, car, parameters => new StandardPlayUI.Init(playUI, parameters), F.none<uint>(),
+          play, carOpt.get, parameters => new StandardPlayUI.Init(playUI, parameters), F.none<uint>(),
           LEVEL_FINISH_DELAY,
           goHome: () => sc.goToNextScreen(screens.levelSelect.strict.value),
           restart: () => startLevel(level)
