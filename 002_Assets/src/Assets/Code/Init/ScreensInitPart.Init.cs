@@ -8,6 +8,7 @@ using Assets.Code.Models;
 using Assets.Code.Screens;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;
+using Assets.Code.Screens.LevelFinish;
 using Assets.Code.Screens.MoreGames;
 using Assets.Code.Screens.PlayUI;
 using Assets.modules.screen_controller;
@@ -41,7 +42,7 @@ namespace Assets.Code.Init {
       ITiming timing, IRxVal<bool> subscribedToValsaViaKids,
       IRxRef<float> cameraBackgroundScale, DataCollectionConsent lawSet
     ) {
-      loadState = new LoadState();
+      loadState = new LoadState(F.none<string>(), F.none<GameObject>());
       levelsLoaded = 0;
       selectedLevel = new LevelId(0);
       _cameraBackgroundScale = cameraBackgroundScale;
@@ -134,6 +135,8 @@ namespace Assets.Code.Init {
         isStartScreen.value = screen.screenType == ScreensEnum.Start;
         // The controller's cursor is for the menus; a level is driven with the play UI.
         cmcInScreens.value = screen.screenType != ScreensEnum.Play;
+        // The level's scene stays while its level is played and finished, and goes with the menus.
+        if (screen.screenType != ScreensEnum.Play && screen.screenType != ScreensEnum.LevelFinished) unloadLevelScene();
       });
 
       backButton = gameData.gamePrefabs.backButton.clone(parent: additionalButtonsPanel);
@@ -323,12 +326,16 @@ namespace Assets.Code.Init {
 
       var world = selectedWorld.value;
       var play = screens.play.strict;
-      sc.goToNextScreen(play);
+      // A restart is already on the play screen.
+      if (!ReferenceEquals(sc.active.value, play)) sc.goToNextScreen(play);
+      unloadLevelScene();
+      loadState = new LoadState(world.binding.sceneName.some(), F.none<GameObject>());
       SceneManager.LoadSceneAsync(world.binding.sceneName, LoadSceneMode.Additive).toFuture().onComplete(_ => {
         // The player left the play screen while the level loaded.
         if (!ReferenceEquals(sc.active.value, play)) return;
         // The selected car's own prefab where it has one, else the car that the level's scene holds.
         var carOpt = selectedCar.value.flatMap(car => car.binding.carPrefabOverride.value).map(prefab => prefab.clone());
+        loadState = new LoadState(loadState.levelScene, carOpt.map(car => car.gameObject));
         if (carOpt.isNone) carOpt = F.opt(UnityEngine.Object.FindObjectOfType<BaseCar>());
         var playUIOpt = play.gameObject.GetComponentInChildrenOption<StandardPlayUI>();
         if (carOpt.isNone || playUIOpt.isNone) {
@@ -343,13 +350,29 @@ namespace Assets.Code.Init {
           goHome: () => sc.goToNextScreen(screens.levelSelect.strict.value),
           restart: () => startLevel(level)
         );
+        var startedAt = Time.time;
+        var startX = levelInit.car.transform.position.x;
         levelInit.playState.subscribe(tracker, state => {
           if (state != PlayScreen.PlayState.ENDED) return;
-          // Finishing the last open level opens the next one.
+          // The level ends past the finish line: it is won, and winning the last open level opens
+          // the next one.
           if (world.levelsCompleted.value == level.value) world.levelsCompleted.value = level.value + 1;
-          sc.goToNextScreen(screens.levelFinished.strict.value);
+          var finished = screens.levelFinished.strict.value;
+          if (finished is LevelFinishedScreen.Init normal) normal.prepareForShowing(level, new LevelCompletedNormalData(
+            new LevelCompletedCommonData(
+              LevelState.won, Time.time - startedAt, Mathf.Abs(levelInit.car.transform.position.x - startX)
+            )
+          ));
+          sc.goToNextScreen(finished);
         });
       });
+    }
+
+    /// <summary>Unloads the scene of the level played last, and the car put in it, if one is loaded.</summary>
+    void unloadLevelScene() {
+      foreach (var scene in loadState.levelScene) SceneManager.UnloadSceneAsync(scene);
+      foreach (var car in loadState.levelCar) UnityEngine.Object.Destroy(car);
+      loadState = new LoadState(F.none<string>(), F.none<GameObject>());
     }
   }
 }
