@@ -1,0 +1,29 @@
+using com.beltelor.TLPLib.Components;
+using JetBrains.Annotations;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Code.Screens.CarCustomization {
+  /// <summary>
+  /// One item in the part list of the customization screen: the part's look, or nothing for an
+  /// empty slot, with its lock and price and whether it is on the car.
+  /// </summary>
+  public class CarPartListItem : MonoBehaviour {
+    [SerializeField, NotNull] Transform _iconParent;
+    [SerializeField, NotNull] UIClickForwarder _click;
+    [SerializeField, NotNull] GameObject _locked, _selected, _empty;
+    [SerializeField, NotNull] Text _price;
+
+    public Transform iconParent => _iconParent;
+    public UIClickForwarder click => _click;
+
+    /// <summary>The price shows only on a locked part.</summary>
+    public void show(bool locked, int price, bool selected, bool empty) {
+      _locked.SetActive(locked);
+      _price.gameObject.SetActive(locked);
+      _price.text = price.ToString();
+      _selected.SetActive(selected);
+      _empty.SetActive(empty);
+    }
+  }
+}
