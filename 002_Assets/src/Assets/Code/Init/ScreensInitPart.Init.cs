@@ -135,9 +135,15 @@ namespace Assets.Code.Init {
         isStartScreen.value = screen.screenType == ScreensEnum.Start;
         // The controller's cursor is for the menus; a level is driven with the play UI.
         cmcInScreens.value = screen.screenType != ScreensEnum.Play;
-        // The level's scene stays while its level is played and finished, and goes with the menus.
-        if (screen.screenType != ScreensEnum.Play && screen.screenType != ScreensEnum.LevelFinished) unloadLevelScene();
+        // The level's scene stays while its level is played and finished, and goes with the menus;
+        // the main camera shows the menu's layer and terrain only in the menus.
+        var inLevel = screen.screenType == ScreensEnum.Play || screen.screenType == ScreensEnum.LevelFinished;
+        if (!inLevel) unloadLevelScene();
+        args.mainCamera.cullingMask = inLevel ? defaultCullingMask : menuCullingMask;
+        menuTerrain.gameObject.SetActive(!inLevel);
+        doShowOfferwallButton.value = adsPart.showOfferwallScreens.ContainsKey(screen.screenType);
       });
+      adsPart.bannerIsShowing.subscribe(tracker, showing => isBannerShowing.value = showing);
 
       backButton = gameData.gamePrefabs.backButton.clone(parent: additionalButtonsPanel);
       sc.active.subscribe(tracker, screen => backButton.gameObject.SetActive(screen.backButtonEnabled));
