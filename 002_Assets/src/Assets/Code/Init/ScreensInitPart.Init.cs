@@ -242,7 +242,8 @@ namespace Assets.Code.Init {
           break;
         case ScreenEventBackClicked back:
           // A back with no tags goes to the screen the player navigates back to (start or level
-          // select). With tags, a history that holds a tagged screen goes back just once.
+          // select). A back with tags comes from a screen opened from one of the tagged screens:
+          // it goes back just once, to that screen.
           if (back.skipIfContainsAnyOfTheseTags.IsEmpty)
             sc.backToTags(ImmutableSortedSet.Create(ScreenTag.navigateBack), ScreenTags.tagsFor);
           else sc.back();
