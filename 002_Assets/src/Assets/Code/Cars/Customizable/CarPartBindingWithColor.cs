@@ -15,7 +15,7 @@ namespace Assets.Code.Cars.Customizable {
         public readonly Option<ColorData> colorOpt;
 
         public CarPartModel<Binding> createModel(PartUnlocksForAllCarsCfg unlockCfg) =>
-            CarPartModel<Binding>.a(this, unlockCfg);
+            CarPartModel<Binding>.create(this, unlockCfg);
 
         public CarPartBindingWithColor(Binding binding, Option<ColorData> colorOpt) {
             this.binding = binding;

@@ -18,7 +18,7 @@ namespace Assets.Code.Screens.CarCustomization {
     [SerializeField, NotNull] Transform _popTarget;
     [SerializeField] float _popScale = 1.15f, _popDuration = 0.15f;
 
-    /// <summary>The button of one tab: shown while it lives, it tells when it is clicked.</summary>
+    /// <summary>The button of one tab: it tells when it is clicked; disposing it hides the button.</summary>
     public class Init : IDisposable {
       readonly AnimatedToggleBinding backing;
       readonly DisposableTracker tracker = new DisposableTracker();
@@ -29,9 +29,10 @@ namespace Assets.Code.Screens.CarCustomization {
       public Init(AnimatedToggleBinding backing, Action onSelected) {
         this.backing = backing;
         this.onSelected = onSelected;
-        backing.gameObject.SetActive(true);
         backing._toggle.setEnabled(false);
       }
+
+      public void show() => backing.gameObject.SetActive(true);
 
       /// <summary>Turning on plays the pop; turning off only switches the toggle.</summary>
       public void setSelected(bool selected) {

@@ -92,14 +92,13 @@ namespace Assets.Code.Screens.CarCustomization {
         mainPanelPopAnimation = Tweener.tweenScale(
           backing.mainPanel, Vector3.one * 0.9f, Vector3.one, Eases.quadOut, 0.2f
         );
-        disableAllTabButtons();
       }
 
       IEnumerable<AnimatedToggleBinding> tabButtons => new[] {
         backing.accessoriesTab, backing.wheelsTab, backing.bodiesTab, backing.charactersTab, backing.vfxTab
       };
 
-      /// <summary>Tabs with parts to show turn their buttons back on.</summary>
+      /// <summary>The radio group shows the buttons of the tabs that have parts.</summary>
       void disableAllTabButtons() {
         foreach (var tab in tabButtons) tab.gameObject.SetActive(false);
       }
@@ -213,11 +212,14 @@ namespace Assets.Code.Screens.CarCustomization {
             })
             .ToImmutableList();
 
-          // A rebuild shows the current tab again, with the lock and selection states read anew.
+          // A rebuild shows the current tab again, with the lock and selection states read anew;
+          // unlike a switch of tabs, it does not pop the panel.
           reevaluateLayout.subscribe(dt, _ => {
-            foreach (var tab in currentTab) bindParticles(initPanel(tab));
+            foreach (var tab in currentTab) {
+              disableAll();
+              currentLayout = initPanel(tab).some();
+            }
           });
-          dt.track(() => { foreach (var layout in currentLayout) layout.Dispose(); });
 
           binding.playButton.onClick.subscribe(dt, _ => onDone(CreateCustomizationResult(true)));
 
@@ -232,6 +234,7 @@ namespace Assets.Code.Screens.CarCustomization {
         public void Dispose() {
           disableAll();
           currentLayout = Option<DynamicVerticalLayout.Init>.None;
+          placedPartItemContainers.Clear();
           dt.Dispose();
         }
 
@@ -284,7 +287,8 @@ namespace Assets.Code.Screens.CarCustomization {
           elements.Add(new SeparatorData(binding.separatorPrefab, binding.separatorHeight, type.partTitle));
           foreach (var fns in removablePartFns) {
             if (!type.removable) continue;
-            elements.Add(new PartItemData(this, Either<CarPartModel, CarPartType>.Right(type), Option<ColorData>.None, () => {
+            elements.Add(new PartItemData(
+              this, Either<CarPartModel, CarPartType>.Right(type), Option<ColorData>.None, () => !fns.isEquipped(type), () => {
               fns.unequip(type);
               currentlySelectedPart = Either<CarPartModel, CarPartType>.Right(type).some();
               binding.sounds.getSoundForSetCarPart(type).play();
@@ -296,7 +300,8 @@ namespace Assets.Code.Screens.CarCustomization {
             .ThenBy(p => p.getCoinPrice(backing.cfg.baseCoinPrice))
             .ThenBy(p => p.prefKey, StringComparer.Ordinal);
           foreach (var part in parts) {
-            elements.Add(new PartItemData(this, Either<CarPartModel, CarPartType>.Left(part), part.colorOpt, () => {
+            elements.Add(new PartItemData(
+              this, Either<CarPartModel, CarPartType>.Left(part), part.colorOpt, () => isSelected(part), () => {
               currentlySelectedPart = Either<CarPartModel, CarPartType>.Left(part).some();
               if (isUsable(part)) {
                 setPart(part);
@@ -353,20 +358,18 @@ namespace Assets.Code.Screens.CarCustomization {
             rt.anchorMax = Vector2.one;
             rt.sizeDelta = rt.anchoredPosition = Vector2.zero;
             item = listItem.some();
+            var picked = screen.currentlySelectedPart.exists(data.selection);
             data.selection.voidFold(
               part => {
                 var sprites = Instantiate(icon.get.value.get, listItem.iconParent, false);
                 foreach (var color in data.color) color.applyTo(sprites, screen.backing.materialFactory);
                 foreach (var partSprites in F.opt(sprites as CarPartSprites)) partSprites.customizationUiInit();
-                var usable = screen.isUsable(part);
                 listItem.show(
-                  locked: !usable, price: screen.PriceOf<CarPartBinding>(part),
-                  selected: screen.isSelected(part), empty: false
+                  locked: !screen.isUsable(part), price: screen.PriceOf<CarPartBinding>(part),
+                  equipped: data.equipped(), picked: picked, empty: false
                 );
               },
-              type => listItem.show(
-                locked: false, price: 0, selected: !screen.IsAccessoryEquipped(type), empty: true
-              )
+              type => listItem.show(locked: false, price: 0, equipped: data.equipped(), picked: picked, empty: true)
             );
             listItem.click.onClick.subscribe(listItem.gameObject, _ => data.onClick());
             return true;
@@ -388,14 +391,18 @@ namespace Assets.Code.Screens.CarCustomization {
           readonly RefreshInit screen;
           public readonly Either<CarPartModel, CarPartType> selection;
           public readonly Option<ColorData> color;
+          /// <summary>Whether the part is on the car, or for an empty slot, whether the slot is empty.</summary>
+          public readonly Fn<bool> equipped;
           public readonly Action onClick;
 
           public PartItemData(
-            RefreshInit screen, Either<CarPartModel, CarPartType> selection, Option<ColorData> color, Action onClick
+            RefreshInit screen, Either<CarPartModel, CarPartType> selection, Option<ColorData> color,
+            Fn<bool> equipped, Action onClick
           ) {
             this.screen = screen;
             this.selection = selection;
             this.color = color;
+            this.equipped = equipped;
             this.onClick = onClick;
           }
 

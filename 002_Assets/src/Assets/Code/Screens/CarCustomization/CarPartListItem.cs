@@ -11,18 +11,22 @@ namespace Assets.Code.Screens.CarCustomization {
   public class CarPartListItem : MonoBehaviour {
     [SerializeField, NotNull] Transform _iconParent;
     [SerializeField, NotNull] UIClickForwarder _click;
-    [SerializeField, NotNull] GameObject _locked, _selected, _empty;
+    [SerializeField, NotNull] GameObject _locked, _equipped, _picked, _empty;
     [SerializeField, NotNull] Text _price;
 
     public Transform iconParent => _iconParent;
     public UIClickForwarder click => _click;
 
-    /// <summary>The price shows only on a locked part.</summary>
-    public void show(bool locked, int price, bool selected, bool empty) {
+    /// <summary>
+    /// The price shows only on a locked part. Equipped: the part is on the car; picked: it is the
+    /// item the player clicked last.
+    /// </summary>
+    public void show(bool locked, int price, bool equipped, bool picked, bool empty) {
       _locked.SetActive(locked);
       _price.gameObject.SetActive(locked);
       _price.text = price.ToString();
-      _selected.SetActive(selected);
+      _equipped.SetActive(equipped);
+      _picked.SetActive(picked);
       _empty.SetActive(empty);
     }
   }

@@ -5,8 +5,8 @@ using com.beltelor.TLPLib.dispose;
 
 namespace Assets.Code.Screens.CarCustomization {
   /// <summary>
-  /// Tab buttons of which one is on at a time: a click turns the clicked one on, the others off,
-  /// and runs the clicked one's action. Clicking the one that is on does nothing.
+  /// Tab buttons of which one is on at a time: all are shown, a click turns the clicked one on, the
+  /// others off, and runs the clicked one's action. Clicking the one that is on does nothing.
   /// </summary>
   public class RadioGroup : IDisposable {
     readonly ImmutableList<AnimatedToggleBinding.Init> elements;
@@ -17,6 +17,7 @@ namespace Assets.Code.Screens.CarCustomization {
       this.elements = elements.ToImmutableList();
       foreach (var element in this.elements) {
         var e = element;
+        e.show();
         e.onClick.subscribe(tracker, _ => { if (e != selected) select(e); });
       }
       select(initial);
