@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Assets.Code.Cars;
-using Assets.Code.GUI.MenuControllers;
 using Assets.Code.Utils;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;

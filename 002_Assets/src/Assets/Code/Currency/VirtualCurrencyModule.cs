@@ -8,7 +8,6 @@ using JetBrains.Annotations;
 using UnityEngine;
 using Assets.modules.module_sounds;
 using Assets.Code.Models;
-using Assets.Code.Models.GameStates;
 using Assets.Code.Utils;
 
 namespace Assets.Code.Currency {

@@ -1,9 +1,6 @@
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Concurrent;
 using Assets.Code.Screens.Events;
-using Assets.Code.Screens.Menus;
-using Assets.Code.Tutorial.HighlightObject;
-using Assets.Code.Tutorial.ScreenArrow;
 using com.beltelor.TLPLib.Components.BlockBar;
 using com.beltelor.TLPLib.Components.gradient;
 using com.beltelor.TLPLib.Reactive;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Code.Audio;
-using Assets.Code.Bindings;
 using Assets.Code.Configuration;
 using Assets.Code.Currency;
 using Assets.Code.Experience;

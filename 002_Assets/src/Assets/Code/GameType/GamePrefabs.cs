@@ -1,5 +1,4 @@
 using System;
-using Assets.Code.Experience.LevelStart;
 using Assets.Code.Screens;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;

@@ -1,6 +1,5 @@
 using Assets.Code.Screens;
 using Assets.Code.Utils;
-using Assets.Code.Utils.Exts;
 using com.beltelor.TLPLib.validations;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using com.beltelor.ObroVia.Analytics;
 using Assets.Code.Screens.enums;
-using Assets.Code.UI.Components;
 using Assets.modules.screen_controller;
 using com.beltelor.TLPLib.Collection;
 using com.beltelor.TLPLib.Concurrent;

@@ -1,10 +1,7 @@
 using System;
-using Assets.Code.Logging;
 using Assets.Code.Screens;
 using Assets.Code.Screens.Events;
-using Assets.Code.Screens.MainMenu;
 using Assets.modules.screen_controller;
-using Assets.modules.unit_lifecycle;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Data;
 using com.beltelor.TLPLib.Components;
@@ -15,7 +12,6 @@ using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.unity_serialization;
 using com.beltelor.TLPLib.validations;
-using com.beltelor.TLPLib.View;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -12,7 +12,6 @@ using Assets.Code.Screens.Bindings;
 using Assets.Code.Screens.Factories;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.user_consent;
-using com.beltelor.TLPLib.Components.Raw;
 using Assets.modules.legal_gates;
 using com.beltelor.TLPLib.Data;
 

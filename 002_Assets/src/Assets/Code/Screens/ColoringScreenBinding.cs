@@ -4,7 +4,6 @@ using Assets.Code.MiniGames;
 using Assets.Code.Screens.enums;
 using Assets.modules.code_events.Events;
 using Assets.modules.screen_controller;
-using Code.Ads;
 using Code.Screens.MiniGames;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.TLPLib.Components.Interfaces;

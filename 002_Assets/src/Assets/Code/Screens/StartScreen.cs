@@ -6,7 +6,6 @@ using AdvancedInspector;
 using Assets.Code.Ads.GreedyGame;
 using Assets.Code.GameType;
 using Assets.Code.Init;
-using Assets.code.modules.ui;
 using Assets.Code.Screens;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;

@@ -4,7 +4,6 @@ using Assets.Code.Screens.PlayUI;
 using Assets.modules.code_events.Events;
 using com.beltelor.ObroVia.Components.Controller;
 using com.beltelor.TLPLib.Components;
-using com.beltelor.TLPLib.Components.Basic;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;

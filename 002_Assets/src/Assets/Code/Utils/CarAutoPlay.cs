@@ -1,5 +1,4 @@
 using Assets.Code.Cars;
-using Assets.Code.Trail;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;

@@ -1,4 +1,3 @@
-using Assets.Code.Tracks;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Extensions;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using com.beltelor.ggAdSdk;
 using com.beltelor.TLPLib.Logger;
 using UnityEngine;
 

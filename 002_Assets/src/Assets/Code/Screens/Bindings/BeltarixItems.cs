@@ -1,5 +1,4 @@
 using System;
-using Assets.Code.Architecture.Initialization.Core.Components;
 using com.beltelor.ObroVia.beltarix;
 using com.beltelor.TLPLib.Components.dispose;
 using com.beltelor.TLPLib.Extensions;

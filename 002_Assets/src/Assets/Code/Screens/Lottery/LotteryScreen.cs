@@ -8,7 +8,6 @@ using Assets.Code.Currency;
 using Assets.Code.Models;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.enums;
-using Assets.Code.Screens.generic;
 using Assets.modules.screen_controller;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Components.Interfaces;

@@ -1,8 +1,6 @@
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;
-using Assets.modules.module_language;
 using Assets.modules.module_sounds;
-using Components;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.dispose;

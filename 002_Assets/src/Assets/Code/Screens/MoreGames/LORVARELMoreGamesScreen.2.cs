@@ -1,10 +1,6 @@
 using System;
 using System.Linq;
 using Assets.Code.Screens.Events;
-using Assets.Code.Screens.events;
-using Assets.Code.Screens.Modals;
-using Assets.Code.Screens.Modals.GenericModal;
-using Assets.Code.Screens.Modals.ModalParams.GenericModal;
 using Assets.Code.Screens.enums;
 using Assets.Code.UI;
 using Assets.modules.screen_controller;

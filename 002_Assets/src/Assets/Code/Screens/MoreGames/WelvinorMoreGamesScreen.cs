@@ -1,5 +1,4 @@
 using System;
-using Assets.Code.Config.Interfaces;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;
 using Assets.modules.screen_controller;

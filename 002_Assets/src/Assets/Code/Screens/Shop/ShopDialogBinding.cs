@@ -4,7 +4,6 @@ using JetBrains.Annotations;
 using Assets.Code.Experience;
 using static Assets.Code.Init.PurchasesInitPartFKRs;
 using Assets.Code.Models;
-using Assets.modules.async;
 using Assets.Code.Screens.Factories;
 using Assets.Code.Screens.enums;
 using Assets.modules.screen_controller;

@@ -1,6 +1,5 @@
 using System.Collections.Immutable;
 using System.Linq;
-using Assets.Code.Extensions;
 using Assets.Code.MiniGames;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens.enums;
@@ -23,7 +22,6 @@ using Code.Screens.MiniGames;
 using com.beltelor.TLPLib.Collection;
 using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Extensions;
-using com.beltelor.TLPLib.validations.pure;
 using DisposableExts = com.beltelor.TLPLib.dispose.DisposableExts;
 
 namespace Assets.Code.Screens.puzzle {
