@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Assets.Code.MiniGames;
 using GenerationAttributes;
 using com.beltelor.ObroVia.welvinor;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Cars;
 using Assets.Code.Cars.Customizable;

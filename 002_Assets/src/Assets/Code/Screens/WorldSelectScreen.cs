@@ -6,6 +6,7 @@ using Assets.Code.Models;
 using Assets.Code.Screens.Unlock;
 using Assets.Code.UI;
 using com.beltelor.ObroVia.Analytics;
+using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Extensions;

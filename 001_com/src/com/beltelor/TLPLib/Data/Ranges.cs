@@ -18,6 +18,8 @@ namespace com.beltelor.TLPLib.Data {
     public bool contains(int i) => i >= _from && i <= _to;
     /// <summary>A random number in the range.</summary>
     public int random => UnityEngine.Random.Range(_from, _to + 1);
+    /// <summary>The number that lies the given part of the way from `from` to `to`, rounded.</summary>
+    public int this[Percentage p] => _from + (int) Math.Round((_to - _from) * p.value);
     public override string ToString() => $"({nameof(Range)}({_from} to {_to}))";
   }
 
