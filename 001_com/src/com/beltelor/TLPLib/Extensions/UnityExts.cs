@@ -95,6 +95,12 @@ namespace com.beltelor.TLPLib.Extensions {
       return a ? F.some(a) : Option<A>.None;
     }
 
+    /// <summary>The first component of the type on the object or below it; inactive ones too if asked.</summary>
+    public static A getComponentInChildren<A>(this GameObject go, bool includeInactive) where A : Component {
+      var all = go.GetComponentsInChildren<A>(includeInactive);
+      return all.Length == 0 ? null : all[0];
+    }
+
     /// <summary>Clicks the object's button as a tap on it would.</summary>
     public static void simulateDefaultButtonClick(this GameObject go) {
       var button = go.GetComponent<Button>();
@@ -125,9 +131,9 @@ namespace com.beltelor.TLPLib.Extensions {
     /// <summary>A copy of the object (as Object.Instantiate makes), placed as asked.</summary>
     public static A clone<A>(
       this A self, Vector3? pos = null, Quaternion? rot = null, Transform parent = null,
-      int? siblingIndex = null, bool? setActive = null
+      int? siblingIndex = null, bool? setActive = null, bool worldPositionStays = false
     ) where A : Component {
-      var cloned = parent ? Object.Instantiate(self, parent, false) : Object.Instantiate(self);
+      var cloned = parent ? Object.Instantiate(self, parent, worldPositionStays) : Object.Instantiate(self);
       if (pos.HasValue) cloned.transform.position = pos.Value;
       if (rot.HasValue) cloned.transform.rotation = rot.Value;
       if (siblingIndex.HasValue) cloned.transform.SetSiblingIndex(siblingIndex.Value);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
 using UnityEngine;
@@ -29,6 +30,9 @@ namespace com.beltelor.TLPLib.unity_serialization {
         _value = value.isSome ? value.__unsafeGetValue : default(A);
       }
     }
+
+    /// <summary>The value once if set, else nothing (for foreach).</summary>
+    public IEnumerator<A> GetEnumerator() => value.GetEnumerator();
 
     /// <summary>A field the engine has not filled in yet holds None.</summary>
     public static implicit operator Option<A>(UnityOption<A> o) => o == null ? Option<A>.None : o.value;

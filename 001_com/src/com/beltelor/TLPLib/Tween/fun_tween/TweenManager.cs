@@ -58,13 +58,17 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
     public bool isPlaying => playing;
     public float timePassed => currentTime;
 
-    /// <summary>Plays from the start (forwards) or from the end (backwards).</summary>
-    public TweenManager play(bool forwards = true) {
-      this.forwards = forwards;
+    /// <summary>
+    /// Plays from the start (forwards) or from the end (backwards). A tween that is already playing
+    /// goes on as it is unless restartIfPlaying.
+    /// </summary>
+    public TweenManager play(bool playForward = true, bool restartIfPlaying = true) {
+      if (playing && !restartIfPlaying) return this;
+      forwards = playForward;
       playsDone = 0;
       currentTime = forwards ? 0 : timeline.duration;
       playing = true;
-      _onStart.push(new TweenCallback.Event(forwards));
+      _onStart.push(new TweenCallback.Event(playForward));
       TweenManagerRunner.add(this);
       return this;
     }
@@ -91,10 +95,9 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
       return resume();
     }
 
-    public TweenManager stop() {
+    public void stop() {
       playing = false;
       TweenManagerRunner.remove(this);
-      return this;
     }
 
     /// <summary>Advances by deltaTime (scaled by timescale). Called by the frame loop while playing.</summary>
