@@ -1,7 +1,6 @@
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace com.beltelor.TLPLib.Binding {
   /// <summary>A clickable toggle that shows one set of objects when enabled and another when disabled.</summary>
@@ -13,7 +12,7 @@ namespace com.beltelor.TLPLib.Binding {
 
     public bool isEnabled { get; private set; }
 
-    public IObservable<PointerEventData> uiClick {
+    public IObservable<Functional.Unit> uiClick {
       get {
         if (!forwarder) {
           forwarder = GetComponent<UIClickForwarder>();
