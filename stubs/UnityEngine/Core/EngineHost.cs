@@ -30,6 +30,12 @@ namespace UnityEngine {
       if (obj is GameObject go) markAsset(go);
     }
 
+    /// <summary>Set once the game calls Application.Quit; OnApplicationQuit has then been sent at the end of that
+    /// frame. The host stops running frames.</summary>
+    public static bool quitRequested { get; private set; }
+    static bool quitSent;
+    internal static void quit() => quitRequested = true;
+
     public static void runFrames(int n) { for (var i = 0; i < n; i++) frame(); }
 
     public static void frame() {
@@ -56,6 +62,7 @@ namespace UnityEngine {
       stepCoroutines(true);
       foreach (var d in destroys.ToArray())
         if (d.at <= Time.time) { destroys.Remove(d); destroyNow(d.obj); }
+      if (quitRequested && !quitSent) { quitSent = true; sendMessage("OnApplicationQuit"); }
       Time.step();
     }
 
@@ -67,6 +74,7 @@ namespace UnityEngine {
       resources.Clear();
       SceneManager.reset();
       Time.reset();
+      quitRequested = quitSent = false;
     }
 
     // Registry

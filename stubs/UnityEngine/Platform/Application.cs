@@ -32,5 +32,7 @@ namespace UnityEngine {
     public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
     public static void OpenURL(string url) => Debug.Log($"Application.OpenURL: {url}");
+    // the player quits after this frame; the host sees EngineHost.quitRequested
+    public static void Quit() => EngineHost.quit();
   }
 }
