@@ -3,7 +3,6 @@ using com.beltelor.TLPLib.Binding;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Tween.fun_tween;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -6,7 +6,6 @@ using Assets.Code.Cars.Customizable;
 using Assets.Code.Configuration;
 using Assets.Code.Models;
 using Assets.Code.Screens.enums;
-using Assets.modules.module_sounds;
 using com.beltelor.TLPLib.Binding;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Components.ui;
@@ -22,7 +21,6 @@ using JetBrains.Annotations;
 using Smooth.Dispose;
 using unity_setting_handles;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Assets.Code.Screens.CarCustomization {
   /// <summary>
@@ -273,7 +271,7 @@ namespace Assets.Code.Screens.CarCustomization {
 
         /// <summary>
         /// One group of a tab: a separator with the part type's title, an empty-slot item when the
-        /// type can be removed, then an item for each part, cheapest first.
+        /// type can be removed, then an item for each part: default parts first, then by price.
         /// </summary>
         ImmutableList<DynamicVerticalLayout.IElementData> createLayoutDataGroup<Binding>(
           CarPartSelectionTab tab,
