@@ -20,6 +20,32 @@ namespace UnityEngine {
     public static Color LerpUnclamped(Color x, Color y, float t) =>
       new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 
+    public static void RGBToHSV(Color c, out float h, out float s, out float v) {
+      var max = Math.Max(c.r, Math.Max(c.g, c.b));
+      var d = max - Math.Min(c.r, Math.Min(c.g, c.b));
+      v = max;
+      s = max > 0 ? d / max : 0;
+      if (d <= 0) { h = 0; return; }
+      h = max == c.r ? (c.g - c.b) / d : max == c.g ? 2 + (c.b - c.r) / d : 4 + (c.r - c.g) / d;
+      h /= 6;
+      if (h < 0) h += 1;
+    }
+
+    public static Color HSVToRGB(float h, float s, float v) {
+      var h6 = (h - (float) Math.Floor(h)) * 6;
+      var i = (int) Math.Floor(h6);
+      var f = h6 - i;
+      float p = v * (1 - s), q = v * (1 - s * f), t = v * (1 - s * (1 - f));
+      switch (i % 6) {
+        case 0: return new Color(v, t, p);
+        case 1: return new Color(q, v, p);
+        case 2: return new Color(p, v, t);
+        case 3: return new Color(p, q, v);
+        case 4: return new Color(t, p, v);
+        default: return new Color(v, p, q);
+      }
+    }
+
     public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
     public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
     public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
