@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using Assets.Code.Configuration;
-using Assets.Code.Extensions;
 using Assets.Code.Models;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
-using SerializationFactory;
-using ValsaViaGenerated.Models;
 
 namespace Assets.Code.Cars.Customizable {
   /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using AdvancedInspector;
-using Assets.Code.Views;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;

@@ -5,7 +5,6 @@ using com.beltelor.TLPLib.Utilities;
 using com.beltelor.TLPLib.validations;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 namespace Assets.Code.Cars.Customizable {
   public class WheelPartBinding : CarPartBinding {
