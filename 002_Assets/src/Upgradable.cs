@@ -1,15 +1,9 @@
-using Code.TheGame.Logic.UI.Upgradables;
-using Db;
 using System.Linq;
 using com.beltelor.TLPLib.Collection;
 using GenerationAttributes;
-using Code.TheGame.Logic.UI.PerkCarousel;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Unity;
-using com.beltelor.TLPLib.Unity._2D;
 using UnityEngine;
 using UnityEngine.UI;
-using Ar = Db.Arithmetic;
 using System.Collections.Immutable;
 using static Code.Blocks.MiningTools;
 

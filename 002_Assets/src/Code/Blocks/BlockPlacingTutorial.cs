@@ -4,7 +4,6 @@ using Assets.modules.code_events.Events;
 using AdvancedInspector;
 using GenerationAttributes;
 using JetBrains.Annotations;
-using Lib.Extensions;
 using com.beltelor.TLPLib.Collection;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;

@@ -1,6 +1,5 @@
 using System;
 using Assets.Code.Screens;
-using Assets.Code.Services;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;

@@ -1,5 +1,6 @@
 using Assets.Code.Models;
 using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;

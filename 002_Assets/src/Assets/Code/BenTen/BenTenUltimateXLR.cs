@@ -1,7 +1,6 @@
 using System;
 using AdvancedInspector;
 using Assets.Code.Cars;
-using Assets.Code.Simulators;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;

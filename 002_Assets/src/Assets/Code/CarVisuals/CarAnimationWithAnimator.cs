@@ -1,9 +1,7 @@
 using Assets.Code.CarVisuals;
 using com.beltelor.TLPLib.Components.Interfaces;
-using com.beltelor.TLPLib.Logic;
 using com.beltelor.TLPLib.Utilities;
 using com.beltelor.TLPLib.Extensions;
-using Implementations.Achievements;
 using DG.Tweening;
 using JetBrains.Annotations;
 using UnityEngine;

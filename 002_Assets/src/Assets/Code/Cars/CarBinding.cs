@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 using com.beltelor.ObroVia;
 using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.DI;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.ResourceReference;
@@ -12,7 +11,6 @@ using com.beltelor.TLPLib.validations;
 using Assets.Code.Cars.assets;
 using UnityEngine;
 using AdvancedInspector;
-using Bridges.Cars;
 
 namespace Assets.Code.Cars {
   public class CarBinding : ScriptableObject, OnObjectValidate {

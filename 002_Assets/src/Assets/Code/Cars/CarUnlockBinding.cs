@@ -10,7 +10,6 @@ using com.beltelor.TLPLib.Data.typeclasses;
 using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Logic;
 using com.beltelor.TLPLib.Reactive;
 using DG.Tweening;
 using JetBrains.Annotations;

@@ -1,17 +1,11 @@
 using System;
-using Assets.Code.modules.module_bounce.Code;
 using Assets.Code.Screens;
 using Assets.Code.Utils;
-using Assets.modules.module_debugging_menu;
-using Assets.modules.module_ui.Code;
-using Com.BelteLor.UnityEditorUtils.Attributes;
-using Com.BelteLor.UnityEditorUtils.ExtraGUI;
 using JetBrains.Annotations;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.GenerationAttributes;
 using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
 using unity_setting_handles;

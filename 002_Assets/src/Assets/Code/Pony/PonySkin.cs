@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Code.Extensions;
 using com.beltelor.TLPLib.Extensions;
 using UnityEngine;
 using Assets.Code.Screens;

@@ -1,4 +1,3 @@
-using Assets.Code.Transformers.tutorials;
 using Assets.Code.Utils;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;

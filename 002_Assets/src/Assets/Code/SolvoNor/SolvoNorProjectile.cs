@@ -11,7 +11,7 @@ namespace Assets.Code.SolvoNor {
     /// Damage is scaled by the weapon's current multiplier, e.g. 10 damage at 1.5 deals 15.
     /// </summary>
     protected override void hit(SolvoNorEnemy enemy) {
-      var damageMultiplier = WeaponModel.getModel(weapon).getCurrentDamageMultiplier();
+      var damageMultiplier = WeaponModel.a(weapon).getCurrentDamageMultiplier();
       enemy.hit((float) damage * damageMultiplier);
     }
   }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Assets.Code.Spine
 {
-    public class SpineAttachmentMaterial
+    public static class SpineAttachmentMaterial
     {
         private static readonly MaterialCache<int> matCache = new MaterialCache<int>((mat, _) => { });
 
@@ -18,7 +18,7 @@ namespace Assets.Code.Spine
         private static readonly Dictionary<Attachment, AtlasRegion> originalAttachmentRegions =
             new Dictionary<Attachment, AtlasRegion>();
 
-        public static void attachmentUpdateMaterial(Attachment attachment, Material materialPrototype)
+        public static void attachmentUpdateMaterial(this Attachment attachment, Material materialPrototype)
         {
             if (!originalAttachmentRegions.ContainsKey(attachment))
             {

@@ -2,13 +2,13 @@ using UnityEngine;
 
 namespace Assets.Code.Spine
 {
-    class SpineHelpers
+    static class SpineHelpers
     {
         /// <summary>
         /// color1 goes to vertex colours and color2's r, g and b to the normals; color2's alpha is
         /// dropped.
         /// </summary>
-        public static void setMesh2Colors(Mesh mesh, Color color1, Color color2)
+        public static void setMesh2Colors(this Mesh mesh, Color color1, Color color2)
         {
             var vertexCount = mesh.vertexCount;
             var colors = new Color[vertexCount];

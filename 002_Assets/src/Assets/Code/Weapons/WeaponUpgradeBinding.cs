@@ -1,17 +1,12 @@
 using System;
 using AdvancedInspector;
 using Assets.modules.code_events.Events;
-using TLP.UI.ScreenManager;
-using TLP.UI.Util;
 using UnityEngine;
 using com.beltelor.TLPLib.Data;
-using com.beltelor.TLPLib.Exceptions;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Reactive;
-using com.beltelor.TLPLib.UI;
 using com.beltelor.TLPLib.validations;
 using UnityEngine.UI;
-using UnityEngine.UI.LayoutGroups;
 using Object = UnityEngine.Object;
 
 namespace Assets.Code.Weapons {

@@ -46,7 +46,7 @@ namespace Assets.Code.Weapons {
       public Init(WeaponUpgradeData data) {
         this.data = data;
         // Builds one WeaponModel per weapon, keeping inspector order.
-        weapons = data._weapons.Select(WeaponModel.create).ToImmutableArray().toNonEmpty().__unsafeGetValue;
+        weapons = data._weapons.Select(WeaponModel.a).ToImmutableArray().toNonEmpty().__unsafeGetValue;
       }
     }
   }

@@ -163,7 +163,7 @@ namespace Assets.Code.Weapons {
             btn.setState(
               isLocked ? WeaponButton.Init.State.Locked :
               currentSelected.model == model ? WeaponButton.Init.State.Selected : 
-              WeaponButton.Init.State.Unselected
+              WeaponButton.Init.State.Unlocked
             );
           });
 

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq.Expressions;
 using AdvancedInspector;
 using Assets.modules;
+using Assets.modules.code_events.Events;
 using com.beltelor.TLPLib.Components.Interfaces;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -7,7 +7,6 @@ namespace Assets.modules.puzzle {
   using com.beltelor.TLPLib.Concurrent;
   using com.beltelor.TLPLib.Data;
   using com.beltelor.TLPLib.dispose;
-  using com.beltelor.TLPLib.DOTween;
   using com.beltelor.TLPLib.Extensions;
   using com.beltelor.TLPLib.Functional;
   using com.beltelor.TLPLib.Reactive;

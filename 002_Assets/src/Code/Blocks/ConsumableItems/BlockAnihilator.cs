@@ -5,8 +5,6 @@ using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
-using com.beltelor.TLPLib.Serialization;
-using com.beltelor.TLPLib.Serialization.Parsing;
 using com.beltelor.TLPLib.Tween;
 using Code.Blocks.MinecraftUpgradables;
 using com.beltelor.TLPLib.Tween.fun_tween;

@@ -6,7 +6,6 @@ using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
-using epoch_upgradable;
 using JetBrains.Annotations;
 
 namespace Code.Blocks.MinecraftUpgradables {

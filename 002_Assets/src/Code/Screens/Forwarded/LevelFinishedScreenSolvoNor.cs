@@ -191,7 +191,7 @@ public class LevelFinishedScreenSolvoNor : LevelFinishedScreenRC {
       // Lowers the displayed gems by the amount collected, so the coin timer can tween them back
       // up to the saved value.
       gemsModule.model.viewValue -= gemsCollected.toIntClamped();
-      base.prepareForShowing(levelId, data.rcData, gamePrefs, raceEventData, free: true);
+      base.prepareForShowing(levelId, data.rcData, gamePrefs, raceEventData, skipTimeAndStarsAnimation: true);
 
       coinsModule.model.viewValue = startingCoins;
     }

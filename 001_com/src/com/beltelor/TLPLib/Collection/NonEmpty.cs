@@ -26,11 +26,6 @@ namespace com.beltelor.TLPLib.Collection {
   public static class NonEmptyExts {
     public static A head<A>(this NonEmpty<ImmutableArray<A>> ne) => ne.a[0];
 
-    /// <summary>A random element, with the generator handed back through rng.</summary>
-    public static A random<A>(this NonEmpty<ImmutableArray<A>> ne, ref Data.Rng rng) =>
-      ne.a[rng.nextIntInRange(new Data.Range(0, ne.a.Length - 1), out rng)];
-    public static A random<A>(this NonEmpty<ImmutableList<A>> ne, ref Data.Rng rng) =>
-      ne.a[rng.nextIntInRange(new Data.Range(0, ne.a.Count - 1), out rng)];
     public static A random<A>(this NonEmpty<ImmutableArray<A>> ne) => ne.a[UnityEngine.Random.Range(0, ne.a.Length)];
     public static A random<A>(this NonEmpty<ImmutableList<A>> ne) => ne.a[UnityEngine.Random.Range(0, ne.a.Count)];
     public static A head<A>(this NonEmpty<ImmutableList<A>> ne) => ne.a[0];

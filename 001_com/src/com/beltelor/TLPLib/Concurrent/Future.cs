@@ -114,6 +114,13 @@ namespace com.beltelor.TLPLib.Concurrent {
       }
     }
 
+    /// <summary>As onCompleteCancellable, with the subscription kept by the tracker.</summary>
+    public ISubscription onCompleteCancellable(dispose.IDisposableTracker tracker, Act<A> action) {
+      var sub = onCompleteCancellable(action);
+      tracker.track(sub);
+      return sub;
+    }
+
     public Future<B> map<B>(Fn<A, B> mapper) {
       switch (kind) {
         case Kind.Successful: return Future<B>.successful(mapper(successfulValue));

@@ -231,6 +231,12 @@ namespace com.beltelor.TLPLib.Extensions {
     public static Option<A> random<A>(this List<A> list) => random((IList<A>) list);
     public static Option<A> random<A>(this ImmutableArray<A> arr) => random((IList<A>) arr);
 
+    /// <summary>A random element of a non-empty collection, with the generator handed back through rng.</summary>
+    public static A random<A>(this Collection.NonEmpty<ImmutableArray<A>> ne, ref Data.Rng rng) =>
+      ne.a[rng.nextIntInRange(new Data.Range(0, ne.a.Length - 1), out rng)];
+    public static A random<A>(this Collection.NonEmpty<ImmutableList<A>> ne, ref Data.Rng rng) =>
+      ne.a[rng.nextIntInRange(new Data.Range(0, ne.a.Count - 1), out rng)];
+
     /// <summary>Shuffles the list in place (Fisher-Yates), with the generator handed back through rng.</summary>
     public static void shuffle<A>(this IList<A> list, ref Data.Rng rng) {
       for (var idx = list.Count - 1; idx > 0; idx--) {

@@ -125,9 +125,9 @@ namespace com.beltelor.TLPLib.Extensions {
     /// <summary>A copy of the object (as Object.Instantiate makes), placed as asked.</summary>
     public static A clone<A>(
       this A self, Vector3? pos = null, Quaternion? rot = null, Transform parent = null,
-      int? siblingIndex = null, bool? setActive = null
+      int? siblingIndex = null, bool? setActive = null, bool worldPositionStays = false
     ) where A : Component {
-      var cloned = parent ? Object.Instantiate(self, parent, false) : Object.Instantiate(self);
+      var cloned = parent ? Object.Instantiate(self, parent, worldPositionStays) : Object.Instantiate(self);
       if (pos.HasValue) cloned.transform.position = pos.Value;
       if (rot.HasValue) cloned.transform.rotation = rot.Value;
       if (siblingIndex.HasValue) cloned.transform.SetSiblingIndex(siblingIndex.Value);

@@ -1,5 +1,4 @@
 using Assets.modules.code_events.Events;
-using Assets.modules.play_screen.triggers;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Logger;
 using JetBrains.Annotations;

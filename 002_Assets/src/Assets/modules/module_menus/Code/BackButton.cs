@@ -1,11 +1,9 @@
 using JetBrains.Annotations;
-using Com.BelteLor.UnityEditorUtils.Attributes;
 using Assets.modules.code_events.Events;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
-using Com.BelteLor.UnityEditorUtils.ExtraGUI;
 using UnityEngine;
 
 namespace Assets.modules.module_menus.Code {

@@ -1,9 +1,9 @@
 using Assets.Code.BenTen;
 using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace Code.Screens.PlayUI.BenTen {
   /// <summary>
@@ -19,7 +19,7 @@ namespace Code.Screens.PlayUI.BenTen {
     [SerializeField, NotNull] GameObject _lockedVisual;
 
     public BenTenHeroPrefab heroPrefab => _heroPrefab;
-    public IObservable<PointerEventData> onClick => _button.onClick;
+    public IObservable<Unit> onClick => _button.onClick;
 
     public void setState(State state) {
       _activeVisual.SetActive(state == State.Active);

@@ -8,6 +8,7 @@ namespace com.beltelor.TLPLib.Components.BlockBar {
     [SerializeField] A[] _elements = new A[0];
 
     public A[] elements => _elements;
+    public int elementCount => _elements.Length;
 
     public class Init : IDisposable {
       readonly BlockBar<A> backing;

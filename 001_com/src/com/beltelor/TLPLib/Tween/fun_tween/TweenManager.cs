@@ -59,8 +59,8 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
     public float timePassed => currentTime;
 
     /// <summary>Plays from the start (forwards) or from the end (backwards).</summary>
-    public TweenManager play(bool forwards = true) {
-      this.forwards = forwards;
+    public TweenManager play(bool goingForward = true) {
+      forwards = goingForward;
       playsDone = 0;
       currentTime = forwards ? 0 : timeline.duration;
       playing = true;

@@ -56,6 +56,8 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
       }
     }
 
+    public static Builder builder() => Builder.create();
+
     /// <summary>All elements start at 0.</summary>
     public static Builder parallel(params TweenTimelineElement[] elements) =>
       parallelEnumerable(elements);
