@@ -73,6 +73,9 @@ namespace Assets.modules.module_sounds {
 
       public void stop() { if(isValid) pooledSound.stop(); }
 
+      /// <summary>Places the playing sound's source at the given point of the world.</summary>
+      public void setPosition(Vector3 position) { if(isValid) pooledSound.transform.position = position; }
+
       public Option<float> currentlyPlayingClipLength() =>
         isPlaying ? pooledSound.audioSource.clip.length.some() : Option<float>.None;
 

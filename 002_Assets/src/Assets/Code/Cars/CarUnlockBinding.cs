@@ -140,7 +140,7 @@ namespace Assets.Code.Cars {
               buyWithCoins.gameObject.SetActive(!isUnlockedVideo);
               watchVideo.gameObject.SetActive(areAdsAvailable && !isUnlockedVideo);
               foreach (var time in optTime) {
-                backing.coinUnlockText.text = calculateUnlockPrice(time.toDuration).s();
+                backing.coinUnlockText.text = calculateUnlockPrice(time.toDuration()).s();
                 foreach (var car in carToUnlock.value) {
                   // Cars are matched to the promotion by unique identifier, not by reference.
                   var isPromoCar = promoBtnOpt.exists(a => a._2.promoCarData.carBinding.uniqueIdentifier == car.binding.uniqueIdentifier);

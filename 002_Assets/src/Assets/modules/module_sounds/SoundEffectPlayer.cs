@@ -8,5 +8,8 @@ namespace Assets.modules.module_sounds {
     [SerializeField] float volume = 1f;
 
     public void play() => soundInfo.play(volume);
+
+    /// <summary>Plays the sound from the given point of the world.</summary>
+    public void playAtPosition(Vector3 position) => soundInfo.play(volume).setPosition(position);
   }
 }

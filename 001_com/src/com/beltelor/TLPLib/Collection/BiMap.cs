@@ -33,6 +33,11 @@ namespace com.beltelor.TLPLib.Collection {
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
   }
 
+  public static class HeapImmutableArrayExts {
+    public static HeapImmutableArray<A> toHeap<A>(this System.Collections.Immutable.ImmutableArray<A> a) =>
+      new HeapImmutableArray<A>(a);
+  }
+
   public static class Enumerable2 {
     /// <summary>The results of calling the function with 0 to count - 1, called as the sequence is walked.</summary>
     public static IEnumerable<A> fromImperative<A>(int count, Fn<int, A> f) {

@@ -20,6 +20,10 @@ namespace com.beltelor.TLPLib.Concurrent {
       return rx;
     }
 
+    /// <summary>The given value until the future completes, then its value mapped.</summary>
+    public static IRxVal<B> toRxVal<A, B>(this Future<A> future, B whileNotCompleted, Fn<A, B> mapper) =>
+      future.map(mapper).toRxVal(whileNotCompleted);
+
     /// <summary>The given value until the future completes, then the value of the RxVal it completes with.</summary>
     public static IRxVal<A> toRxVal<A>(this Future<IRxVal<A>> future, A whileNotCompleted) =>
       future.toRxVal(RxVal.cached(whileNotCompleted)).flatMap(rx => rx);

@@ -55,6 +55,12 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
       this.looping = looping;
     }
 
+    /// <summary>Runs the action each time the manager stops at the end of its plays.</summary>
+    public TweenManager addOnEndCallback(Act<TweenCallback.Event> act) {
+      _onEnd.subscribe(dispose.NoOpDisposableTracker.instance, act);
+      return this;
+    }
+
     public bool isPlaying => playing;
     public float timePassed => currentTime;
 
