@@ -130,6 +130,14 @@ namespace com.beltelor.TLPLib.Extensions {
     /// <summary>The elements, then the one given.</summary>
     public static IEnumerable<A> Concat<A>(this IEnumerable<A> e, A a) => e.Append(a);
 
+    /// <summary>The elements of the first array, then those of the second.</summary>
+    public static A[] Concat3<A>(this A[] a, A[] b) {
+      var result = new A[a.Length + b.Length];
+      a.CopyTo(result, 0);
+      b.CopyTo(result, a.Length);
+      return result;
+    }
+
     /// <summary>Any, as a plain loop.</summary>
     public static bool anyGCFree<A>(this IEnumerable<A> e, Fn<A, bool> predicate) {
       foreach (var a in e) if (predicate(a)) return true;
