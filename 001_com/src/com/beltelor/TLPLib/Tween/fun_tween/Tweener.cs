@@ -48,26 +48,26 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
     ) => a(TweenOps.tween(TweenOps.vector3, from, to, relative, ease, duration), t, (v, tr, rel) => set(tr, v));
 
     public static Tweener<Vector3, Transform> tweenScale(
-      Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1
+      this Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1
     ) => vector3(transform, from, to, ease, duration, (t, v) => t.localScale = v);
 
     /// <summary>From the scale the transform has now to the given one.</summary>
     public static Tweener<Vector3, Transform> tweenScaleRelative(
-      Transform transform, Vector3 to, Ease ease, float duration = 1
+      this Transform transform, Vector3 to, Ease ease, float duration = 1
     ) => tweenScale(transform, transform.localScale, to, ease, duration);
 
     /// <summary>From the given scale to the one the transform has now.</summary>
     public static Tweener<Vector3, Transform> tweenScaleFrom(
-      Transform transform, Vector3 from, Ease ease, float duration = 1
+      this Transform transform, Vector3 from, Ease ease, float duration = 1
     ) => tweenScale(transform, from, transform.localScale, ease, duration);
 
     /// <summary>From the scale the transform has now to that scale times the multiplier.</summary>
     public static Tweener<Vector3, Transform> tweenScaleMultiply(
-      Transform transform, float multiplier, Ease ease, float duration = 1
+      this Transform transform, float multiplier, Ease ease, float duration = 1
     ) => tweenScale(transform, transform.localScale, transform.localScale * multiplier, ease, duration);
 
     public static Tweener<Vector3, Transform> tweenPosition(
-      Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1, bool relative = false
+      this Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1, bool relative = false
     ) => vector3(
       transform, from, to, ease, duration,
       relative ? (Action<Transform, Vector3>) ((t, v) => t.position += v) : (t, v) => t.position = v,
@@ -76,37 +76,37 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
 
     /// <summary>From the position the transform has now to the given one.</summary>
     public static Tweener<Vector3, Transform> tweenPosition(
-      Transform transform, Vector3 to, Ease ease, float duration = 1
+      this Transform transform, Vector3 to, Ease ease, float duration = 1
     ) => tweenPosition(transform, transform.position, to, ease, duration);
 
     public static Tweener<Vector3, Transform> tweenLocalPosition(
-      Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1
+      this Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1
     ) => vector3(transform, from, to, ease, duration, (t, v) => t.localPosition = v);
 
     /// <summary>From the given local position to the one the transform has now.</summary>
     public static Tweener<Vector3, Transform> tweenLocalPositionFrom(
-      Transform transform, Vector3 from, Ease ease, float duration = 1
+      this Transform transform, Vector3 from, Ease ease, float duration = 1
     ) => tweenLocalPosition(transform, from, transform.localPosition, ease, duration);
 
     /// <summary>Euler angles, interpolated component by component (so 0 to 360 is a full turn).</summary>
     public static Tweener<Vector3, Transform> tweenLocalRotation(
-      Transform transform, Vector3 fromEuler, Vector3 toEuler, Ease ease, float duration = 1
+      this Transform transform, Vector3 fromEuler, Vector3 toEuler, Ease ease, float duration = 1
     ) => vector3(transform, fromEuler, toEuler, ease, duration, (t, v) => t.localEulerAngles = v);
 
     /// <summary>From the anchored position the rect has now to that position plus delta.</summary>
     public static Tweener<Vector2, RectTransform> tweenAnchoredPositionRelative(
-      RectTransform transform, Vector2 delta, Ease ease, float duration = 1
+      this RectTransform transform, Vector2 delta, Ease ease, float duration = 1
     ) => a(
       TweenOps.tween(TweenOps.vector2, delta * 0, delta, true, ease, duration), transform,
       (v, t, relative) => t.anchoredPosition += v
     );
 
     public static Tweener<Color, Graphic> tweenColor(
-      Graphic graphic, Color from, Color to, Ease ease, float duration = 1
+      this Graphic graphic, Color from, Color to, Ease ease, float duration = 1
     ) => a(TweenOps.tween(TweenOps.color, from, to, false, ease, duration), graphic, (v, g, _) => g.color = v);
 
     public static Tweener<float, Graphic> tweenColorAlpha(
-      Graphic graphic, float from, float to, Ease ease, float duration = 1
+      this Graphic graphic, float from, float to, Ease ease, float duration = 1
     ) => a(TweenOps.tween(TweenOps.float_, from, to, false, ease, duration), graphic, (v, g, _) => {
       var c = g.color;
       c.a = v;
@@ -119,7 +119,7 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
 
     /// <summary>Moves the transform along the path, from one fraction of it (0..1) to another.</summary>
     public static Tweener<float, Transform> tweenTransformByPath(
-      Transform transform, float from, float to, Vector3Path path, Ease ease, float duration = 1
+      this Transform transform, float from, float to, Vector3Path path, Ease ease, float duration = 1
     ) => a(
       TweenOps.tween(TweenOps.float_, from, to, false, ease, duration), transform,
       (percentage, t, _) => t.position = path.evaluate(percentage)
