@@ -77,6 +77,15 @@ namespace Assets.Code.BenTen {
       coroutine.Dispose();
     }
 
+    /// <summary>
+    /// Runs the events once the cooldown has passed. A cooldown still running is stopped first, so
+    /// only the last hit's events fire; stopCoroutines stops it too.
+    /// </summary>
+    void startCoroutine(float cooldown, CodeEvent[] onCooldownEnd) {
+      coroutine.Dispose();
+      coroutine = ASync.WithDelay(cooldown, onCooldownEnd.invoke, this);
+    }
+
     public BenTenAbilityUltimate ultimateAttack => _ultimateAttack;
 
     public MultipleCarAnimations runningAnimations => _runningAnimations;
