@@ -60,12 +60,12 @@ namespace Code.Blocks {
       /// </summary>
       void scaleIn() {
         scaleOutTweenManager.stop();
-        scaleInTweenManager.play(goingForward: true);
+        scaleInTweenManager.play(playForward: true);
       }
 
       void scaleOut() {
         scaleInTweenManager.stop();
-        scaleOutTweenManager.play(goingForward: true);
+        scaleOutTweenManager.play(playForward: true);
       }
 
       public void Dispose() {

@@ -95,6 +95,12 @@ namespace com.beltelor.TLPLib.Extensions {
       return a ? F.some(a) : Option<A>.None;
     }
 
+    /// <summary>The first component of the type on the object or below it; inactive ones too if asked.</summary>
+    public static A getComponentInChildren<A>(this GameObject go, bool includeInactive) where A : Component {
+      var all = go.GetComponentsInChildren<A>(includeInactive);
+      return all.Length == 0 ? null : all[0];
+    }
+
     /// <summary>Clicks the object's button as a tap on it would.</summary>
     public static void simulateDefaultButtonClick(this GameObject go) {
       var button = go.GetComponent<Button>();
