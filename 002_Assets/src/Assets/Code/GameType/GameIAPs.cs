@@ -66,7 +66,7 @@ namespace Assets.Code.GameType {
 		/// </summary>
 		public UnvalidatedIAP[] all(IAP.StoreKind store) {
 			var xs = baseIaps;
-			if (store == IAP.StoreKind.Android) {
+			if (store == IAP.StoreKind.GooglePlay) {
 				xs = xs.concat(_subscriptionPlans.assertIsSet(nameof(_subscriptionPlans)).all
 						.Select(_ => _.withPrefix($"{nameof(GameIAPs)}.{nameof(_subscriptionPlans)}."))
 						.ToArray());

@@ -47,10 +47,10 @@ namespace Assets.Code.GameType {
       new Price(149 /*1.49 $*/), "subscription_plan_0", PlanPeriod.Monthly
     );
     [SerializeField] SubscriptionPlan _plan1 = new SubscriptionPlan(
-      new Price(399 /*3.99 $*/), "subscription_plan_1", PlanPeriod.Quarterly
+      new Price(399 /*3.99 $*/), "subscription_plan_1", PlanPeriod.ThreeMonths
     );
     [SerializeField] SubscriptionPlan _plan2 = new SubscriptionPlan(
-      new Price(599 /*5.99 $*/), "subscription_plan_2", PlanPeriod.Annual
+      new Price(599 /*5.99 $*/), "subscription_plan_2", PlanPeriod.Yearly
     );
 
     /// <summary>

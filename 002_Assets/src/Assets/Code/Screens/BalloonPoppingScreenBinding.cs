@@ -17,6 +17,7 @@ using Code.Screens.MiniGames;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.TLPLib.Collection;
 using com.beltelor.TLPLib.Components;
+using com.beltelor.TLPLib.Components.dispose;
 using com.beltelor.TLPLib.Components.Interfaces;
 using com.beltelor.TLPLib.Components.ui;
 using com.beltelor.TLPLib.Concurrent;

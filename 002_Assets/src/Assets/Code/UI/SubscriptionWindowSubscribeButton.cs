@@ -21,11 +21,11 @@ namespace Assets.Code.UI {
 
     private static string periodToText(BillingPeriod period) {
       switch (period) {
-        case BillingPeriod.Week: return "Week";
-        case BillingPeriod.Month: return "Month";
-        case BillingPeriod.Month3: return "3 Months";
-        case BillingPeriod.Month6: return "6 Months";
-        case BillingPeriod.Year: return "Year";
+        case BillingPeriod.Weekly: return "Week";
+        case BillingPeriod.Monthly: return "Month";
+        case BillingPeriod.ThreeMonths: return "3 Months";
+        case BillingPeriod.SixMonths: return "6 Months";
+        case BillingPeriod.Yearly: return "Year";
         // An unlisted period throws instead of showing an empty label.
         default: throw new ArgumentOutOfRangeException(nameof(period), period, null);
       }

@@ -20,6 +20,13 @@ namespace com.beltelor.TLPLib.Extensions {
     /// <summary>Marks a value that is computed for what computing it does, not for the value.</summary>
     public static void forSideEffects<A>(this A a) {}
 
+    /// <summary>The value itself; throws, naming it, if it is null (or a destroyed engine object).</summary>
+    public static A assertIsSet<A>(this A a, string name) where A : class {
+      var isSet = a is UnityEngine.Object o ? (bool) o : a != null;
+      if (!isSet) throw new System.InvalidOperationException($"{name} is not set");
+      return a;
+    }
+
     public static B upcast<A, B>(this A a, B example) where A : B => a;
     public static B upcast<A, B>(this A a) where A : B => a;
     public static IEnumerable<B> upcast<A, B>(this A[] arr) where A : B => arr.Select(a => (B) a);

@@ -12,6 +12,13 @@ namespace com.beltelor.TLPLib.Reactive {
       tracker.track(sub);
       return sub;
     }
+
+    /// <summary>One subscription that ends both.</summary>
+    public static ISubscription join(this ISubscription a, ISubscription b) =>
+      new Subscription(() => {
+        a.unsubscribe();
+        b.unsubscribe();
+      });
   }
 
   /// <summary>Runs the given action once, on the first unsubscribe.</summary>

@@ -4,6 +4,7 @@ using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using Assets.modules.module_sounds;
 using UnityEngine;
+using AudioSettings = Assets.modules.module_sounds.AudioSettings;
 
 namespace Assets.Code.Screens.Bindings {
   public class SoundToggle : ToggleBinding, IMB_Start {
