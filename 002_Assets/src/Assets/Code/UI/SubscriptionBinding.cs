@@ -220,17 +220,17 @@ namespace Assets.Code.UI
                 this.subscriptionActive = subscriptionActive;
 
                 this.tracker = tracker;
-                displayState = Rx.nardyRef(DisplayState.Closed);
-                isActive = Rx.nardyRef(true);
-                expanded = Rx.nardyRef(false);
-                timerPassed = Rx.nardyRef(false);
-                parentalGatePassed = Rx.nardyRef(false);
-                isSubscribeStep = Rx.nardyRef(false);
+                displayState = RxRef.a(DisplayState.Closed);
+                isActive = RxRef.a(true);
+                expanded = RxRef.a(false);
+                timerPassed = RxRef.a(false);
+                parentalGatePassed = RxRef.a(false);
+                isSubscribeStep = RxRef.a(false);
 
                 backing.authorizeButton.onClick.subscribe(_authorizeClicked.push).track(tracker);
                 backing.openSubscriptionsButton.onClick.subscribe(_ => {
                     isSubscribeStep.value = true;
-                    analytics.report(new AE_Generic(AE_Generic.Kind.nnn_sub_screen_authorize_button));
+                    analytics.report(new AE_Generic(AE_Generic.Kind.SubscriptionAuthorizeClicked));
                 }).track(tracker);
 
                 backing.subscribeOpenButton.onClick.subscribe(_ => expanded.value = true).track(tracker);
@@ -253,9 +253,9 @@ namespace Assets.Code.UI
                     if (exp) {
                         analytics.report(
                             new AE_Generic(
-                                subscriptionActive.value ? AE_Generic.Kind.nnn_subbed_icon_clicked
-                                : parentalGatePassed.value ? AE_Generic.Kind.nnn_sub_screen_open_sub
-                                : AE_Generic.Kind.nnn_sub_screen_open_parental_gate
+                                subscriptionActive.value ? AE_Generic.Kind.SubscriptionOpenedWhenSubscribed
+                                : parentalGatePassed.value ? AE_Generic.Kind.SubscriptionOpenedWhenAuthorized
+                                : AE_Generic.Kind.SubscriptionOpenedWhenUnauthorized
                             )
                         );
                     }
@@ -316,8 +316,8 @@ namespace Assets.Code.UI
                         .play(Random.value * 1f)
                 ).ToArray();
 
-                var enabledForAnimations = Rx.nardyRef(false);
-                var runningStartScreenWindowAnimationTween = Rx.nardyRef(Option<TweenManager>.None);
+                var enabledForAnimations = RxRef.a(false);
+                var runningStartScreenWindowAnimationTween = RxRef.a(Option<TweenManager>.None);
 
                 TweenManager getStartScreenWindowAnimationTween() =>
                     FunTweener.tweenAnchoredPositionRelative(

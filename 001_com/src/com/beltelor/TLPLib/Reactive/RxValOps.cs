@@ -36,6 +36,9 @@ namespace com.beltelor.TLPLib.Reactive {
     public static IRxVal<R> zip<A, B, R>(this IRxVal<A> a, IRxVal<B> b, Fn<A, B, R> zipper) =>
       new RxVal<R>(() => zipper(a.value, b.value), onChangeOfAll(RxVal.onChangeOf(a), RxVal.onChangeOf(b)));
 
+    public static IRxVal<Tpl<A, B, C>> zip<A, B, C>(this IRxVal<A> a, IRxVal<B> b, IRxVal<C> c) =>
+      a.zip(b, c, F.t);
+
     public static IRxVal<R> zip<A, B, C, R>(this IRxVal<A> a, IRxVal<B> b, IRxVal<C> c, Fn<A, B, C, R> zipper) =>
       new RxVal<R>(
         () => zipper(a.value, b.value, c.value),
