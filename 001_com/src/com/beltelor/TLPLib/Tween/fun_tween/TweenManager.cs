@@ -62,13 +62,13 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
     /// Plays from the start (forwards) or from the end (backwards). A tween that is already playing
     /// goes on as it is unless restartIfPlaying.
     /// </summary>
-    public TweenManager play(bool playForward = true, bool restartIfPlaying = true) {
+    public TweenManager play(bool goingForward = true, bool restartIfPlaying = true) {
       if (playing && !restartIfPlaying) return this;
-      forwards = playForward;
+      forwards = goingForward;
       playsDone = 0;
       currentTime = forwards ? 0 : timeline.duration;
       playing = true;
-      _onStart.push(new TweenCallback.Event(playForward));
+      _onStart.push(new TweenCallback.Event(goingForward));
       TweenManagerRunner.add(this);
       return this;
     }
