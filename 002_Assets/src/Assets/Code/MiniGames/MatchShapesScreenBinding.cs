@@ -435,7 +435,7 @@ namespace Assets.Code.MiniGames {
           dc => {
             var posOff = dc.carTransform.position - mousePos;
             return posOff.sqrMagnitude > sqrTolerance
-              ? Option<System.Tpl<DraggableCar, float>>.None
+              ? Option<Tpl<DraggableCar, float>>.None
               : t(dc, posOff.sqrMagnitude).some();
           }
         ).minBy(Comparable.float_, a => a._2).map(a => a._1);
