@@ -58,7 +58,8 @@ namespace com.beltelor.TLPLib.Functional {
     public static bool and2(bool a, bool b) => a && b;
     public static bool or2(bool a, bool b) => a || b;
     public static float add2F(float a, float b) => a + b;
-    public static Fn<A, B> thiz<A, B>(Fn<A, B> f) => f;
+    /// <summary>A These with only its this side.</summary>
+    public static These<A, B> thiz<A, B>(A a) => new These<A, B>(a);
 
     public static A throws<A>(Exception ex) => throw ex;
     public static A matchErr<A>(string name, string value) =>

@@ -17,4 +17,15 @@ namespace com.beltelor.TLPLib.Functional {
     public override string ToString() =>
       hasThis && hasThat ? $"Both({_thisValue}, {_thatValue})" : hasThis ? $"This({_thisValue})" : $"That({_thatValue})";
   }
+
+  /// <summary>The this side of a These whose that type is named later: <c>a.thiz().t&lt;B&gt;()</c>.</summary>
+  public readonly struct TheseThis<A> {
+    readonly A value;
+    public TheseThis(A value) { this.value = value; }
+    public These<A, B> t<B>() => new These<A, B>(value);
+  }
+
+  public static class TheseExts {
+    public static TheseThis<A> thiz<A>(this A a) => new TheseThis<A>(a);
+  }
 }
