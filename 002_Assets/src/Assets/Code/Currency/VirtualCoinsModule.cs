@@ -14,11 +14,15 @@ namespace Assets.Code.Currency {
 
     public new class Init : VirtualCurrencyModule.Init {
       public readonly GameCoinsModel model;
+      readonly VirtualCoinsModule backing;
+      /// <summary>The packs of the currency the store sells.</summary>
+      public VirtualCoinsIAP[] iaps => backing.iaps;
 
       public Init(
         VirtualCoinsModule backing, Transform viewParent, Transform transferBindingParent,
         IRxVal<bool> showPlusIcon, GameCoinsModel model
       ) : base(backing, viewParent, transferBindingParent, showPlusIcon, model, "coins") {
+        this.backing = backing;
         this.model = model;
       }
     }
@@ -32,11 +36,15 @@ namespace Assets.Code.Currency {
 
     public new class Init : VirtualCurrencyModule.Init {
       public readonly PremiumCurrencyModel model;
+      readonly VirtualPremiumCurrencyModule backing;
+      /// <summary>The packs of the currency the store sells.</summary>
+      public VirtualPremiumCurrencyIAP[] iaps => backing.iaps;
 
       public Init(
         VirtualPremiumCurrencyModule backing, Transform viewParent, Transform transferBindingParent,
         IRxVal<bool> showPlusIcon, PremiumCurrencyModel model
       ) : base(backing, viewParent, transferBindingParent, showPlusIcon, model, "premium currency") {
+        this.backing = backing;
         this.model = model;
       }
     }

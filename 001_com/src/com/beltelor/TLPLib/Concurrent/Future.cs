@@ -141,6 +141,10 @@ namespace com.beltelor.TLPLib.Concurrent {
       }
     }
 
+    /// <summary>Completes once both this and the other one have, with the two values joined.</summary>
+    public Future<C> zip<B, C>(Future<B> other, Fn<A, B, C> joiner) =>
+      flatMap(a => other.map(b => joiner(a, b)));
+
     public Future<C> flatMap<B, C>(Fn<A, Future<B>> mapper, Fn<A, B, C> joiner) =>
       flatMap(a => mapper(a).map(b => joiner(a, b)));
 
