@@ -60,12 +60,12 @@ namespace Code.Blocks {
       /// </summary>
       void scaleIn() {
         scaleOutTweenManager.stop();
-        scaleInTweenManager.play(playForward: true);
+        scaleInTweenManager.play(goingForward: true);
       }
 
       void scaleOut() {
         scaleInTweenManager.stop();
-        scaleOutTweenManager.play(playForward: true);
+        scaleOutTweenManager.play(goingForward: true);
       }
 
       public void Dispose() {
