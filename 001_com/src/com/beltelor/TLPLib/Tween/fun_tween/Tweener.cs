@@ -90,7 +90,7 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
 
     /// <summary>Euler angles, interpolated component by component (so 0 to 360 is a full turn).</summary>
     public static Tweener<Vector3, Transform> tweenLocalRotation(
-      this Transform transform, Vector3 fromEuler, Vector3 toEuler, Ease ease, float duration = 1
+      Transform transform, Vector3 fromEuler, Vector3 toEuler, Ease ease, float duration = 1
     ) => vector3(transform, fromEuler, toEuler, ease, duration, (t, v) => t.localEulerAngles = v);
 
     /// <summary>From the anchored position the rect has now to that position plus delta.</summary>
@@ -106,7 +106,7 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
     ) => a(TweenOps.tween(TweenOps.color, from, to, false, ease, duration), graphic, (v, g, _) => g.color = v);
 
     public static Tweener<float, Graphic> tweenColorAlpha(
-      this Graphic graphic, float from, float to, Ease ease, float duration = 1
+      Graphic graphic, float from, float to, Ease ease, float duration = 1
     ) => a(TweenOps.tween(TweenOps.float_, from, to, false, ease, duration), graphic, (v, g, _) => {
       var c = g.color;
       c.a = v;
@@ -119,10 +119,24 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
 
     /// <summary>Moves the transform along the path, from one fraction of it (0..1) to another.</summary>
     public static Tweener<float, Transform> tweenTransformByPath(
-      this Transform transform, float from, float to, Vector3Path path, Ease ease, float duration = 1
+      Transform transform, float from, float to, Vector3Path path, Ease ease, float duration = 1
     ) => a(
       TweenOps.tween(TweenOps.float_, from, to, false, ease, duration), transform,
       (percentage, t, _) => t.position = path.evaluate(percentage)
     );
+  }
+
+  /// <summary>
+  /// The tweens that files both call by their plain name (with `using static Tweener`, which brings
+  /// in no extension method) and on the object they tween.
+  /// </summary>
+  public static class TweenerExts {
+    public static Tweener<Vector3, Transform> tweenLocalRotation(
+      this Transform transform, Vector3 fromEuler, Vector3 toEuler, Ease ease, float duration = 1
+    ) => Tweener.tweenLocalRotation(transform, fromEuler, toEuler, ease, duration);
+
+    public static Tweener<float, Graphic> tweenColorAlpha(
+      this Graphic graphic, float from, float to, Ease ease, float duration = 1
+    ) => Tweener.tweenColorAlpha(graphic, from, to, ease, duration);
   }
 }
