@@ -48,26 +48,26 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
     ) => a(TweenOps.tween(TweenOps.vector3, from, to, relative, ease, duration), t, (v, tr, rel) => set(tr, v));
 
     public static Tweener<Vector3, Transform> tweenScale(
-      this Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1
+      Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1
     ) => vector3(transform, from, to, ease, duration, (t, v) => t.localScale = v);
 
     /// <summary>From the scale the transform has now to the given one.</summary>
     public static Tweener<Vector3, Transform> tweenScaleRelative(
-      this Transform transform, Vector3 to, Ease ease, float duration = 1
+      Transform transform, Vector3 to, Ease ease, float duration = 1
     ) => tweenScale(transform, transform.localScale, to, ease, duration);
 
     /// <summary>From the given scale to the one the transform has now.</summary>
     public static Tweener<Vector3, Transform> tweenScaleFrom(
-      this Transform transform, Vector3 from, Ease ease, float duration = 1
+      Transform transform, Vector3 from, Ease ease, float duration = 1
     ) => tweenScale(transform, from, transform.localScale, ease, duration);
 
     /// <summary>From the scale the transform has now to that scale times the multiplier.</summary>
     public static Tweener<Vector3, Transform> tweenScaleMultiply(
-      this Transform transform, float multiplier, Ease ease, float duration = 1
+      Transform transform, float multiplier, Ease ease, float duration = 1
     ) => tweenScale(transform, transform.localScale, transform.localScale * multiplier, ease, duration);
 
     public static Tweener<Vector3, Transform> tweenPosition(
-      this Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1, bool relative = false
+      Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1, bool relative = false
     ) => vector3(
       transform, from, to, ease, duration,
       relative ? (Action<Transform, Vector3>) ((t, v) => t.position += v) : (t, v) => t.position = v,
@@ -76,16 +76,16 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
 
     /// <summary>From the position the transform has now to the given one.</summary>
     public static Tweener<Vector3, Transform> tweenPosition(
-      this Transform transform, Vector3 to, Ease ease, float duration = 1
+      Transform transform, Vector3 to, Ease ease, float duration = 1
     ) => tweenPosition(transform, transform.position, to, ease, duration);
 
     public static Tweener<Vector3, Transform> tweenLocalPosition(
-      this Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1
+      Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1
     ) => vector3(transform, from, to, ease, duration, (t, v) => t.localPosition = v);
 
     /// <summary>From the given local position to the one the transform has now.</summary>
     public static Tweener<Vector3, Transform> tweenLocalPositionFrom(
-      this Transform transform, Vector3 from, Ease ease, float duration = 1
+      Transform transform, Vector3 from, Ease ease, float duration = 1
     ) => tweenLocalPosition(transform, from, transform.localPosition, ease, duration);
 
     /// <summary>Euler angles, interpolated component by component (so 0 to 360 is a full turn).</summary>
@@ -95,14 +95,14 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
 
     /// <summary>From the anchored position the rect has now to that position plus delta.</summary>
     public static Tweener<Vector2, RectTransform> tweenAnchoredPositionRelative(
-      this RectTransform transform, Vector2 delta, Ease ease, float duration = 1
+      RectTransform transform, Vector2 delta, Ease ease, float duration = 1
     ) => a(
       TweenOps.tween(TweenOps.vector2, delta * 0, delta, true, ease, duration), transform,
       (v, t, relative) => t.anchoredPosition += v
     );
 
     public static Tweener<Color, Graphic> tweenColor(
-      this Graphic graphic, Color from, Color to, Ease ease, float duration = 1
+      Graphic graphic, Color from, Color to, Ease ease, float duration = 1
     ) => a(TweenOps.tween(TweenOps.color, from, to, false, ease, duration), graphic, (v, g, _) => g.color = v);
 
     public static Tweener<float, Graphic> tweenColorAlpha(
@@ -127,10 +127,18 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
   }
 
   /// <summary>
-  /// The tweens that files both call by their plain name (with `using static Tweener`, which brings
-  /// in no extension method) and on the object they tween.
+  /// The tweens that files call on the object they tween. Tweener's own are plain functions, as
+  /// files call them by their plain name too (`using static Tweener` brings in no extension method).
   /// </summary>
   public static class TweenerExts {
+    public static Tweener<Vector3, Transform> tweenScale(
+      this Transform transform, Vector3 from, Vector3 to, Ease ease, float duration = 1
+    ) => Tweener.tweenScale(transform, from, to, ease, duration);
+
+    public static Tweener<Vector3, Transform> tweenPosition(
+      this Transform transform, Vector3 to, Ease ease, float duration = 1
+    ) => Tweener.tweenPosition(transform, to, ease, duration);
+
     public static Tweener<Vector3, Transform> tweenLocalRotation(
       this Transform transform, Vector3 fromEuler, Vector3 toEuler, Ease ease, float duration = 1
     ) => Tweener.tweenLocalRotation(transform, fromEuler, toEuler, ease, duration);
