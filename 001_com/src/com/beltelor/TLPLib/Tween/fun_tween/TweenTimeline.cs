@@ -58,6 +58,13 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
 
     public static Builder builder() => Builder.create();
 
+    /// <summary>Each element starts when the one before it ends.</summary>
+    public static Builder sequential(params TweenTimelineElement[] elements) {
+      var builder = Builder.create();
+      foreach (var e in elements) builder.append(e);
+      return builder;
+    }
+
     /// <summary>All elements start at 0.</summary>
     public static Builder parallel(params TweenTimelineElement[] elements) =>
       parallelEnumerable(elements);
