@@ -48,7 +48,7 @@ namespace Assets.Code.Screens {
         tipsOpt = tipsBindingOpt.map(binding => new LoadingCoverTips(binding, this.backing));
       }
 
-      public void startedLoading(bool showLoadingBar, bool showTips = false) {
+      public void startedLoading(bool showLoadingBar = false, bool showTips = false) {
         foreach (var tips in tipsOpt) {
           if (showTips) {
             tips.changeTip();

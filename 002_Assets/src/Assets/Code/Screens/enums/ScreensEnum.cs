@@ -27,6 +27,7 @@ namespace Assets.Code.Screens.enums {
     MiniGameMemory,
     MiniGameMatchShapes,
     MiniGameColoring,
+    MiniGameColoringBook,
     MiniGameBalloonPopping
   }
 }

@@ -104,7 +104,7 @@ namespace Assets.Code.Screens.puzzle {
           setupButtonFn(
             btn.puzzleSolve.button, RxVal.cached(true),
             dt: btn.puzzleSolve.button.gameObject.asDisposableTracker(),
-            lockedUntilUseMoneyPurchase: unlockedIdx.value != idx, 
+            lockEnabled: unlockedIdx.value != idx, 
             this.analyticsScreenName(),
             () => {
               // Guards against double clicks starting two additive scene loads; reset in onEnter
@@ -130,8 +130,8 @@ namespace Assets.Code.Screens.puzzle {
           // The next button is always locked behind a purchase, and it is only enabled while the
           // coins view is not shown.
           setupButtonFn(
-            screen.nextButton, screen.coinsViewEnabled.map(F.invert), screen.dt, lockedUntilUseMoneyPurchase: true,
-            analyticsButtonName: this.analyticsScreenName(), () => {
+            screen.nextButton, screen.coinsViewEnabled.map(F.invert), screen.dt, lockEnabled: true,
+            analyticsScreenName: this.analyticsScreenName(), () => {
               // Leaves the current solve screen before loading the next one in its place.
               eventStream.push(ScreenEventBackClicked.default_);
               // Wraps around to the first puzzle: with 4 buttons, idx 3 gives nextIdx 0.
