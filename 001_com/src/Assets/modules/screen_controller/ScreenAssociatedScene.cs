@@ -19,6 +19,9 @@ namespace Assets.modules.screen_controller {
       this.sceneRef = sceneRef;
     }
 
+    /// <summary>This scene as a screen's associated scene.</summary>
+    public Option<IScreenAssociatedScene> someI() => F.some<IScreenAssociatedScene>(this);
+
     public void hide(ILog log) {
       if (log.isDebug()) log.debug($"Hiding {this}");
       // A second hide before unhide only warns. Recording again would capture nothing, since the

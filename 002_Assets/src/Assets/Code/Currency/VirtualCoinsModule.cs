@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Immutable;
 using Assets.Code.Models;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.TLPLib.Reactive;
@@ -16,7 +17,7 @@ namespace Assets.Code.Currency {
       public readonly GameCoinsModel model;
       readonly VirtualCoinsModule backing;
       /// <summary>The packs of the currency the store sells.</summary>
-      public VirtualCoinsIAP[] iaps => backing.iaps;
+      public ImmutableArray<VirtualCoinsIAP> iaps => backing.iaps.ToImmutableArray();
 
       public Init(
         VirtualCoinsModule backing, Transform viewParent, Transform transferBindingParent,

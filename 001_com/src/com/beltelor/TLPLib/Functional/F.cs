@@ -6,7 +6,7 @@ using com.beltelor.TLPLib.Logger;
 namespace com.beltelor.TLPLib.Functional {
   /// <summary>Short constructors of the functional types and a few handy functions.</summary>
   public static class F {
-    public static readonly Unit unit = Unit._;
+    public static readonly Unit unit = Unit.instance;
     public static readonly Option.None none_ = new Option.None();
 
     public static Option<A> some<A>(A a) => new Option<A>(a);
