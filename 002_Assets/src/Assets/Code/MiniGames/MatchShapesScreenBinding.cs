@@ -183,7 +183,7 @@ namespace Assets.Code.MiniGames {
         LoadingCoverBinding.Init loading, IRxVal<bool> bannerIsShowing, CarMaterialFactory carMaterialFactory,
         LORVARELAnalytics analytics, Option<MiniGameCoinsParams> maybeCoinsParams
       ) : base(
-        screen: ScreensEnum.MiniGameMatchShapes, analytics: analytics, maybeCoinsParams: maybeCoinsParams
+        screenType: ScreensEnum.MiniGameMatchShapes, analytics: analytics, maybeCoinsParams: maybeCoinsParams
       ) {
         this.backing = backing;
         associatedScene = some<IScreenAssociatedScene>(new ScreenAssociatedScene(sceneRef));
