@@ -10,7 +10,6 @@ using com.beltelor.TLPLib.Data.typeclasses;
 using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
-using com.beltelor.TLPLib.Logic;
 using com.beltelor.TLPLib.Reactive;
 using DG.Tweening;
 using JetBrains.Annotations;
@@ -141,7 +140,7 @@ namespace Assets.Code.Cars {
               buyWithCoins.gameObject.SetActive(!isUnlockedVideo);
               watchVideo.gameObject.SetActive(areAdsAvailable && !isUnlockedVideo);
               foreach (var time in optTime) {
-                backing.coinUnlockText.text = calculateUnlockPrice(time.toDuration).s();
+                backing.coinUnlockText.text = calculateUnlockPrice(time.toDuration()).s();
                 foreach (var car in carToUnlock.value) {
                   // Cars are matched to the promotion by unique identifier, not by reference.
                   var isPromoCar = promoBtnOpt.exists(a => a._2.promoCarData.carBinding.uniqueIdentifier == car.binding.uniqueIdentifier);

@@ -37,7 +37,7 @@ namespace Assets.Code.Currency {
           tracker, coins => {
             backing._count.text = coins.ToString();
             // Every emission updates the text and replays the pulse from the start.
-            manager.play(playForward: true);
+            manager.play(goingForward: true);
           }
         );
       }

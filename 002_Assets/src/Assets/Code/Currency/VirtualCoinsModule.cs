@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Immutable;
 using Assets.Code.Models;
 using com.beltelor.ObroVia.Purchases;
 using com.beltelor.TLPLib.Reactive;
@@ -14,11 +15,15 @@ namespace Assets.Code.Currency {
 
     public new class Init : VirtualCurrencyModule.Init {
       public readonly GameCoinsModel model;
+      readonly VirtualCoinsModule backing;
+      /// <summary>The packs of the currency the store sells.</summary>
+      public ImmutableArray<VirtualCoinsIAP> iaps => backing.iaps.ToImmutableArray();
 
       public Init(
         VirtualCoinsModule backing, Transform viewParent, Transform transferBindingParent,
         IRxVal<bool> showPlusIcon, GameCoinsModel model
       ) : base(backing, viewParent, transferBindingParent, showPlusIcon, model, "coins") {
+        this.backing = backing;
         this.model = model;
       }
     }
@@ -32,11 +37,15 @@ namespace Assets.Code.Currency {
 
     public new class Init : VirtualCurrencyModule.Init {
       public readonly PremiumCurrencyModel model;
+      readonly VirtualPremiumCurrencyModule backing;
+      /// <summary>The packs of the currency the store sells.</summary>
+      public VirtualPremiumCurrencyIAP[] iaps => backing.iaps;
 
       public Init(
         VirtualPremiumCurrencyModule backing, Transform viewParent, Transform transferBindingParent,
         IRxVal<bool> showPlusIcon, PremiumCurrencyModel model
       ) : base(backing, viewParent, transferBindingParent, showPlusIcon, model, "premium currency") {
+        this.backing = backing;
         this.model = model;
       }
     }

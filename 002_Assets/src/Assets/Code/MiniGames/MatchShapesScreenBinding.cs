@@ -183,7 +183,7 @@ namespace Assets.Code.MiniGames {
         LoadingCoverBinding.Init loading, IRxVal<bool> bannerIsShowing, CarMaterialFactory carMaterialFactory,
         LORVARELAnalytics analytics, Option<MiniGameCoinsParams> maybeCoinsParams
       ) : base(
-        screen: ScreensEnum.MiniGameMatchShapes, analytics: analytics, maybeCoinsParams: maybeCoinsParams
+        screenType: ScreensEnum.MiniGameMatchShapes, analytics: analytics, maybeCoinsParams: maybeCoinsParams
       ) {
         this.backing = backing;
         associatedScene = some<IScreenAssociatedScene>(new ScreenAssociatedScene(sceneRef));
@@ -435,7 +435,7 @@ namespace Assets.Code.MiniGames {
           dc => {
             var posOff = dc.carTransform.position - mousePos;
             return posOff.sqrMagnitude > sqrTolerance
-              ? Option<System.Tpl<DraggableCar, float>>.None
+              ? Option<Tpl<DraggableCar, float>>.None
               : t(dc, posOff.sqrMagnitude).some();
           }
         ).minBy(Comparable.float_, a => a._2).map(a => a._1);

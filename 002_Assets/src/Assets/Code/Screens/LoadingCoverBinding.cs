@@ -2,6 +2,7 @@ using System;
 using System.Collections.Immutable;
 using System.Globalization;
 using Code.Screens;
+using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
@@ -47,7 +48,7 @@ namespace Assets.Code.Screens {
         tipsOpt = tipsBindingOpt.map(binding => new LoadingCoverTips(binding, this.backing));
       }
 
-      public void startedLoading(bool showLoadingBar, bool showTips = false) {
+      public void startedLoading(bool showLoadingBar = false, bool showTips = false) {
         foreach (var tips in tipsOpt) {
           if (showTips) {
             tips.changeTip();

@@ -130,6 +130,14 @@ namespace com.beltelor.TLPLib.Extensions {
     /// <summary>The elements, then the one given.</summary>
     public static IEnumerable<A> Concat<A>(this IEnumerable<A> e, A a) => e.Append(a);
 
+    /// <summary>The elements of the first array, then those of the second.</summary>
+    public static A[] Concat3<A>(this A[] a, A[] b) {
+      var result = new A[a.Length + b.Length];
+      a.CopyTo(result, 0);
+      b.CopyTo(result, a.Length);
+      return result;
+    }
+
     /// <summary>Any, as a plain loop.</summary>
     public static bool anyGCFree<A>(this IEnumerable<A> e, Fn<A, bool> predicate) {
       foreach (var a in e) if (predicate(a)) return true;
@@ -230,6 +238,12 @@ namespace com.beltelor.TLPLib.Extensions {
     public static Option<A> random<A>(this A[] arr) => random((IList<A>) arr);
     public static Option<A> random<A>(this List<A> list) => random((IList<A>) list);
     public static Option<A> random<A>(this ImmutableArray<A> arr) => random((IList<A>) arr);
+
+    /// <summary>A random element of a non-empty collection, with the generator handed back through rng.</summary>
+    public static A random<A>(this Collection.NonEmpty<ImmutableArray<A>> ne, ref Data.Rng rng) =>
+      ne.a[rng.nextIntInRange(new Data.Range(0, ne.a.Length - 1), out rng)];
+    public static A random<A>(this Collection.NonEmpty<ImmutableList<A>> ne, ref Data.Rng rng) =>
+      ne.a[rng.nextIntInRange(new Data.Range(0, ne.a.Count - 1), out rng)];
 
     /// <summary>Shuffles the list in place (Fisher-Yates), with the generator handed back through rng.</summary>
     public static void shuffle<A>(this IList<A> list, ref Data.Rng rng) {

@@ -6,7 +6,7 @@ using com.beltelor.TLPLib.Logger;
 namespace com.beltelor.TLPLib.Functional {
   /// <summary>Short constructors of the functional types and a few handy functions.</summary>
   public static class F {
-    public static readonly Unit unit = Unit._;
+    public static readonly Unit unit = Unit.instance;
     public static readonly Option.None none_ = new Option.None();
 
     public static Option<A> some<A>(A a) => new Option<A>(a);
@@ -58,7 +58,8 @@ namespace com.beltelor.TLPLib.Functional {
     public static bool and2(bool a, bool b) => a && b;
     public static bool or2(bool a, bool b) => a || b;
     public static float add2F(float a, float b) => a + b;
-    public static Fn<A, B> thiz<A, B>(Fn<A, B> f) => f;
+    /// <summary>A These with only its this side.</summary>
+    public static These<A, B> thiz<A, B>(A a) => new These<A, B>(a);
 
     public static A throws<A>(Exception ex) => throw ex;
     public static A matchErr<A>(string name, string value) =>
