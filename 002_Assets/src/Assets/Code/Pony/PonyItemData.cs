@@ -1,3 +1,4 @@
+using com.beltelor.TLPLib.Data;
 using static Assets.Code.Screens.PonyCustomizeScreen;
 
 namespace Assets.Code.Pony {
@@ -45,5 +46,20 @@ namespace Assets.Code.Pony {
         return ((name != null ? name.GetHashCode() : 0)*397) ^ colorId;
       }
     }
+  }
+
+  /// <summary>Which pony items the player has unlocked; each is saved under the key and the item.</summary>
+  public class PonyUnlockables {
+    readonly string prefKey;
+
+    public PonyUnlockables(string prefKey) {
+      this.prefKey = prefKey;
+    }
+
+    PrefVal<bool> unlockedPref(PonyItemData item) => PrefVal.player.boolean($"{prefKey}|{item.serialize()}");
+
+    public bool isUnlocked(PonyItemData item) => unlockedPref(item).value;
+
+    public void unlock(PonyItemData item) => unlockedPref(item).value = true;
   }
 }
