@@ -114,6 +114,13 @@ namespace com.beltelor.TLPLib.Concurrent {
       }
     }
 
+    /// <summary>As onCompleteCancellable, with the subscription kept by the tracker.</summary>
+    public ISubscription onCompleteCancellable(dispose.IDisposableTracker tracker, Act<A> action) {
+      var sub = onCompleteCancellable(action);
+      tracker.track(sub);
+      return sub;
+    }
+
     public Future<B> map<B>(Fn<A, B> mapper) {
       switch (kind) {
         case Kind.Successful: return Future<B>.successful(mapper(successfulValue));
@@ -133,6 +140,10 @@ namespace com.beltelor.TLPLib.Concurrent {
         default: return Future<B>.unfulfilled;
       }
     }
+
+    /// <summary>Completes once both this and the other one have, with the two values joined.</summary>
+    public Future<C> zip<B, C>(Future<B> other, Fn<A, B, C> joiner) =>
+      flatMap(a => other.map(b => joiner(a, b)));
 
     public Future<C> flatMap<B, C>(Fn<A, Future<B>> mapper, Fn<A, B, C> joiner) =>
       flatMap(a => mapper(a).map(b => joiner(a, b)));
