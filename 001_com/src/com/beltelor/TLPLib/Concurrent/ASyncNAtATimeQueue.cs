@@ -40,5 +40,10 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static ASyncNAtATimeQueue<Params, Return> a<Params, Return>(
       Act<Params, Promise<Return>> execute, uint maxTasks = 1
     ) => new ASyncNAtATimeQueue<Params, Return>(maxTasks, execute);
+
+    /// <summary>The task as a function giving a future.</summary>
+    public static ASyncNAtATimeQueue<Params, Return> a<Params, Return>(
+      Fn<Params, Future<Return>> execute, uint maxTasks = 1
+    ) => a<Params, Return>((p, promise) => execute(p).onComplete(promise.complete), maxTasks);
   }
 }

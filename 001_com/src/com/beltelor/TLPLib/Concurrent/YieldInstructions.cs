@@ -41,17 +41,19 @@ namespace com.beltelor.TLPLib.Concurrent {
   /// <summary>A value whose making can be called off.</summary>
   public struct Cancellable<A> {
     public readonly A value;
-    readonly System.Action _cancel;
+    readonly System.Func<bool> _cancel;
 
-    public Cancellable(A value, System.Action cancel) {
+    /// <param name="cancel">Calls the making off; tells whether it could still be called off.</param>
+    public Cancellable(A value, System.Func<bool> cancel) {
       this.value = value;
       _cancel = cancel;
     }
 
-    public void cancel() => _cancel?.Invoke();
+    /// <summary>Calls the making off; false when it could not be (it had finished already).</summary>
+    public bool cancel() => _cancel != null && _cancel();
   }
 
-  public static class CancellableExts {
+  public static class Cancellable {
     /// <summary>The future, as one that is never called off: it does not complete if it was.</summary>
     public static Future<A> asNonCancellable<A>(this Cancellable<Future<Either<Cancelled, A>>> c) =>
       c.value.flatMap(e => e.fold(_ => Future<A>.unfulfilled, Future<A>.successful));

@@ -221,6 +221,19 @@ namespace com.beltelor.TLPLib.Extensions {
     public static A[] toArray<A>(this A[] arr) => (A[]) arr.Clone();
 
     public static bool isEmpty<A>(this A[] arr) => arr.Length == 0;
+
+    /// <summary>The array as an immutable one, without a copy: the array must not be changed afterwards.</summary>
+    public static ImmutableArray<A> createByMove<A>(this A[] arr) =>
+      System.Runtime.InteropServices.ImmutableCollectionsMarshal.AsImmutableArray(arr);
+
+    /// <summary>
+    /// Removes the element at the index, moving the ones after it down by one; the last place,
+    /// left free, gets <paramref name="fillLastWith"/>.
+    /// </summary>
+    public static void removeAt<A>(this A[] arr, int idx, A fillLastWith) {
+      Array.Copy(arr, idx + 1, arr, idx, arr.Length - idx - 1);
+      arr[arr.Length - 1] = fillLastWith;
+    }
   }
 
   public static class CollectionExts {

@@ -18,18 +18,26 @@ namespace com.beltelor.TLPLib.Pools {
       public readonly Transform parent;
       /// <summary>Released objects are kept for the next borrow; otherwise they are destroyed.</summary>
       public readonly bool shouldCache;
+      /// <summary>Run on an object as it is borrowed and as it is released (null: nothing).</summary>
+      public readonly Action<A> onBorrow, onRelease;
 
-      Init(string name, Func<A> instantiate, bool reparent, Transform parent, bool shouldCache) {
+      Init(
+        string name, Func<A> instantiate, bool reparent, Transform parent, bool shouldCache,
+        Action<A> onBorrow = null, Action<A> onRelease = null
+      ) {
         this.name = name;
         this.instantiate = instantiate;
         this.reparent = reparent;
         this.parent = parent;
         this.shouldCache = shouldCache;
+        this.onBorrow = onBorrow;
+        this.onRelease = onRelease;
       }
 
       public static Init<A> withReparenting(
-        string name, Func<A> instantiate, Transform parent = null, bool shouldCache = true
-      ) => new Init<A>(name, instantiate, true, parent, shouldCache);
+        string name, Func<A> instantiate, Transform parent = null, Action<A> onBorrow = null,
+        bool shouldCache = true, Action<A> onRelease = null
+      ) => new Init<A>(name, instantiate, true, parent, shouldCache, onBorrow, onRelease);
 
       public static Init<A> noReparenting(string name, Func<A> instantiate, bool shouldCache = true) =>
         new Init<A>(name, instantiate, false, null, shouldCache);
@@ -70,10 +78,12 @@ namespace com.beltelor.TLPLib.Pools {
         a = free.Count > 0 ? free.Pop() : init.instantiate();
       } while (!a);
       toGameObject(a).SetActive(true);
+      init.onBorrow?.Invoke(a);
       return a;
     }
 
     public void release(A a) {
+      init.onRelease?.Invoke(a);
       var go = toGameObject(a);
       if (!init.shouldCache) {
         Object.Destroy(go);

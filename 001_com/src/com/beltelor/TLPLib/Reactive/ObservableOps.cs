@@ -56,6 +56,17 @@ namespace com.beltelor.TLPLib.Reactive {
         });
       });
 
+    /// <summary>For each event, the value of its future once that completes.</summary>
+    public static IObservable<B> flatMap<A, B>(this IObservable<A> o, Fn<A, Future<B>> mapper) =>
+      new Observable<B>(obs => {
+        var inner = new DisposableTracker();
+        var outer = o.subscribe(NoOpDisposableTracker.instance, a => mapper(a).onCompleteCancellable(inner, obs.push));
+        return new Subscription(() => {
+          outer.unsubscribe();
+          inner.Dispose();
+        });
+      });
+
     /// <summary>The events of both.</summary>
     public static IObservable<A> join<A>(this IObservable<A> o, IObservable<A> other) =>
       new[] { o, other }.joinAll();
