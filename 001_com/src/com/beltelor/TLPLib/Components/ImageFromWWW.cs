@@ -12,7 +12,7 @@ namespace com.beltelor.TLPLib.Components {
 
     public class Init : IDisposable {
       public readonly Future<Texture2D> textureFtr;
-      readonly ImageFromWWW backing;
+      public readonly ImageFromWWW backing;
       bool disposed;
 
       public Init(ImageFromWWW backing, Future<Texture2D> textureFtr) {

@@ -36,6 +36,9 @@ namespace com.beltelor.TLPLib.Components.ui {
       target.localScale = originalScale;
     }
 
+    /// <summary>Releases it as the pointer going up would.</summary>
+    public void pointerUp() => onPointerUp();
+
     /// <summary>A release may not arrive while disabled, so the scale goes back now.</summary>
     public void OnDisable() => onPointerUp();
   }
