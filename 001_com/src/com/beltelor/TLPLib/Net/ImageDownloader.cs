@@ -9,10 +9,16 @@ namespace com.beltelor.TLPLib.Net {
   public sealed class ImageDownloader {
     public static readonly ImageDownloader instance = new ImageDownloader();
 
+    /// <summary>A downloaded picture.</summary>
+    public struct Loaded {
+      public readonly Texture2D value;
+      public Loaded(Texture2D value) { this.value = value; }
+    }
+
     /// <summary>A picture on its way.</summary>
     public struct Download {
-      public readonly Future<Either<WWWError, Texture2D>> future;
-      public Download(Future<Either<WWWError, Texture2D>> future) { this.future = future; }
+      public readonly Future<Either<WWWError, Loaded>> future;
+      public Download(Future<Either<WWWError, Loaded>> future) { this.future = future; }
     }
 
     readonly Dictionary<Url, Download> downloads = new Dictionary<Url, Download>();
@@ -25,8 +31,8 @@ namespace com.beltelor.TLPLib.Net {
       var www = new WWW(url);
       var download = new Download(Future.fromCoroutine(www).map(_ =>
         www.error != null
-          ? Either<WWWError, Texture2D>.Left(new WWWError(www))
-          : Either<WWWError, Texture2D>.Right(www.texture)
+          ? Either<WWWError, Loaded>.Left(new WWWError(www))
+          : Either<WWWError, Loaded>.Right(new Loaded(www.texture))
       ));
       downloads[url] = download;
       return download;
