@@ -17,26 +17,22 @@ namespace Assets.Code.UI {
     /// <summary>Scroll speed a trigger gives, per unit of trigger amount.</summary>
     [SerializeField] float _speedMultiplier = 10;
 
-    public class Init : IDisposable {
-      readonly ControllerScrolling.Init scrolling;
-
+    /// <summary>The controller scrolling of the given scroll view (the serialized one unless overridden).</summary>
+    public class Init : ControllerScrolling.Init {
       public Init(
         ControllerScrollingGameObject backing, Camera canvasCamera, IRxVal<ScreenPosition> mouse,
         Option<CustomScrollRect> scrollRectOverride
-      ) {
-        var scrollRect = scrollRectOverride.fold(backing._scrollRect, s => s);
-        scrolling = new ControllerScrolling.Init(
-          backing._controllerScrolling, canvasCamera, mouse,
-          (trigger, amount) => {
-            if (!scrollRect) return;
-            var direction = trigger == com.beltelor.ObroVia.Components.Controller.InputController.Trigger.Left ? 1 : -1;
-            scrollRect.velocity = new Vector2(direction * amount * backing._speedMultiplier, scrollRect.velocity.y);
-          }
-        );
-      }
+      ) : base(
+        backing._controllerScrolling, canvasCamera, mouse,
+        scrollBy(backing, scrollRectOverride.fold(backing._scrollRect, s => s))
+      ) { }
 
-      public void setEnabled(bool enabled) => scrolling.setEnabled(enabled);
-      public void Dispose() => scrolling.Dispose();
+      static ControllerScrolling.OnTrigger scrollBy(ControllerScrollingGameObject backing, ScrollRect scrollRect) =>
+        (trigger, amount) => {
+          if (!scrollRect) return;
+          var direction = trigger == com.beltelor.ObroVia.Components.Controller.InputController.Trigger.Left ? 1 : -1;
+          scrollRect.velocity = new Vector2(direction * amount * backing._speedMultiplier, scrollRect.velocity.y);
+        };
     }
   }
 
