@@ -35,7 +35,7 @@ namespace Code.Screens.Forwarded {
     /// Screen object bound to a world; its tracked subscriptions end when the world-bound screen is
     /// disposed.
     /// </summary>
-    public abstract class Init : DefaultScreen, ScreensBinding.IWorldBoundedScreen {
+    public abstract class Init : DefaultScreen, GameUsableScreen, ScreensBinding.IWorldBoundedScreen {
       protected readonly DisposableTracker tracker = new DisposableTracker();
       
       /// <summary>

@@ -13,7 +13,7 @@ namespace Code.Screens.MiniGames {
   /// Base for mini-game screens: keeps a per-game play count in player prefs and reports start and
   /// completion to analytics.
   /// </summary>
-  public abstract class MiniGame : DefaultScreen {
+  public abstract class MiniGame : DefaultScreen, GameUsableScreen {
 
     protected readonly DisposableTracker tracker = new DisposableTracker();
     public void Dispose() => tracker.Dispose();
