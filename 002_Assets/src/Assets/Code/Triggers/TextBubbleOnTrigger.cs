@@ -110,7 +110,7 @@ namespace Assets.Code.Triggers {
           if (turnOffControlsDuringText) 
             foreach (var init in playScreenOpt) 
               init.setControlsActive(false, false, false, StandardPlayUIBase.HealthBindingState.SameAsGoButton);            
-          breakCorOpt = some(StartCoroutine(car.body.breakRoutineV2(breakingDuration)));
+          breakCorOpt = some(StartCoroutine(Utils.RigidBody2DUtils.breakRoutineV2(car.body, breakingDuration)));
           // Typing starts once braking has had breakingDuration to act.
           ASync.WithDelay(breakingDuration, () => {
             state = State.Ongoing;

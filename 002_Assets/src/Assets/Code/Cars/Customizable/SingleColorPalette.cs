@@ -11,6 +11,6 @@ namespace Assets.Code.Cars.Customizable {
     /// <summary>
     /// Conversion to NonEmpty runs on each read; an empty array cannot yield a value here.
     /// </summary>
-    public override NonEmpty<ColorData[]> colors { get { return _colors.toNonEmpty().get; } }
+    public override NonEmpty<ColorData[]> colors { get { return _colors.toNonEmpty<ColorData>().get; } }
   }
 }
