@@ -7,7 +7,6 @@ using com.beltelor.TLPLib.Reactive;
 using DG.Tweening;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Assets.Code.Screens {
@@ -25,7 +24,7 @@ namespace Assets.Code.Screens {
       readonly WorldButton backing;
       readonly WorldModel world;
 
-      public IObservable<PointerEventData> onClick => backing._clickForwarder.onClick;
+      public IObservable<Unit> onClick => backing._clickForwarder.onClick;
 
       public Init(WorldButton backing, WorldModel world, int number, CarMaterialFactory carMaterialFactory) {
         this.backing = backing;
