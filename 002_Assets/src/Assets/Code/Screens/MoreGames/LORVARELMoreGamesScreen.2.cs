@@ -175,9 +175,9 @@ namespace Assets.Code.Screens.MoreGames {
 
                 return new GamePlaceBinding.Init(
                     Disposable.unpooled(gamePlaceSpot, spot => Destroy(spot.gameObject)),
-                    crossPromoButton: button.texture,
-                    gameName: name,
-                    newApp: newGameRx,
+                    textureFtr: button.texture,
+                    name: name,
+                    newGameRx: newGameRx,
                     showInstallBadge: showInstallBadge,
                     openGame: openGame);
             }
@@ -232,10 +232,10 @@ namespace Assets.Code.Screens.MoreGames {
                     // false keeps the prefab's local position and scale under the new parent.
                     part.value.transform.SetParent(parent, false);
                     return new GamePlaceBinding.Init(
-                        gamePlaceSpot: part,
-                        crossPromoButton: this.crossPromoButton.texture,
-                        gameName: this.name,
-                        newApp: this.newGameRx,
+                        backingD: part,
+                        textureFtr: this.crossPromoButton.texture,
+                        name: this.name,
+                        newGameRx: this.newGameRx,
                         showInstallBadge: showInstallBadge,
                         openGame: textureFtr => this.openGameFn(this.appStatefulSettings, textureFtr));
                 }
