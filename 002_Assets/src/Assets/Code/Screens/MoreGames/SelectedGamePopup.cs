@@ -16,6 +16,7 @@ using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
+using com.beltelor.TLPLib.Platform;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Components;
 
