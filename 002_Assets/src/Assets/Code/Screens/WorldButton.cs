@@ -25,7 +25,7 @@ namespace Assets.Code.Screens {
       readonly WorldButton backing;
       readonly WorldModel world;
 
-      public IObservable<PointerEventData> onClick => backing._clickForwarder.onClick;
+      public IObservable<Unit> onClick => backing._clickForwarder.onClick;
 
       public Init(WorldButton backing, WorldModel world, int number, CarMaterialFactory carMaterialFactory) {
         this.backing = backing;
