@@ -11,13 +11,18 @@ namespace Assets.Code.Screens.PlayUI {
         /// <summary>Whether the player's touches mine blocks or place them.</summary>
         public enum InteractionMode : byte { Mining, Placing }
 
-        /// <summary>The player works on a block that can be mined.</summary>
+        /// <summary>The player works on a block that can be mined: the block, and how it is mined.</summary>
         public class MiningInteraction {
+          public readonly Block block;
           public readonly Mineable mineable;
 
-          public MiningInteraction(Mineable mineable) { this.mineable = mineable; }
+          public MiningInteraction(Block block, Mineable mineable) {
+            this.block = block;
+            this.mineable = mineable;
+          }
 
-          public override string ToString() => $"{nameof(MiningInteraction)}({nameof(mineable)}: {mineable})";
+          public override string ToString() =>
+            $"{nameof(MiningInteraction)}({nameof(block)}: {block}, {nameof(mineable)}: {mineable})";
         }
       }
     }
