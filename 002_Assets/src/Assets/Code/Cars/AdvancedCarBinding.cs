@@ -6,6 +6,8 @@ namespace Assets.Code.Cars {
   [Serializable]
   public struct CarAdvancedStats {
     public float acceleration, maxSpeed, tilt, wheelsFriction;
+    /// <summary>The picture of the car's button on the select screen.</summary>
+    public Sprite buttonImage;
   }
 
   /// <summary>A car of the advanced game: it is unlocked with stars won in levels, and shows its stats.</summary>
