@@ -171,7 +171,7 @@ namespace Assets.Code.Screens {
               // when a rewarded ad is available and otherwise the purchase.
               if (!unlockedAll.value && !equipped && !unlockables.isUnlocked(new PonyItemData(item)))
                 lockType =
-                  hasIncentivized ? PonyItemButton.LockType.UNLOCK_REWARDED : PonyItemButton.LockType.UNLOCK_IAP;
+                  hasIncentivized ? PonyItemButton.LockType.GET_FREE : PonyItemButton.LockType.GET_PREMIUM;
 
               button.setLockType(lockType);
             }
