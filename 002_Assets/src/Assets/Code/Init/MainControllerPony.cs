@@ -27,10 +27,10 @@ namespace Assets.Code.Init
             args.analytics,
             args.gameConfigCommon,
             args.adsDisabled,
-            greedyGamePromotion: F.none_,
+            ggPromotion: F.none_,
             welvinorApi: args.welvinorApi
           ),
-          firstTimeMillisStats: ImmutableHashSet<ScreensEnum>.Empty
+          additionalShowBannerScreens: ImmutableHashSet<ScreensEnum>.Empty
         ),
         (selectedWorld, adsPart) => {
           // This edition has no car market unlocks or car skins, treats all cars as unlocked, and
@@ -40,13 +40,13 @@ namespace Assets.Code.Init
             gameData,
             selectedWorld,
             adsPart,
-            gameSpecificConfig: NoGameSpecificConfig.instance,
-            carMarketScreenUnlocksController: F.none_,
-            inAppRate: true,
-            unlockedCars: args.commonArgs.modelsInitPart.allCars,
-            gpgs: args.leaderboardsAchievementsOpt,
+            gameConfig: NoGameSpecificConfig.instance,
+            additionalArgsPrefab: F.none_,
+            showCarsButton: true,
+            allCars: args.commonArgs.modelsInitPart.allCars,
+            leaderboardsAchievementsOpt: args.leaderboardsAchievementsOpt,
             welvinorApi: args.welvinorApi,
-            carsSkin: (IRxRef<Option<CarsSkinModel>>) Observable<Option<CarsSkinModel>>.empty
+            selectedCar: (IRxRef<Option<CarsSkinModel>>) Observable<Option<CarsSkinModel>>.empty
           );
           // The pony screen's rewarded ads come from the ads part built in the previous step.
           var ponyCustomizeScreenInit = new PonyCustomizeScreen.Init(

@@ -5,6 +5,7 @@ using Assets.Code.Daily;
 using Assets.Code.Experience;
 using Assets.Code.GameType;
 using Assets.Code.Models;
+using Assets.Code.Screens.CarCustomization;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Lottery;
 using Assets.Code.Screens.Shop;
@@ -65,6 +66,11 @@ namespace Assets.Code.Init {
     readonly ScreensInitPartArgsFKR fkrArgs;
     public readonly LazyVal<ShopScreen.Init> shopScreen;
     public readonly LazyVal<LotteryScreen.Init> lotteryScreen;
+    /// <summary>
+    /// The car customization screen: there only when the game's data has its prefabs and the
+    /// config has its settings.
+    /// </summary>
+    public readonly Option<LazyVal<CarCustomizationScreen.Init>> customizationScreenOpt;
 
     public ScreensInitPartFKR(ScreensInitPartArgsFKR args) : this(args, screens(args)) {}
 
@@ -78,6 +84,13 @@ namespace Assets.Code.Init {
       fkrArgs = args;
       shopScreen = screens._1;
       lotteryScreen = screens._2;
+      var baseArgs = args.baseArgs;
+      customizationScreenOpt = args.data.customizationData.zip(args.gameConfig.carCustomization).map(t =>
+        F.loggedLazy("CarCustomizationScreen", () => new CarCustomizationScreen.Init(
+          t._1.customizationPrefabs.screenPrefab.prefab.clone(), t._2, baseArgs.carMaterialFactory,
+          baseArgs.mainArgs.unlockedFeatures.unlockedAllWorldsAndCars
+        ))
+      );
     }
 
     static Tpl<LazyVal<ShopScreen.Init>, LazyVal<LotteryScreen.Init>> screens(ScreensInitPartArgsFKR args) {

@@ -60,9 +60,9 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static Future<A> extract<A>(this Future<Option<A>> future) =>
       future.flatMap(opt => opt.fold(Future<A>.unfulfilled, Future<A>.successful));
 
-    /// <summary>None at once if there is no future, Some of its value when it completes otherwise.</summary>
-    public static Future<Option<A>> extract<A>(this Option<Future<A>> futureOpt) =>
-      futureOpt.fold(Future<Option<A>>.successful(Option<A>.None), f => f.map(F.some));
+    /// <summary>The future inside the Some; never completes for None.</summary>
+    public static Future<A> extract<A>(this Option<Future<A>> futureOpt) =>
+      futureOpt.fold(Future<A>.unfulfilled, f => f);
 
     /// <summary>The Right value; a Left means the future never completes.</summary>
     public static Future<B> dropError<A, B>(this Future<Either<A, B>> future) =>

@@ -34,6 +34,12 @@ namespace Assets.Code.Screens.Forwarded {
     public readonly CarUnlockBinding.Init carUnlockBinding;
     public Option<CarsSkinModel> currentUnlockableCar => _currentUnlockableCar.value;
     public IRxVal<bool> isUnlockAnimating => _isUnlockAnimating;
+    /// <summary>The car unlocks' cooldown and price, which buying the unlock with coins skips.</summary>
+    public CarUnlocksController controller => carUnlocksController;
+    /// <summary>Clicks on the unlock's "unlock all" button: the purchase is made by the subscriber.</summary>
+    public com.beltelor.TLPLib.Reactive.IObservable<Unit> unlockAllContent => carUnlockBinding.unlockAll.onClick;
+    /// <summary>Clicks on the unlock's buy with coins button: the coins are spent by the subscriber.</summary>
+    public com.beltelor.TLPLib.Reactive.IObservable<Unit> unlockCarWithCoins => carUnlockBinding.buyWithCoins.onClick;
 
     public WorldCarUnlocksController(
       ImmutableArray<CarsSkinModel> cars, PrefVal<Option<string>> carToUnlockForWorld,
