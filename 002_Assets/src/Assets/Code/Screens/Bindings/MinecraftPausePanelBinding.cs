@@ -22,6 +22,7 @@ using com.beltelor.TLPLib.Components.ui;
 using com.beltelor.TLPLib.Components.sorting_layer;
 using com.beltelor.TLPLib.Android;
 using Code.Blocks;
+using MinecraftUpgradables = global::Code.Blocks.MinecraftUpgradables;
 using JetBrains.Annotations;
 using UnityEngine;
 using Scene = UnityEngine.SceneManagement.Scene;
@@ -38,7 +39,7 @@ namespace Assets.Code.Screens.Bindings {
     [SerializeField, NotNull] UIClickForwarder noAds;
     [SerializeField, NotNull] UIClickForwarder mapButton;
     [SerializeField, NotNull] UIClickForwarder _resetLevel;
-    [SerializeField, NotNull] Code.Blocks.MinecraftColorsSO minecraftColors;
+    [SerializeField, NotNull] global::Code.Blocks.MinecraftColorsSO minecraftColors;
 
     [SerializeField, NotNull] CanvasSortingLayer _tint;
 
