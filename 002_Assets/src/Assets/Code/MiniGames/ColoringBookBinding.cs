@@ -74,7 +74,7 @@ namespace Assets.Code.MiniGames {
           setupButtonFn(
             galleryImage.button, RxVal.cached(true), galleryImage.button.gameObject.asDisposableTracker(),
             unlockedColoringImageIndex.value != index,
-            analyticsScreenName: this.analyticsScreenName(), onClick: onClick
+            analyticsScreenName: this.analyticsScreenName(), run: onClick
           );
         }
       }
