@@ -20,6 +20,11 @@ namespace Assets.Code.Screens {
     /// </summary>
     [SerializeField, FormerlySerializedAs("slider"), NotNull]
     Slider progressBar;
+    /// <summary>
+    /// The cover's parts a load may leave out: the opaque background, the spinner and the
+    /// full-screen blocker that stops taps.
+    /// </summary>
+    [SerializeField, NotNull] GameObject background, spinner, blocker;
 
     /// <summary>
     /// A reference-counted cover. Each startedLoading call must be paired with exactly one
@@ -48,7 +53,16 @@ namespace Assets.Code.Screens {
         tipsOpt = tipsBindingOpt.map(binding => new LoadingCoverTips(binding, this.backing));
       }
 
-      public void startedLoading(bool showLoadingBar = false, bool showTips = false) {
+      public void startedLoading(
+        bool showLoadingBar = false, bool showTips = false, bool cover = true, bool showSpinner = true,
+        bool showWord = true, bool showBlocker = true
+      ) {
+        // Each load picks the parts shown; a later load's choice replaces an earlier one's.
+        backing.background.SetActive(cover);
+        backing.spinner.SetActive(showSpinner);
+        backing.loadingText.gameObject.SetActive(showWord);
+        backing.blocker.SetActive(showBlocker);
+
         foreach (var tips in tipsOpt) {
           if (showTips) {
             tips.changeTip();
