@@ -1,6 +1,7 @@
 using System.Collections.Immutable;
 using System.Linq;
 using System.Threading;
+using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Data;
 using com.beltelor.TLPLib.Concurrent;
@@ -19,8 +20,11 @@ namespace Game.Tests {
       path == "/down" ? new LocalServer.Answer { status = 500 }
       : path == "/hang" ? null
       : path == "/anonymous" ? new LocalServer.Answer { body = JSON }
-      : new LocalServer.Answer { body = JSON, header = "X-Organization", headerValue = "BelteLor" }
+      : fromMaker
     );
+
+    static readonly LocalServer.Answer fromMaker =
+      new LocalServer.Answer { body = JSON, header = "X-Organization", headerValue = "BelteLor" };
 
     static LORVARELConfigFetcherUrls urls(bool checkHeaders, params string[] paths) =>
       new LORVARELConfigFetcherUrls(paths.Select(p => new Url("https://configs.test" + p)).ToImmutableArray(), checkHeaders);
@@ -71,6 +75,22 @@ namespace Game.Tests {
         Assert.True(hung.value.isNone);
         EngineHost.runFrames(20);
         Assert.Contains("timed out", hung.value.get.leftValue.get.errors.Single().message);
+      }
+    }
+
+    [Fact(Skip = "ObroVia.appVersion stays null off the editor and Android (here a desktop player), so the " +
+      "config's app-ver tag is null and storing it in the cache throws: no cached config is ever kept")]
+    public void aFetchedGameConfigIsCachedForAStartWhileTheServerIsDown() {
+      EngineHost.reset();
+      var down = false;
+      using (new LocalServer(_ => down ? new LocalServer.Answer { status = 500 } : fromMaker)) {
+        // As the Loader starts it, with the production URLs.
+        Either<LORVARELConfigFetcher.Failure, ConfigJsonWithURLAndCfgVer> start() => await(ObroViaLoader.startFetchConfigsImmediate(
+          new CfgVer("tests2"), new CfgSubVer(1), Option<DeviceGeocodingResult>.None, _ => LONG, Log.@default
+        ).future);
+        Assert.Equal(JSON, start().rightValue.get.jsonWithUrl.json);
+        down = true;
+        Assert.Equal(JSON, start().rightValue.get.jsonWithUrl.json);
       }
     }
   }
