@@ -169,7 +169,7 @@ namespace Assets.Code.Init {
 
       ObroVia.gameStart(analytics, permissionAskerSettings)
         .onComplete(_ => {
-          if (!Application.isEditor && Build.Version.marshmallowOrHigher) {
+          if (GeneratedBuildInfo.buildTargetAndroid && !Application.isEditor && Build.Version.marshmallowOrHigher) {
             analytics.report(new AE_PermissionsPopup(gamePrefs));
           }
 
