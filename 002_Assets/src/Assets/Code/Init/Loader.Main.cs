@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Diagnostics;
 using System.Linq;
+using Assets.Code.Cars.Customizable;
 using Assets.Code.Configuration;
 using Assets.Code.GameType;
 using Assets.Code.Models;
@@ -79,7 +80,7 @@ namespace Assets.Code.Init {
       IDelayedInitSubsystem<TLPXPromoStatefulConfig> xpromoConfig,
       StageReporting<InitStageName> stageReporting,
       Promise<Action> onInitializationFinishedP, Promise<Fn<CurrentScreenInfo>> screenDataP,
-      DataCollectionConsent consent, GamePrefs gamePrefs
+      DataCollectionConsent consent, GamePrefs gamePrefs, Option<CarCustomizationCfg> carCustomizationCfg
     ) {
       var analytics = initData.analytics;
       var log = Log.@default;
@@ -114,14 +115,23 @@ namespace Assets.Code.Init {
 
       var leaderboardsAchievementsOpt = main.leaderboardsAchievementsSO.leaderboardsAchievementsOpt.value;
       var gpsBinding = GpsBinding.instance;
-      var carSkinModelFactory = CarsSkinModel.createFactory(
-        Option<ModelsInitPart.CustomizationInitData>.None, fullGamePurchased
-      );
+      // Cars are customizable when the game's data has the parts and the config their settings: the
+      // shared parts are every part of the data, in each of its colours.
+      var customizationInitData = gameData.customizationData.zip(carCustomizationCfg).map(t => {
+        var parts = t._1.customizationPrefabs.carParts.strict;
+        ImmutableList<CarPartModel<B>> models<B>() where B : CarPartBinding => parts.OfType<B>()
+          .SelectMany(b => CarPartModel<B>.createAllColorModels(b, F.none<ColorData>(), t._2.partUnlocksForAllCarsCfg))
+          .ToImmutableList();
+        return new ModelsInitPart.CustomizationInitData(t._2, new CarPartModels(
+          models<BodyPartBinding>(), models<WheelPartBinding>(), models<AccessoryPartBinding>()
+        ));
+      });
+      var carSkinModelFactory = CarsSkinModel.createFactory(customizationInitData, fullGamePurchased);
       var modelsInitPart = new ModelsInitPart(
         gameData,
         iab.flatMap(_ => _.billingSupported.value.flatten()).map(_ => (IAPStateProvider) _),
         adsDisabled, analytics, timing, F.none_, unlockedFeatures,
-        Option<ModelsInitPart.CustomizationInitData>.None, carSkinModelFactory,
+        customizationInitData, carSkinModelFactory,
         gameConfigCommon.worldsDisplayMode, gamePrefs, gpsBinding,
         leaderboardsAchievementsOpt.map(_ => _.achievements)
       );

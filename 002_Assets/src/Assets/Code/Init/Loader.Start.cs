@@ -123,7 +123,8 @@ namespace Assets.Code.Init {
           Duration.fromSeconds(waitForBackgroundFetchForCaching), analytics, Log.@default
         ),
         ObroViaLoader.xpromoConfig(analytics, Log.@default),
-        stageReporting, onInitializationFinishedP, screenDataP, consent, gamePrefs
+        stageReporting, onInitializationFinishedP, screenDataP, consent, gamePrefs,
+        gameConfig.flatMap(cfg => cfg.eitherAs(FKRsGameConfig.parser).rightValue).flatMap(_ => _.carCustomization)
       );
       var init = main.gameData switch {
         DataForGameTypeFKR fkrData =>

@@ -174,7 +174,7 @@ namespace Assets.Code.Init {
       screens.carSelect.onComplete(carSelectRx => carSelectRx.subscribe(tracker, carSelect =>
         carSelect.carClick.subscribe(carSelect.gameObject, car => {
           selectedCar.value = car.some();
-          sc.goToNextScreen(screens.levelSelect.strict.value);
+          carChosen(car);
         })
       ));
       screens.levelSelect.onComplete(levelSelectRx => levelSelectRx.subscribe(tracker, levelSelect =>
@@ -219,6 +219,10 @@ namespace Assets.Code.Init {
           Log.d.debug($"{(isActive ? "Activating" : "Deactivating")} no ads controller");
         });
     }
+
+    /// <summary>Where a car chosen on the car select leads: the level select, unless the game type
+    /// has its own screen for the car.</summary>
+    protected virtual void carChosen(CarsSkinModel car) => sc.goToNextScreen(screens.levelSelect.strict.value);
 
     /// <summary>The start screen's mini games button, where the config puts it there.</summary>
     Option<StartScreen.Init.CreateMiniGameButton> createStartScreenMiniGamesButton =>

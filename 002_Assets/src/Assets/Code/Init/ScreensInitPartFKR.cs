@@ -118,6 +118,24 @@ namespace Assets.Code.Init {
       fkrArgs.premiumCurrencyModuleOpt;
     protected override Option<LevelUpModule.Init> levelUpModule => fkrArgs.levelUpModule;
 
+    /// <summary>
+    /// A car chosen is dressed up first where the game has the customization screen: play goes on
+    /// to the level select, back returns to the car select, and the parts picked stay on the car.
+    /// </summary>
+    protected override void carChosen(CarsSkinModel car) {
+      foreach (var customization in customizationScreenOpt) {
+        CarCustomizationScreen.Init.RefreshInit refresh = null;
+        refresh = new CarCustomizationScreen.Init.RefreshInit(customization.strict, car, result => {
+          car.updateCar(result.parts);
+          refresh.Dispose();
+          if (result.goToPlay) sc.replaceCurrentScreen(base.screens.levelSelect.strict.value);
+        });
+        sc.goToNextScreen(refresh);
+        return;
+      }
+      base.carChosen(car);
+    }
+
     public override void init(
       Camera canvasCamera, ControllerMouseCursor.Init controllerMouseCursor,
       IRxRef<bool> cmcInScreens, Promise<Fn<CurrentScreenInfo>> screenDataP,

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using Assets.Code.Init;
 using Assets.Code.Screens.Dialog;
 using Assets.Code.Screens.enums;
@@ -87,8 +88,9 @@ namespace Assets.Code.Screens {
           disposableTracker, idx => {
             var success = idx == randomInt;
             analytics.report(new AE_ParentalGate(success));
-            // The gate closes on either outcome, before the protected action runs.
-            eventStream.push(ScreenEventBackClicked.default_);
+            // The gate closes on either outcome, before the protected action runs: a plain back to
+            // the screen it was opened from, which the start screen always lies behind.
+            eventStream.push(new ScreenEventBackClicked(ImmutableSortedSet.Create(ScreenTag.navigateBack)));
             if (success) {
               onSuccess();
             }

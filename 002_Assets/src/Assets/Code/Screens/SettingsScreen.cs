@@ -1,4 +1,5 @@
 using Assets.Code.Init;
+using Assets.Code.Init.LocalNotification;
 using Assets.Code.Screens.Dialog;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;
@@ -7,10 +8,12 @@ using JetBrains.Annotations;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.tlpiab;
 using UnityEngine;
+using com.beltelor.TLPLib.Binding;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Components.dispose;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.dispose;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
@@ -61,6 +64,12 @@ namespace Assets.Code.Screens {
           .getOrElse(Future.successful(Option<ITLPSupportedIAB>.None));
 
         backing.notificationToggle.SetActive(Parts.ut_notifications);
+        // The toggle shows and flips the player's choice that the notification scheduler reads.
+        var notifications = backing.notificationToggle.EnsureComponent<ToggleBinding>();
+        notifications.uiClick.subscribe(tracker, _ =>
+          Settings.localNotificationsEnabled.value = !Settings.localNotificationsEnabled.value
+        );
+        Settings.localNotificationsEnabled.subscribe(tracker, notifications.setEnabled);
 
 
         supported.onComplete(supportedOpt => {

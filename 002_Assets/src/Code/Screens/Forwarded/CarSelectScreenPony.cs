@@ -6,7 +6,10 @@ using Assets.Code.Screens;
 using Assets.Code.Screens.Forwarded;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
+using System.Linq;
+using com.beltelor.TLPLib.Components.ui;
 using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
@@ -31,7 +34,7 @@ namespace Code.Screens.Forwarded {
       IRxRef<Option<CarsSkinModel>> selectedCar
     ) {
       // All other services are ignored by this screen.
-      return new Init(this, canvasCamera, mouse);
+      return new Init(this, world, canvasCamera, mouse);
     }
     private class Init : CarSelectScreenPaged.Init {
       private readonly CarSelectScreenPony backing;
@@ -45,10 +48,21 @@ namespace Code.Screens.Forwarded {
       public override Option<IScreenWithCoinsView> asScreenWithCoinsView => F.none_;
 
       public Init(
-        CarSelectScreenPony backing,
+        CarSelectScreenPony backing, WorldModel world,
         Camera canvasCamera, IRxVal<ScreenPosition> mouse
       ) : base(backing, canvasCamera, mouse) {
         this.backing = backing;
+        // The carousel's pages, laid out in the screen, show the world's ponies in order: a click
+        // on a page chooses its pony.
+        var cars = world.carsSkinModels.value;
+        var pages = Enumerable.Range(0, Mathf.Min(cars.Length, carousel.transform.childCount))
+          .Select(i => carousel.transform.GetChild(i).gameObject).ToArray();
+        carousel.editElements(elements => elements.AddRange(pages.Select(p => (CarouselGameObject) p)), false);
+        pageCount.value = pages.Length;
+        for (var i = 0; i < pages.Length; i++) {
+          var car = cars[i];
+          pages[i].uiClick().subscribe(tracker, _ => _carClick.push(car));
+        }
       }
     }
   }
