@@ -7,7 +7,8 @@ using UnityEngine;
 
 /// <summary>
 /// Facts about this build that the build step used to write out. The engine knows the identifier,
-/// name and version; the custom test URLs, variant and store are not set in this build.
+/// name and version. This is the Android build for Google Play; the custom test URLs and variant
+/// are not set in it.
 /// </summary>
 public static class GeneratedBuildInfo {
   public static GameFlavor flavor => FKRsGeneratedBuildInfo.flavor;
@@ -24,15 +25,15 @@ public static class GeneratedBuildInfo {
   public static readonly string[] analyticsIds = new string[0];
 
   public static readonly Option<string> gameVariantName = Option<string>.None;
-  public static readonly Option<IAP.Store> iapStore = Option<IAP.Store>.None;
+  public static readonly Option<IAP.Store> iapStore = F.some<IAP.Store>(new IAP.GooglePlayStore(""));
 
   public static readonly Option<Url> customCrunchyUrl = Option<Url>.None;
   public static readonly Option<Url> customTestGameCommonConfig = Option<Url>.None;
   public static readonly Option<Url> customTestGameConfig = Option<Url>.None;
   public static readonly Option<Url> customObroViaTestConfig = Option<Url>.None;
   public static readonly Option<Url> customXPromoTestConfig = Option<Url>.None;
-  public static readonly Option<Url> xpromoUrl = Option<Url>.None;
-  public static readonly Option<Url> moreGamesUrl = Option<Url>.None;
+  public static readonly Option<Url> xpromoUrl = F.some(new Url("http://xpromo.gamestudio.example/xpromo-v2/xpromo.json"));
+  public static readonly Option<Url> moreGamesUrl = F.some(new Url("http://xpromo.gamestudio.example/more-games/"));
 
   /// <summary>The scene with nothing in it, loaded in place of the last scene when that one goes.</summary>
   public static readonly SceneName emptyScene = new SceneName("Empty");

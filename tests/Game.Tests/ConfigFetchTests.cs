@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Immutable;
+using System.IO;
 using System.Linq;
 using System.Threading;
+using Assets.Code.Configuration;
 using com.beltelor.ObroVia;
+using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
 using com.beltelor.ObroVia.Data;
 using com.beltelor.TLPLib.Concurrent;
@@ -78,20 +82,60 @@ namespace Game.Tests {
       }
     }
 
-    [Fact(Skip = "ObroVia.appVersion stays null off the editor and Android (here a desktop player), so the " +
-      "config's app-ver tag is null and storing it in the cache throws: no cached config is ever kept")]
+    // The stand-in of the maker's config server, serving the configs that ship with the game (the
+    // build copies them beside the tests), with the game's URLs pointed at it.
+    static A withConfigServer<A>(Func<string, A> run) {
+      var oldBase = Environment.GetEnvironmentVariable("UNITY_URL_BASE");
+      var url = ConfigServer.start(Path.Combine(AppContext.BaseDirectory, "configs"));
+      Environment.SetEnvironmentVariable("UNITY_URL_BASE", url);
+      try { return run(url); }
+      finally {
+        ConfigServer.stop(url);
+        Environment.SetEnvironmentVariable("UNITY_URL_BASE", oldBase);
+      }
+    }
+
+    [Fact]
     public void aFetchedGameConfigIsCachedForAStartWhileTheServerIsDown() {
       EngineHost.reset();
-      var down = false;
-      using (new LocalServer(_ => down ? new LocalServer.Answer { status = 500 } : fromMaker)) {
-        // As the Loader starts it, with the production URLs.
+      withConfigServer(url => {
+        // As the Loader starts it, with the production URLs and the FKRs game config's version.
         Either<LORVARELConfigFetcher.Failure, ConfigJsonWithURLAndCfgVer> start() => await(ObroViaLoader.startFetchConfigsImmediate(
-          new CfgVer("tests2"), new CfgSubVer(1), Option<DeviceGeocodingResult>.None, _ => LONG, Log.@default
+          new CfgVer("fkrs-4"), FKRsGameConfig.subversion, Option<DeviceGeocodingResult>.None, _ => LONG, Log.@default
         ).future);
-        Assert.Equal(JSON, start().rightValue.get.jsonWithUrl.json);
-        down = true;
-        Assert.Equal(JSON, start().rightValue.get.jsonWithUrl.json);
-      }
+        var json = start().rightValue.get.jsonWithUrl.json;
+        // The Loader reads it with both parsers.
+        var cfg = Config.parseJson(json).rightValue.get;
+        Assert.True(cfg.eitherAs(GameConfigCommon.parser).rightValue.get.general.startScreenMoreGamesEnabled);
+        var fkrs = cfg.eitherAs(FKRsGameConfig.parser).rightValue.get;
+        Assert.True(fkrs.miniGames.isSome && fkrs.carCustomization.isSome && fkrs.levelSettings.isSome);
+
+        ConfigServer.stop(url);
+        Assert.Equal(json, start().rightValue.get.jsonWithUrl.json);
+        return 0;
+      });
+    }
+
+    class NoAnalytics : LORVARELAnalytics {
+      public LORVARELAnalyticsReport report(IAnalyticsEvent data) => new LORVARELAnalyticsReport(null);
+    }
+
+    [Fact]
+    public void theObroViaAndCrossPromotionConfigsThatShipWithTheGameAreFetchedAndRead() {
+      EngineHost.reset();
+      withConfigServer(_ => {
+        var analytics = new NoAnalytics();
+        var obroVia = ObroViaLoader.lorvarelConfig(
+          Option<DeviceGeocodingResult>.None, Option<Age>.None, LONG, analytics, Log.@default
+        );
+        var xpromo = ObroViaLoader.xpromoConfig(analytics, Log.@default);
+        var cfg = await(obroVia.future);
+        Assert.True(cfg.clientAndConfigSubversionsMatch);
+        Assert.True(cfg.interstitials.isSome && cfg.rewarded.isSome && cfg.banner.isSome);
+        Assert.NotEmpty(cfg.links.rate);
+        Assert.True(await(xpromo.future).apps.Length >= 2);
+        return 0;
+      });
     }
   }
 }

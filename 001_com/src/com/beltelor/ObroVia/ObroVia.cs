@@ -64,14 +64,15 @@ namespace com.beltelor.ObroVia {
     });
     
     /// <summary>
-    /// appVersion is set only in the editor and on Android. On any other platform it stays null.
+    /// appVersion is "editor" in the editor, the package's version name on Android and the version
+    /// the engine reports on any other platform.
     /// </summary>
     static ObroVia() {
       if (Application.isEditor) {
         appVersion = "editor";
       } else if (Application.platform == RuntimePlatform.Android) {
         appVersion = AndroidActivity.versionName;
-      }
+      } else appVersion = Application.version;
       Log.d.info("App version: " + appVersion);
       Log.d.info("Unity version: " + Application.unityVersion);
     }
