@@ -6,7 +6,7 @@ namespace UnityEngine {
     protected ScriptableObject() { }
 
     public static T CreateInstance<T>() where T : ScriptableObject => (T) CreateInstance(typeof(T));
-    static ScriptableObject CreateInstance(Type type) {
+    public static ScriptableObject CreateInstance(Type type) {
       var so = (ScriptableObject) Activator.CreateInstance(type, true);
       so.name = "";
       EngineHost.register(so);

@@ -59,6 +59,9 @@ namespace UnityEngine.EventSystems {
       (h, e) => h.OnPointerUp((PointerEventData) e);
     public static readonly EventFunction<IPointerClickHandler> pointerClickHandler =
       (h, e) => h.OnPointerClick((PointerEventData) e);
+    public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, e) => h.OnBeginDrag((PointerEventData) e);
+    public static readonly EventFunction<IDragHandler> dragHandler = (h, e) => h.OnDrag((PointerEventData) e);
+    public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, e) => h.OnEndDrag((PointerEventData) e);
 
     /// <summary>Calls the function on each enabled handler of type T on the object.</summary>
     public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor)

@@ -1,13 +1,24 @@
-// Stand-in for the Unity engine: Input. No keyboard, mouse or sensors are attached: nothing is pressed.
+// Stand-in for the Unity engine: Input. No keyboard or sensors are attached; the mouse is the
+// host's: EngineHost-driving code presses it at a screen point (press), down in the next frame and
+// up in the one after.
 namespace UnityEngine {
   public static class Input {
-    public static Vector3 mousePosition => Vector3.zero;
+    static int downFrame = -1;
+    public static Vector3 mousePosition { get; private set; } = Vector3.zero;
     public static Vector3 acceleration => Vector3.zero;
-    public static bool GetKey(KeyCode key) => false;
-    public static bool GetKeyDown(KeyCode key) => false;
-    public static bool GetKeyUp(KeyCode key) => false;
-    public static bool GetMouseButtonDown(int button) => false;
+    public static bool GetKey(KeyCode key) => key == KeyCode.Mouse0 && GetMouseButton(0);
+    public static bool GetKeyDown(KeyCode key) => key == KeyCode.Mouse0 && GetMouseButtonDown(0);
+    public static bool GetKeyUp(KeyCode key) => key == KeyCode.Mouse0 && GetMouseButtonUp(0);
+    public static bool GetMouseButton(int button) => button == 0 && Time.frameCount == downFrame;
+    public static bool GetMouseButtonDown(int button) => button == 0 && Time.frameCount == downFrame;
+    public static bool GetMouseButtonUp(int button) => button == 0 && Time.frameCount == downFrame + 1;
     public static LocationService location { get; } = new LocationService();
+
+    /// <summary>Not a Unity name: the host's mouse button 0 goes down at the point in the next frame.</summary>
+    public static void press(Vector3 at) {
+      mousePosition = at;
+      downFrame = Time.frameCount + 1;
+    }
   }
 
   public sealed class LocationService {

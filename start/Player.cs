@@ -1,0 +1,108 @@
+// The player's screen and finger: between commands it runs frames until the game waits, then
+// prints what is on screen; it reads the player's commands from standard input.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.beltelor.ObroVia;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+static class Player {
+  // frames a command may run until the screen settles; the screen counts as settled when it
+  // stays the same for QUIET frames
+  const int BOUND = 6000, QUIET = 600, STEP = 10;
+  const string HELP = "commands: click NAME | drag NAME X Y | touch X Y | send NAME MESSAGE [OTHER] | wait N | quit";
+
+  public static void play(TextReader input) {
+    settle();
+    string line;
+    while (!EngineHost.quitRequested && (line = input.ReadLine()) != null) {
+      var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+      if (w.Length == 0) continue;
+      Console.WriteLine("> " + line);
+      if (w[0] == "quit") return;
+      if (!command(w)) { Console.WriteLine(HELP); continue; }
+      settle();
+    }
+  }
+
+  static bool command(string[] w) {
+    float num(int i) => float.Parse(w[i], System.Globalization.CultureInfo.InvariantCulture);
+    switch (w[0]) {
+      case "click" when w.Length == 2: {
+        if (!(find(w[1], clickables()) is GameObject target)) return true;
+        var e = pointer(target.transform.position);
+        ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerDownHandler);
+        ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerClickHandler);
+        return true;
+      }
+      case "drag" when w.Length == 4: {
+        if (!(find(w[1], clickables()) is GameObject target)) return true;
+        ExecuteEvents.ExecuteHierarchy(target, pointer(target.transform.position), ExecuteEvents.beginDragHandler);
+        var to = pointer(new Vector2(num(2), num(3)));
+        ExecuteEvents.ExecuteHierarchy(target, to, ExecuteEvents.dragHandler);
+        ExecuteEvents.ExecuteHierarchy(target, to, ExecuteEvents.endDragHandler);
+        return true;
+      }
+      case "touch" when w.Length == 3:
+        Input.press(new Vector3(num(1), num(2)));
+        EngineHost.runFrames(2);
+        return true;
+      case "send" when w.Length == 3 || w.Length == 4: {
+        if (!(find(w[1], visible()) is GameObject target)) return true;
+        object other = null;
+        if (w.Length == 4) {
+          if (!(find(w[3], visible()) is GameObject o)) return true;
+          other = (object) o.GetComponent<Collider2D>() ?? o.GetComponent<Collider>();
+        }
+        EngineHost.sendMessage(w[2], other, target);
+        return true;
+      }
+      case "wait" when w.Length == 2:
+        EngineHost.runFrames(int.Parse(w[1]));
+        return true;
+      default: return false;
+    }
+  }
+
+  static PointerEventData pointer(Vector2 at) =>
+    new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = at };
+
+  static GameObject[] visible() => UnityEngine.Object.FindObjectsOfType<GameObject>();
+
+  // what a finger can act on: enabled pointer and drag handlers, and interactable controls
+  static GameObject[] clickables() => visible().Where(go => go.GetComponents<Component>().Any(c =>
+    (c is IPointerClickHandler || c is IPointerDownHandler || c is IBeginDragHandler)
+    && (!(c is Behaviour b) || b.isActiveAndEnabled) && (!(c is Selectable s) || s.interactable)
+  )).ToArray();
+
+  // A name that matches nothing changes nothing: the names that would are printed.
+  static GameObject find(string name, GameObject[] among) {
+    var found = among.FirstOrDefault(go => go.name == name);
+    if (found == null) Console.WriteLine($"no {name}; there are: {string.Join(" ", among.Select(go => go.name).Distinct())}");
+    return found;
+  }
+
+  static string screen() {
+    var lines = new List<string> { "screen " + LORVARELSettings.currentScreen.getOrElse("Loader") };
+    foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
+      if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) lines.Add($"text {text.name}: {text.text}");
+    foreach (var go in clickables()) lines.Add("click " + go.name);
+    return string.Join(Environment.NewLine, lines);
+  }
+
+  // Runs frames until the screen stays the same a while (or the bound is reached), and prints it.
+  static void settle() {
+    var last = screen();
+    for (int frames = 0, same = 0; frames < BOUND && same < QUIET && !EngineHost.quitRequested; frames += STEP) {
+      EngineHost.runFrames(STEP);
+      var now = screen();
+      same = now == last ? same + STEP : 0;
+      last = now;
+    }
+    Console.WriteLine(last);
+  }
+}
