@@ -5,15 +5,18 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Assets.Code;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.UI;
 
 static class Filler {
   const BindingFlags FIELDS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
   const int DEPTH = 8;
-  static readonly Assembly game = typeof(Main).Assembly;
+  static readonly Assembly game = typeof(Main).Assembly, stubs = typeof(GameObject).Assembly;
+  static bool ours(Type t) => t.Assembly == game || t.Assembly == stubs;
   static readonly HashSet<object> visited = new HashSet<object>(ReferenceEqualityComparer.Instance);
   static readonly List<Type> making = new List<Type>();
   static int prefabs;
@@ -38,9 +41,9 @@ static class Filler {
   static void fill(object obj, Transform parent) {
     if (obj == null || !visited.Add(obj)) return;
     if (obj is GameObject go) { foreach (var c in go.GetComponents<Component>()) fill(c, go.transform); return; }
-    if (obj is IList list && !(obj is Array a && a.Rank > 1)) { foreach (var x in list) fill(x, parent); return; }
-    if (obj.GetType().Assembly != game) return;
-    for (var t = obj.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+    if (obj is IList list && !(obj is Array a && a.Rank > 1)) { foreach (var x in list) fill(x, home(x, parent)); return; }
+    if (!ours(obj.GetType())) return;
+    for (var t = obj.GetType(); t != null && ours(t); t = t.BaseType)
       foreach (var f in t.GetFields(FIELDS)) {
         if (!serialized(f) || unread(obj, t, f)) continue;
         var v = f.GetValue(obj);
@@ -49,14 +52,18 @@ static class Filler {
           v = blank(f.FieldType, f.Name.TrimStart('_'), prefab ? null : parent);
           if (v == null) continue;
           f.SetValue(obj, v);
-        } else if (f.FieldType.IsValueType && f.FieldType.Assembly == game && f.FieldType.IsSerializable) {
+        } else if (f.FieldType.IsValueType && ours(f.FieldType) && f.FieldType.IsSerializable) {
           fill(v, parent);
           f.SetValue(obj, v);
           continue;
         }
-        fill(v, v is Component c ? c.transform : v is GameObject g ? g.transform : v is ScriptableObject ? null : parent);
+        fill(v, home(v, parent));
       }
   }
+
+  // where the blank objects an object holds go
+  static Transform home(object v, Transform parent) =>
+    v is Component c ? c.transform : v is GameObject g ? g.transform : v is ScriptableObject ? null : parent;
 
   // A blank object of the type: under the parent in a scene, or a prefab of its own.
   static object blank(Type type, string name, Transform parent) {
@@ -64,13 +71,18 @@ static class Filler {
     if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
     if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(4, 4);
     if (type.IsArray) return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
+    // an abstract part of a scene or asset is one of its kinds: the first by name
+    if (type.IsAbstract && typeof(Object).IsAssignableFrom(type) && type.Assembly == game)
+      type = game.GetTypes().Where(t => type.IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters)
+        .OrderBy(t => t.FullName).FirstOrDefault() ?? type;
     if (type.IsValueType || type.IsAbstract || type.IsInterface || typeof(Delegate).IsAssignableFrom(type)) return null;
     if (making.Count >= DEPTH || making.Contains(type)) return null;
     making.Add(type);
     try {
       if (typeof(ScriptableObject).IsAssignableFrom(type)) return fill(ScriptableObject.CreateInstance(type));
       if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) {
-        var go = new GameObject(name);
+        // a rect transform serves both a canvas' objects and the world's
+        var go = new GameObject(name, typeof(RectTransform));
         if (parent) go.transform.SetParent(parent, false);
         else go.SetActive(false);
         var c = type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : (object) addComponent(go, type);
@@ -84,8 +96,9 @@ static class Filler {
         return c;
       }
       if (!type.IsSerializable && !(type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))) return null;
-      if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null) return null;
-      var o = Activator.CreateInstance(type, true);
+      // as the engine's serializer does, a class without a constructor of no arguments is made without one
+      var o = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null
+        ? System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type) : Activator.CreateInstance(type, true);
       fill(o, parent);
       return o;
     } finally { making.RemoveAt(making.Count - 1); }

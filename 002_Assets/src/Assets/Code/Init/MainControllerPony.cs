@@ -46,7 +46,7 @@ namespace Assets.Code.Init
             allCars: args.commonArgs.modelsInitPart.allCars,
             leaderboardsAchievementsOpt: args.leaderboardsAchievementsOpt,
             welvinorApi: args.welvinorApi,
-            selectedCar: (IRxRef<Option<CarsSkinModel>>) Observable<Option<CarsSkinModel>>.empty
+            selectedCar: RxRef.a<Option<CarsSkinModel>>(F.none_)
           );
           // The pony screen's rewarded ads come from the ads part built in the previous step.
           var ponyCustomizeScreenInit = new PonyCustomizeScreen.Init(
