@@ -27,7 +27,7 @@ static class Filler {
   }
 
   static bool serialized(FieldInfo f) =>
-    (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized && !f.IsInitOnly && !f.IsLiteral
+    (f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly && !f.IsLiteral
     && !f.Name.StartsWith("<");
 
   // an option's value and an either's other side are not read
@@ -52,7 +52,7 @@ static class Filler {
           v = blank(f.FieldType, f.Name.TrimStart('_'), prefab ? null : parent);
           if (v == null) continue;
           f.SetValue(obj, v);
-        } else if (f.FieldType.IsValueType && ours(f.FieldType) && f.FieldType.IsSerializable) {
+        } else if (f.FieldType.IsValueType && ours(f.FieldType) && (f.FieldType.Attributes & TypeAttributes.Serializable) != 0) {
           fill(v, parent);
           f.SetValue(obj, v);
           continue;
@@ -95,7 +95,7 @@ static class Filler {
         }
         return c;
       }
-      if (!type.IsSerializable && !(type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))) return null;
+      if ((type.Attributes & TypeAttributes.Serializable) == 0 && !(type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))) return null;
       // as the engine's serializer does, a class without a constructor of no arguments is made without one
       var o = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) == null
         ? System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type) : Activator.CreateInstance(type, true);
