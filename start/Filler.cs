@@ -26,6 +26,9 @@ static class Filler {
     return obj;
   }
 
+  /// <summary>A blank prefab of that type.</summary>
+  public static A prefab<A>(string name) where A : Component => (A) blank(typeof(A), name, null);
+
   static bool serialized(FieldInfo f) =>
     (f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly && !f.IsLiteral
     && !f.Name.StartsWith("<");
@@ -47,6 +50,9 @@ static class Filler {
       foreach (var f in t.GetFields(FIELDS)) {
         if (!serialized(f) || unread(obj, t, f)) continue;
         var v = f.GetValue(obj);
+        // the editor gives each asset its own id
+        if (f.FieldType == typeof(byte[]) && f.GetCustomAttributes().Any(a => a.GetType().Name == "UniqueGuidAttribute") && (v as byte[])?.Length != 16)
+          f.SetValue(obj, v = Guid.NewGuid().ToByteArray());
         var prefab = parent == null || f.Name.ToLowerInvariant().Contains("prefab");
         if (v == null) {
           v = blank(f.FieldType, f.Name.TrimStart('_'), prefab ? null : parent);

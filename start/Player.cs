@@ -23,7 +23,9 @@ static class Player {
       if (w.Length == 0) continue;
       Console.WriteLine("> " + line);
       if (w[0] == "quit") return;
-      if (!command(w)) { Console.WriteLine(HELP); continue; }
+      // what the game throws on the player's input is logged, as the engine does
+      try { if (!command(w)) { Console.WriteLine(HELP); continue; } }
+      catch (Exception e) { Debug.LogException(e); }
       settle();
     }
   }
@@ -79,18 +81,25 @@ static class Player {
     && (!(c is Behaviour b) || b.isActiveAndEnabled) && (!(c is Selectable s) || s.interactable)
   )).ToArray();
 
+  // Each object by its name, or name#N for the N-th of a name that several share.
+  static string[] names(GameObject[] among) => among.Select((go, i) => {
+    var same = among.Count(o => o.name == go.name);
+    return same == 1 ? go.name : go.name + "#" + (among.Take(i).Count(o => o.name == go.name) + 1);
+  }).ToArray();
+
   // A name that matches nothing changes nothing: the names that would are printed.
   static GameObject find(string name, GameObject[] among) {
-    var found = among.FirstOrDefault(go => go.name == name);
-    if (found == null) Console.WriteLine($"no {name}; there are: {string.Join(" ", among.Select(go => go.name).Distinct())}");
-    return found;
+    var i = Array.IndexOf(names(among), name);
+    if (i < 0) i = Array.FindIndex(among, go => go.name == name);
+    if (i < 0) Console.WriteLine($"no {name}; there are: {string.Join(" ", names(among))}");
+    return i < 0 ? null : among[i];
   }
 
   static string screen() {
     var lines = new List<string> { "screen " + LORVARELSettings.currentScreen.getOrElse("Loader") };
     foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
       if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) lines.Add($"text {text.name}: {text.text}");
-    foreach (var go in clickables()) lines.Add("click " + go.name);
+    foreach (var name in names(clickables())) lines.Add("click " + name);
     return string.Join(Environment.NewLine, lines);
   }
 
