@@ -51,8 +51,10 @@ static class Filler {
         if (!serialized(f) || unread(obj, t, f)) continue;
         var v = f.GetValue(obj);
         // the editor gives each asset its own id
-        if (f.FieldType == typeof(byte[]) && f.GetCustomAttributes().Any(a => a.GetType().Name == "UniqueGuidAttribute") && (v as byte[])?.Length != 16)
-          f.SetValue(obj, v = Guid.NewGuid().ToByteArray());
+        if (f.GetCustomAttributes().Any(a => a.GetType().Name == "UniqueGuidAttribute")) {
+          if (f.FieldType == typeof(byte[]) && (v as byte[])?.Length != 16) f.SetValue(obj, v = Guid.NewGuid().ToByteArray());
+          if (f.FieldType == typeof(string) && string.IsNullOrEmpty((string) v)) f.SetValue(obj, v = Guid.NewGuid().ToString());
+        }
         var prefab = parent == null || f.Name.ToLowerInvariant().Contains("prefab");
         if (v == null) {
           v = blank(f.FieldType, f.Name.TrimStart('_'), prefab ? null : parent);
