@@ -24,9 +24,10 @@ static class Player {
       Console.WriteLine("> " + line);
       if (w[0] == "quit") return;
       // what the game throws on the player's input is logged, as the engine does
+      missed = false;
       try { if (!command(w)) { Console.WriteLine(HELP); continue; } }
       catch (Exception e) { Debug.LogException(e); }
-      settle();
+      if (!missed) settle();
     }
   }
 
@@ -87,11 +88,15 @@ static class Player {
     return same == 1 ? go.name : go.name + "#" + (among.Take(i).Count(o => o.name == go.name) + 1);
   }).ToArray();
 
-  // A name that matches nothing changes nothing: the names that would are printed.
+  // A name that matches nothing changes nothing (not even the frame): the names that would are printed.
+  static bool missed;
   static GameObject find(string name, GameObject[] among) {
     var i = Array.IndexOf(names(among), name);
     if (i < 0) i = Array.FindIndex(among, go => go.name == name);
-    if (i < 0) Console.WriteLine($"no {name}; there are: {string.Join(" ", names(among))}");
+    if (i < 0) {
+      missed = true;
+      Console.WriteLine($"no {name}; there are: {string.Join(" ", names(among))}");
+    }
     return i < 0 ? null : among[i];
   }
 
