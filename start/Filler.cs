@@ -1,7 +1,9 @@
 // What a scene file would hold, in blank: each null serialized field of the game's objects gets a
 // blank object of its type (a GameObject, a component on a child object, a ScriptableObject, a
-// [Serializable] class, an empty string or array), recursively. Objects of an asset, and fields
-// named for a prefab, become prefabs: kept out of the scene as registered assets.
+// [Serializable] class, an empty string or array, a blank sprite or texture), recursively, to a
+// bounded depth and never a type inside itself. An abstract part is its first kind by name; an id
+// the editor gives ([UniqueGuid]) is a new one. Objects of an asset, and fields named for a prefab,
+// become prefabs: kept out of the scene as registered assets. An option's unset value stays empty.
 using System;
 using System.Collections;
 using System.Collections.Generic;
