@@ -18,7 +18,7 @@ namespace Game.Tests {
 
     // What the UTNotifications manager holds to show later: id -> (time, user data). The stand-in
     // has no public view of its list, so it is read as it stands.
-    static Dictionary<int, (DateTime at, IDictionary<string, string> userData)> pending() {
+    internal static Dictionary<int, (DateTime at, IDictionary<string, string> userData)> pending() {
       var list = (IEnumerable) typeof(UTNotifications.Manager)
         .GetField("notifications", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UTNotifications.Manager.Instance);
       return list.Cast<object>().ToDictionary(
