@@ -31,6 +31,7 @@ using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
+using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
 using com.beltelor.TLPLib.Utilities;
 using com.beltelor.TLPLib.unity_serialization;
@@ -57,29 +58,19 @@ namespace Assets.Code.Init {
       }
       using (timing.frameScope("screens")) {
         var fkrGameDataOpt = F.opt(gameData as DataForGameTypeFKR);
-        // The start screen lambda reads screens.start while screens is still being assigned; it
-        // has to run lazily, after this constructor returns, or it sees a null field.
         screens = new ScreensBinding.Init(
           args.screens, additionalScreens.Concat(moreGames.screens),
           start => new StartScreen.Init(
-            onClicked: FuncConvert.asFunc(screens.start.startClick.subscribePar),
-            onDestroyed: new StreamAction1<Unit>(),
-            onBecomeActive: screens.start.onBecomeActiveObs
+            start, args.lorvarelXPromoConfig, gameData.logoUI, gameData.playIcon, eventStream,
+            args.ggPromotion, createStartScreenMiniGamesButton, args.mainArgs.unlockedFeatures,
+            args.mainArgs.gpsBinding, args.leaderboardsAchievementsOpt, analytics, gamePrefs,
+            adsPart.adsDisabled, adsPart.rewardedAds, gameData.settingsButton, gameData.aboutButtonOpt,
+            // The shop button needs the game type's shop screen, which the start screen can't open.
+            F.none<GameObject>(),
+            enableCoinsView: maybeCoinsModuleOpt.isSome
           ),
-          settings => new SettingsScreen.Init(
-            backButton: settings.backButton,
-            language: settings.language,
-            updateTerms: settings.updateTerms,
-            privacyPolicy: settings.privacyPolicy,
-            noAds: settings.noAds,
-            lorvarelXPromoConfig: args.lorvarelXPromoConfig,
-            music: settings.music,
-            voice: settings.voice,
-            dataPrivacy: settings.dataPrivacy,
-            dataCollectionConsentF: lawSet.configured,
-            credits: settings.credits
-          ),
-          parentalGate => new ParentalGateScreen.Init(parentalGate.passButton),
+          settings => new SettingsScreen.Init(settings, iabOpt, analytics, eventStream, dialogFactory),
+          parentalGate => new ParentalGateScreen.Init(parentalGate, analytics, dialogFactory, eventStream),
           wModels, selectedWorld, analytics, args.gameConfig,
           args.gameConfigCommon, adsPart.rewardedAds, runOnEveryScreen,
           eventStream, gameData.gamePrefabs.revivePopupPrefab,
@@ -121,9 +112,9 @@ namespace Assets.Code.Init {
           new InitialScreen(),
           eventStream,
           new ScreenController<GameUsableScreen, ScreenEvent, ScreensEnum>.IgnoreBackClicks(
-            screen => screen.useBackButton
+            () => args.mainArgs.ignoreBackPresses()
           ),
-          null
+          null, screenOf
         );
       }
       var mBackgroundColorsRx = selectedWorld.map(wm => wm.binding.backgroundColors.value);
@@ -142,16 +133,15 @@ namespace Assets.Code.Init {
       // This is resolved once with a function rather than a value, so every caller reads the
       // screen ids at the time of the call.
       screenDataP.complete(() => new CurrentScreenInfo(
-        currentScreenId: screens.ScreenController().screenId.toString(),
-        previousScreenId: screens.ScreenController().previousScreenId.map(screen => screen.toString())
+        sc.active.value.analyticsScreenName(),
+        sc.active.value.analyticsAdditionalData
       ));
       sc.active.subscribe(tracker, screen => LORVARELSettings.currentScreen = screen.ToString().some());
       _cameraBackgroundScale = cameraBackgroundScale;
       backButton = gameData.gamePrefabs.backButton.clone(parent: additionalButtonsPanel);
       backButton.gameObject.uiClick().subscribe(backButton.gameObject, _ => {
-        // Back clicks are ignored on screens that turn off the back button, which matches the
-        // IgnoreBackClicks rule given to the screen controller.
-        if (sc.active.value.useBackButton) {
+        // Back clicks are ignored on screens that turn off the back button.
+        if (sc.active.value.backButtonEnabled) {
           backButton.gameObject.simulateDefaultButtonClick();
           OnBackClicked();
         }
@@ -159,7 +149,7 @@ namespace Assets.Code.Init {
 
       // ForceGoTo is used instead of PushState, so the start button goes to world select from the
       // current state rather than adding a layer on top of it.
-      screens.start.startClick.subscribe(screens.start.gameObject, _ => this.sc.ForceGoTo(ScreensEnum.WorldSelect).get(this));
+      screens.start.startClick.subscribe(screens.start.gameObject, _ => this.sc.ForceGoTo(ScreensEnum.WorldSelect));
 
       screens.start.onBecomeActiveObs.subscribe(screens.start.gameObject, _ => {
         analytics.progress(ProgressItemAction.WORLDMAP_WORLDS_IMPRESSED);
@@ -180,11 +170,11 @@ namespace Assets.Code.Init {
         // Only one screen event is handled per frame; a second event in the same frame is dropped
         // and logged, which guards against double taps.
         if (lastScreenEventFrame == Time.frameCount) {
-          Log.d($"[ScreenEvent] blocked event {evt} due to event in this frame");
+          Log.d.debug($"[ScreenEvent] blocked event {evt} due to event in this frame");
           return;
         }
         if (blockScreenEvents.value) {
-          Log.d($"[ScreenEvent] blocked event {evt} due to blockScreenEvents blocker");
+          Log.d.debug($"[ScreenEvent] blocked event {evt} due to blockScreenEvents blocker");
           return;
         }
         
@@ -200,6 +190,10 @@ namespace Assets.Code.Init {
             break;
           case ScreenEvent.NextLevel _:
             NextLevelClicked();
+            break;
+          default:
+            lastScreenEventFrame = Time.frameCount;
+            onScreenEvent(evt);
             break;
         }
       });
@@ -227,7 +221,7 @@ namespace Assets.Code.Init {
           .zip(billingSupported, (disabled, supported) => !disabled && supported);
 
       noAdsClicker.onComplete(na => {
-        na.observable.subscribe(tracker, _ => BuyAllClicked());
+        na.onClick.subscribe(tracker, _ => BuyAllClicked());
       });
 
       sc.active
@@ -246,9 +240,10 @@ namespace Assets.Code.Init {
         .zip(args.loading.isActive, (_isPlaying, _loadingActive) => 
                                       !_isPlaying && !_loadingActive)
         .subscribe(tracker, isActive => {
-          Log.d(() => $"{(isActive ? "Activating" : "Deactivating") } no ads controller");
+          Log.d.debug($"{(isActive ? "Activating" : "Deactivating") } no ads controller");
         });
 
+      initFlows(cmcInScreens);
       sc.active.subscribe(tracker, screenChanged);
 
       selectedWorld.zip(sc.active, (world, screen) => F.t(world, screen)).subscribe(tracker, tuple => { });

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Immutable;
 using System.Linq;
 using Assets.Code.Cars;
-using Assets.Code.GameType;
+using Assets.Code.Cars.events;
 using Assets.Code.MiniGames;
 using Assets.Code.Models;
 using Assets.Code.Screens;
@@ -12,18 +12,12 @@ using Assets.Code.Screens.LevelFinish;
 using Assets.Code.Screens.MoreGames;
 using Assets.Code.Screens.PlayUI;
 using Assets.modules.screen_controller;
-using Code.Screens.Forwarded;
-using com.beltelor.ObroVia;
-using com.beltelor.ObroVia.Analytics;
-using com.beltelor.ObroVia.Components.MouseCursor;
-using com.beltelor.ObroVia.user_consent;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Logger;
 using com.beltelor.TLPLib.Reactive;
-using com.beltelor.TLPLib.Utilities;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -32,137 +26,20 @@ namespace Assets.Code.Init {
     /// <summary>How long a level goes on once the car is past the finish line.</summary>
     static readonly Duration LEVEL_FINISH_DELAY = 1500.millis();
 
+    /// <summary>The menus' cursor is on while no level is played.</summary>
+    IRxRef<bool> cmcInScreens;
+
     /// <summary>
-    /// Builds the screens and the screen controller, and moves between the screens as they ask:
-    /// start, world select (games with more than one world), car select, level select and play.
+    /// The part of init that moves between the screens as they ask: world select (games with more
+    /// than one world), car select, level select and play, and the screen events the screens send.
     /// </summary>
-    public virtual void init(
-      Camera canvasCamera, ControllerMouseCursor.Init controllerMouseCursor,
-      IRxRef<bool> cmcInScreens, Promise<Fn<CurrentScreenInfo>> screenDataP,
-      ITiming timing, IRxVal<bool> subscribedToValsaViaKids,
-      IRxRef<float> cameraBackgroundScale, DataCollectionConsent lawSet
-    ) {
+    void initFlows(IRxRef<bool> cmcInScreens) {
+      this.cmcInScreens = cmcInScreens;
       loadState = new LoadState(F.none<string>(), F.none<GameObject>());
       levelsLoaded = 0;
       selectedLevel = new LevelId(0);
-      _cameraBackgroundScale = cameraBackgroundScale;
-
-      using (timing.frameScope("moreGames")) {
-        moreGames = new TryMoreGamesLORVARELModule.Init(
-          gameData.tryMoreGamesLORVARELModule, analytics,
-          args.lorvarelXPromoConfig, eventStream, canvasCamera,
-          controllerMouseCursor.cursorPosition, gameData.voiceOver.flatMap(sm => sm.finishedAllLevels),
-          subscribedToValsaViaKids
-        );
-      }
-      using (timing.frameScope("screens")) {
-        var fkrGameDataOpt = F.opt(gameData as DataForGameTypeFKR);
-        screens = new ScreensBinding.Init(
-          args.screens, additionalScreens.Concat(moreGames.screens),
-          start => new StartScreen.Init(
-            start, args.lorvarelXPromoConfig, gameData.logoUI, gameData.playIcon, eventStream,
-            args.ggPromotion, createStartScreenMiniGamesButton, args.mainArgs.unlockedFeatures,
-            args.mainArgs.gpsBinding, args.leaderboardsAchievementsOpt, analytics, gamePrefs,
-            adsPart.adsDisabled, adsPart.rewardedAds, gameData.settingsButton, gameData.aboutButtonOpt,
-            // The shop button needs the game type's shop screen, which the start screen can't open.
-            F.none<GameObject>(),
-            enableCoinsView: maybeCoinsModuleOpt.isSome
-          ),
-          settings => new SettingsScreen.Init(settings, iabOpt, analytics, eventStream, dialogFactory),
-          parentalGate => new ParentalGateScreen.Init(parentalGate, analytics, dialogFactory, eventStream),
-          wModels, selectedWorld, analytics, args.gameConfig,
-          // Nothing is done to every screen besides what the screens binding does itself.
-          args.gameConfigCommon, adsPart.rewardedAds, _ => {},
-          eventStream, gameData.gamePrefabs.revivePopupPrefab,
-          gameData.voiceOver.flatMap(sm => sm.watchAdToGetMoreCoins), args.mainCamera, canvasCamera,
-          controllerMouseCursor.cursorPosition, dialogFactory,
-          args.carUnlocksController, args.ggPromotion,
-          miniGamesOpt.SelectMany(miniGamesInitData => createMinigamesWorld, (miniGames, createMiniGamesWorldFn) => createMiniGamesWorldFn),
-          iabOpt,
-          args.carMaterialFactory, lawSet,
-          gameData.promoImage.value,
-          gameData.gamePrefabs.worldSelectButtonPrefab,
-          gameData.gamePrefabs.buyAllBannerPrefab,
-          gameData.maybeFreeCoinsPopup,
-          gameData.settingsSreen,
-          gameData.aboutScreen,
-          args.canvasTransform,
-          fkrGameDataOpt.map(_ => _.currencyModule.levelCoinsData),
-          fkrGameDataOpt.flatMap(_ => _.currencyModule.levelPremiumCurrencyDataOpt.value),
-          maybeCoinsModuleOpt,
-          maybePremiumCurrencyModuleOpt,
-          levelUpModule,
-          selectedCar, gameData.voiceOver.flatMap(sm => sm.weaponSelectSound.value),
-          args.gamePrefs,
-          adsPart.ads.beltarix.map<Fn<Future<Unit>>>(maybeBeltarixF_ => () =>
-            Future.a<Unit>(p => {
-              // With Beltarix ads but no current instance, the future completes at once, so callers
-              // never wait on a permission prompt that will not be shown.
-              if (maybeBeltarixF_.value.valueOut(out var beltarixF_))
-                beltarixF_.askForPermissions.strict.onComplete(_ => p.complete(F.unit));
-              else
-                p.complete(F.unit);
-            })
-          )
-        );
-      }
-      using (timing.frameScope("ScreenController")) {
-        sc = new ScreenController(
-          analytics, new InitialScreen(), eventStream, args.mainArgs.ignoreBackPresses, null
-        );
-      }
-
-      // The black background shows only when the active screen asks for one and the selected world
-      // has background colors; a world without colors hides it even on screens that use it.
-      var mBackgroundColorsRx = selectedWorld.map(wm => wm.binding.backgroundColors.value);
-      sc.active.zip(mBackgroundColorsRx, (screen, bgColors) =>
-        screen.useBackground && bgColors.isSome
-      ).subscribe(screens.blackBackground.gameObject, screens.blackBackground.gameObject.SetActive);
-      mBackgroundColorsRx.subscribe(tracker, mBgColors => {
-        // A world without colors keeps the last ones.
-        foreach (var bgColors in mBgColors) {
-          screens.blackBackground.color = bgColors.top;
-          screens.whiteBackground.color = bgColors.bottom;
-        }
-      });
-
-      // Resolved with a function, so every caller reads the screen that is active at its call.
-      screenDataP.complete(() => new CurrentScreenInfo(
-        sc.active.value.analyticsScreenName(), sc.active.value.analyticsAdditionalData
-      ));
-      sc.active.subscribe(tracker, screen => {
-        LORVARELSettings.currentScreen = screen.analyticsScreenName().some();
-        isStartScreen.value = screen.screenType == ScreensEnum.Start;
-        // The controller's cursor is for the menus; a level is driven with the play UI.
-        cmcInScreens.value = screen.screenType != ScreensEnum.Play;
-        // The level's scene stays while its level is played and finished, and goes with the menus;
-        // the main camera shows the menu's layer and terrain only in the menus.
-        var inLevel = screen.screenType == ScreensEnum.Play || screen.screenType == ScreensEnum.LevelFinished;
-        if (!inLevel) unloadLevelScene();
-        args.mainCamera.cullingMask = inLevel ? defaultCullingMask : menuCullingMask;
-        menuTerrain.gameObject.SetActive(!inLevel);
-        doShowOfferwallButton.value = adsPart.showOfferwallScreens.ContainsKey(screen.screenType);
-      });
       adsPart.bannerIsShowing.subscribe(tracker, showing => isBannerShowing.value = showing);
 
-      backButton = gameData.gamePrefabs.backButton.clone(parent: additionalButtonsPanel);
-      sc.active.subscribe(tracker, screen => backButton.gameObject.SetActive(screen.backButtonEnabled));
-      backButton.gameObject.uiClick().subscribe(backButton.gameObject, _ => {
-        // Back clicks go where the device's back key goes.
-        if (sc.active.value.backButtonEnabled) sc.userClickedBack();
-      });
-
-      settingsButton = screens.start.settings;
-      settingsButton.gameObject.uiClick().subscribe(settingsButton.gameObject, _ => sc.goToNextScreen(screens.settings.strict));
-      // The about button is optional; when the start screen has none, nothing is subscribed.
-      foreach (var aboutButton in screens.start.aboutButtonOpt) {
-        aboutButton.uiClick().subscribe(aboutButton, _ => sc.goToNextScreen(screens.about.strict));
-      }
-
-      screens.start.startClick.subscribe(screens.start.gameObject, _ => {
-        if (useWorldSelectScreen) sc.goToNextScreen(screens.worldSelect.strict);
-        else sc.goToNextScreen(screens.carSelect.strict.value);
-      });
       screens.worldSelect.onComplete(worldSelect => worldSelect.worldClick.subscribe(worldSelect.gameObject, world => {
         selectedWorld.value = world;
         // A locked world is opened on the unlock screen; the purchases part goes on to car select
@@ -180,45 +57,49 @@ namespace Assets.Code.Init {
       screens.levelSelect.onComplete(levelSelectRx => levelSelectRx.subscribe(tracker, levelSelect =>
         levelSelect.levelClick.subscribe(levelSelect.gameObject, level => startLevel(level))
       ));
-
-      // Only one screen event is handled a frame; a second one in the same frame (a double tap) is
-      // dropped, and so is every event while the active screen blocks them.
-      var lastScreenEventFrame = int.MinValue;
-      var blockScreenEvents = sc.active.flatMap(s => s.blockScreenEvents);
-      sc.eventStream.subscribe(tracker, evt => {
-        if (lastScreenEventFrame == Time.frameCount) {
-          Log.d.debug($"[ScreenEvent] blocked event {evt} due to event in this frame");
-          return;
-        }
-        if (blockScreenEvents.value) {
-          Log.d.debug($"[ScreenEvent] blocked event {evt} due to blockScreenEvents blocker");
-          return;
-        }
-        lastScreenEventFrame = Time.frameCount;
-        onScreenEvent(evt);
-      });
-
-      // Without in-app billing the value falls back to a constant false, so the no-ads button
-      // stays hidden. It shows only while ads are still on and billing is supported.
-      var billingSupported = iabOpt.map(a =>
-        a.billingSupported.toRxVal().map(billingOpt => billingOpt.flatten().isSome)
-      ).getOrElse(RxVal.cached(false));
-      showNoAdsButton = adsPart.adsDisabled.zip(billingSupported, (disabled, supported) => !disabled && supported);
       screens.settings.onComplete(settings => showNoAdsButton.subscribe(settings.gameObject, settings.noAds.gameObject.SetActive));
-
-      // The cross-promo shows only when no banner shows, no offerwall button or offerwall is
-      // present, and the build has a more-games URL.
-      isBannerShowing.zip(doShowOfferwallButton, adsPart.offerwallF.toRxVal(), (bannerShowing, showOfferwallButton, offerwallOpt) =>
-        !bannerShowing && !showOfferwallButton && !offerwallOpt.isSome && GeneratedBuildInfo.moreGamesUrl.isSome
-      ).subscribe(screens.start.gameObject, screens.start.setTLPXPromoVisible);
-
-      PlayScreen.rxInstance.optFlatMap(levelInit => levelInit.pauseState)
-        .map(opt => opt.fold(false, ps => ps == PlayUI.PauseState.PLAYING))
-        .zip(args.loading.isActive, (isPlaying, loadingActive) => !isPlaying && !loadingActive)
-        .subscribe(tracker, isActive => {
-          Log.d.debug($"{(isActive ? "Activating" : "Deactivating")} no ads controller");
-        });
     }
+
+    /// <summary>Sets the menus, the level's scene and the buttons for the screen that became active.</summary>
+    void screenChanged(GameUsableScreen screen) {
+      isStartScreen.value = screen.screenType == ScreensEnum.Start;
+      // The controller's cursor is for the menus; a level is driven with the play UI.
+      cmcInScreens.value = screen.screenType != ScreensEnum.Play;
+      // The level's scene stays while its level is played and finished, and goes with the menus;
+      // the main camera shows the menu's layer and terrain only in the menus.
+      var inLevel = screen.screenType == ScreensEnum.Play || screen.screenType == ScreensEnum.LevelFinished;
+      if (!inLevel) unloadLevelScene();
+      args.mainCamera.cullingMask = inLevel ? defaultCullingMask : menuCullingMask;
+      menuTerrain.gameObject.SetActive(!inLevel);
+      doShowOfferwallButton.value = adsPart.showOfferwallScreens.ContainsKey(screen.screenType);
+      backButton.gameObject.SetActive(screen.backButtonEnabled);
+    }
+
+    /// <summary>Nothing is done to every screen besides what the screens binding does itself.</summary>
+    void runOnEveryScreen(IScreen<ScreensEnum> screen) {}
+
+    /// <summary>The menus' backgrounds, which the screens binding holds.</summary>
+    ScreensBinding.Init backgrounds => screens;
+
+    /// <summary>The back button goes where the device's back key goes.</summary>
+    void OnBackClicked() => sc.userClickedBack();
+
+    /// <summary>Tells the purchases part that the player asked to buy the game free of ads.</summary>
+    void BuyAllClicked() => _onNoAdsClicked.push(F.unit);
+
+    /// <summary>Plays the world with the index, at its first level not won yet.</summary>
+    void StartGameClicked(int worldIndex, bool promote50PercentPopup) {
+      var world = wModels[worldIndex];
+      selectedWorld.value = world;
+      startLevel(new LevelId(Math.Min(world.levelsCompleted.value, world.binding.numberOfLevels - 1)));
+    }
+
+    /// <summary>Goes on with the level being played: the car's parts that take a revive get it.</summary>
+    void ReviveClicked() {
+      foreach (var level in PlayScreen.instance)
+        foreach (var part in level.car.GetComponentsInChildren<IOnCarRevive>()) part.onRevive();
+    }
+
 
     /// <summary>The start screen's mini games button, where the config puts it there.</summary>
     Option<StartScreen.Init.CreateMiniGameButton> createStartScreenMiniGamesButton =>
@@ -265,7 +146,7 @@ namespace Assets.Code.Init {
             foreach (var screen in screenOf(screenType)) sc.goToNextScreen(screen);
             return;
           }
-          startNextLevel();
+          NextLevelClicked();
           break;
         case ScreenEventMoreGamesClicked moreGamesClicked:
           sc.goToNextScreen(new LORVARELMoreGamesScreen.InitBase.Init(
@@ -279,7 +160,7 @@ namespace Assets.Code.Init {
           else open();
           break;
         case ScreenEventNoAdsClicked _:
-          _onNoAdsClicked.push(F.unit);
+          BuyAllClicked();
           break;
         case ScreenEventBuyExpBoostClicked _:
           _buyExpBoostClicked.push(F.unit);
@@ -294,6 +175,8 @@ namespace Assets.Code.Init {
     Option<GameUsableScreen> screenOf(ScreensEnum screenType) {
       switch (screenType) {
         case ScreensEnum.Start: return F.some<GameUsableScreen>(screens.start);
+        // A game without the world select has its car select in that place.
+        case ScreensEnum.WorldSelect when !useWorldSelectScreen: return screenOf(ScreensEnum.CarSelect);
         case ScreensEnum.WorldSelect: return F.some<GameUsableScreen>(screens.worldSelect.strict);
         case ScreensEnum.CarSelect: return F.opt<GameUsableScreen>(screens.carSelect.strict.value as GameUsableScreen);
         case ScreensEnum.LevelSelect: return F.some<GameUsableScreen>(screens.levelSelect.strict.value);
@@ -307,7 +190,7 @@ namespace Assets.Code.Init {
     }
 
     /// <summary>The level after the one played, or the level select once the world is done.</summary>
-    void startNextLevel() {
+    void NextLevelClicked() {
       var world = selectedWorld.value;
       var next = selectedLevel.fold(_ => F.none<LevelId>(), level => new LevelId(level.value + 1).some())
         .filter(level => level.value < world.binding.numberOfLevels && world.canPlayLevel(level));

@@ -21,11 +21,28 @@ namespace Assets.Code.Screens {
     /// </summary>
     public ScreenController(
       LORVARELAnalytics analytics, GameUsableScreen initialScreen, Subject<ScreenEvent> eventStream,
-      IgnoreBackClicks ignoreBackPresses = null, ILog _log = null
+      IgnoreBackClicks ignoreBackPresses = null, ILog _log = null,
+      Fn<ScreensEnum, Option<GameUsableScreen>> screenOf = null
     ) : base(
       screen => analytics.report(new AE_ScreenView(screen.analyticsScreenName())),
       initialScreen, GeneratedBuildInfo.emptyScene, eventStream, ModalDialog.handleBack, ignoreBackPresses, _log
-    ) {}
+    ) {
+      this.screenOf = screenOf ?? (_ => F.none_);
+    }
+
+    /// <summary>The game's screen of a type, where the game has one.</summary>
+    readonly Fn<ScreensEnum, Option<GameUsableScreen>> screenOf;
+
+    /// <summary>Opens the screen of the type over the current one; back returns from it.</summary>
+    public void PushState(ScreensEnum screenType) {
+      foreach (var screen in screenOf(screenType)) goToNextScreen(screen);
+    }
+
+    /// <summary>
+    /// Goes to the screen of the type from wherever the player is. The history never holds a
+    /// screen twice (going to one in it goes back to it), so this is the same move as a push.
+    /// </summary>
+    public void ForceGoTo(ScreensEnum screenType) => PushState(screenType);
   }
 
   public abstract class DefaultScreen: DefaultScreen<ScreensEnum> {

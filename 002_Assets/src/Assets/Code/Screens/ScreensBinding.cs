@@ -65,6 +65,12 @@ namespace Assets.Code.Screens {
       public readonly LazyVal<IRxVal<LevelFinishedScreenBase.Init>> levelFinished;
       public Image blackBackground => backing.blackBackground;
       public Image whiteBackground => backing.whiteBackground;
+
+      /// <summary>Colours the backgrounds: the black one with the top colour, the white one with the bottom.</summary>
+      public void setColors(WorldBinding.BackgroundColors colors) {
+        blackBackground.color = colors.top;
+        whiteBackground.color = colors.bottom;
+      }
       public SubscriptionBinding subscriptionPrefab => backing.subscriptionPrefab;
 
       /// <summary>
