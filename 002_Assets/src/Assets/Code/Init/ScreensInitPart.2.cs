@@ -136,7 +136,7 @@ namespace Assets.Code.Init {
         sc.active.value.analyticsScreenName(),
         sc.active.value.analyticsAdditionalData
       ));
-      sc.active.subscribe(tracker, screen => LORVARELSettings.currentScreen = screen.ToString().some());
+      sc.active.subscribe(tracker, screen => LORVARELSettings.currentScreen = screen.analyticsScreenName().some());
       _cameraBackgroundScale = cameraBackgroundScale;
       backButton = gameData.gamePrefabs.backButton.clone(parent: additionalButtonsPanel);
       backButton.gameObject.uiClick().subscribe(backButton.gameObject, _ => {
