@@ -100,7 +100,6 @@ namespace Assets.Code.Init {
         foreach (var part in level.car.GetComponentsInChildren<IOnCarRevive>()) part.onRevive();
     }
 
-
     /// <summary>The start screen's mini games button, where the config puts it there.</summary>
     Option<StartScreen.Init.CreateMiniGameButton> createStartScreenMiniGamesButton =>
       miniGamesOpt.flatMap(miniGames => {
