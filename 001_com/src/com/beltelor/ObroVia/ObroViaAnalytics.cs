@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using com.beltelor.GoogleAnalytics;
+using com.beltelor.GoogleAnalytics.Implementations;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Android;
 using com.beltelor.ObroVia.Data;
@@ -63,8 +66,9 @@ namespace com.beltelor.ObroVia {
 
     /// <summary>
     /// Crunchy always gets the events. Firebase and Facebook get them only when the player allows
-    /// analytics data collection at the time the stack is made. No Google Analytics client is in
-    /// this build (it has no tracking ids), and Flurry only when its part is in the build.
+    /// analytics data collection at the time the stack is made. Google Analytics gets them through
+    /// the GA whitelist, one client a tracking id of the build; no GA sender is in this code, so
+    /// each is the no-op one. Flurry gets them only when its part is in the build.
     /// </summary>
     public static LORVARELAnalytics stack(
       Option<DeviceGeocodingResult> deviceGeocoding, Future<Option<string>> experimentName,
@@ -73,7 +77,9 @@ namespace com.beltelor.ObroVia {
     ) {
       var allowed = analyticsDataCollectionAllowed.value;
       var deps = new LORVARELAnalyticsDependencies(
-        gaClient: Option<GoogleAnalytics.IGAClient>.None,
+        gaClient: LORVARELSettings.analytics.map(ga => (IGAClient) new TLPAnalyticsGAClient(new MultiGAClient(
+          ga.trackingIds.Select(_ => (IGAClient) GAClientNoOpImpl.instance).ToArray()
+        ))),
         settings: settings,
         firebaseAnalytics: allowed ? F.some(FirebaseAnalytics.instance) : Option<IFirebaseAnalytics>.None,
         flurry: allowed && AppPartCodeGenerated.FlurryAnalytics.isSome

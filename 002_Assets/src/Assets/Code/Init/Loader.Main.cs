@@ -12,6 +12,7 @@ using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Factories;
 using Assets.modules.module_sounds;
 using Assets.modules.screen_controller;
+using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Configuration;
@@ -86,6 +87,12 @@ namespace Assets.Code.Init {
       var gameData = main.gameData;
       var timing = new LoaderTiming(this);
       var tracker = new DisposableTracker();
+      // The framework's set-up, once the ObroVia config is asked for: screen orientation and sleep,
+      // the config's analytics whitelist, Tesonet and the debug console with its tap sequence.
+      new ObroVia(
+        LORVARELSettings.portrait, lorvarelConfig.future, analytics, LORVARELAnalyticsSettings.instance,
+        timing.some<ITiming>(), LORVARELSettings.screenTimeout
+      );
 
       // A build without a store has no in-app billing.
       var iab = GeneratedBuildInfo.iapStore.map(store => {
@@ -136,18 +143,12 @@ namespace Assets.Code.Init {
         main.defaultCarDriveAudio, consent
       );
 
-      var ads = new AdsSubsystem(DelayedInitSubsystem.create<LORVARELConfig, LORVARELAds>(
-        () => lorvarelConfig.future.value,
-        cfg => LORVARELAdsInitializer.initialize(
-          cfg, analytics, timing, log,
-          new AdTargetingData(
-            Option<Gender>.None, consent.ageRef.value, consent.adTargetingDataCollectionAllowed.value
-          ),
-          F.lazy(() => Instantiate(main.bannerAdViewPrefab)),
-          F.lazy(() => Instantiate(main.interstitialAdViewPrefab)),
-          adsDisabled.map(disabled => disabled ? OperationMode.NoAds : OperationMode.AllAds)
-        ),
-        nameof(LORVARELAds), log, analytics
+      // The build's ads come through the Welvinor mediation (Parts: ironsource_mediation, pokkt,
+      // zapr); its game balancing variables name the networks to start.
+      var welvinorApi = WelvinorAPI.instance;
+      welvinorApi.configs.fetch();
+      var ads = new AdsSubsystem(welvinorApi.mediation(
+        adsDisabled.map(disabled => disabled ? OperationMode.NoAds : OperationMode.AllAds), analytics
       ));
 
       var dialogFactory = F.lazy(() => new DialogFactory(GameObjectPool.a(
@@ -168,7 +169,7 @@ namespace Assets.Code.Init {
         // This flavour has no promotion.
         F.none_, main.loadingCoverBinding,
         Option<ISubscriptionHandler>.None, adsDisabled, gpsBinding, main.canvas.transform,
-        WelvinorAPI.instance, leaderboardsAchievementsOpt
+        welvinorApi, leaderboardsAchievementsOpt
       );
     }
   }

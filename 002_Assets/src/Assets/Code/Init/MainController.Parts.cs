@@ -25,7 +25,10 @@ namespace Assets.Code.Init {
       var selectedWorld = RxRef.a(commonArgs.modelsInitPart.wModels[0]);
 
       Ads ads;
-      using (timing.frameScope("ads part")) ads = createAds();
+      using (timing.frameScope("ads part")) {
+        ads = createAds();
+        ads.init();
+      }
       yield return null;
 
       Screens screens;
