@@ -38,9 +38,9 @@ namespace com.beltelor.ObroVia.welvinor {
 
       // Returns None without asking mediation to show when today's cap is reached; an unlimited
       // placement is always attempted.
-      var result = 
-        limit.fold(true, l => !l.limitReached)
-        .opt(welvinorMediation.showRewarded(placement));
+      var result = limit.fold(true, l => !l.limitReached)
+        ? welvinorMediation.showRewarded(placement).some()
+        : Option<RewardedAdResult>.None;
       
       foreach (var r in result) {
         foreach (var l in limit) {
