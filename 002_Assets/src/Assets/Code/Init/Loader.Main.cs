@@ -83,7 +83,6 @@ namespace Assets.Code.Init {
       DataCollectionConsent consent, GamePrefs gamePrefs
     ) {
       var analytics = initData.analytics;
-      var log = Log.@default;
       var gameData = main.gameData;
       var timing = new LoaderTiming(this);
       var tracker = new DisposableTracker();
