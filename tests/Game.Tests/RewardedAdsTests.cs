@@ -24,20 +24,25 @@ namespace Game.Tests {
       public LORVARELAnalyticsReport report(IAnalyticsEvent data) { events.Add(data); return new LORVARELAnalyticsReport(null); }
     }
 
-    // The Welvinor mediation is made once a run and keeps the first analytics it is given.
+    // The plugins' entry point makes its mediation once and keeps the first analytics it is given;
+    // the game's own (WelvinorAPI.instance) may have been made by a start in another test.
     static readonly Reported analytics = new Reported();
-    // The game's balancing variables, read once a run: the IronSource key turns the network on; one
-    // video a day at the level end.
-    const string VARIABLES = "{\"ironsourceAndroidKey\": \"test-key\", \"level_end_Cap\": \"1\"}";
+    static readonly RealWelvinorAPI api = new RealWelvinorAPI();
+
+    // The game's balancing variables: the IronSource key turns the network on; one video a day at
+    // the level end. They are read again, as another test may have read the game's.
+    static void variables() {
+      EngineHost.registerResource(GameBalancingPlugin.RESOURCE_PATH,
+        new TextAsset("{\"ironsourceAndroidKey\": \"test-key\", \"level_end_Cap\": \"1\"}"));
+      GameBalancingPlugin.Initialize("", true, null, false);
+    }
 
     [Fact]
     public void aRewardedAdIsAvailableOnlyWithFillAndIsShownUpToTheDailyCap() {
       EngineHost.reset();
-      EngineHost.registerResource(GameBalancingPlugin.RESOURCE_PATH, new TextAsset(VARIABLES));
+      variables();
       analytics.events.Clear();
       IronSource.setFill(false);
-      var api = WelvinorAPI.instance;
-      api.configs.fetch();
       var mediation = api.mediation(RxRef.a(OperationMode.AllAds), analytics);
       EngineHost.runFrames(3);
       // As AdsInitPart joins it.
@@ -73,10 +78,8 @@ namespace Game.Tests {
     [Fact]
     public void theRevivePopupIsOfferedOnlyWithAFilledAdAndWatchingItRevives() {
       EngineHost.reset();
-      EngineHost.registerResource(GameBalancingPlugin.RESOURCE_PATH, new TextAsset(VARIABLES));
+      variables();
       IronSource.setFill(false);
-      var api = WelvinorAPI.instance;
-      api.configs.fetch();
       var general = new GeneralGameSettings(
         false, ImmutableHashSet<ScreensEnum>.Empty, new Dictionary<ScreensEnum, ShowOfferwallScreenOpts>(), false, false
       );
