@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using com.beltelor.ObroVia;
+using com.beltelor.TLPLib.Components.DebugConsole;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -105,6 +106,8 @@ static class Player {
     foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
       if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) lines.Add($"text {text.name}: {text.text}");
     foreach (var name in names(clickables())) lines.Add("click " + name);
+    // the debug console, once open, lists its commands over the screen
+    if (DConsole.instance.isShown) foreach (var command in DConsole.instance.commands) lines.Add("console " + command);
     return string.Join(Environment.NewLine, lines);
   }
 
