@@ -33,9 +33,11 @@ namespace Game.Tests {
     static LORVARELConfigFetcherUrls urls(bool checkHeaders, params string[] paths) =>
       new LORVARELConfigFetcherUrls(paths.Select(p => new Url("https://configs.test" + p)).ToImmutableArray(), checkHeaders);
 
-    // Frames run until the answer is there; the HTTP exchange runs on a worker thread.
+    // Frames run until the answer is there, about a millisecond apart so that the game's timeouts,
+    // counted in frames, leave the HTTP exchange on its worker thread the time it needs.
     static A await<A>(Future<A> f) {
-      for (var i = 0; i < 2000000 && f.value.isNone; i++) { EngineHost.frame(); Thread.Yield(); }
+      var until = DateTime.Now.AddSeconds(20);
+      while (f.value.isNone && DateTime.Now < until) { EngineHost.frame(); Thread.Sleep(1); }
       return f.value.get;
     }
 
