@@ -38,6 +38,7 @@ namespace Game.Tests {
       Assert.True(DConsole.instance.isShown);
       Assert.Contains(DConsole.instance.commands, c => c.ToString() == "ObroVia/App Version");
       Assert.Single(analytics.events.OfType<AE_DConsoleInvoked>());
+      DConsole.instance.hide();
     }
   }
 }
