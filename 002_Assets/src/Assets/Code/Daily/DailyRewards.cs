@@ -66,7 +66,7 @@ namespace Assets.Code.Daily {
         [Group(GROUP_OUTRO_CURRENT_DAY_SCALE_DOWN), SerializeField]
         private Ease outroCurrentDayScaleDownEase = Ease.Linear;
 
-        public class Init : DefaultScreen, IScreenWithCoinsView {
+        public class Init : DefaultScreen, GameUsableScreen, IScreenWithCoinsView {
             readonly DailyRewards backing;
             readonly FKRsStateModel gameModel;
             DailyRewardsModel dailyRewardsModel => gameModel.dailyRewardsModel;

@@ -1,6 +1,7 @@
 using System;
 using Assets.Code.Currency;
 using Assets.Code.Daily;
+using Assets.Code.Screens.Coins;
 using Assets.Code.Screens.Lottery;
 using Assets.Code.Screens.Shop;
 using com.beltelor.TLPLib.Data;
@@ -19,6 +20,7 @@ namespace Assets.Code.GameType {
     [Serializable] public class DailyRewardsPrefab : TagPrefab<DailyRewards> {}
     [Serializable] public class LotteryScreenPrefab : TagPrefab<LotteryScreen> {}
     [Serializable] public class LotteryButtonPrefab : TagPrefab<BuyBoxButton> {}
+    [Serializable] public class BuyBoxScreenPrefab : TagPrefab<BuyBoxScreen> {}
     [Serializable] public class PremiumCurrencyModuleOption : UnityOption<VirtualPremiumCurrencyModule> {}
     [Serializable] public class LevelPremiumCurrencyDataOption : UnityOption<LevelPremiumCurrencyData> {}
 
@@ -28,6 +30,7 @@ namespace Assets.Code.GameType {
     [SerializeField, NotNull] DailyRewardsPrefab _dailyRewards;
     [SerializeField, NotNull] LotteryScreenPrefab _lotteryScreen;
     [SerializeField, NotNull] LotteryButtonPrefab _lotteryButton;
+    [SerializeField, NotNull] BuyBoxScreenPrefab _buyBoxScreen;
     [SerializeField, NotNull] LevelCoinsData _levelCoinsData;
     [SerializeField, NotNull] LevelPremiumCurrencyDataOption _levelPremiumCurrencyDataOpt;
 
@@ -37,6 +40,7 @@ namespace Assets.Code.GameType {
     public DailyRewardsPrefab dailyRewards => _dailyRewards;
     public LotteryScreenPrefab lotteryScreen => _lotteryScreen;
     public LotteryButtonPrefab lotteryButton => _lotteryButton;
+    public BuyBoxScreenPrefab buyBoxScreen => _buyBoxScreen;
     public LevelCoinsData levelCoinsData => _levelCoinsData;
     public UnityOption<LevelPremiumCurrencyData> levelPremiumCurrencyDataOpt => _levelPremiumCurrencyDataOpt;
   }

@@ -285,10 +285,13 @@ namespace Assets.Code.Init {
           _buyExpBoostClicked.push(F.unit);
           break;
         default:
-          if (Log.d.isDebug()) Log.d.debug($"[ScreenEvent] not handled here: {evt}");
+          if (!onGameTypeScreenEvent(evt) && Log.d.isDebug()) Log.d.debug($"[ScreenEvent] not handled here: {evt}");
           break;
       }
     }
+
+    /// <summary>The screen events of a game type's own screens; true when it handled the event.</summary>
+    protected virtual bool onGameTypeScreenEvent(ScreenEvent evt) => false;
 
     /// <summary>The screen of the type that a screen event names, where the game has it.</summary>
     Option<GameUsableScreen> screenOf(ScreensEnum screenType) {

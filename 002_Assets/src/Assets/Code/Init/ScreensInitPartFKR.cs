@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Code.Configuration;
 using Assets.Code.Currency;
 using Assets.Code.Daily;
@@ -6,6 +8,8 @@ using Assets.Code.Experience;
 using Assets.Code.GameType;
 using Assets.Code.Models;
 using Assets.Code.Screens.CarCustomization;
+using Assets.Code.Screens.Coins;
+using Assets.Code.Screens.Events;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Lottery;
 using Assets.Code.Screens.Shop;
@@ -66,6 +70,8 @@ namespace Assets.Code.Init {
     readonly ScreensInitPartArgsFKR fkrArgs;
     public readonly LazyVal<ShopScreen.Init> shopScreen;
     public readonly LazyVal<LotteryScreen.Init> lotteryScreen;
+    public readonly LazyVal<BuyBoxScreen.Init> buyBoxScreen;
+    public readonly LazyVal<DailyRewards.Init> dailyRewards;
     /// <summary>
     /// The car customization screen: there only when the game's data has its prefabs and the
     /// config has its settings.
@@ -76,14 +82,18 @@ namespace Assets.Code.Init {
 
     ScreensInitPartFKR(
       ScreensInitPartArgsFKR args,
-      Tpl<LazyVal<ShopScreen.Init>, LazyVal<LotteryScreen.Init>> screens
+      Tpl<LazyVal<ShopScreen.Init>, LazyVal<LotteryScreen.Init>, LazyVal<BuyBoxScreen.Init>, LazyVal<DailyRewards.Init>> screens
     ) : base(args.baseArgs, new [] {
       screens._1.upcast<ShopScreen.Init, IScreen<ScreensEnum>>(),
-      screens._2.upcast<LotteryScreen.Init, IScreen<ScreensEnum>>()
+      screens._2.upcast<LotteryScreen.Init, IScreen<ScreensEnum>>(),
+      screens._3.upcast<BuyBoxScreen.Init, IScreen<ScreensEnum>>(),
+      screens._4.upcast<DailyRewards.Init, IScreen<ScreensEnum>>()
     }) {
       fkrArgs = args;
       shopScreen = screens._1;
       lotteryScreen = screens._2;
+      buyBoxScreen = screens._3;
+      dailyRewards = screens._4;
       var baseArgs = args.baseArgs;
       customizationScreenOpt = args.data.customizationData.zip(args.gameConfig.carCustomization).map(t =>
         F.loggedLazy("CarCustomizationScreen", () => new CarCustomizationScreen.Init(
@@ -93,7 +103,9 @@ namespace Assets.Code.Init {
       );
     }
 
-    static Tpl<LazyVal<ShopScreen.Init>, LazyVal<LotteryScreen.Init>> screens(ScreensInitPartArgsFKR args) {
+    static Tpl<LazyVal<ShopScreen.Init>, LazyVal<LotteryScreen.Init>, LazyVal<BuyBoxScreen.Init>, LazyVal<DailyRewards.Init>> screens(
+      ScreensInitPartArgsFKR args
+    ) {
       var baseArgs = args.baseArgs;
       // The shop screen is a plain holder: its dialog comes from the game type's shop dialog.
       var shop = F.loggedLazy("ShopScreen", () => {
@@ -109,7 +121,17 @@ namespace Assets.Code.Init {
         args.gameConfig.coins.lottery, args.gameState.gameFreeBoxes, baseArgs.eventStream,
         baseArgs.selectedWorld, baseArgs.carMaterialFactory
       ));
-      return F.t(shop, lottery);
+      var buyBox = F.loggedLazy("BuyBoxScreen", () => new BuyBoxScreen.Init(
+        args.data.currencyModule.buyBoxScreen.prefab.clone(), args.gameConfig.coins.lottery.boxPrice, baseArgs.eventStream
+      ));
+      // The daily rewards' screen is the one cloned by the main controller, which also schedules its notification.
+      var daily = F.loggedLazy("DailyRewards", () => new DailyRewards.Init(
+        args.dailyRewards, args.gameState, args.coinsModule.view.strict, args.coinsModule.model, args.buyBoxButton.strict,
+        args.coinsModule.collectSound, baseArgs.eventStream, args.data.voiceOver.flatMap(sm => sm.getBackForMoreCoinsSound),
+        args.coinsModule.pool, baseArgs.adsPart.rewardedAds, args.data.freeCoinsPopup, baseArgs.wModels,
+        baseArgs.analytics, args.data.dailyCarRewardEnabled
+      ));
+      return F.t(shop, lottery, buyBox, daily);
     }
 
     protected override Option<ShopDialog> createShopDialog() => fkrArgs.createShopDialog.some();
@@ -130,6 +152,53 @@ namespace Assets.Code.Init {
       );
       // The currency views' plus icon leads to the shop: it is off while the shop is shown.
       fkrArgs.disableCurrencyViewPlusIcon.complete(sc.active.map(screen => screen.screenType == ScreensEnum.Shop));
+
+      // The lottery's button shows on the screens the config names and opens the box to buy.
+      var buyBoxButton = fkrArgs.buyBoxButton.strict;
+      var screensToShowBuyBox = fkrArgs.gameConfig.coins.screensToShowBuyBox;
+      sc.active.subscribe(tracker, screen => buyBoxButton.isActive.value = screensToShowBuyBox.Contains(screen.screenType));
+      buyBoxButton.uiClick.subscribe(tracker, _ => {
+        sc.goToNextScreen(buyBoxScreen.strict);
+        buyBoxScreen.strict.showAnimated(buyBoxButton.transform, fkrArgs.gameState.gameFreeBoxes.isFreeBoxAvailable);
+      });
+
+      // The daily reward, once its day has come, is offered on the way from the start screen to
+      // the one that its play button opens, and leads on to that one once claimed.
+      var daily = dailyRewards.strict;
+      sc.active.changes().subscribe(tracker, change => {
+        var next = change._2;
+        if (change._1.screenType != ScreensEnum.Start
+          || next.screenType != ScreensEnum.WorldSelect && next.screenType != ScreensEnum.CarSelect
+          || fkrArgs.gameState.dailyRewardsModel.nextRewardAvailableAt > DateTime.Now) return;
+        ASync.NextFrame(() => {
+          if (ReferenceEquals(sc.active.value, next)) sc.replaceCurrentScreen(daily.updateForChangeScreen(next));
+        });
+      });
     }
+
+    protected override bool onGameTypeScreenEvent(ScreenEvent evt) {
+      switch (evt) {
+        case ScreenEventBuyBoxClicked _:
+          // A free box or enough coins opens the lottery, whose first box takes them.
+          if (fkrArgs.gameState.gameFreeBoxes.isFreeBoxAvailable
+            || fkrArgs.coinsModule.model.value >= fkrArgs.gameConfig.coins.lottery.boxPrice) {
+            lotteryScreen.strict.play();
+            sc.goToNextScreen(lotteryScreen.strict);
+          }
+          else needMoreCoins();
+          return true;
+        case ScreenEventNeedMoreCoins _:
+          needMoreCoins();
+          return true;
+        default:
+          return false;
+      }
+    }
+
+    /// <summary>Too few coins: the player is asked whether to buy more, in the shop's coins tab.</summary>
+    void needMoreCoins() =>
+      BuyBoxScreen.notEnoughCoinsDialog(dialogFactory.strict).onComplete(buy => {
+        if (buy) sc.goToNextScreen(new ShopScreen.Init.InitEphemeral(shopScreen.strict, ShopScreen.Init.ShopTab.Coins));
+      });
   }
 }
