@@ -11,6 +11,9 @@ namespace Code.Blocks {
 
       /// <summary>0 for a type the inventory holds none of.</summary>
       public uint amountOfBlocks(BlockType type) => amounts.TryGetValue(type, out var amount) ? amount : 0;
+
+      /// <summary>One more block of the type: a mined block, or a bought consumable.</summary>
+      public void add(BlockType type) => amounts[type] = amountOfBlocks(type) + 1;
     }
   }
 }

@@ -355,7 +355,7 @@ namespace Assets.Code.Init {
         }
         var playUI = playUIOpt.get;
         var levelInit = new PlayScreen.Init.LevelInit(
-          play, carOpt.get, parameters => new StandardPlayUI.Init(playUI, parameters), F.none<uint>(),
+          play, carOpt.get, minecraftPlayUI(play).getOrElse(parameters => new StandardPlayUI.Init(playUI, parameters)), F.none<uint>(),
           LEVEL_FINISH_DELAY,
           goHome: () => sc.goToNextScreen(screens.levelSelect.strict.value),
           restart: () => startLevel(level)

@@ -95,6 +95,8 @@ namespace Assets.Code.Screens.Bindings {
           foreach (var item in selected.value) foreach (var price in upgradePrice.value) {
             if (!pay(price)) return;
             item.upgradeModel.upgrade();
+            // A tool that mines is the player's once a level of it is bought.
+            foreach (var tool in item.upgradeModel.upgradable.miningTool) MiningTools.addItem(tool);
             if (item.either.isLeft) toolBought.push(F.unit);
           }
         });
