@@ -2,7 +2,8 @@ using com.beltelor.TLPLib.Concurrent;
 
 namespace com.beltelor.TLPLib.Functional {
   public static class LazyValOps {
-    public static LazyVal<B> upcast<A, B>(this LazyVal<A> lazy) where A : B => lazy.lazyMap(a => (B) a);
+    /// <summary>The same lazy value as a supertype: forcing either one forces both.</summary>
+    public static LazyVal<B> upcast<A, B>(this LazyVal<A> lazy) where A : class, B => lazy;
 
     /// <summary>A lazy value that maps this one, a projection of it.</summary>
     public static LazyVal<B> project<A, B>(this LazyVal<A> lazy, Fn<A, B> mapper) => lazy.lazyMap(mapper);
