@@ -24,21 +24,23 @@ static partial class Program {
 
   static void buildMineScene() {
     buildLevelScene();
+    var root = go("Mine");
+    root.SetActive(false);
     var dirt = named<BlockType>("Dirt", "_mineable",
       new UnityOptionMineable { value = with(new Mineable(), "_mineableWith", MiningTools.MiningTool.Pickaxe).some() });
-    go("BlockGrid").AddComponent<BlockGridManager>();
+    go("BlockGrid", root.transform).AddComponent<BlockGridManager>();
     for (var x = 0; x < 3; x++) {
-      var block = go("Dirt" + x);
+      var block = go("Dirt" + x, root.transform);
       block.transform.position = BlockGridData.gridToWorldPos(new Point2D(x, 0));
       var sprites = go("sprites", block.transform);
-      with(block.AddComponent<Block>(),
-        "_blockType", dirt, "_spritesParent", sprites.transform, "_spriteRenderers", new[] { sprites.AddComponent<SpriteRenderer>() });
+      Filler.fill(with(block.AddComponent<Block>(),
+        "_blockType", dirt, "_spritesParent", sprites.transform, "_spriteRenderers", new[] { sprites.AddComponent<SpriteRenderer>() }));
     }
     var speed = with(new MiningSpeedData(), "_miningSpeedMultiplier", 2f);
     var pickaxe = named<UpgradablePickaxe>("Pickaxe", "_initialValue", speed,
       "_levels", new[] { with(new MiningSpeedDataWithPrice(), "_data", speed, "_price", 50) });
-    var ui = go("MinecraftPlayUI").AddComponent<MinecraftPlayUI>();
-    set(ui, "_upgradables", with(new MinecraftPlayUI.Upgradables(), "_pickaxe", pickaxe));
-    Filler.fill(ui);
+    var ui = go("MinecraftPlayUI", root.transform).AddComponent<MinecraftPlayUI>();
+    Filler.fill(with(ui, "_upgradables", with(new MinecraftPlayUI.Upgradables(), "_pickaxe", pickaxe)));
+    root.SetActive(true);
   }
 }

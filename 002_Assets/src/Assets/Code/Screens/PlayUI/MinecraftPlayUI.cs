@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Assets.Code.Currency;
 using Assets.Code.Init;
 using Assets.Code.Screens.Bindings;
@@ -12,6 +13,7 @@ using com.beltelor.ObroVia.tlpiab;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
+using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using JetBrains.Annotations;
@@ -66,6 +68,8 @@ namespace Assets.Code.Screens.PlayUI {
     [SerializeField, NotNull] UIClickForwarder _pauseButton;
     [SerializeField, NotNull] MinecraftPausePanelBinding _pausePanel;
     [SerializeField, NotNull] ShopTutorialTrigger _shopTutorial;
+    [SerializeField, NotNull] BlockInventoryCarousel _inventory;
+    [SerializeField, NotNull] BlockInventorySlot _inventorySlotPrefab;
 
     /// <summary>Where the player's finger is on the screen, while it is down.</summary>
     Option<Vector2> pointer = F.none<Vector2>();
@@ -117,6 +121,8 @@ namespace Assets.Code.Screens.PlayUI {
         RxRef.a(F.none<LoadingFinishedInit.MiningInteraction>());
       /// <summary>The block last touched that could not be mined, so that it is told once a touch.</summary>
       Option<Block> refused = F.none<Block>();
+      /// <summary>The inventory's slot of each type that the player holds.</summary>
+      readonly Dictionary<BlockType, BlockInventorySlot> slots = new Dictionary<BlockType, BlockInventorySlot>();
 
       public InitMining(
         MinecraftPlayUI backing, StandardPlayUIParameters parameters, BlockGridManager grid, Camera camera,
@@ -139,7 +145,7 @@ namespace Assets.Code.Screens.PlayUI {
           shopTutorialFinished
         );
         tracker.track(pausePanel);
-        pausePanel.purchasedConsumable.subscribe(tracker, consumable => inventory.add(consumable.item.blockType));
+        pausePanel.purchasedConsumable.subscribe(tracker, consumable => addToInventory(consumable.item.blockType));
 
         var panel = pausePanel.pausePanelBinding;
         _pauseState.subscribe(tracker, state => backing._pausePanel.gameObject.SetActive(state == PauseState.PAUSED));
@@ -192,12 +198,23 @@ namespace Assets.Code.Screens.PlayUI {
         if (block.damage < 1) return;
 
         // Mined: the block goes to the inventory, and leaves the grid as it is destroyed.
-        inventory.add(block.blockType);
+        addToInventory(block.blockType);
         block.onBlockMinedEvent.invoke();
         block.onBlockMinedWhenAddedToInventory.invoke();
         Object.Destroy(block.gameObject);
         interaction.value = F.none<LoadingFinishedInit.MiningInteraction>();
         indicator.invokeCompletion(BlockActionIndicator.CompletionState.Completed);
+      }
+
+      /// <summary>One more block of the type, shown in its slot of the inventory.</summary>
+      void addToInventory(BlockType type) {
+        inventory.add(type);
+        if (!slots.TryGetValue(type, out var slot)) {
+          slot = slots[type] = backing._inventorySlotPrefab.clone(parent: backing._inventory.transform);
+          slot.setBlockType(type);
+          backing._inventory.editElements(elements => elements.Add(slot));
+        }
+        slot.setBlockAmount(inventory.amountOfBlocks(type));
       }
     }
   }
