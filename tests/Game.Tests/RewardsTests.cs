@@ -1,40 +1,61 @@
 using System;
 using System.IO;
 using System.Linq;
-using com.beltelor.TLPLib.Data;
+using System.Reflection;
+using System.Runtime.Loader;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-  // Daily rewards, the lottery and block mining, played through the start's console.
+  // Daily rewards, the lottery and block mining, played through the start's console. Each start is
+  // a new process: the game's statics (a car part cache, an open dialog) don't outlive it.
   public class RewardsTests {
-    const string GATE = "click buttonRight\nclick buttonLeft\n";
+    const string GATE = "click buttonRight\nclick buttonLeft\n", DAILY = "click b(Clone)\nclick collect\nclick closeButton\n";
 
-    // Runs the start program with the player's input; gives what it printed after each command.
-    static string[] run(string input) {
-      EngineHost.reset();
+    // The program's code and the engine stand-in loaded afresh, as a new start of the program.
+    class NewProcess : AssemblyLoadContext, IDisposable {
+      public NewProcess() : base("new process", true) { }
+      protected override Assembly Load(AssemblyName name) =>
+        name.Name == "Start" || name.Name == "Game" || name.Name == "Stubs"
+          ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+      public Type type(string assembly, string name) => LoadFromAssemblyName(new AssemblyName(assembly)).GetType(name);
+      // the process's PlayerPrefs, as the game keeps them
+      public object prefs(string method, params object[] args) =>
+        type("Stubs", "UnityEngine.PlayerPrefs").GetMethod(method, args.Select(a => a.GetType()).ToArray()).Invoke(null, args);
+      public void Dispose() => Unload();
+    }
+
+    // Runs the start program with the player's input in the process; gives what it printed after
+    // each command.
+    static string[] run(NewProcess process, string input) {
       var output = new StringWriter();
       var (stdin, stdout) = (Console.In, Console.Out);
       Console.SetIn(new StringReader(input));
       Console.SetOut(output);
-      try { System.Reflection.Assembly.Load("Start").EntryPoint.Invoke(null, new object[] { new string[0] }); }
+      try { process.LoadFromAssemblyName(new AssemblyName("Start")).EntryPoint.Invoke(null, new object[] { new string[0] }); }
       finally { Console.SetIn(stdin); Console.SetOut(stdout); }
       Assert.DoesNotContain("Exception", output.ToString());
       return output.ToString().Split("\n> ").Skip(1).ToArray();
     }
 
-    static PrefVal<int> coins => PrefVal.player.integer("coins", 0);
+    // The player's saved state to start from: only these coins.
+    static void startWith(int coins) {
+      PlayerPrefs.DeleteAll();
+      PlayerPrefs.SetInt("coins", coins);
+      PlayerPrefs.Save();
+    }
 
     // The daily reward comes between the start screen and world select: a click claims its coins,
     // and the same day the play button leads straight on.
     [Fact]
     public void aDailyRewardIsClaimedOnceADay() {
-      PlayerPrefs.DeleteAll();
-      var after = run(GATE + "click b(Clone)\nclick collect\nclick closeButton\nclick backButton(Clone)\nclick b(Clone)\n");
+      startWith(0);
+      using var process = new NewProcess();
+      var after = run(process, GATE + DAILY + "click backButton(Clone)\nclick b(Clone)\n");
       var plays = after.Where(block => block.StartsWith("click b(Clone)")).ToArray();
       Assert.Contains("screen Daily Reward", plays[0]);
       Assert.Contains("screen World Select", plays[1]);
-      Assert.Equal(50, coins.value);
+      Assert.Equal(50, process.prefs("GetInt", "coins", 0));
     }
   }
 }
