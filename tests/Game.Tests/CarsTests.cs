@@ -15,7 +15,7 @@ namespace Game.Tests {
   // The cars, the Pony edition and the settings, played from the start's console by a player of
   // their own (a data folder of their own).
   public class CarsTests : IDisposable {
-    const string GATE = "click buttonRight\nclick buttonLeft\n", FARM = GATE + "click b(Clone)\nclick clickForwarder#3\n";
+    const string GATE = "click buttonRight\nclick buttonLeft\n", FARM = GATE + "click b(Clone)\nclick collect\nclick clickForwarder#3\n";
     readonly string saved = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
 
     public CarsTests() {
@@ -66,6 +66,9 @@ namespace Game.Tests {
           ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
     }
 
+    // the daily reward collected on the way, the first time in a day
+    static int reward(string output) => int.Parse("0" + Regex.Match(output, @"dayAmount: (\d+)").Groups[1].Value);
+
     // what the screen showed after the command, up to the next one
     static string after(string output, string command) {
       var shown = output.Substring(output.IndexOf("> " + command) + 2);
@@ -74,15 +77,15 @@ namespace Game.Tests {
 
     [Fact]
     public void aCarBoughtWithCoinsIsUnlockedAndCanBeChosen_withTooFewCoinsItStaysLocked() {
-      PlayerPrefs.SetInt("coins", 50);
+      PlayerPrefs.SetInt("coins", 0);
       var poor = play(FARM + "click buyWithCoins\n", newProcess: true);
       Assert.Contains("Not enough coins.", after(poor, "click buyWithCoins"));
-      Assert.Equal(50, coins);
+      Assert.Equal(reward(poor), coins);
 
       PlayerPrefs.SetInt("coins", 250);
       var output = play(FARM + "click buyWithCoins\nclick leftButton\nclick tapToUnlock\nclick buttonPrefab(Clone)#2\n", newProcess: true);
       var price = int.Parse(Regex.Match(output, @"spend (\d+) coins to unlock this car").Groups[1].Value);
-      Assert.Equal(250 - price, coins);
+      Assert.Equal(250 + reward(output) - price, coins);
       var chosen = after(output, "click buttonPrefab(Clone)#2");
       Assert.Contains("screen Car Select Customization", chosen);
       Assert.Contains("text part: truck body", chosen);
@@ -95,7 +98,7 @@ namespace Game.Tests {
       var first = play(FARM + "click buttonPrefab(Clone)\nclick click#6\nclick backButton(Clone)\n", newProcess: true);
       Assert.DoesNotContain("part: top hat", after(first, "click clickForwarder#3"));
       Assert.Contains("text price: 60", after(first, "click buttonPrefab(Clone)"));
-      Assert.Equal(40, coins);
+      Assert.Equal(100 + reward(first) - 60, coins);
 
       var next = play(FARM, newProcess: true);
       Assert.Contains("text part: top hat", after(next, "click clickForwarder#3"));
