@@ -2,6 +2,7 @@ using System;
 using System.Collections.Immutable;
 using System.Linq;
 using Assets.Code.Cars;
+using Assets.Code.Firefighters;
 using Assets.Code.GameType;
 using Assets.Code.MiniGames;
 using Assets.Code.Models;
@@ -11,6 +12,9 @@ using Assets.Code.Screens.Events;
 using Assets.Code.Screens.LevelFinish;
 using Assets.Code.Screens.MoreGames;
 using Assets.Code.Screens.PlayUI;
+using Assets.Code.Screens.Forwarded;
+using Assets.Code.Utils;
+using Assets.Code.Weapons;
 using Assets.modules.screen_controller;
 using Code.Screens.Forwarded;
 using com.beltelor.ObroVia;
@@ -344,35 +348,82 @@ namespace Assets.Code.Init {
         var carOpt = selectedCar.value.flatMap(car => car.binding.carPrefabOverride.value).map(prefab => prefab.clone());
         loadState = new LoadState(loadState.levelScene, carOpt.map(car => car.gameObject));
         if (carOpt.isNone) carOpt = F.opt(UnityEngine.Object.FindObjectOfType<BaseCar>());
-        var playUIOpt = play.gameObject.GetComponentInChildrenOption<StandardPlayUI>();
+        // The play UI that the level's scene holds, else the play screen's own.
+        var levelObjects = SceneManager.GetSceneByPath(world.binding.sceneName).GetRootGameObjects();
+        var playUIOpt = F.opt(
+          levelObjects.SelectMany(go => go.GetComponentsInChildren<StandardPlayUI>()).FirstOrDefault()
+          ?? play.gameObject.GetComponentInChildren<StandardPlayUI>()
+        );
         if (carOpt.isNone || playUIOpt.isNone) {
           Log.d.error($"[{nameof(ScreensInitPart)}] level {level} of {world} has no car or no play UI");
           sc.goToNextScreen(screens.levelSelect.strict.value);
           return;
         }
-        var playUI = playUIOpt.get;
+        foreach (var onLoad in levelObjects.SelectMany(go => go.GetComponentsInChildren<IOnLevelLoad>())) onLoad.run();
+        var weaponData = args.mainArgs.commonArgs.modelsInitPart.weaponData;
         var levelInit = new PlayScreen.Init.LevelInit(
-          play, carOpt.get, parameters => new StandardPlayUI.Init(playUI, parameters), F.none<uint>(),
+          play, carOpt.get, play.playUIFor(playUIOpt.get, carOpt.get, weaponData), F.none<uint>(),
           LEVEL_FINISH_DELAY,
           goHome: () => sc.goToNextScreen(screens.levelSelect.strict.value),
           restart: () => startLevel(level)
         );
         var startedAt = Time.time;
         var startX = levelInit.car.transform.position.x;
+        // The car has come at least as far as the finish line it drove through.
+        var finishX = startX;
+        levelInit.car.finishTrigger.subscribe(tracker, line => finishX = line.transform.position.x);
+        var finishData = new FinishData(1, true);
+        FinishPlace.create(
+          tracker, play.gameObject, F.opt(UnityEngine.Object.FindObjectOfType<FinishPlaceCounter>()), F.none<uint>(),
+          levelInit.playState, data => finishData = data
+        );
         levelInit.playState.subscribe(tracker, state => {
           if (state != PlayScreen.PlayState.ENDED) return;
-          // The level ends past the finish line: it is won, and winning the last open level opens
-          // the next one.
-          if (world.levelsCompleted.value == level.value) world.levelsCompleted.value = level.value + 1;
+          // A level ends won past the finish line, or lost; winning the last open level opens the
+          // next one and gives the level its stars.
+          var won = levelInit.levelState.isWon();
+          if (won && world.levelsCompleted.value == level.value) world.levelsCompleted.value = level.value + 1;
+          if (won) world.addStars(level);
           var finished = screens.levelFinished.strict.value;
-          if (finished is LevelFinishedScreen.Init normal) normal.prepareForShowing(level, new LevelCompletedNormalData(
-            new LevelCompletedCommonData(
-              LevelState.won, Time.time - startedAt, Mathf.Abs(levelInit.car.transform.position.x - startX)
-            )
-          ));
+          prepareFinishScreen(finished, level, new LevelCompletedCommonData(
+            levelInit.levelState, Time.time - startedAt,
+            Mathf.Max(Mathf.Abs(levelInit.car.transform.position.x - startX), Mathf.Abs(finishX - startX))
+          ), won ? finishData : new FinishData(finishData.place, false), levelInit.car, weaponData);
           sc.goToNextScreen(finished);
         });
       });
+    }
+
+    /// <summary>
+    /// Gets the finish screen ready with what it is made for: the race's place, the coins and the
+    /// won car, the experience and gems of the weapons game, or the time and stars alone.
+    /// </summary>
+    void prepareFinishScreen(
+      LevelFinishedScreenBase.Init finished, LevelId level, LevelCompletedCommonData common, FinishData finish,
+      BaseCar car, Option<WeaponUpgradeData.Init> weaponData
+    ) {
+      var fkr = new LevelCompletedFkrData(new LevelCompletedNormalData(common));
+      var rc = new LevelCompletedRcData(fkr, finish);
+      var race = new RaceEventData(
+        selectedWorld.value.name, level.value.ToString(), selectedCar.value.fold("", c => c.binding.title)
+      );
+      switch (finished) {
+        case LevelFinishedScreenSolvoNor.Init solvoNor:
+          solvoNor.prepareForShowing(
+            level, new LevelCompletedSolvonorData(rc, 0, car is SolvoNorHeroCar), gamePrefs, race, RxVal.cached(false),
+            weaponData
+          );
+          break;
+        case LevelFinishedScreenRC.Init rcScreen:
+          rcScreen.prepareForShowing(level, rc, gamePrefs, race);
+          break;
+        case LevelFinishedScreenWithCoins.Init coins:
+          coins.prepareForShowing(level, fkr, false);
+          break;
+        case LevelFinishedScreen.Init normal:
+          normal.prepareForShowing(level, fkr.levelCompleteData);
+          break;
+      }
     }
 
     /// <summary>Unloads the scene of the level played last, and the car put in it, if one is loaded.</summary>

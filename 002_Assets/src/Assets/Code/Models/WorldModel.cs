@@ -90,6 +90,10 @@ namespace Assets.Code.Models {
       achievements.value = builder.ToImmutable();
     }
 
+    /// <summary>A won level's three stars.</summary>
+    public void addStars(LevelId levelId) =>
+      achievements.value = achievements.value.Union(Enumerable.Range(0, 3).Select(idx => achievementKey(levelId, idx)));
+
     static string achievementKey(LevelId levelId, int idx) => $"{levelId.value}:{idx}";
 
     /// <summary>A car can be driven once it is unlocked, or when it is one of the world's default cars.</summary>

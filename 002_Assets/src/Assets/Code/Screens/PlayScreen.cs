@@ -2,17 +2,23 @@ using System;
 using System.Collections.Generic;
 using Assets.Code.Cars;
 using Assets.Code.Cars.Customizable;
+using Assets.Code.Cars.Projectiles;
 using Assets.Code.Currency;
+using Assets.Code.Models;
 using Assets.Code.Screens.Bindings;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Factories;
 using Assets.Code.Screens.PlayUI;
+using Assets.Code.SolvoNor;
+using Assets.Code.Transformers;
+using Assets.Code.Weapons;
 using Assets.modules.module_sounds;
 using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 using UnityEngine;
@@ -58,6 +64,9 @@ namespace Assets.Code.Screens {
     public class Init : DefaultScreen, GameUsableScreen {
       readonly PlayScreen backing;
       readonly Camera mainCamera;
+      readonly Option<SoundInfo> weaponSelectSound;
+      /// <summary>Offered when the car is lost, where the game has the popup.</summary>
+      readonly Option<RevivePopupBinding.Init> revivePopup;
 
       public Init(
         Camera mainCamera, PlayScreen backing, Option<TagPrefab<RevivePopupBinding>> revivePopupPrefab,
@@ -72,11 +81,63 @@ namespace Assets.Code.Screens {
         LORVARELAnalytics analytics,
         Option<SoundInfo> weaponSelectSound
       ) : base(ScreensEnum.Play) {
-        // The revive popup, the coins picked up in a level and the weapon select sound are not
-        // set up by the screen itself: nothing that a level uses asks it for them.
+        // The coins picked up in a level are not set up by the screen itself: nothing that a level
+        // uses asks it for them.
         this.mainCamera = mainCamera;
         this.backing = backing;
+        this.weaponSelectSound = weaponSelectSound;
+        revivePopup = revivePopupPrefab.map(prefab => {
+          var popup = new RevivePopupBinding.Init(prefab.prefab.clone(parent: backing.transform), ads);
+          popup.setActive(false);
+          return popup;
+        });
       }
+
+      /// <summary>
+      /// Makes the level's play UI as its kind asks: the weapons game's for its hero or for its car
+      /// with the weapons, the tank's and the seeking projectile's with the car's launcher, the
+      /// firefighters', else the standard one.
+      /// </summary>
+      public Fn<StandardPlayUIParameters, StandardPlayUIBase.Init> playUIFor(
+        StandardPlayUI ui, BaseCar car, Option<WeaponUpgradeData.Init> weaponData
+      ) => parameters => {
+        // An attack stops the driving for a while; the actions stay as they are.
+        void enableMovement(ButtonState state) {
+          foreach (var level in instance) level.playUIInit.overrideControlsState(
+            state, state, level.playUIInit.actionsActiveOverride.value, HealthBindingState.SameAsGoButton
+          );
+        }
+        var projectile = car.GetComponentInChildren<CarProjectileBinding>();
+        var seeking = car.GetComponentInChildren<CarSeekingProjectileBinding>();
+        var seekingModule = car.GetComponentInChildren<SeekingProjectileModule>();
+        switch (ui) {
+          case SolvoNorPlayUI solvoNor when car is SolvoNorHeroCar hero:
+            // The hero's death makes it lost; the level reads that.
+            return new SolvoNorPlayUI.InitHero(solvoNor, parameters, hero, () => {});
+          case SolvoNorPlayUI solvoNor when weaponData.isSome:
+            var go = RxRef.a(ButtonState.Enabled);
+            var tilt = RxRef.a(ButtonState.Enabled);
+            var init = new SolvoNorPlayUI.InitCar(
+              solvoNor, parameters, weaponData.get, car,
+              F.opt(UnityEngine.Object.FindObjectOfType<SolvoNorControlsTutorialLevel>()), go, tilt, weaponSelectSound
+            );
+            go.zip(tilt, F.t).subscribe(solvoNor.gameObject, t => init.overrideControlsState(
+              t._1, t._2, init.actionsActiveOverride.value, HealthBindingState.SameAsGoButton
+            ));
+            return init;
+          case TankPlayUI tank when projectile:
+            return new TankPlayUI.Init(tank, parameters, projectile, enableMovement);
+          case SeekingProjectilePlayUI seekingUI when seeking && seekingModule:
+            return new SeekingProjectilePlayUI.Init(
+              seekingUI, seeking, parameters, mainCamera, RxVal.cached(true), seekingModule.shootingDirection,
+              seekingModule.colliderTargetArea, car, enableMovement
+            );
+          case FirefighterPlayUI firefighter:
+            return new FirefighterPlayUI.Init(firefighter, parameters);
+          default:
+            return new StandardPlayUI.Init(ui, parameters);
+        }
+      };
 
       public override GameObject gameObject => backing.gameObject;
 
@@ -127,7 +188,7 @@ namespace Assets.Code.Screens {
         readonly IRxRef<AutoMovement> autoMovement = RxRef.a(AutoMovement.None);
         /// <summary>Where the shake put the camera, and by how much it moved it.</summary>
         Vector3 shakenPosition, shakeOffset;
-        bool disposed;
+        bool disposed, offeringRevive;
 
         public readonly BaseCar car;
         public readonly Camera mainCamera;
@@ -138,6 +199,8 @@ namespace Assets.Code.Screens {
         public float customShakeSeconds, customShakeMagnitude;
 
         public IRxVal<PlayState> playState => _playState;
+        /// <summary>Lost once the car was lost and not revived; read when the level has ended.</summary>
+        public LevelState levelState { get; private set; } = LevelState.won;
         public IRxVal<PauseState> pauseState => playUIInit.pauseState;
 
         /// <summary>
@@ -171,6 +234,7 @@ namespace Assets.Code.Screens {
           });
           tracker.track(ASync.EveryFrame(screen.backing, () => {
             shakeCamera();
+            if (!disposed) checkLost(screen);
             return !disposed;
           }));
 
@@ -178,6 +242,30 @@ namespace Assets.Code.Screens {
           var waiting = onInitialized.ToArray();
           onInitialized.Clear();
           foreach (var act in waiting) act(this);
+        }
+
+        /// <summary>
+        /// A car that is lost is offered the revive popup (a rewarded ad): watched, the car goes on;
+        /// refused, or with no ad to show, the level ends lost.
+        /// </summary>
+        void checkLost(Init screen) {
+          if (!car.lost || offeringRevive || _playState.value != PlayState.PLAYING) return;
+          offeringRevive = true;
+          var revive = screen.revivePopup.flatMap(popup => popup.showPopup());
+          if (revive.isNone) {
+            endLost();
+            return;
+          }
+          tracker.track(revive.get.onCompleteCancellable(revived => {
+            offeringRevive = false;
+            if (revived) car.lost = false;
+            else endLost();
+          }));
+        }
+
+        void endLost() {
+          levelState = LevelState.lost;
+          _playState.value = PlayState.ENDED;
         }
 
         /// <summary>
