@@ -67,6 +67,32 @@ namespace Assets.Code.Init {
       noAdsButton.onComplete(button => button.onClick.subscribe(tracker, _ =>
         purchaseItem(sc, useParentalGate, analytics, iab, args.iab.noAds, screens, dialogFactory)
       ));
+      setupWorldPurchases(iab);
+    }
+
+    /// <summary>
+    /// The world unlock screen buys its world or the whole game; the world select's banner offers
+    /// the whole game while it is not bought. A bought world goes on to car select.
+    /// </summary>
+    void setupWorldPurchases(ITLPSupportedIAB iab) {
+      var fullGameBought = iab.getState(args.iab.fullGame).isPurchasedBool();
+      screens.worldUnlock.onComplete(unlock => {
+        unlock.setAllContentPrice(iab.getState(args.iab.fullGame));
+        unlock.buyAllContent.onClick.subscribe(tracker, _ => buyAllClicked(iab, false));
+        unlock.buyOneItem.onClick.subscribe(tracker, _ => {
+          var world = selectedWorld.value;
+          foreach (var iap in world.binding.iap) purchaseItem(sc, useParentalGate, analytics, iab, iap, screens, dialogFactory)
+            .onComplete(bought => {
+              if (!bought) return;
+              sc.backTo(screens.worldSelect.strict);
+              sc.goToNextScreen(screens.carSelect.strict.value);
+            });
+        });
+      });
+      screens.worldSelect.onComplete(worldSelect => {
+        worldSelect.buyAllContent.onClick.subscribe(tracker, _ => buyAllClicked(iab, true));
+        fullGameBought.subscribe(tracker, bought => worldSelect.buyAllContentActive = !bought);
+      });
     }
 
     protected abstract void onItemPurchaseComplete(ITLPSupportedIAB iab, IAP iap, bool purchaseSuccessful);

@@ -1,15 +1,18 @@
 using System.Collections.Generic;
+using Assets.Code.Ads;
 using Assets.Code.Configuration;
 using Assets.Code.Currency;
 using Assets.Code.Daily;
 using Assets.Code.Experience;
 using Assets.Code.GameType;
 using Assets.Code.Models;
+using Assets.Code.Screens;
 using Assets.Code.Screens.CarCustomization;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Lottery;
 using Assets.Code.Screens.Shop;
 using Assets.modules.screen_controller;
+using com.beltelor.ObroVia.AdNetworks;
 using com.beltelor.ObroVia.Components.MouseCursor;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.user_consent;
@@ -130,6 +133,35 @@ namespace Assets.Code.Init {
       );
       // The currency views' plus icon leads to the shop: it is off while the shop is shown.
       fkrArgs.disableCurrencyViewPlusIcon.complete(sc.active.map(screen => screen.screenType == ScreensEnum.Shop));
+      // Each screen says whether the coins, the premium currency and the experience show on it.
+      IRxVal<bool> shown(Fn<IScreenWithCoinsView, IRxVal<bool>> view) =>
+        sc.active.flatMap(screen => screen.asScreenWithCoinsView.fold(RxVal.cached(false), view));
+      shown(v => v.coinsViewEnabled).subscribe(tracker, fkrArgs.coinsModule.view.strict.setActive);
+      foreach (var premium in fkrArgs.premiumCurrencyModuleOpt)
+        shown(v => v.premiumCurrencyViewEnabled).subscribe(tracker, premium.view.strict.setActive);
+      foreach (var levelUp in fkrArgs.levelUpModule) shown(v => v.expViewEnabled).subscribe(tracker, levelUp.setExpBindingActive);
+      foreach (var freeCoins in fkrArgs.data.freeCoinsButton) addFreeCoinsButton(freeCoins);
+    }
+
+    /// <summary>
+    /// The start screen's free coins: shown while a rewarded ad can be shown, a watched ad gives
+    /// the config's coins.
+    /// </summary>
+    void addFreeCoinsButton(FreeCoinsBindingPrefab prefab) {
+      var button = prefab.prefab.clone(parent: base.screens.start.freeCoinsHolder);
+      var coins = fkrArgs.gameConfig.coins.coinsToGiveForWatchedRewardedAd.value;
+      var placement = RewardedPlacements.GET_FREE_COINS_HOME;
+      button.coinText.text = coins.ToString();
+      adsPart.rewardedAds.rewardedAdAvailable(placement).map(a => a.isAvailable())
+        .subscribe(button.gameObject, button.gameObject.SetActive);
+      button.gameObject.uiClick().subscribe(button.gameObject, _ => {
+        foreach (var result in adsPart.rewardedAds.showRewarded(base.screens.start.analyticsScreenName(), placement))
+          result.videoWatched.onComplete(watched => {
+            if (!watched) return;
+            fkrArgs.coinsModule.model.value += coins;
+            analytics.report(new AE_Coins(true, coins, AE_Coins.Action.WatchAd));
+          });
+      });
     }
   }
 }
