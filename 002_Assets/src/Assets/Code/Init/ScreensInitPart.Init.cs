@@ -359,6 +359,11 @@ namespace Assets.Code.Init {
           sc.goToNextScreen(screens.levelSelect.strict.value);
           return;
         }
+        // The player's car, with the selected car's look and parts and the engine sound.
+        carOpt.get.init(true, selectedCar.value.map(car => new BaseCar.CarInitData(
+          car.binding.sprites, car.currentCarParts.parts.value, args.carMaterialFactory,
+          new BaseCar.PlayerCarSpecificInitData(args.mainArgs.commonArgs.defaultCarDriveAudio).some()
+        )));
         foreach (var onLoad in levelObjects.SelectMany(go => go.GetComponentsInChildren<IOnLevelLoad>())) onLoad.run();
         var weaponData = args.mainArgs.commonArgs.modelsInitPart.weaponData;
         var levelInit = new PlayScreen.Init.LevelInit(

@@ -12,8 +12,15 @@ namespace com.beltelor.TLPLib.Reactive {
       return new Subscription(() => { foreach (var d in disposables) d.Dispose(); });
     };
 
-    public static IRxVal<B> map<A, B>(this IRxVal<A> rx, Fn<A, B> mapper) =>
-      new RxVal<B>(() => mapper(rx.value), RxVal.onChangeOf(rx));
+    /// <summary>The mapper runs once for each new value of the source, not at every read.</summary>
+    public static IRxVal<B> map<A, B>(this IRxVal<A> rx, Fn<A, B> mapper) {
+      var mapped = Option<Tpl<A, B>>.None;
+      return new RxVal<B>(() => {
+        var a = rx.value;
+        if (!mapped.exists(t => EqualityComparer<A>.Default.Equals(t._1, a))) mapped = F.some(F.t(a, mapper(a)));
+        return mapped.get._2;
+      }, RxVal.onChangeOf(rx));
+    }
 
     /// <summary>The value of the RxVal that the current value maps to.</summary>
     public static IRxVal<B> flatMap<A, B>(this IRxVal<A> rx, Fn<A, IRxVal<B>> mapper) =>
