@@ -84,11 +84,16 @@ namespace Assets.Code.Currency {
         currencyAmount.bind(disposer, targetAmount =>
           GameCurrencyView.tweenCurrencyAmount(currentAmountDisplayed, targetAmount, currencyTweenDuration)
         );
+        // One manager an animation, so showing stops a hiding that still plays (its end would
+        // deactivate the shown view).
+        var showing = animIn.managed();
+        var hiding = animOut.managed();
         _isActive.subscribe(disposer, active => {
           // Activated first because animOut may have deactivated the object, and it must be active
           // before a tween on it can play.
           backing.gameObject.SetActive(true);
-          (active ? animIn : animOut).managed().play(restartIfPlaying: true);
+          (active ? hiding : showing).stop();
+          (active ? showing : hiding).play(restartIfPlaying: true);
         });
       }
     }
