@@ -20,6 +20,7 @@ using Code.Screens.Forwarded;
 using com.beltelor.ObroVia;
 using com.beltelor.ObroVia.Analytics;
 using com.beltelor.ObroVia.Components.MouseCursor;
+using com.beltelor.ObroVia.tlpiab;
 using com.beltelor.ObroVia.user_consent;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.Data;
@@ -412,10 +413,14 @@ namespace Assets.Code.Init {
       var race = new RaceEventData(
         selectedWorld.value.name, level.value.ToString(), selectedCar.value.fold("", c => c.binding.title)
       );
+      // Bought, the experience boost doubles the level's experience.
+      var expBoostIsBought = iabOpt.flatMap(iab => iab.billingSupported.value.flatten())
+        .zip(gameData.gameIAPs.expBoostIapOpt.value).map(t => t._1.getState(t._2).isPurchasedBool())
+        .getOrElse(RxVal.cached(false));
       switch (finished) {
         case LevelFinishedScreenSolvoNor.Init solvoNor:
           solvoNor.prepareForShowing(
-            level, new LevelCompletedSolvonorData(rc, 0, car is SolvoNorHeroCar), gamePrefs, race, RxVal.cached(false),
+            level, new LevelCompletedSolvonorData(rc, 0, car is SolvoNorHeroCar), gamePrefs, race, expBoostIsBought,
             weaponData
           );
           break;
