@@ -186,6 +186,8 @@ namespace Assets.Code.Screens {
         readonly DisposableTracker tracker = new DisposableTracker();
         readonly IRxRef<PlayState> _playState = RxRef.a(PlayState.PLAYING);
         readonly IRxRef<AutoMovement> autoMovement = RxRef.a(AutoMovement.None);
+        /// <summary>Tells that the lost car was revived.</summary>
+        readonly Action revived;
         /// <summary>Where the shake put the camera, and by how much it moved it.</summary>
         Vector3 shakenPosition, shakeOffset;
         bool disposed, offeringRevive;
@@ -210,11 +212,12 @@ namespace Assets.Code.Screens {
         public LevelInit(
           Init screen, BaseCar car,
           Fn<StandardPlayUIParameters, StandardPlayUIBase.Init> createPlayUI,
-          Option<uint> maxHealth, Duration finishDelay, Action goHome, Action restart
+          Option<uint> maxHealth, Duration finishDelay, Action goHome, Action restart, Action revived
         ) {
           foreach (var previous in instance) previous.Dispose();
 
           this.car = car;
+          this.revived = revived;
           mainCamera = screen.mainCamera;
           healthOpt = maxHealth.map(max => new HealthManager(max));
           playUIInit = createPlayUI(new StandardPlayUIParameters(
@@ -256,10 +259,14 @@ namespace Assets.Code.Screens {
             endLost();
             return;
           }
-          tracker.track(revive.get.onCompleteCancellable(revived => {
+          tracker.track(revive.get.onCompleteCancellable(watched => {
             offeringRevive = false;
-            if (revived) car.lost = false;
-            else endLost();
+            if (!watched) {
+              endLost();
+              return;
+            }
+            car.lost = false;
+            this.revived();
           }));
         }
 
