@@ -4,7 +4,6 @@ using com.beltelor.ObroVia;
 using com.beltelor.TLPLib.Functional;
 using UnityEngine;
 using Xunit;
-using ZalreLia.GameBalancing;
 
 namespace Game.Tests {
   // The first world's first level played from the start's console to its finish or lost, and the
@@ -22,8 +21,6 @@ namespace Game.Tests {
       PlayerPrefs.DeleteAll();
       PlayerPrefs.SetInt("coins", coins);
       PlayerPrefs.SetInt("car-permanent|truck", 1);
-      // the game's balancing variables turn the ad network on
-      EngineHost.registerResource(GameBalancingPlugin.RESOURCE_PATH, new TextAsset("{\"ironsourceAndroidKey\": \"test-key\"}"));
       IronSource.setFill(reviveAd, "revive", 1);
       LORVARELSettings.currentScreen = Option<string>.None;
       var output = new StringWriter();
