@@ -10,8 +10,8 @@ namespace Game.Tests {
   // second world bought with coins.
   public class WorldsAndLevelsTests {
     const string GATE = "click buttonRight\nclick buttonLeft\n",
-      FIRST_LEVEL = GATE + "click b(Clone)\nclick clickForwarder#2\nclick buttonPrefab(Clone)\nclick click#1\n",
-      SECOND_WORLD = GATE + "click b(Clone)\nclick clickForwarder#3\nclick buyWithCoins\n";
+      FIRST_LEVEL = GATE + "click b(Clone)\nclick clickForwarder#3\nclick buttonPrefab(Clone)\nclick click#1\n",
+      SECOND_WORLD = GATE + "click b(Clone)\nclick clickForwarder#4\nclick buyWithCoins\n";
 
     // Runs the start program on the player's input, for a player with these coins whose first
     // world's cars are all open (so a won level gives coins, not a car); a filled ad for a revive

@@ -106,8 +106,6 @@ namespace Assets.Code.Screens {
           );
           return button;
         }).ToImmutableArray();
-        // The banner shows once the store offers the whole game.
-        buyAllContentActive = false;
       }
 
       public override void onEnter() {
