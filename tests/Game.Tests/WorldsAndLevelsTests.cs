@@ -1,43 +1,62 @@
 using System;
 using System.IO;
-using com.beltelor.ObroVia;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
 using com.beltelor.TLPLib.Functional;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
   // The first world's first level played from the start's console to its finish or lost, and the
   // second world bought with coins.
-  public class WorldsAndLevelsTests {
+  public class WorldsAndLevelsTests : IDisposable {
     const string GATE = "click buttonRight\nclick buttonLeft\n",
       FIRST_LEVEL = GATE + "click b(Clone)\nclick clickForwarder#3\nclick buttonPrefab(Clone)\nclick click#1\n",
       SECOND_WORLD = GATE + "click b(Clone)\nclick clickForwarder#4\nclick buyWithCoins\n";
 
-    // Runs the start program on the player's input, for a player with these coins whose first
-    // world's cars are all open (so a won level gives coins, not a car); a filled ad for a revive
+    // The player's saved values that the last run left.
+    Fn<string, int> saved;
+    Fn<string, bool> has;
+    readonly string dataPath = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+
+    public void Dispose() => Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+
+    // Runs the start program on the player's input as a new start of the program (its code and the
+    // engine stand-in loaded afresh), for a new player with these coins; a filled ad for a revive
     // when asked. Returns what it wrote.
-    static string play(string input, int coins = 0, bool reviveAd = false) {
-      EngineHost.reset();
-      PlayerPrefs.DeleteAll();
-      PlayerPrefs.SetInt("coins", coins);
-      PlayerPrefs.SetInt("car-permanent|truck", 1);
-      IronSource.setFill(reviveAd, "revive", 1);
-      LORVARELSettings.currentScreen = Option<string>.None;
+    string play(string input, int coins = 0, bool reviveAd = false) {
+      var process = new NewProcess();
+      var stubs = process.LoadFromAssemblyName(new AssemblyName("Stubs"));
+      object call(string type, string method, params object[] args) =>
+        stubs.GetType(type).GetMethods().First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(null, args);
+      Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dataPath, "player-" + Guid.NewGuid().ToString("N")));
+      call("UnityEngine.PlayerPrefs", "SetInt", "coins", coins);
+      // a won level gives coins or, by chance, a car: the chance is the same at each run
+      call("UnityEngine.Random", "InitState", 1);
+      call("IronSource", "setFill", reviveAd, "revive", 1);
+      var urlBase = ConfigServer.start(Path.Combine(AppContext.BaseDirectory, "configs"));
+      Environment.SetEnvironmentVariable("UNITY_URL_BASE", urlBase);
       var output = new StringWriter();
       var (stdin, stdout) = (Console.In, Console.Out);
-      var urlBase = Environment.GetEnvironmentVariable("UNITY_URL_BASE");
       Console.SetIn(new StringReader(input));
       Console.SetOut(output);
-      try { System.Reflection.Assembly.Load("Start").EntryPoint.Invoke(null, new object[] { new string[0] }); }
+      try { process.LoadFromAssemblyName(new AssemblyName("Start")).EntryPoint.Invoke(null, new object[] { new string[0] }); }
       finally {
         Console.SetIn(stdin);
         Console.SetOut(stdout);
-        IronSource.setFill(false);
-        var started = Environment.GetEnvironmentVariable("UNITY_URL_BASE");
-        if (started != urlBase) ConfigServer.stop(started);
-        Environment.SetEnvironmentVariable("UNITY_URL_BASE", urlBase);
+        ConfigServer.stop(urlBase);
+        Environment.SetEnvironmentVariable("UNITY_URL_BASE", null);
+        saved = key => (int) call("UnityEngine.PlayerPrefs", "GetInt", key, 0);
+        has = key => (bool) call("UnityEngine.PlayerPrefs", "HasKey", key);
       }
       return output.ToString();
+    }
+
+    class NewProcess : AssemblyLoadContext {
+      public NewProcess() : base("new process", true) { }
+      protected override Assembly Load(AssemblyName name) =>
+        name.Name == "Start" || name.Name == "Game" || name.Name == "Stubs"
+          ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
     }
 
     // What the screen showed after the command.
@@ -53,7 +72,7 @@ namespace Game.Tests {
       Assert.Contains("screen Play", after(output, "click click#1"));
       var finished = after(output, "send Car");
       Assert.Contains("screen Level Finished", finished);
-      var coins = PlayerPrefs.GetInt("coins", 0);
+      var coins = saved("coins");
       Assert.True(coins > 0);
       Assert.Contains($"text coinAmount: {coins}", finished);
       var levelSelect = after(output, "click home");
@@ -69,7 +88,7 @@ namespace Game.Tests {
       Assert.Contains("screen Play", revive);
       Assert.Contains("click watchAdButton", revive);
       Assert.Contains("screen Level Finished", after(output, "click declineButton"));
-      Assert.Equal(0, PlayerPrefs.GetInt("coins", 0));
+      Assert.Equal(0, saved("coins"));
       Assert.DoesNotContain("text label: 2", after(output, "click home"));
     }
 
@@ -78,8 +97,8 @@ namespace Game.Tests {
       var output = play(SECOND_WORLD + "click leftButton\n", coins: 500);
       Assert.Contains("text leftButtonText: Yes", after(output, "click buyWithCoins"));
       Assert.Contains("screen Car Select", after(output, "click leftButton"));
-      Assert.Equal(300, PlayerPrefs.GetInt("coins", 0));
-      Assert.Equal(1, PlayerPrefs.GetInt("world-City-unlocked", 0));
+      Assert.Equal(300, saved("coins"));
+      Assert.Equal(1, saved("world-City-unlocked"));
     }
 
     [Fact]
@@ -88,8 +107,8 @@ namespace Game.Tests {
       var refused = after(output, "click buyWithCoins");
       Assert.Contains("screen World Unlock", refused);
       Assert.DoesNotContain("text leftButtonText: Yes", refused);
-      Assert.Equal(100, PlayerPrefs.GetInt("coins", 0));
-      Assert.False(PlayerPrefs.HasKey("world-City-unlocked"));
+      Assert.Equal(100, saved("coins"));
+      Assert.False(has("world-City-unlocked"));
     }
   }
 }
