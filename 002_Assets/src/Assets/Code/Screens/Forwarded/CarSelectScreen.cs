@@ -182,8 +182,8 @@ namespace Assets.Code.Screens.Forwarded {
       /// <summary>
       /// While true, arrows, car clicks, swipes and back are ignored.
       /// </summary>
-      readonly IRxRef<bool> turnOffControls;
-      readonly IRxRef<bool> darkenBackgroundActive;
+      readonly IRxRef<bool> turnOffControls = RxRef.a(false);
+      readonly IRxRef<bool> darkenBackgroundActive = RxRef.a(false);
       public readonly WorldCarUnlocksController carUnlocksData;
       ImmutableArray<CarsSkinModel> cars;
       // This bool should be part of the CarouselScreenController and then each screen will store the info, but for now it's here.
