@@ -11,7 +11,7 @@ namespace Game.Tests {
   // second world bought with coins.
   public class WorldsAndLevelsTests : IDisposable {
     const string GATE = "click buttonRight\nclick buttonLeft\n",
-      FIRST_LEVEL = GATE + "click b(Clone)\nclick clickForwarder#3\nclick buttonPrefab(Clone)\nclick click#1\n",
+      FIRST_LEVEL = GATE + "click b(Clone)\nclick clickForwarder#3\nclick buttonPrefab(Clone)\nclick playButton\nclick click#1\n",
       SECOND_WORLD = GATE + "click b(Clone)\nclick clickForwarder#4\nclick buyWithCoins\n";
 
     // The player's saved values that the last run left.
