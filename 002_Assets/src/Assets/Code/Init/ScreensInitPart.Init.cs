@@ -171,10 +171,13 @@ namespace Assets.Code.Init {
           _buyExpBoostClicked.push(F.unit);
           break;
         default:
-          if (Log.d.isDebug()) Log.d.debug($"[ScreenEvent] not handled here: {evt}");
+          if (!onGameTypeScreenEvent(evt) && Log.d.isDebug()) Log.d.debug($"[ScreenEvent] not handled here: {evt}");
           break;
       }
     }
+
+    /// <summary>The screen events of a game type's own screens; true when it handled the event.</summary>
+    protected virtual bool onGameTypeScreenEvent(ScreenEvent evt) => false;
 
     /// <summary>The screen of the type that a screen event names, where the game has it.</summary>
     Option<GameUsableScreen> screenOf(ScreensEnum screenType) {
@@ -251,7 +254,7 @@ namespace Assets.Code.Init {
         foreach (var onLoad in levelObjects.SelectMany(go => go.GetComponentsInChildren<IOnLevelLoad>())) onLoad.run();
         var weaponData = args.mainArgs.commonArgs.modelsInitPart.weaponData;
         var levelInit = new PlayScreen.Init.LevelInit(
-          play, carOpt.get, play.playUIFor(playUIOpt.get, carOpt.get, weaponData), F.none<uint>(),
+          play, carOpt.get, minecraftPlayUI(play).getOrElse(play.playUIFor(playUIOpt.get, carOpt.get, weaponData)), F.none<uint>(),
           LEVEL_FINISH_DELAY,
           goHome: () => sc.goToNextScreen(screens.levelSelect.strict.value),
           restart: () => startLevel(level),
