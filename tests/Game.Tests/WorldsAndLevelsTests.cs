@@ -10,9 +10,11 @@ namespace Game.Tests {
   // The first world's first level played from the start's console to its finish or lost, and the
   // second world bought with coins.
   public class WorldsAndLevelsTests : IDisposable {
-    const string GATE = "click buttonRight\nclick buttonLeft\n",
-      FIRST_LEVEL = GATE + "click b(Clone)\nclick clickForwarder#3\nclick buttonPrefab(Clone)\nclick playButton\nclick click#1\n",
-      SECOND_WORLD = GATE + "click b(Clone)\nclick clickForwarder#4\nclick buyWithCoins\n";
+    // The first day's reward, claimed on the way to world select.
+    const int DAILY_COINS = 50;
+    const string WORLDS = "click buttonRight\nclick buttonLeft\nclick b(Clone)\nclick collect\nclick closeButton\n",
+      FIRST_LEVEL = WORLDS + "click clickForwarder#3\nclick buttonPrefab(Clone)\nclick playButton\nclick click#1\n",
+      SECOND_WORLD = WORLDS + "click clickForwarder#4\nclick buyWithCoins\n";
 
     // The player's saved values that the last run left.
     Fn<string, int> saved;
@@ -72,7 +74,7 @@ namespace Game.Tests {
       Assert.Contains("screen Play", after(output, "click click#1"));
       var finished = after(output, "send Car");
       Assert.Contains("screen Level Finished", finished);
-      var coins = saved("coins");
+      var coins = saved("coins") - DAILY_COINS;
       Assert.True(coins > 0);
       Assert.Contains($"text coinAmount: {coins}", finished);
       var levelSelect = after(output, "click home");
@@ -88,7 +90,7 @@ namespace Game.Tests {
       Assert.Contains("screen Play", revive);
       Assert.Contains("click watchAdButton", revive);
       Assert.Contains("screen Level Finished", after(output, "click declineButton"));
-      Assert.Equal(0, saved("coins"));
+      Assert.Equal(DAILY_COINS, saved("coins"));
       Assert.DoesNotContain("text label: 2", after(output, "click home"));
     }
 
@@ -97,13 +99,13 @@ namespace Game.Tests {
       var output = play(SECOND_WORLD + "click leftButton\n", coins: 500);
       Assert.Contains("text leftButtonText: Yes", after(output, "click buyWithCoins"));
       Assert.Contains("screen Car Select", after(output, "click leftButton"));
-      Assert.Equal(300, saved("coins"));
+      Assert.Equal(DAILY_COINS + 300, saved("coins"));
       Assert.Equal(1, saved("world-City-unlocked"));
     }
 
     [Fact]
     public void buyingAWorldWithTooFewCoinsIsRefused() {
-      var output = play(SECOND_WORLD, coins: 100);
+      var output = play(SECOND_WORLD, coins: 100 - DAILY_COINS);
       var refused = after(output, "click buyWithCoins");
       Assert.Contains("screen World Unlock", refused);
       Assert.DoesNotContain("text leftButtonText: Yes", refused);
