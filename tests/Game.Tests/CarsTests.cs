@@ -105,7 +105,7 @@ namespace Game.Tests {
     }
 
     [Fact]
-    public void thePonyEditionStartsAndThePonysColoursChangeWhenItIsDressed() {
+    public void thePonyEditionStartsThePonysColoursChangeWhenItIsDressedAndItsLevelIsPlayed() {
       Color body() {
         var slot = UnityEngine.Object.FindObjectOfType<PonyCustomizeScreen>().ponyAnimation.Skeleton.FindSlot("kunas");
         return new Color(slot.r, slot.g, slot.b);
@@ -115,6 +115,7 @@ namespace Game.Tests {
       var before = body();
       play(pony + "click tabButtonPrefab(Clone)#2\nclick itemButtonPrefab(Clone)#2\n", false, "pony");
       Assert.NotEqual(before, body());
+      Assert.Contains("screen Play", after(play(pony + "click play\nclick click#1\n", false, "pony"), "click click#1"));
     }
 
     [Fact]
