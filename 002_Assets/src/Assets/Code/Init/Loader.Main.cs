@@ -90,8 +90,12 @@ namespace Assets.Code.Init {
       // A build without a store has no in-app billing.
       var iab = GeneratedBuildInfo.iapStore.map(store => {
         var iaps = gameData.allIAPs(store).Select(_ => _.iap).ToImmutableArray();
+        // The App Store needs no setup; an Android store is chosen by its public key.
+        var os = store.storeKind == IAP.StoreKind.AppleStore
+          ? Either<TLPIAB.IOSInitData, TLPIAB.AndroidInitData>.Left(TLPIAB.IOSInitData.instance)
+          : Either<TLPIAB.IOSInitData, TLPIAB.AndroidInitData>.Right(new TLPIAB.AndroidInitData(store.publicKey));
         return TLPIAB.create(
-          analytics, Option<TLPIAB.InitData>.None, iaps,
+          analytics, F.some(new TLPIAB.InitData(os)), iaps,
           initData.sweetPricing.flatMap(sp => sp.toInitialized(store, iaps)), store
         );
       });
@@ -101,6 +105,12 @@ namespace Assets.Code.Init {
           RxVal.cached(false), s => s.isPurchased(item)
         ))
       );
+      // Subscriptions are checked where the build has a handler for its store (Google Play on Android).
+      var subscriptions = iab.flatMap(_ => _.billingSupported.value.flatten()).zip(SubscriptionHandler.factory,
+        (supported, factory) => factory(
+          (IAPStateProvider) supported, gameData.gameIAPs.subscriptionPlans.plan0.uniqueId,
+          gameData.gameIAPs.subscriptionPlans.plans, analytics
+        ));
       var fullGamePurchased = purchased(gameData.gameIAPs.fullGame);
       var adsDisabled = purchased(gameData.gameIAPs.noAds).zip(fullGamePurchased, F.or2);
 
@@ -132,7 +142,7 @@ namespace Assets.Code.Init {
         new BackgroundMusicPlayer(backgroundAudio.clip, backgroundAudio.volume, backgroundAudio),
         modelsInitPart, main.canvasCamera, controllerMouseCursor, controllerMouseCursorInScreens,
         main.gyroBackgroundParent, main.mainCamera, onInitializationFinishedP, screenDataP,
-        subscriptionActive: RxVal.cached(false), main.carMaterialFactory, carSkinModelFactory,
+        subscriptionActive: subscriptions.fold(RxVal.cached(false), _ => _.subscriptionActive), main.carMaterialFactory, carSkinModelFactory,
         main.defaultCarDriveAudio, consent
       );
 
@@ -167,7 +177,7 @@ namespace Assets.Code.Init {
         ),
         // This flavour has no promotion.
         F.none_, main.loadingCoverBinding,
-        Option<ISubscriptionHandler>.None, adsDisabled, gpsBinding, main.canvas.transform,
+        subscriptions, adsDisabled, gpsBinding, main.canvas.transform,
         WelvinorAPI.instance, leaderboardsAchievementsOpt
       );
     }

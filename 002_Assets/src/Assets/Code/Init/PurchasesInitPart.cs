@@ -10,6 +10,7 @@ using com.beltelor.ObroVia.tlpiab.subscriptions;
 using com.beltelor.TLPLib.Components;
 using com.beltelor.TLPLib.Concurrent;
 using com.beltelor.TLPLib.dispose;
+using com.beltelor.TLPLib.Extensions;
 using com.beltelor.TLPLib.Functional;
 using com.beltelor.TLPLib.Reactive;
 
@@ -67,6 +68,37 @@ namespace Assets.Code.Init {
       noAdsButton.onComplete(button => button.onClick.subscribe(tracker, _ =>
         purchaseItem(sc, useParentalGate, analytics, iab, args.iab.noAds, screens, dialogFactory)
       ));
+      // A no-ads click in a level opens the no-ads screen: no ads alone, or the whole game.
+      screensInitPart.onNoAdsClicked.subscribe(tracker, _ => sc.goToNextScreen(screens.noAds.strict));
+      screens.noAds.onComplete(noAds => {
+        noAds.setItemPrice(iab.getState(args.iab.noAds));
+        noAds.setAllContentPrice(iab.getState(args.iab.fullGame));
+        noAds.buyOneItem.onClick.subscribe(tracker, _ =>
+          purchaseItem(sc, useParentalGate, analytics, iab, args.iab.noAds, screens, dialogFactory)
+        );
+        noAds.buyAllContent.onClick.subscribe(tracker, _ => buyAllClicked(iab, false));
+      });
+      // The subscription banner: its own gate before the plans, each plan bought from its button.
+      foreach (var subscription in screensInitPart.subscriptionOpt) {
+        subscription.authorizeClicked.subscribe(tracker, _ =>
+          sc.goToNextScreen(screens.parentalGate.strict.show(subscription.authorize, nameof(subscription)))
+        );
+        var buttons = new[] { subscription.subButton1, subscription.subButton2, subscription.subButton3 };
+        foreach (var (button, plan) in buttons.zip(args.iab.subscriptionPlans.plans)) {
+          button.setPeriod(plan.googlePlayBillingPeriod);
+          iab.getState(plan).storePrice.onComplete(price => button.setPriceText(price.displayPrice));
+          button.clickForwarder.onClick.subscribe(tracker, _ =>
+            purchaseItem(sc, false, analytics, iab, plan, screens, dialogFactory)
+          );
+        }
+        foreach (var handler in subscriptions)
+          subscription.alreadySubscribedClicked.subscribe(tracker, _ => handler.checkIfSubscribed());
+      }
+      // The shop's boost button asks for the experience boost.
+      screensInitPart.buyExpBoostClicked.subscribe(tracker, _ => {
+        foreach (var expBoost in args.iab.expBoostIapOpt.value)
+          purchaseItem(sc, useParentalGate, analytics, iab, expBoost, screens, dialogFactory);
+      });
     }
 
     protected abstract void onItemPurchaseComplete(ITLPSupportedIAB iab, IAP iap, bool purchaseSuccessful);

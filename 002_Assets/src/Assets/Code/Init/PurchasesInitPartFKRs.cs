@@ -320,6 +320,11 @@ namespace Assets.Code.Init {
                 });
             }
             setupCoinView(coinsModule.view.strict);
+            foreach (var shopButton in screens.start.shopButtonOpt)
+                shopButton.uiClick().subscribe(tracker, _ => {
+                    analytics.report(new AE_MainMenu(AE_MainMenu.Button.Shop));
+                    sc.goToNextScreen(new ShopScreen.Init.InitEphemeral(shopScreen.strict, ShopScreen.Init.ShopTab.Coins));
+                });
 
             // Gem view wiring exists only when the premium currency module is present.
             foreach (var premiumCurrencyModule in premiumCurrencyModuleOpt) {

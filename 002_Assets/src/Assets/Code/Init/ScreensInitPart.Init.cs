@@ -11,6 +11,7 @@ using Assets.Code.Screens.Events;
 using Assets.Code.Screens.LevelFinish;
 using Assets.Code.Screens.MoreGames;
 using Assets.Code.Screens.PlayUI;
+using Assets.Code.UI;
 using Assets.modules.screen_controller;
 using Code.Screens.Forwarded;
 using com.beltelor.ObroVia;
@@ -64,8 +65,8 @@ namespace Assets.Code.Init {
             args.ggPromotion, createStartScreenMiniGamesButton, args.mainArgs.unlockedFeatures,
             args.mainArgs.gpsBinding, args.leaderboardsAchievementsOpt, analytics, gamePrefs,
             adsPart.adsDisabled, adsPart.rewardedAds, gameData.settingsButton, gameData.aboutButtonOpt,
-            // The shop button needs the game type's shop screen, which the start screen can't open.
-            F.none<GameObject>(),
+            // The purchases part opens the game type's shop from it.
+            fkrGameDataOpt.flatMap(_ => _.shopButtonOpt.value),
             enableCoinsView: maybeCoinsModuleOpt.isSome
           ),
           settings => new SettingsScreen.Init(settings, iabOpt, analytics, eventStream, dialogFactory),
@@ -106,6 +107,14 @@ namespace Assets.Code.Init {
           )
         );
       }
+      // The subscription banner shows over the start screen where the store has subscriptions.
+      subscriptionOpt = args.mainArgs.subscriptions.map(handler => new SubscriptionBinding.Init(
+        screens.subscriptionPrefab.clone(parent: additionalButtonsPanel), analytics, handler.subscriptionActive,
+        handler.contactingServer, args.gameConfigCommon.subscriptionData, args.lorvarelXPromoConfig.future.value, tracker
+      ));
+      foreach (var subscription in subscriptionOpt) isStartScreen.subscribe(tracker, start => subscription.setDisplayState(
+        start ? SubscriptionBinding.DisplayState.TopBarVisible : SubscriptionBinding.DisplayState.Closed
+      ));
       using (timing.frameScope("ScreenController")) {
         sc = new ScreenController(
           analytics, new InitialScreen(), eventStream, args.mainArgs.ignoreBackPresses, null
@@ -284,6 +293,12 @@ namespace Assets.Code.Init {
         case ScreenEventBuyExpBoostClicked _:
           _buyExpBoostClicked.push(F.unit);
           break;
+        case ScreenEventOpenUpgradeScreen _:
+          foreach (var screen in screenOf(ScreensEnum.WeaponsUpgrade)) sc.goToNextScreen(screen);
+          break;
+        case ScreenEventNeedMorePremiumCurrency _:
+          foreach (var screen in screenOf(ScreensEnum.Shop)) sc.goToNextScreen(screen);
+          break;
         default:
           if (Log.d.isDebug()) Log.d.debug($"[ScreenEvent] not handled here: {evt}");
           break;
@@ -301,13 +316,14 @@ namespace Assets.Code.Init {
         case ScreensEnum.About: return F.some<GameUsableScreen>(screens.about.strict);
         case ScreensEnum.FinishedAllLevels: return F.some<GameUsableScreen>(moreGames.finishedAllLevels.strict);
         default:
-          Log.d.error($"[ScreenEvent] no screen of type {screenType}");
-          return F.none<GameUsableScreen>();
+          var screen = gameTypeScreen(screenType);
+          if (screen.isNone) Log.d.error($"[ScreenEvent] no screen of type {screenType}");
+          return screen;
       }
     }
 
     /// <summary>The level after the one played, or the level select once the world is done.</summary>
-    void startNextLevel() {
+    protected void startNextLevel() {
       var world = selectedWorld.value;
       var next = selectedLevel.fold(_ => F.none<LevelId>(), level => new LevelId(level.value + 1).some())
         .filter(level => level.value < world.binding.numberOfLevels && world.canPlayLevel(level));

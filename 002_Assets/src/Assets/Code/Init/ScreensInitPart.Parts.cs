@@ -2,6 +2,7 @@ using System;
 using Assets.Code.Currency;
 using Assets.Code.Experience;
 using Assets.Code.MiniGames;
+using Assets.Code.Screens;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Shop;
 using Assets.modules.screen_controller;
@@ -29,6 +30,8 @@ namespace Assets.Code.Init {
     protected virtual Option<VirtualCoinsModule.Init> maybeCoinsModuleOpt => F.none_;
     protected virtual Option<VirtualPremiumCurrencyModule.Init> maybePremiumCurrencyModuleOpt => F.none_;
     protected virtual Option<LevelUpModule.Init> levelUpModule => F.none_;
+    /// <summary>The game type's own screen of the type that a screen event names, where it has one.</summary>
+    protected virtual Option<GameUsableScreen> gameTypeScreen(ScreensEnum screenType) => F.none_;
 
     Option<CreateMiniGamesWorldFn> createMinigamesWorld => miniGamesOpt.map<CreateMiniGamesWorldFn>(
       miniGames => parent => {

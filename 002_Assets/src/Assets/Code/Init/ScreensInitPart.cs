@@ -38,7 +38,7 @@ namespace Assets.Code.Init {
 
     private readonly IEnumerable<LazyVal<IScreen<ScreensEnum>>> additionalScreens;
     
-    private Option<SubscriptionBinding.Init> subscriptionOpt = F.none<SubscriptionBinding.Init>();
+    public Option<SubscriptionBinding.Init> subscriptionOpt { get; private set; } = F.none<SubscriptionBinding.Init>();
     private readonly bool useWorldSelectScreen;
     private readonly Option<MiniGamesInitData> miniGamesOpt;
     private SoundInfo.AudioOperations voiceOver = SoundInfo.AudioOperations.empty;

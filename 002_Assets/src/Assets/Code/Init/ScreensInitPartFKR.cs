@@ -1,14 +1,17 @@
 using System.Collections.Generic;
+using System.Linq;
 using Assets.Code.Configuration;
 using Assets.Code.Currency;
 using Assets.Code.Daily;
 using Assets.Code.Experience;
 using Assets.Code.GameType;
 using Assets.Code.Models;
+using Assets.Code.Screens;
 using Assets.Code.Screens.CarCustomization;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Lottery;
 using Assets.Code.Screens.Shop;
+using Assets.Code.Weapons;
 using Assets.modules.screen_controller;
 using com.beltelor.ObroVia.Components.MouseCursor;
 using com.beltelor.ObroVia.Analytics;
@@ -71,19 +74,23 @@ namespace Assets.Code.Init {
     /// config has its settings.
     /// </summary>
     public readonly Option<LazyVal<CarCustomizationScreen.Init>> customizationScreenOpt;
+    /// <summary>The weapon upgrade screen: there only with weapons, a SolvoNor level-up and gems.</summary>
+    readonly Option<LazyVal<WeaponUpgradeScreen.Init>> weaponUpgradeScreenOpt;
 
-    public ScreensInitPartFKR(ScreensInitPartArgsFKR args) : this(args, screens(args)) {}
+    public ScreensInitPartFKR(ScreensInitPartArgsFKR args) : this(args, screens(args), weaponUpgradeScreen(args)) {}
 
     ScreensInitPartFKR(
       ScreensInitPartArgsFKR args,
-      Tpl<LazyVal<ShopScreen.Init>, LazyVal<LotteryScreen.Init>> screens
+      Tpl<LazyVal<ShopScreen.Init>, LazyVal<LotteryScreen.Init>> screens,
+      Option<LazyVal<WeaponUpgradeScreen.Init>> weaponUpgradeScreen
     ) : base(args.baseArgs, new [] {
       screens._1.upcast<ShopScreen.Init, IScreen<ScreensEnum>>(),
       screens._2.upcast<LotteryScreen.Init, IScreen<ScreensEnum>>()
-    }) {
+    }.Concat(weaponUpgradeScreen.map(_ => _.upcast<WeaponUpgradeScreen.Init, IScreen<ScreensEnum>>()))) {
       fkrArgs = args;
       shopScreen = screens._1;
       lotteryScreen = screens._2;
+      weaponUpgradeScreenOpt = weaponUpgradeScreen;
       var baseArgs = args.baseArgs;
       customizationScreenOpt = args.data.customizationData.zip(args.gameConfig.carCustomization).map(t =>
         F.loggedLazy("CarCustomizationScreen", () => new CarCustomizationScreen.Init(
@@ -110,6 +117,32 @@ namespace Assets.Code.Init {
         baseArgs.selectedWorld, baseArgs.carMaterialFactory
       ));
       return F.t(shop, lottery);
+    }
+
+    static Option<LazyVal<WeaponUpgradeScreen.Init>> weaponUpgradeScreen(ScreensInitPartArgsFKR args) {
+      var baseArgs = args.baseArgs;
+      return baseArgs.mainArgs.commonArgs.modelsInitPart.weaponData
+        .zip(args.levelUpModule.flatMap(_ => F.opt(_ as SolvoNorLevelUpModule.Init)))
+        .zip(args.premiumCurrencyModuleOpt, (t, gems) => F.loggedLazy("WeaponUpgradeScreen", () => new WeaponUpgradeScreen.Init(
+          t._1.weaponUpgradeScreen.clone(), t._1.weapons, t._2, gems, baseArgs.dialogFactory,
+          baseArgs.carMaterialFactory, baseArgs.eventStream, baseArgs.adsPart.rewardedAds
+        )));
+    }
+
+    /// <summary>
+    /// The shop opens on its gems when more are needed; the weapon upgrade screen shows the selected
+    /// car and plays the next level from it.
+    /// </summary>
+    protected override Option<GameUsableScreen> gameTypeScreen(ScreensEnum screenType) {
+      switch (screenType) {
+        case ScreensEnum.Shop:
+          return F.some<GameUsableScreen>(new ShopScreen.Init.InitEphemeral(shopScreen.strict, ShopScreen.Init.ShopTab.Gems));
+        case ScreensEnum.WeaponsUpgrade:
+          return weaponUpgradeScreenOpt.map(screen => (GameUsableScreen) new WeaponUpgradeScreen.Init.Refresh(
+            screen.strict, selectedCar.value.getOrElse(args.allCars.models[0]), startNextLevel
+          ));
+        default: return F.none_;
+      }
     }
 
     protected override Option<ShopDialog> createShopDialog() => fkrArgs.createShopDialog.some();
