@@ -4,8 +4,12 @@ namespace com.beltelor.TLPLib.Functional {
   public static class LazyValOps {
     public static LazyVal<B> upcast<A, B>(this LazyVal<A> lazy) where A : B => lazy.lazyMap(a => (B) a);
 
-    /// <summary>A lazy value that maps this one, a projection of it.</summary>
-    public static LazyVal<B> project<A, B>(this LazyVal<A> lazy, Fn<A, B> mapper) => lazy.lazyMap(mapper);
+    /// <summary>A lazy value that maps this one, a projection of it: computed with it, by whoever asks for either.</summary>
+    public static LazyVal<B> project<A, B>(this LazyVal<A> lazy, Fn<A, B> mapper) {
+      var projection = lazy.lazyMap(mapper);
+      lazy.onComplete(_ => { var __ = projection.strict; });
+      return projection;
+    }
 
     /// <summary>Completes when the value gets computed, by whoever asks for it.</summary>
     public static Future<A> asFuture<A>(this LazyVal<A> lazy) =>
