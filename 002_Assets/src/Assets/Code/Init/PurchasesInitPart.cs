@@ -65,10 +65,8 @@ namespace Assets.Code.Init {
       Option<ISubscriptionHandler> subscriptions, ITLPSupportedIAB iab, ImmutableArray<WorldModel> wModels,
       LazyVal<UIClickForwarder> noAdsButton
     ) {
-      noAdsButton.onComplete(button => button.onClick.subscribe(tracker, _ =>
-        purchaseItem(sc, useParentalGate, analytics, iab, args.iab.noAds, screens, dialogFactory)
-      ));
-      // A no-ads click in a level opens the no-ads screen: no ads alone, or the whole game.
+      // A no-ads click (the settings' noAdsButton, a level's pause panel) opens the no-ads screen:
+      // no ads alone, or the whole game.
       screensInitPart.onNoAdsClicked.subscribe(tracker, _ => sc.goToNextScreen(screens.noAds.strict));
       screens.noAds.onComplete(noAds => {
         noAds.setItemPrice(iab.getState(args.iab.noAds));

@@ -139,7 +139,7 @@ namespace Assets.Code.Init {
           return F.some<GameUsableScreen>(new ShopScreen.Init.InitEphemeral(shopScreen.strict, ShopScreen.Init.ShopTab.Gems));
         case ScreensEnum.WeaponsUpgrade:
           return weaponUpgradeScreenOpt.map(screen => (GameUsableScreen) new WeaponUpgradeScreen.Init.Refresh(
-            screen.strict, selectedCar.value.getOrElse(args.allCars.models[0]), startNextLevel
+            screen.strict, selectedCar.value.getOrElse(args.allCars.models[0]), NextLevelClicked
           ));
         default: return F.none_;
       }
