@@ -1,6 +1,7 @@
 // Stand-in for OpenIAB (OnePF's in-app billing for Unity): the store. Billing is supported, but
 // nothing is bought: a purchase is cancelled by the user, unless a test pays for it with
-// setPurchase. Answers come at once through OpenIABEventManager's events.
+// setPurchase. The products it lists (and their prices) are the ones the host or a test gives it
+// with setProduct. Answers come at once through OpenIABEventManager's events.
 using System;
 using System.Collections.Generic;
 
@@ -13,9 +14,17 @@ namespace OnePF {
     static readonly HashSet<string> paid = new HashSet<string>();
     /// <summary>Purchases made and not consumed yet.</summary>
     static readonly List<Purchase> owned = new List<Purchase>();
+    /// <summary>The products the store lists, with their prices, as its console has them.</summary>
+    static readonly List<SkuDetails> listed = new List<SkuDetails>();
 
     /// <summary>Test hook: the user pays for the next purchase of sku.</summary>
     public static void setPurchase(string sku) { paid.Add(sku); }
+
+    /// <summary>Host and test hook: the store lists sku at the price in cents, in euros.</summary>
+    public static void setProduct(string sku, int priceCents) {
+      listed.RemoveAll(d => d.Sku == sku);
+      listed.Add(new SkuDetails(sku, priceCents));
+    }
 
     public static void enableDebugLogging(bool enabled, string tag) {
       debugLogging = enabled;
@@ -29,7 +38,7 @@ namespace OnePF {
 
     public static void queryInventory(string[] skus) {
       OpenIABEventManager.queryInventorySucceeded(
-        new Inventory(owned.FindAll(p => Array.IndexOf(skus, p.Sku) >= 0), new List<SkuDetails>())
+        new Inventory(owned.FindAll(p => Array.IndexOf(skus, p.Sku) >= 0), listed.FindAll(d => Array.IndexOf(skus, d.Sku) >= 0))
       );
     }
 

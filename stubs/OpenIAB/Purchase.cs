@@ -26,6 +26,13 @@ namespace OnePF {
     public string Price { get; }
     public string PriceValue { get; }
     public string CurrencyCode { get; }
+
+    internal SkuDetails(string sku, int priceCents) {
+      Sku = sku;
+      PriceValue = (priceCents / 100m).ToString(System.Globalization.CultureInfo.InvariantCulture);
+      Price = "€" + PriceValue;
+      CurrencyCode = "EUR";
+    }
   }
 
   public class Inventory {
