@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+  // The shop, no-ads and weapon upgrades, played through the start's console. Each start is a new
+  // process, with a store that has sold nothing yet.
+  public class ShopTests {
+    const string GATE = "click buttonRight", AGREE = "click buttonLeft";
+
+    // The program's code and the engine stand-in loaded afresh, as a new start of the program.
+    class NewProcess : AssemblyLoadContext, IDisposable {
+      public NewProcess() : base("new process", true) { }
+      protected override Assembly Load(AssemblyName name) =>
+        name.Name == "Start" || name.Name == "Game" || name.Name == "Stubs"
+          ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+      public object call(string type, string method, params object[] args) =>
+        LoadFromAssemblyName(new AssemblyName("Stubs")).GetType(type)
+          .GetMethod(method, args.Select(a => a.GetType()).ToArray()).Invoke(null, args);
+      public void Dispose() => Unload();
+    }
+
+    // The player: each command is made from what the screen showed so far, as a player reads it.
+    class Player : TextReader {
+      readonly StringWriter screen;
+      readonly Func<string, string>[] commands;
+      int next;
+      public Player(StringWriter screen, Func<string, string>[] commands) { this.screen = screen; this.commands = commands; }
+      public override string ReadLine() => next < commands.Length ? commands[next++](screen.ToString()) : null;
+    }
+
+    static Func<string, string> type(string command) => _ => command;
+    // The parental gate's right answer: the button whose label is the product asked for.
+    static readonly Func<string, string> answer = shown => {
+      var gate = shown.Substring(shown.LastIndexOf("screen Parental Gate"));
+      var q = Regex.Match(gate, @"questionText: (\d+) x (\d+)");
+      var labels = Regex.Matches(gate, @"text label: (\d+)").Select(m => m.Groups[1].Value).ToList();
+      return "click button(Clone)#" + (labels.IndexOf((int.Parse(q.Groups[1].Value) * int.Parse(q.Groups[2].Value)).ToString()) + 1);
+    };
+
+    // Runs the start program in the process; gives what it printed after each command.
+    static string[] run(NewProcess process, params Func<string, string>[] commands) {
+      var output = new StringWriter();
+      var (stdin, stdout) = (Console.In, Console.Out);
+      Console.SetIn(new Player(output, commands));
+      Console.SetOut(output);
+      try { process.LoadFromAssemblyName(new AssemblyName("Start")).EntryPoint.Invoke(null, new object[] { new string[0] }); }
+      finally { Console.SetIn(stdin); Console.SetOut(stdout); }
+      Assert.DoesNotContain("Exception", output.ToString());
+      return output.ToString().Split("\n> ").Skip(1).ToArray();
+    }
+
+    static void startWith(int coins, int gems) {
+      PlayerPrefs.DeleteAll();
+      PlayerPrefs.SetInt("coins", coins);
+      PlayerPrefs.SetInt("premium-currency", gems);
+      PlayerPrefs.Save();
+    }
+
+    // The shop button opens the shop; a coin pack goes through the parental gate to the store,
+    // where nobody pays: the purchase fails and the coins stay as they were.
+    [Fact]
+    public void aShopPurchaseNobodyPaysFailsAndChangesNothing() {
+      startWith(coins: 0, gems: 0);
+      using var process = new NewProcess();
+      var after = run(process, type(GATE), type(AGREE), type("click shopButton(Clone)"), type("click coins1"), answer);
+      Assert.StartsWith("click shopButton(Clone)\nscreen Shop", after[2]);
+      Assert.Contains("text price: €0.99", after[2]);
+      Assert.Contains("screen Parental Gate", after[3]);
+      Assert.Contains("screen Start", after[4]);
+      Assert.Equal(0, process.call("UnityEngine.PlayerPrefs", "GetInt", "coins", 0));
+    }
+
+    // The settings' no-ads button opens the no-ads screen; no ads bought there (the test pays the
+    // store) is owned, and with the ads off the settings no longer offer it.
+    [Fact]
+    public void aPaidNoAdsIsOwnedAndTurnsTheAdsOff() {
+      startWith(coins: 0, gems: 0);
+      using var process = new NewProcess();
+      var after = run(process, type(GATE), type(AGREE), type("click settingsButton(Clone)"), type("click noAds"),
+        _ => { process.call("OnePF.OpenIAB", "setPurchase", "no_ads"); return "click buyOneItem"; },
+        answer, type("click settingsButton(Clone)"));
+      Assert.Contains("click noAds", after[2]);
+      Assert.Contains("screen No Ads", after[3]);
+      Assert.Contains("text oneItemPrice: €1.49", after[3]);
+      Assert.Contains("screen Settings", after[6]);
+      Assert.DoesNotContain("click noAds", after[6]);
+    }
+  }
+}
