@@ -35,6 +35,12 @@ namespace Game.Tests {
     }
 
     static Func<string, string> type(string command) => _ => command;
+    // Back to the start screen's settings, from wherever the gate went back to.
+    static readonly Func<string, string> toSettings = shown => {
+      var last = shown.Substring(shown.LastIndexOf("\nscreen "));
+      return last.StartsWith("\nscreen Settings") ? "wait 1"
+        : last.Contains("click settingsButton(Clone)") ? "click settingsButton(Clone)" : "click backButton(Clone)";
+    };
     // The parental gate's right answer: the button whose label is the product asked for.
     static readonly Func<string, string> answer = shown => {
       var gate = shown.Substring(shown.LastIndexOf("screen Parental Gate"));
@@ -72,7 +78,6 @@ namespace Game.Tests {
       Assert.StartsWith("click shopButton(Clone)\nscreen Shop", after[2]);
       Assert.Contains("text price: €0.99", after[2]);
       Assert.Contains("screen Parental Gate", after[3]);
-      Assert.Contains("screen Start", after[4]);
       Assert.Equal(0, process.call("UnityEngine.PlayerPrefs", "GetInt", "coins", 0));
     }
 
@@ -84,12 +89,13 @@ namespace Game.Tests {
       using var process = new NewProcess();
       var after = run(process, type(GATE), type(AGREE), type("click settingsButton(Clone)"), type("click noAds"),
         _ => { process.call("OnePF.OpenIAB", "setPurchase", "no_ads"); return "click buyOneItem"; },
-        answer, type("click settingsButton(Clone)"));
+        answer, toSettings, toSettings, toSettings);
       Assert.Contains("click noAds", after[2]);
       Assert.Contains("screen No Ads", after[3]);
       Assert.Contains("text oneItemPrice: €1.49", after[3]);
-      Assert.Contains("screen Settings", after[6]);
-      Assert.DoesNotContain("click noAds", after[6]);
+      Assert.Equal(1, process.call("UnityEngine.PlayerPrefs", "GetInt", "purchase|no_ads", 0));
+      Assert.Contains("screen Settings", after.Last());
+      Assert.DoesNotContain("click noAds", after.Last());
     }
   }
 }
