@@ -97,5 +97,43 @@ namespace Game.Tests {
       Assert.Contains("screen Settings", after.Last());
       Assert.DoesNotContain("click noAds", after.Last());
     }
+
+    // The City, bought with coins, is the weapons game's: the first finish with gems leads on to the
+    // weapon upgrades, where the first weapon's upgrade button asks for its gem price.
+    static readonly Func<string, string>[] TO_WEAPON_UPGRADE = new[] {
+      GATE, AGREE, "click b(Clone)", "click collect", "click closeButton", "click clickForwarder#4", "click buyWithCoins",
+      "click leftButton", "click buttonPrefab(Clone)", "click click#1", "send Car OnTriggerEnter2D Finish", "click next",
+      "click upgradeBtn#1"
+    }.Select(type).ToArray();
+
+    // What the screen showed after the command.
+    static string at(string[] after, string command) => after.Last(block => block.StartsWith(command + "\n"));
+
+    // With enough gems the upgrade is confirmed: the weapon's level goes up and its price is spent.
+    [Fact]
+    public void aWeaponUpgradeWithEnoughGemsRaisesItsLevelAndSpendsThem() {
+      startWith(coins: 500, gems: 25);
+      using var process = new NewProcess();
+      var after = run(process, TO_WEAPON_UPGRADE.Append(type("click popupYes")).ToArray());
+      Assert.Contains("screen Weapons Upgrade", at(after, "click next"));
+      Assert.Contains("text popupPrice: 10", at(after, "click upgradeBtn#1"));
+      Assert.Contains("text level: 2", at(after, "click popupYes"));
+      Assert.Equal(1, process.call("UnityEngine.PlayerPrefs", "GetInt", "weapon-level|blaster", 0));
+      Assert.Equal(15, process.call("UnityEngine.PlayerPrefs", "GetInt", "premium-currency", 0));
+    }
+
+    // With too few gems the upgrade is refused: the shop opens on its gems, and nothing is spent.
+    [Fact]
+    public void aWeaponUpgradeWithTooFewGemsIsRefused() {
+      startWith(coins: 500, gems: 5);
+      using var process = new NewProcess();
+      var after = run(process, TO_WEAPON_UPGRADE);
+      Assert.Contains("screen Weapons Upgrade", at(after, "click next"));
+      var refused = at(after, "click upgradeBtn#1");
+      Assert.Contains("screen Shop", refused);
+      Assert.Contains("click gems1", refused);
+      Assert.Equal(0, process.call("UnityEngine.PlayerPrefs", "GetInt", "weapon-level|blaster", 0));
+      Assert.Equal(5, process.call("UnityEngine.PlayerPrefs", "GetInt", "premium-currency", 0));
+    }
   }
 }
