@@ -102,7 +102,7 @@ namespace Game.Tests {
     // weapon upgrades, where the first weapon's upgrade button asks for its gem price.
     static readonly Func<string, string>[] TO_WEAPON_UPGRADE = new[] {
       GATE, AGREE, "click b(Clone)", "click collect", "click closeButton", "click clickForwarder#4", "click buyWithCoins",
-      "click leftButton", "click buttonPrefab(Clone)", "click click#1", "send Car OnTriggerEnter2D Finish", "click next",
+      "click leftButton", "click buttonPrefab(Clone)", "click playButton", "click click#1", "send Car OnTriggerEnter2D Finish", "click next",
       "click upgradeBtn#1"
     }.Select(type).ToArray();
 
