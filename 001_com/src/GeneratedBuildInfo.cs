@@ -11,8 +11,6 @@ using UnityEngine;
 /// are not set in it.
 /// </summary>
 public static class GeneratedBuildInfo {
-  public static GameFlavor flavor => FKRsGeneratedBuildInfo.flavor;
-
   public static string bundleIdentifier => Application.identifier;
   public static string productName => Application.productName;
   public static readonly VersionNumber bundleVersion = VersionNumber.parse(Application.version);

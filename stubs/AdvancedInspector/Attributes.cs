@@ -117,7 +117,5 @@ namespace AdvancedInspector {
 
   // Gives the inspector's header and footer to the class that draws them.
   public interface IInspectorRunning {
-    void OnHeaderGUI();
-    void OnFooterGUI();
   }
 }

@@ -50,7 +50,6 @@ namespace DG.Tweening {
 
     public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
     public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { t.onPlay = action; return t; }
-    public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
     public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
     public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
 
@@ -125,8 +124,6 @@ namespace DG.Tweening {
 
     public static void Rewind(this Tween t, bool includeDelay = true) => t.rewind(includeDelay);
 
-    public static void Complete(this Tween t) => t.complete();
-
     public static void Kill(this Tween t, bool complete = false) => t.kill(complete);
 
     public static void Goto(this Tween t, float to, bool andPlay = false) {
@@ -139,9 +136,6 @@ namespace DG.Tweening {
 
     public static float Duration(this Tween t, bool includeLoops = true) =>
       includeLoops ? t.fullDuration : t.duration;
-
-    public static bool IsActive(this Tween t) => t.active;
-    public static bool IsPlaying(this Tween t) => t.active && t.isPlaying;
 
     // For a coroutine: waits until the tween has completed or been killed.
     public static CustomYieldInstruction WaitForCompletion(this Tween t) => new WaitForCompletionInstruction(t);

@@ -13,10 +13,6 @@ namespace DG.Tweening {
       public Func<TweenerCore<T, T, TOpt>, float, T> evaluate;
     }
 
-    internal static readonly Kind<float, FloatOptions> single = new Kind<float, FloatOptions> {
-      add = (a, b) => a + b,
-      evaluate = (t, e) => t.startValue + (t.endValue - t.startValue) * e
-    };
     internal static readonly Kind<Vector2, VectorOptions> vector2 = new Kind<Vector2, VectorOptions> {
       add = (a, b) => a + b,
       evaluate = (t, e) => Vector2.LerpUnclamped(t.startValue, t.endValue, e)

@@ -64,7 +64,6 @@ namespace Spine {
   }
 
   public abstract class Attachment {
-    public string Name;
   }
 
   public class RegionAttachment : Attachment {
@@ -95,7 +94,6 @@ namespace Spine {
 
   public class Skeleton {
     public SkeletonData data;
-    public SkeletonData Data => data;
     public ExposedList<Slot> Slots = new ExposedList<Slot>();
     public Skin skin;
     public float r = 1, g = 1, b = 1, a = 1;
@@ -188,9 +186,7 @@ namespace Spine {
   }
 
   public class AtlasPage {
-    public string name;
     public object rendererObject;
-    public int width, height;
   }
 
   public class AtlasRegion {

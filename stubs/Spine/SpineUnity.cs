@@ -11,7 +11,6 @@ namespace Spine.Unity {
   public interface ISkeletonAnimation {
     event UpdateBonesDelegate UpdateLocal;
     event UpdateBonesDelegate UpdateComplete;
-    Skeleton Skeleton { get; }
   }
 
   public class SkeletonDataAsset : ScriptableObject {

@@ -42,23 +42,11 @@ namespace UTNotifications {
       return true;
     }
 
-    public void PostLocalNotification(
-      string title, string text, int id, IDictionary<string, string> userData, string notificationProfile
-    ) => add(new Notification(id, title, text, userData, notificationProfile, DateTime.Now, 0));
-
     public void ScheduleNotification(
       int triggerInSeconds, string title, string text, int id, IDictionary<string, string> userData,
       string notificationProfile
     ) => add(new Notification(
       id, title, text, userData, notificationProfile, DateTime.Now.AddSeconds(triggerInSeconds), 0
-    ));
-
-    public void ScheduleNotificationRepeating(
-      int firstTriggerInSeconds, int intervalSeconds, string title, string text, int id,
-      IDictionary<string, string> userData, string notificationProfile
-    ) => add(new Notification(
-      id, title, text, userData, notificationProfile, DateTime.Now.AddSeconds(firstTriggerInSeconds),
-      intervalSeconds
     ));
 
     public void CancelNotification(int id) => notifications.RemoveAll(n => n.id == id);

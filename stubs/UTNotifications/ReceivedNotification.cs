@@ -9,15 +9,5 @@ namespace UTNotifications {
     public readonly int id;
     public readonly IDictionary<string, string> userData;
     public readonly string notificationProfile;
-
-    public ReceivedNotification(
-      string title, string text, int id, IDictionary<string, string> userData, string notificationProfile
-    ) {
-      this.title = title;
-      this.text = text;
-      this.id = id;
-      this.userData = userData;
-      this.notificationProfile = notificationProfile;
-    }
   }
 }

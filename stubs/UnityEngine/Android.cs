@@ -29,7 +29,5 @@ namespace UnityEngine {
   public class AndroidJavaProxy {
     public AndroidJavaProxy(string javaInterface) { throw AndroidJni.unavailable(); }
     public AndroidJavaProxy(AndroidJavaClass javaInterface) { throw AndroidJni.unavailable(); }
-
-    public virtual AndroidJavaObject Invoke(string methodName, object[] args) { throw AndroidJni.unavailable(); }
   }
 }

@@ -7,18 +7,10 @@ using System.Linq;
 namespace UnityEngine {
   public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
-  public class AnimatorControllerParameter {
-    public string name { get; set; }
-    public AnimatorControllerParameterType type { get; set; }
-  }
-
   public sealed class Animator : Behaviour {
     /// <summary>A list, so that Instantiate gives the copy its own values.</summary>
     readonly List<(string name, AnimatorControllerParameterType type, object value)> values =
       new List<(string, AnimatorControllerParameterType, object)>();
-
-    public AnimatorControllerParameter[] parameters =>
-      values.Select(v => new AnimatorControllerParameter { name = v.name, type = v.type }).ToArray();
 
     void set(string name, AnimatorControllerParameterType type, object value) {
       values.RemoveAll(v => v.name == name);

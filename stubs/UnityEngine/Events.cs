@@ -17,7 +17,6 @@ namespace UnityEngine.Events {
   [Serializable]
   public class UnityEvent : UnityEventBase {
     public void AddListener(UnityAction call) { calls = Delegate.Combine(calls, call); }
-    public void RemoveListener(UnityAction call) { calls = Delegate.RemoveAll(calls, call); }
     public void Invoke() { ((UnityAction) calls)?.Invoke(); }
   }
 

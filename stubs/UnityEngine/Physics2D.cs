@@ -72,8 +72,6 @@ namespace UnityEngine {
     public Vector2 point { get; set; }
     public Vector2 normal { get; set; }
     public float distance { get; set; }
-
-    public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
   }
 
   public static class Physics2D {

@@ -150,7 +150,6 @@ namespace UnityEngine {
 
     void set(int id, object value) { values.RemoveAll(v => v.id == id); values.Add((id, value)); }
 
-    public void SetFloat(string name, float value) { set(Shader.PropertyToID(name), value); }
     public void SetFloat(int nameID, float value) { set(nameID, value); }
     public void SetVector(string name, Vector4 value) { set(Shader.PropertyToID(name), value); }
     public void SetVector(int nameID, Vector4 value) { set(nameID, value); }
@@ -171,7 +170,6 @@ namespace UnityEngine {
 
     public void Clear() { values.Clear(); }
     public void SetTexture(string name, Texture value) { values[Shader.PropertyToID(name)] = value; }
-    public void SetTexture(int nameID, Texture value) { values[nameID] = value; }
   }
 
   public sealed class Mesh : Object {
@@ -274,7 +272,6 @@ namespace UnityEngine {
     float? _aspect;
     /// <summary>The screen's width over its height, unless set.</summary>
     public float aspect { get => _aspect ?? (float) Screen.width / Screen.height; set => _aspect = value; }
-    public Color backgroundColor { get; set; }
     public RenderTexture targetTexture { get; set; }
     public TransparencySortMode transparencySortMode { get; set; }
 
@@ -315,7 +312,6 @@ namespace UnityEngine {
   public sealed class Canvas : Behaviour {
     public Camera worldCamera { get; set; }
     public bool overrideSorting { get; set; }
-    public string sortingLayerName { get; set; } = "Default";
     public int sortingOrder { get; set; }
     public int sortingLayerID { get; set; }
     public static void ForceUpdateCanvases() { }

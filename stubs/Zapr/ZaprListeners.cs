@@ -11,7 +11,6 @@ public interface IZaprVideoAdListener {
   void onResponseReceived(string vastXML);
   void onVideoAdReady(string vastXML);
   void onVideoAdStarted();
-  void onVideoAdClicked();
   void onVideoAdFinished();
   void onVideoPlayerClosed();
   void onVideoAdError(string error);

@@ -26,9 +26,6 @@ namespace UnityEngine {
     public RangeAttribute(float min, float max) { }
   }
 
-  [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-  public class SpaceAttribute : PropertyAttribute { }
-
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
   public sealed class RequireComponent : Attribute {
     internal readonly Type type;

@@ -20,7 +20,6 @@ namespace UnityEngine {
     public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
     public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
     public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
-    public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
     public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) =>
       _gameObject.GetComponentsInChildren(includeInactive, results);
     public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();

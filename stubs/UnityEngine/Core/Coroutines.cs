@@ -30,20 +30,6 @@ namespace UnityEngine {
     public virtual void Reset() { }
   }
 
-  public class WaitForSecondsRealtime : CustomYieldInstruction {
-    float until = -1;
-    readonly float waitTime;
-    public WaitForSecondsRealtime(float time) { waitTime = time; }
-    public override bool keepWaiting {
-      get {
-        if (until < 0) until = Time.realtimeSinceStartup + waitTime;
-        if (Time.realtimeSinceStartup < until) return true;
-        until = -1;
-        return false;
-      }
-    }
-  }
-
   public class AsyncOperation : YieldInstruction {
     bool _isDone;
     public bool isDone => _isDone;

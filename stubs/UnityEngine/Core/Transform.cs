@@ -88,17 +88,6 @@ namespace UnityEngine {
       if (wasActive != gameObject.activeInHierarchy) EngineHost.refreshHierarchy(gameObject);
     }
 
-    public Transform Find(string n) {
-      var t = this;
-      foreach (var part in n.Split('/')) {
-        Transform next = null;
-        foreach (var c in t.children) if (c.name == part) { next = c; break; }
-        if (next == null) return null;
-        t = next;
-      }
-      return t;
-    }
-
     public int GetSiblingIndex() => _parent == null ? 0 : _parent.children.IndexOf(this);
     public void SetSiblingIndex(int index) {
       if (_parent == null) return;

@@ -30,7 +30,6 @@ namespace UnityEngine {
     static string get(string key, string type) => all.TryGetValue(key, out var v) && v[0] == type ? v[1] : null;
 
     public static void SetString(string key, string value) => set(key, "s", value);
-    public static string GetString(string key) => GetString(key, "");
     public static string GetString(string key, string defaultValue) => get(key, "s") ?? defaultValue;
     public static void SetInt(string key, int value) => set(key, "i", value.ToString(CultureInfo.InvariantCulture));
     public static int GetInt(string key, int defaultValue) {

@@ -22,9 +22,6 @@ namespace UnityEngine {
       return v + t * q.w + Vector3.cross(u, t);
     }
 
-    public static bool operator ==(Quaternion a, Quaternion b) => dot(a, b) > 0.999999f;
-    public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
     internal static float dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
     public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
     

@@ -12,10 +12,8 @@ namespace UnityEngine.UI {
 
     public virtual Color color { get; set; } = Color.white;
     public virtual Material material { get; set; }
-    public virtual bool raycastTarget { get; set; } = true;
     public RectTransform rectTransform => transform as RectTransform;
 
-    public virtual void SetNativeSize() { }
     /// <summary>Nothing is drawn, so there is nothing to redraw.</summary>
     public virtual void SetAllDirty() { }
   }
@@ -27,18 +25,13 @@ namespace UnityEngine.UI {
     public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
     float _fillAmount = 1;
     public bool preserveAspect { get; set; }
-
-    /// <summary>Sizes the rect to the sprite's pixel size.</summary>
-    public override void SetNativeSize() {
-      if (sprite != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
-    }
   }
 
   public class RawImage : MaskableGraphic {
     public Texture texture { get; set; }
 
     /// <summary>Sizes the rect to the texture's pixel size.</summary>
-    public override void SetNativeSize() {
+    public void SetNativeSize() {
       if (texture != null && rectTransform != null) rectTransform.sizeDelta = new Vector2(texture.width, texture.height);
     }
   }
@@ -49,9 +42,7 @@ namespace UnityEngine.UI {
 
   public struct UIVertex {
     public Vector3 position;
-    public Vector3 normal;
     public Color32 color;
-    public Vector2 uv0;
   }
 
   /// <summary>The vertices of a graphic's mesh, as triangles three vertices at a time.</summary>
@@ -63,13 +54,9 @@ namespace UnityEngine.UI {
     public void AddUIVertexTriangleStream(List<UIVertex> verts) { triangles.AddRange(verts); }
   }
 
-  public interface IMeshModifier {
-    void ModifyMesh(VertexHelper verts);
-  }
-
-  public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier {
-    protected Graphic graphic => GetComponent<Graphic>();
-    public abstract void ModifyMesh(VertexHelper vh);
+  public abstract class BaseMeshEffect : UIBehaviour {
+    /// <summary>Nothing is drawn, so there is no mesh to change.</summary>
+    public virtual void ModifyMesh(VertexHelper vh) { }
   }
 
   public class Shadow : BaseMeshEffect {
@@ -96,18 +83,5 @@ namespace UnityEngine.UI {
         verts[i] = vt;
       }
     }
-
-    public override void ModifyMesh(VertexHelper vh) {
-      if (!IsActive()) return;
-      var output = new List<UIVertex>();
-      vh.GetUIVertexStream(output);
-      ApplyShadow(output, effectColor, 0, output.Count, effectDistance.x, effectDistance.y);
-      vh.Clear();
-      vh.AddUIVertexTriangleStream(output);
-    }
-  }
-
-  public class Outline : Shadow {
-    protected Outline() { }
   }
 }

@@ -65,8 +65,6 @@ namespace ZalreLia.AdMediation {
     /// <summary>Networks tell here when an ad type becomes ready or stops being ready.</summary>
     public static Action<AdType, bool> OnAdAvailabilityChange;
 
-    public static void Initialize() => InitializeAdMediation(new AdMediationManager());
-
     /// <summary>The first manager given wins; later calls are ignored.</summary>
     public static void InitializeAdMediation(AdMediationManager manager) {
       if (instance != null) return;

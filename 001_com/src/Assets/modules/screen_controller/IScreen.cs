@@ -19,8 +19,6 @@ namespace Assets.modules.screen_controller {
     /// <summary>A scene loaded for this screen, hidden while another screen is shown.</summary>
     Option<IScreenAssociatedScene> associatedScene { get; }
     Option<string> analyticsAdditionalData { get; }
-    /// <summary>Fires each time the screen is entered.</summary>
-    Observable<Unit> onBecomeActiveObs { get; }
     bool backWasPressed { get; }
     /// <summary>True when the screen dealt with the back press itself.</summary>
     bool handleBack();

@@ -1,6 +1,5 @@
 namespace com.beltelor.GoogleAnalytics {
   /// <summary>A custom dimension slot of Google Analytics, known by its index.</summary>
   public interface IDimension {
-    uint index { get; }
   }
 }

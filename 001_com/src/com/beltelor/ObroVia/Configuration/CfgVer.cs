@@ -9,8 +9,6 @@ namespace com.beltelor.ObroVia.Configuration {
     public bool Equals(CfgVer other) => string.Equals(value, other.value);
     public override bool Equals(object obj) => obj is CfgVer && Equals((CfgVer) obj);
     public override int GetHashCode() => value != null ? value.GetHashCode() : 0;
-    public static bool operator ==(CfgVer a, CfgVer b) => a.Equals(b);
-    public static bool operator !=(CfgVer a, CfgVer b) => !a.Equals(b);
     public override string ToString() => $"{nameof(CfgVer)}({value})";
   }
 

@@ -4,9 +4,7 @@ using com.beltelor.TLPLib.Reactive;
 namespace com.beltelor.ObroVia.LocalNotifications {
   /// <summary>Notifications the device shows while the game is not running.</summary>
   public interface ILocalNotifications {
-    void post(NotificationBasicParams p);
     void schedule(Duration notifyAfter, NotificationBasicParams p);
-    void scheduleRepeating(Duration notifyAfter, Duration interval, NotificationBasicParams p);
     void cancelAll();
     void cancelNotification(LocalNotificationId id);
     /// <summary>The notifications the player opened the game from.</summary>

@@ -27,17 +27,9 @@ namespace com.beltelor.ObroVia.LocalNotifications {
       p.userData ?? new Dictionary<string, string>();
     static string profile(NotificationBasicParams p) => p.notificationProfile.getOrElse((string) null);
 
-    public void post(NotificationBasicParams p) =>
-      Manager.Instance.PostLocalNotification(p.title, p.text, p.id.id, userData(p), profile(p));
-
     public void schedule(Duration notifyAfter, NotificationBasicParams p) =>
       Manager.Instance.ScheduleNotification(
         seconds(notifyAfter), p.title, p.text, p.id.id, userData(p), profile(p)
-      );
-
-    public void scheduleRepeating(Duration notifyAfter, Duration interval, NotificationBasicParams p) =>
-      Manager.Instance.ScheduleNotificationRepeating(
-        seconds(notifyAfter), seconds(interval), p.title, p.text, p.id.id, userData(p), profile(p)
       );
 
     public void cancelAll() => Manager.Instance.CancelAllNotifications();

@@ -8,36 +8,25 @@ namespace com.beltelor.ObroVia.beltarix {
   /// <summary>The Beltarix SDK: ad mediation, an offerwall and cross promotion.</summary>
   public interface IBeltarixAPI {
     IBeltarixMediation mediation { get; }
-    IBeltarixOfferWall offerWall { get; }
     bool isCrossPromoAvailable();
     void showCrossPromo();
-    void rateUs();
     /// <summary>Asking happens when this is first read; completes once the player answered.</summary>
     LazyVal<Future<Unit>> askForPermissions { get; }
   }
 
   public interface IBeltarixMediation {
-    bool isVideoAvailable();
-    bool isInterstitialAvailable();
-    void showExitAd();
-    /// <summary>None when no interstitial could be shown.</summary>
-    Option<Future<BeltarixApi.AdCloseResult>> showInterstitial(string placementName);
     /// <summary>None when no video could be shown.</summary>
     Option<Future<BeltarixApi.AdCloseResult>> showVideo(string spotName);
     IRxVal<bool> videoAvailable { get; }
-    IRxVal<bool> interstitialAvailable { get; }
   }
 
   public interface IBeltarixOfferWall {
     bool isOfferwallAvailable();
     Future<BeltarixApi.FyberResult> showOfferWall();
-    IObservable<BeltarixApi.FyberResult> onOfferwallResult { get; }
   }
 
   /// <summary>An event for Beltarix's own analytics.</summary>
   public interface IBeltarixEvent {
-    string eventName { get; }
-    IDictionary<string, string> beltarixParams { get; }
   }
 
   /// <summary>A Beltarix event that goes to its TD analytics.</summary>
@@ -46,10 +35,8 @@ namespace com.beltelor.ObroVia.beltarix {
   public interface IBeltarixFBEvent : IBeltarixEvent { }
 
   public interface IBeltarixTDEvents {
-    ImmutableList<IBeltarixTDEvent> beltarixTdEvents { get; }
   }
 
   public interface IBeltarixFBEvents {
-    ImmutableList<IBeltarixFBEvent> beltarixFbEvents { get; }
   }
 }

@@ -4,8 +4,6 @@ using com.beltelor.TLPLib.Concurrent;
 namespace com.beltelor.ObroVia.sweet_pricing {
   /// <summary>SweetPricing's dynamic pricing: which price variant this player gets.</summary>
   public interface ISweetPricing {
-    AppKey key { get; }
-    IDictionary<string, string> traits { get; }
     Future<Variant> fetch(StoreId id);
     void trackViewStore(Variant variant, IEnumerable<Properties> productsList);
     void trackPurchase(SPSku sku, string inappPurchaseData, string inappSignature);

@@ -8,7 +8,6 @@ namespace com.beltelor.ObroVia.u3d_gps_bridge {
 #pragma warning disable 649
     [SerializeField] string _id;
 #pragma warning restore 649
-    public string id => _id;
 
     public bool Equals(LeaderboardId other) => !ReferenceEquals(other, null) && string.Equals(_id, other._id);
     public override bool Equals(object obj) => Equals(obj as LeaderboardId);
@@ -22,7 +21,6 @@ namespace com.beltelor.ObroVia.u3d_gps_bridge {
 #pragma warning disable 649
     [SerializeField] string _id;
 #pragma warning restore 649
-    public string id => _id;
 
     public bool Equals(AchievementId other) => !ReferenceEquals(other, null) && string.Equals(_id, other._id);
     public override bool Equals(object obj) => Equals(obj as AchievementId);

@@ -21,9 +21,7 @@ namespace com.beltelor.ObroVia.welvinor {
   public interface IWelvinorConfigs {
     void fetch();
     Either<string, int> parseInt(string variableName);
-    Either<string, double> parseDouble(string variableName);
     Either<string, uint> parseUInt(string variableName);
     Either<string, float> parseFloat(string variableName);
-    Either<string, bool> parseBool(string variableName);
   }
 }

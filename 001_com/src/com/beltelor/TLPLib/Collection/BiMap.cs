@@ -15,7 +15,6 @@ namespace com.beltelor.TLPLib.Collection {
 
     public B this[A a] => forward[a];
 
-    public Option<B> get(A a) => forward.TryGetValue(a, out var b) ? F.some(b) : Option<B>.None;
     /// <summary>The key of the value.</summary>
     public Option<A> get(B b) => backward.TryGetValue(b, out var a) ? F.some(a) : Option<A>.None;
 
@@ -39,10 +38,6 @@ namespace com.beltelor.TLPLib.Collection {
   }
 
   public static class Enumerable2 {
-    /// <summary>The results of calling the function with 0 to count - 1, called as the sequence is walked.</summary>
-    public static IEnumerable<A> fromImperative<A>(int count, Fn<int, A> f) {
-      for (var idx = 0; idx < count; idx++) yield return f(idx);
-    }
     public static IEnumerable<A> fromImperative<A>(uint count, Fn<uint, A> f) => count.fromImperative(f);
   }
 }

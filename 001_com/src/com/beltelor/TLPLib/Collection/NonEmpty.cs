@@ -18,17 +18,8 @@ namespace com.beltelor.TLPLib.Collection {
     public override string ToString() => $"{nameof(NonEmpty<C>)}({a})";
   }
 
-  public static class NonEmpty {
-    public static NonEmpty<ImmutableArray<A>> a<A>(A first, params A[] rest) =>
-      NonEmpty<ImmutableArray<A>>.__unsafeNew(ImmutableArray.Create(first).AddRange(rest));
-  }
-
   public static class NonEmptyExts {
     public static A head<A>(this NonEmpty<ImmutableArray<A>> ne) => ne.a[0];
-
-    public static A random<A>(this NonEmpty<ImmutableArray<A>> ne) => ne.a[UnityEngine.Random.Range(0, ne.a.Length)];
-    public static A random<A>(this NonEmpty<ImmutableList<A>> ne) => ne.a[UnityEngine.Random.Range(0, ne.a.Count)];
-    public static A head<A>(this NonEmpty<ImmutableList<A>> ne) => ne.a[0];
 
     public static Option<NonEmpty<ImmutableArray<A>>> toNonEmpty<A>(this ImmutableArray<A> c) =>
       c.IsDefaultOrEmpty ? Option<NonEmpty<ImmutableArray<A>>>.None : F.some(NonEmpty<ImmutableArray<A>>.__unsafeNew(c));

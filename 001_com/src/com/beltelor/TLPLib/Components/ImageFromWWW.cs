@@ -8,8 +8,6 @@ namespace com.beltelor.TLPLib.Components {
   public class ImageFromWWW : MonoBehaviour {
     [SerializeField] RawImage _image;
 
-    public RawImage image => _image;
-
     public class Init : IDisposable {
       public readonly Future<Texture2D> textureFtr;
       public readonly ImageFromWWW backing;

@@ -8,6 +8,6 @@ namespace com.beltelor.TLPLib.Components {
   /// </summary>
   public class InvisibleUIClickEventsReceiver : Graphic {
     public override Color color { get => Color.clear; set { } }
-    public override bool raycastTarget { get => true; set { } }
+    public bool raycastTarget { get => true; set { } }
   }
 }

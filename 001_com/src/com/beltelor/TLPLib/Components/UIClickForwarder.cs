@@ -26,7 +26,5 @@ namespace com.beltelor.TLPLib.Components {
   }
 
   [System.Serializable] public class UnityOptionUIClickForwarder : UnityOption<UIClickForwarder> {
-    public UnityOptionUIClickForwarder() { }
-    public UnityOptionUIClickForwarder(Functional.Option<UIClickForwarder> value) : base(value) { }
   }
 }

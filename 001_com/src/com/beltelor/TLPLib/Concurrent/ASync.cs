@@ -94,8 +94,6 @@ namespace com.beltelor.TLPLib.Concurrent {
 
     /// <summary>Calls the function every given seconds, the first time after them, until it returns false.</summary>
     public static Coroutine EveryXSeconds(float seconds, Fn<bool> f) => EveryXSeconds(seconds, behaviour, f);
-    public static Coroutine EveryXSeconds(float seconds, GameObject go, Fn<bool> f) =>
-      EveryXSeconds(seconds, behaviourFor(go), f);
     public static Coroutine EveryXSeconds(float seconds, MonoBehaviour behaviour, Fn<bool> f) =>
       new Coroutine(behaviour, EveryXSecondsEnumerator(seconds, f));
 

@@ -19,7 +19,6 @@ namespace com.beltelor.TLPLib.Concurrent {
     Option<A> _value;
 
     public Option<A> value => _value;
-    public bool isCompleted => _value.isSome;
 
     public void complete(A v) {
       if (!tryComplete(v)) throw new InvalidOperationException($"Trying to complete future with {v} but it is already completed with {_value}");
@@ -145,9 +144,6 @@ namespace com.beltelor.TLPLib.Concurrent {
     public Future<C> zip<B, C>(Future<B> other, Fn<A, B, C> joiner) =>
       flatMap(a => other.map(b => joiner(a, b)));
 
-    public Future<C> flatMap<B, C>(Fn<A, Future<B>> mapper, Fn<A, B, C> joiner) =>
-      flatMap(a => mapper(a).map(b => joiner(a, b)));
-
     public Future<A> filter(Fn<A, bool> predicate) {
       switch (kind) {
         case Kind.Successful: return predicate(successfulValue) ? this : unfulfilled;
@@ -165,7 +161,6 @@ namespace com.beltelor.TLPLib.Concurrent {
     public static Future<A> successful<A>(A value) => Future<A>.successful(value);
     public static Future<A> unfulfilled<A>() => Future<A>.unfulfilled;
     public static Future<A> async<A>(out Promise<A> promise) => Future<A>.async(out promise);
-    public static Future<A> async<A>(Act<Promise<A>> body) => Future<A>.async(body);
     public static Future<A> a<A>(Act<Promise<A>> body) => Future<A>.async(body);
 
     /// <summary>Completes with the value after the given time.</summary>

@@ -30,8 +30,6 @@ namespace com.beltelor.TLPLib.Concurrent {
   public class TimeContext : ITimeContext {
     /// <summary>Game time: slows down and stops with Time.timeScale.</summary>
     public static readonly TimeContext playMode = new TimeContext(TimeScale.Unity);
-    /// <summary>Real time.</summary>
-    public static readonly TimeContext unscaledTime = new TimeContext(TimeScale.UnscaledTime);
     /// <summary>Real time that stands still while an ad is showing.</summary>
     public static ITimeContext realTimeButPauseWhenAdIsShowing => RealTimeButPauseWhenAdIsShowing.instance;
 

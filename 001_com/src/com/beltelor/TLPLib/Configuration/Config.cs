@@ -176,7 +176,5 @@ namespace com.beltelor.TLPLib.Configuration {
       };
 
     #endregion
-
-    internal static string formatFloat(float f) => f.ToString(CultureInfo.InvariantCulture);
   }
 }

@@ -19,12 +19,8 @@ namespace com.beltelor.TLPLib.Data {
       return Either<string, Age>.Right(new Age((uint) years));
     }
 
-    public static bool operator <(Age a, Age b) => a.value < b.value;
-    public static bool operator >(Age a, Age b) => a.value > b.value;
     public static bool operator <=(Age a, Age b) => a.value <= b.value;
     public static bool operator >=(Age a, Age b) => a.value >= b.value;
-    public static bool operator ==(Age a, Age b) => a.value == b.value;
-    public static bool operator !=(Age a, Age b) => a.value != b.value;
 
     public bool Equals(Age other) => value == other.value;
     public override bool Equals(object obj) => obj is Age other && Equals(other);

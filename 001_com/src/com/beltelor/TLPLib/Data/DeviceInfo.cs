@@ -3,11 +3,6 @@ namespace com.beltelor.TLPLib.Data {
   public struct DeviceInfo {
     public readonly string manufacturer, modelCode;
 
-    public DeviceInfo(string manufacturer, string modelCode) {
-      this.manufacturer = manufacturer;
-      this.modelCode = modelCode;
-    }
-
     public override string ToString() => $"{nameof(DeviceInfo)}({manufacturer}, {modelCode})";
   }
 }

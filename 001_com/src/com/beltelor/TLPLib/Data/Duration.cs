@@ -38,18 +38,12 @@ namespace com.beltelor.TLPLib.Data {
 
     public static Duration operator +(Duration d1, Duration d2) => new Duration(d1._millis + d2._millis);
     public static Duration operator -(Duration d1, Duration d2) => new Duration(d1._millis - d2._millis);
-    public static Duration operator *(Duration d, float multiplier) => new Duration((int) (d._millis * multiplier));
-    public static Duration operator *(Duration d, int multiplier) => new Duration(d._millis * multiplier);
-    public static Duration operator /(Duration d, float divider) => new Duration((int) (d._millis / divider));
     public static bool operator <(Duration d1, Duration d2) => d1._millis < d2._millis;
     public static bool operator >(Duration d1, Duration d2) => d1._millis > d2._millis;
     public static bool operator <=(Duration d1, Duration d2) => d1._millis <= d2._millis;
     public static bool operator >=(Duration d1, Duration d2) => d1._millis >= d2._millis;
-    public static bool operator ==(Duration d1, Duration d2) => d1._millis == d2._millis;
-    public static bool operator !=(Duration d1, Duration d2) => d1._millis != d2._millis;
 
     public static implicit operator TimeSpan(Duration d) => d.toTimeSpan;
-    public static implicit operator Duration(TimeSpan ts) => new Duration(ts);
 
     public bool Equals(Duration other) => _millis == other._millis;
     public override bool Equals(object obj) => obj is Duration other && Equals(other);

@@ -23,7 +23,6 @@ namespace com.beltelor.TLPLib.Data {
     }
 
     public static Point2D operator +(Point2D a, Point2D b) => new Point2D(a.x + b.x, a.y + b.y);
-    public static Point2D operator -(Point2D a, Point2D b) => new Point2D(a.x - b.x, a.y - b.y);
     public static bool operator ==(Point2D a, Point2D b) => a.Equals(b);
     public static bool operator !=(Point2D a, Point2D b) => !a.Equals(b);
 

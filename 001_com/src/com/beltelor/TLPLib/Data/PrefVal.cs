@@ -31,7 +31,6 @@ namespace com.beltelor.TLPLib.Data {
     /// <summary>Writes the value to disk now (setting it already keeps it in PlayerPrefs).</summary>
     public void save() => PlayerPrefs.Save();
 
-    public int subscribers => rx.subscribers;
     public ISubscription subscribe(IDisposableTracker tracker, Act<A> onEvent) => rx.subscribe(tracker, onEvent);
 
     public override string ToString() => $"{nameof(PrefVal<A>)}({key}: {value})";

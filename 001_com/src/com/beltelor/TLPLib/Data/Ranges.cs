@@ -15,7 +15,6 @@ namespace com.beltelor.TLPLib.Data {
     public int from => _from;
     public int to => _to;
 
-    public bool contains(int i) => i >= _from && i <= _to;
     /// <summary>A random number in the range.</summary>
     public int random => UnityEngine.Random.Range(_from, _to + 1);
     /// <summary>The number that lies the given part of the way from `from` to `to`, rounded.</summary>
@@ -28,15 +27,6 @@ namespace com.beltelor.TLPLib.Data {
   public struct URange {
     [UnityEngine.SerializeField] uint _from, _to;
 
-    public URange(uint from, uint to) {
-      _from = from;
-      _to = to;
-    }
-
-    public uint from => _from;
-    public uint to => _to;
-
-    public bool contains(uint i) => i >= _from && i <= _to;
     /// <summary>A random number in the range.</summary>
     public uint random => (uint) UnityEngine.Random.Range((long) _from, (long) _to + 1);
     public override string ToString() => $"({nameof(URange)}({_from} to {_to}))";
@@ -55,7 +45,6 @@ namespace com.beltelor.TLPLib.Data {
     public float from => _from;
     public float to => _to;
 
-    public bool contains(float f) => f >= _from && f <= _to;
     /// <summary>A random number in the range.</summary>
     public float random => UnityEngine.Random.Range(_from, _to);
 

@@ -52,7 +52,6 @@ namespace com.beltelor.TLPLib.Data {
   /// <summary>The same calls, handing the generator back through the same variable.</summary>
   public static class RngExts {
     public static bool nextBool(this Rng rng, ref Rng newState) => rng.nextBool(out newState);
-    public static float nextFloat(this Rng rng, ref Rng newState) => rng.nextFloat(out newState);
     public static int nextInt(this Rng rng, ref Rng newState) => rng.nextInt(out newState);
     public static int nextIntInRange(this Rng rng, Range range, ref Rng newState) => rng.nextIntInRange(range, out newState);
     public static float nextFloatInRange(this Rng rng, FRange range, ref Rng newState) =>

@@ -12,7 +12,6 @@ namespace com.beltelor.TLPLib.Data {
     [SerializeField] string _scenePath;
 
     public RuntimeSceneRef() {}
-    public RuntimeSceneRef(string scenePath) { _scenePath = scenePath; }
 
     public string scenePath => _scenePath;
     public SceneName sceneName => new SceneName(Path.GetFileNameWithoutExtension(_scenePath));

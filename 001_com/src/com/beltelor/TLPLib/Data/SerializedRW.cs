@@ -14,8 +14,6 @@ namespace com.beltelor.TLPLib.Data {
       this.value = value;
       this.bytesRead = bytesRead;
     }
-
-    public DeserializeInfo<B> map<B>(Fn<A, B> mapper) => new DeserializeInfo<B>(mapper(value), bytesRead);
   }
 
   public interface ISerializer<in A> {

@@ -10,10 +10,6 @@ namespace com.beltelor.TLPLib.Extensions {
       dict.TryGetValue(key, out var v) ? F.some(v) : Option<V>.None;
     public static Option<V> get<K, V>(this Dictionary<K, V> dict, K key) =>
       dict.TryGetValue(key, out var v) ? F.some(v) : Option<V>.None;
-    public static Option<V> get<K, V>(this IReadOnlyDictionary<K, V> dict, K key) =>
-      dict.TryGetValue(key, out var v) ? F.some(v) : Option<V>.None;
-    public static Option<V> get<K, V>(this ImmutableDictionary<K, V> dict, K key) =>
-      dict.TryGetValue(key, out var v) ? F.some(v) : Option<V>.None;
 
     /// <summary>The value under the key, made and put there first if there is none.</summary>
     public static V getOrUpdate<K, V>(this IDictionary<K, V> dict, K key, Fn<V> create) {
@@ -37,9 +33,6 @@ namespace com.beltelor.TLPLib.Extensions {
       return dict;
     }
 
-    public static string asDebugString<K, V>(this IDictionary<K, V> dict, bool newlines = true, bool fullClasses = false) =>
-      AnyExts.asDebugString(dict);
-
     /// <summary>The value under the key, taken out.</summary>
     public static Option<V> getAndRemove<K, V>(this IDictionary<K, V> dict, K key) {
       if (!dict.TryGetValue(key, out var v)) return Option<V>.None;
@@ -54,8 +47,6 @@ namespace com.beltelor.TLPLib.Extensions {
 
     public static IReadOnlyDictionary<K, V> asReadOnly<K, V>(this Dictionary<K, V> dict) => dict;
 
-    public static V getOrElse<K, V>(this IDictionary<K, V> dict, K key, V orElse) =>
-      dict.TryGetValue(key, out var v) ? v : orElse;
     public static V getOrElse<K, V>(this Dictionary<K, V> dict, K key, V orElse) =>
       dict.TryGetValue(key, out var v) ? v : orElse;
   }
@@ -161,8 +152,6 @@ namespace com.beltelor.TLPLib.Extensions {
       list.shuffle(ref rng);
       return list.Take(count).ToImmutableList();
     }
-    public static ImmutableList<A> takeRandomly<A>(this IEnumerable<A> e, uint count, ref Data.Rng rng) =>
-      e.takeRandomly((int) count, ref rng);
 
     /// <summary>Pairs each first part with the second part of another element, chosen at random.</summary>
     public static ImmutableList<A> shuffleTuplePairs<A, X, Y>(
@@ -194,16 +183,11 @@ namespace com.beltelor.TLPLib.Extensions {
 
     public static Dictionary<K, V> toDict<K, V>(this IEnumerable<KeyValuePair<K, V>> e) =>
       e.ToDictionary(kv => kv.Key, kv => kv.Value);
-
-    public static Dictionary<K, V> toDict<K, V>(this IEnumerable<Tpl<K, V>> e) =>
-      e.ToDictionary(t => t._1, t => t._2);
   }
 
   public static class ArrayExts {
     public static Option<A> get<A>(this A[] arr, int idx) =>
       idx >= 0 && idx < arr.Length ? F.some(arr[idx]) : Option<A>.None;
-    public static Option<A> get<A>(this A[] arr, uint idx) =>
-      idx < arr.Length ? F.some(arr[idx]) : Option<A>.None;
 
     public static B[] map<A, B>(this A[] arr, Fn<A, B> mapper) {
       var result = new B[arr.Length];
@@ -239,18 +223,14 @@ namespace com.beltelor.TLPLib.Extensions {
   public static class CollectionExts {
     public static Option<A> get<A>(this IList<A> list, int idx) =>
       idx >= 0 && idx < list.Count ? F.some(list[idx]) : Option<A>.None;
-    public static Option<A> get<A>(this List<A> list, int idx) => get((IList<A>) list, idx);
     public static Option<A> get<A>(this ImmutableArray<A> arr, int idx) =>
       idx >= 0 && idx < arr.Length ? F.some(arr[idx]) : Option<A>.None;
-    public static Option<A> get<A>(this ImmutableArray<A> arr, uint idx) =>
-      idx < arr.Length ? F.some(arr[(int) idx]) : Option<A>.None;
 
     /// <summary>A random element; None when there are none.</summary>
     public static Option<A> random<A>(this IList<A> list) =>
       list.Count == 0 ? Option<A>.None : F.some(list[UnityEngine.Random.Range(0, list.Count)]);
     public static Option<A> random<A>(this A[] arr) => random((IList<A>) arr);
     public static Option<A> random<A>(this List<A> list) => random((IList<A>) list);
-    public static Option<A> random<A>(this ImmutableArray<A> arr) => random((IList<A>) arr);
 
     /// <summary>A random element of a non-empty collection, with the generator handed back through rng.</summary>
     public static A random<A>(this Collection.NonEmpty<ImmutableArray<A>> ne, ref Data.Rng rng) =>

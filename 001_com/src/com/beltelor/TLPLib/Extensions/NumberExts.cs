@@ -21,7 +21,6 @@ namespace com.beltelor.TLPLib.Extensions {
   }
 
   public static class LongExts {
-    public static int toIntClamped(this long a) => a > int.MaxValue ? int.MaxValue : a < int.MinValue ? int.MinValue : (int) a;
     public static DateTime fromUnixTimestampInMilliseconds(this long ms) =>
       DateTimeOffset.FromUnixTimeMilliseconds(ms).UtcDateTime;
   }

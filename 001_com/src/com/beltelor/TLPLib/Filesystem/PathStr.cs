@@ -20,8 +20,6 @@ namespace com.beltelor.TLPLib.Filesystem {
     public bool Equals(PathStr other) => path == other.path;
     public override bool Equals(object obj) => obj is PathStr other && Equals(other);
     public override int GetHashCode() => path == null ? 0 : path.GetHashCode();
-    public static bool operator ==(PathStr a, PathStr b) => a.Equals(b);
-    public static bool operator !=(PathStr a, PathStr b) => !a.Equals(b);
 
     public override string ToString() => path;
   }

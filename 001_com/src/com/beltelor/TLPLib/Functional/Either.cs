@@ -75,7 +75,6 @@ namespace com.beltelor.TLPLib.Functional {
     }
 
     public B getOrElse(B orElse) => isRight ? _right : orElse;
-    public B getOrElse(Fn<B> orElse) => isRight ? _right : orElse();
 
     public static implicit operator Either<A, B>(A left) => Left(left);
     public static implicit operator Either<A, B>(B right) => Right(right);

@@ -22,8 +22,6 @@ namespace com.beltelor.TLPLib.Functional {
     public static Tpl<P1, P2, P3> t<P1, P2, P3>(P1 p1, P2 p2, P3 p3) => new Tpl<P1, P2, P3>(p1, p2, p3);
     public static Tpl<P1, P2, P3, P4> t<P1, P2, P3, P4>(P1 p1, P2 p2, P3 p3, P4 p4) =>
       new Tpl<P1, P2, P3, P4>(p1, p2, p3, p4);
-    public static Tpl<P1, P2, P3, P4, P5> t<P1, P2, P3, P4, P5>(P1 p1, P2 p2, P3 p3, P4 p4, P5 p5) =>
-      new Tpl<P1, P2, P3, P4, P5>(p1, p2, p3, p4, p5);
 
     public static KeyValuePair<K, V> kv<K, V>(K key, V value) => new KeyValuePair<K, V>(key, value);
 

@@ -8,4 +8,3 @@ public delegate R Fn<in A, in B, in C, in D, out R>(A a, B b, C c, D d);
 
 public delegate void Act<in A>(A a);
 public delegate void Act<in A, in B>(A a, B b);
-public delegate void Act<in A, in B, in C>(A a, B b, C c);

@@ -50,7 +50,6 @@ namespace com.beltelor.TLPLib.Functional {
 
   public static class FnExts {
     public static Fn<B> andThen<A, B>(this Fn<A> f, Fn<A, B> g) => () => g(f());
-    public static Fn<A, C> andThen<A, B, C>(this Fn<A, B> f, Fn<B, C> g) => a => g(f(a));
   }
 
   public static class LazyValExts {

@@ -30,14 +30,6 @@ namespace com.beltelor.TLPLib.Functional {
       }
     }
 
-    public void voidFold(Act<A> onA, Act<B> onB, Act<C> onC) {
-      switch (whichOne) {
-        case Choice.A: onA(_aValue); break;
-        case Choice.B: onB(_bValue); break;
-        default: onC(_cValue); break;
-      }
-    }
-
     public static implicit operator OneOf<A, B, C>(A a) => new OneOf<A, B, C>(a);
     public static implicit operator OneOf<A, B, C>(B b) => new OneOf<A, B, C>(b);
     public static implicit operator OneOf<A, B, C>(C c) => new OneOf<A, B, C>(c);
@@ -56,8 +48,6 @@ namespace com.beltelor.TLPLib.Functional {
       b => EqualityComparer<B>.Default.GetHashCode(b) * 31 + 1,
       c => EqualityComparer<C>.Default.GetHashCode(c) * 31 + 2
     );
-    public static bool operator ==(OneOf<A, B, C> a, OneOf<A, B, C> b) => a.Equals(b);
-    public static bool operator !=(OneOf<A, B, C> a, OneOf<A, B, C> b) => !a.Equals(b);
 
     public override string ToString() => fold(
       a => $"OneOf[A]({a})", b => $"OneOf[B]({b})", c => $"OneOf[C]({c})"

@@ -64,9 +64,7 @@ namespace com.beltelor.TLPLib.Functional {
     }
     // For query expressions: `from a in optA from b in optB select f(a, b)`.
     public Option<B> Select<B>(Fn<A, B> f) => map(f);
-    public Option<B> SelectMany<B>(Fn<A, Option<B>> f) => flatMap(f);
     public Option<C> SelectMany<B, C>(Fn<A, Option<B>> f, Fn<A, B, C> g) => flatMap(f, g);
-    public Option<A> Where(Fn<A, bool> predicate) => filter(predicate);
 
     public Option<A> filter(bool keepValue) => keepValue ? this : None;
     public Option<A> filter(Fn<A, bool> predicate) => isSome && predicate(value) ? this : None;
@@ -115,10 +113,6 @@ namespace com.beltelor.TLPLib.Functional {
   public static class OptionExts {
     public static Option<A> some<A>(this A a) => new Option<A>(a);
     public static Option<A> opt<A>(this A a) where A : class => a == null ? Option<A>.None : new Option<A>(a);
-    /// <summary>Some(value) if true, None otherwise, for files that import Functional alone. The unused
-    /// parameter makes Extensions.BoolExts.opt the one picked where both are imported.</summary>
-    public static Option<A> opt<A>(this bool condition, A value, Unit unused = default) =>
-      condition ? new Option<A>(value) : Option<A>.None;
     public static A getOrNull<A>(this Option<A> opt) where A : class => opt.isSome ? opt.__unsafeGetValue : null;
   }
 }

@@ -6,7 +6,6 @@ namespace com.beltelor.TLPLib.Functional {
     readonly bool hasThis, hasThat;
 
     public These(A thisValue) { _thisValue = thisValue; _thatValue = default; hasThis = true; hasThat = false; }
-    public These(B thatValue) { _thisValue = default; _thatValue = thatValue; hasThis = false; hasThat = true; }
     public These(A thisValue, B thatValue) {
       _thisValue = thisValue; _thatValue = thatValue; hasThis = true; hasThat = true;
     }

@@ -35,8 +35,6 @@ namespace com.beltelor.TLPLib.Functional {
       hash = hash * 31 + EqualityComparer<P2>.Default.GetHashCode(_2);
       return hash;
     }
-    public static bool operator ==(Tpl<P1, P2> a, Tpl<P1, P2> b) => a.Equals(b);
-    public static bool operator !=(Tpl<P1, P2> a, Tpl<P1, P2> b) => !a.Equals(b);
     public override string ToString() => $"({_1}, {_2})";
   }
 
@@ -58,10 +56,6 @@ namespace com.beltelor.TLPLib.Functional {
       p3 = _3;
     }
 
-    /// <summary>Calls the function with the values as separate arguments.</summary>
-    public R ua<R>(Fn<P1, P2, P3, R> f) => f(_1, _2, _3);
-    public void ua(Act<P1, P2, P3> f) => f(_1, _2, _3);
-
     public bool Equals(Tpl<P1, P2, P3> other) =>
       EqualityComparer<P1>.Default.Equals(_1, other._1) &&
       EqualityComparer<P2>.Default.Equals(_2, other._2) &&
@@ -74,8 +68,6 @@ namespace com.beltelor.TLPLib.Functional {
       hash = hash * 31 + EqualityComparer<P3>.Default.GetHashCode(_3);
       return hash;
     }
-    public static bool operator ==(Tpl<P1, P2, P3> a, Tpl<P1, P2, P3> b) => a.Equals(b);
-    public static bool operator !=(Tpl<P1, P2, P3> a, Tpl<P1, P2, P3> b) => !a.Equals(b);
     public override string ToString() => $"({_1}, {_2}, {_3})";
   }
 
@@ -93,16 +85,6 @@ namespace com.beltelor.TLPLib.Functional {
       _4 = p4;
     }
 
-    public void Deconstruct(out P1 p1, out P2 p2, out P3 p3, out P4 p4) {
-      p1 = _1;
-      p2 = _2;
-      p3 = _3;
-      p4 = _4;
-    }
-
-    /// <summary>Calls the function with the values as separate arguments.</summary>
-    public R ua<R>(Fn<P1, P2, P3, P4, R> f) => f(_1, _2, _3, _4);
-
     public bool Equals(Tpl<P1, P2, P3, P4> other) =>
       EqualityComparer<P1>.Default.Equals(_1, other._1) &&
       EqualityComparer<P2>.Default.Equals(_2, other._2) &&
@@ -117,54 +99,7 @@ namespace com.beltelor.TLPLib.Functional {
       hash = hash * 31 + EqualityComparer<P4>.Default.GetHashCode(_4);
       return hash;
     }
-    public static bool operator ==(Tpl<P1, P2, P3, P4> a, Tpl<P1, P2, P3, P4> b) => a.Equals(b);
-    public static bool operator !=(Tpl<P1, P2, P3, P4> a, Tpl<P1, P2, P3, P4> b) => !a.Equals(b);
     public override string ToString() => $"({_1}, {_2}, {_3}, {_4})";
-  }
-
-  /// <summary>A tuple of 5 values, compared by value.</summary>
-  public readonly struct Tpl<P1, P2, P3, P4, P5> : IEquatable<Tpl<P1, P2, P3, P4, P5>> {
-    public readonly P1 _1;
-    public readonly P2 _2;
-    public readonly P3 _3;
-    public readonly P4 _4;
-    public readonly P5 _5;
-
-    public Tpl(P1 p1, P2 p2, P3 p3, P4 p4, P5 p5) {
-      _1 = p1;
-      _2 = p2;
-      _3 = p3;
-      _4 = p4;
-      _5 = p5;
-    }
-
-    public void Deconstruct(out P1 p1, out P2 p2, out P3 p3, out P4 p4, out P5 p5) {
-      p1 = _1;
-      p2 = _2;
-      p3 = _3;
-      p4 = _4;
-      p5 = _5;
-    }
-
-    public bool Equals(Tpl<P1, P2, P3, P4, P5> other) =>
-      EqualityComparer<P1>.Default.Equals(_1, other._1) &&
-      EqualityComparer<P2>.Default.Equals(_2, other._2) &&
-      EqualityComparer<P3>.Default.Equals(_3, other._3) &&
-      EqualityComparer<P4>.Default.Equals(_4, other._4) &&
-      EqualityComparer<P5>.Default.Equals(_5, other._5);
-    public override bool Equals(object obj) => obj is Tpl<P1, P2, P3, P4, P5> other && Equals(other);
-    public override int GetHashCode() {
-      var hash = 17;
-      hash = hash * 31 + EqualityComparer<P1>.Default.GetHashCode(_1);
-      hash = hash * 31 + EqualityComparer<P2>.Default.GetHashCode(_2);
-      hash = hash * 31 + EqualityComparer<P3>.Default.GetHashCode(_3);
-      hash = hash * 31 + EqualityComparer<P4>.Default.GetHashCode(_4);
-      hash = hash * 31 + EqualityComparer<P5>.Default.GetHashCode(_5);
-      return hash;
-    }
-    public static bool operator ==(Tpl<P1, P2, P3, P4, P5> a, Tpl<P1, P2, P3, P4, P5> b) => a.Equals(b);
-    public static bool operator !=(Tpl<P1, P2, P3, P4, P5> a, Tpl<P1, P2, P3, P4, P5> b) => !a.Equals(b);
-    public override string ToString() => $"({_1}, {_2}, {_3}, {_4}, {_5})";
   }
 
 }

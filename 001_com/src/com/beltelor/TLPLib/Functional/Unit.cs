@@ -8,8 +8,6 @@ namespace com.beltelor.TLPLib.Functional {
     public bool Equals(Unit other) => true;
     public override bool Equals(object obj) => obj is Unit;
     public override int GetHashCode() => 0;
-    public static bool operator ==(Unit a, Unit b) => true;
-    public static bool operator !=(Unit a, Unit b) => false;
     public override string ToString() => "()";
   }
 }

@@ -82,18 +82,10 @@ namespace com.beltelor.TLPLib.Logger {
   public static class ILogExts {
     public static ILog withScope(this ILog log, string scope) => new ScopedLog(scope, log);
 
-    public static bool isVerbose(this ILog log) => log.willLog(Log.Level.TRACE);
-    public static bool isDebug(this ILog log) => log.willLog(Log.Level.DEBUG);
-    public static bool isInfo(this ILog log) => log.willLog(Log.Level.INFO);
-    public static bool isWarn(this ILog log) => log.willLog(Log.Level.WARN);
-
     public static void log(this ILog log, Log.Level l, object msg, Object context = null) =>
       log.log(l, msg is LogEntry entry ? entry : LogEntry.simple(msg?.ToString() ?? "null", context: context));
 
-    public static void verbose(this ILog log, object msg, Object context = null) => log.log(Log.Level.TRACE, msg, context);
     public static void debug(this ILog log, object msg, Object context = null) => log.log(Log.Level.DEBUG, msg, context);
-    public static void info(this ILog log, object msg, Object context = null) => log.log(Log.Level.INFO, msg, context);
-    public static void warn(this ILog log, object msg, Object context = null) => log.log(Log.Level.WARN, msg, context);
     public static void error(this ILog log, object msg, Object context = null) => log.log(Log.Level.ERROR, msg, context);
 
     public static void error(this ILog log, Exception ex, Object context = null) =>

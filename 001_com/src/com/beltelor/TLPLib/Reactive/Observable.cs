@@ -9,7 +9,6 @@ namespace com.beltelor.TLPLib.Reactive {
   }
 
   public interface IObservable<out A> {
-    int subscribers { get; }
     /// <summary>Calls onEvent for every event until the returned subscription (also given to the tracker)
     /// is disposed of.</summary>
     ISubscription subscribe(IDisposableTracker tracker, Act<A> onEvent);
@@ -33,8 +32,6 @@ namespace com.beltelor.TLPLib.Reactive {
     public Observable(Fn<IObserver<A>, ISubscription> subscribeToSource) {
       this.subscribeToSource = subscribeToSource;
     }
-
-    public int subscribers => observers.Count;
 
     protected void submit(A value) {
       foreach (var observer in observers.ToArray()) observer(value);

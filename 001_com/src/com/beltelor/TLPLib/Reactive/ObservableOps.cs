@@ -71,12 +71,6 @@ namespace com.beltelor.TLPLib.Reactive {
     public static IObservable<A> join<A>(this IObservable<A> o, IObservable<A> other) =>
       new[] { o, other }.joinAll();
 
-    public static IObservable<A> joinAll<A>(this IObservable<A> o, IEnumerable<IObservable<A>> others) {
-      var all = new List<IObservable<A>> { o };
-      all.AddRange(others);
-      return all.joinAll();
-    }
-
     public static IObservable<A> joinAll<A>(this IEnumerable<IObservable<A>> observables) =>
       Observable.joinAll(observables);
 
@@ -147,9 +141,6 @@ namespace com.beltelor.TLPLib.Reactive {
 
     public static IRxVal<B> toRxVal<A, B>(this IObservable<A> o, B initial, Fn<A, B> mapper) =>
       o.map(mapper).toRxVal(initial);
-
-    public static IObservable<Tpl<A, B>> zip<A, B>(this IObservable<A> o, IObservable<B> other) =>
-      o.zip(other, F.t);
 
     /// <summary>Once both have had an event, an event for each new event of either, with the last of the other.</summary>
     public static IObservable<R> zip<A, B, R>(this IObservable<A> o, IObservable<B> other, Fn<A, B, R> zipper) =>

@@ -9,7 +9,6 @@ namespace com.beltelor.TLPLib.Reactive {
     public Readonly(IRxVal<A> backing) { this.backing = backing; }
 
     public A value => backing.value;
-    public int subscribers => backing.subscribers;
     public ISubscription subscribe(IDisposableTracker tracker, Act<A> onEvent) => backing.subscribe(tracker, onEvent);
     public override string ToString() => $"{nameof(Readonly<A>)}({backing})";
   }

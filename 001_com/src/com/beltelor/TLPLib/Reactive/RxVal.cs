@@ -31,7 +31,6 @@ namespace com.beltelor.TLPLib.Reactive {
     }
 
     public A value => getter();
-    public int subscribers => _subscribers;
 
     public ISubscription subscribe(IDisposableTracker tracker, Act<A> onEvent) {
       var last = getter();

@@ -32,8 +32,6 @@ namespace com.beltelor.TLPLib.Utilities {
     public bool Equals(VersionNumber other) => CompareTo(other) == 0;
     public override bool Equals(object obj) => obj is VersionNumber other && Equals(other);
     public override int GetHashCode() => (major * 397 ^ minor) * 397 ^ bugfix;
-    public static bool operator ==(VersionNumber a, VersionNumber b) => a.Equals(b);
-    public static bool operator !=(VersionNumber a, VersionNumber b) => !a.Equals(b);
 
     public override string ToString() => asString;
   }

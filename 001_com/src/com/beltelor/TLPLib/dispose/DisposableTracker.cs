@@ -5,13 +5,10 @@ namespace com.beltelor.TLPLib.dispose {
   /// <summary>Keeps disposables to dispose of them all at once.</summary>
   public interface IDisposableTracker : IDisposable {
     void track(IDisposable a);
-    int trackedCount { get; }
   }
 
   public sealed class DisposableTracker : IDisposableTracker {
     readonly List<IDisposable> list = new List<IDisposable>();
-
-    public int trackedCount => list.Count;
 
     public void track(IDisposable a) => list.Add(a);
 
@@ -28,7 +25,6 @@ namespace com.beltelor.TLPLib.dispose {
     public static readonly NoOpDisposableTracker instance = new NoOpDisposableTracker();
     NoOpDisposableTracker() {}
 
-    public int trackedCount => 0;
     public void track(IDisposable a) {}
     public void Dispose() {}
   }
@@ -40,7 +36,6 @@ namespace com.beltelor.TLPLib.dispose {
 
     readonly List<IDisposable> list = new List<IDisposable>();
 
-    public int trackedCount => list.Count;
     public void track(IDisposable a) => list.Add(a);
     public void Dispose() {}
   }

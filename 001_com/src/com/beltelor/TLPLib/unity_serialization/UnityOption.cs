@@ -41,52 +41,29 @@ namespace com.beltelor.TLPLib.unity_serialization {
   }
 
   [Serializable] public class UnityOptionGameObject : UnityOption<GameObject> {
-    public UnityOptionGameObject() { }
-    public UnityOptionGameObject(Option<GameObject> value) : base(value) { }
   }
   [Serializable] public class UnityOptionTransform : UnityOption<Transform> {
-    public UnityOptionTransform() { }
-    public UnityOptionTransform(Option<Transform> value) : base(value) { }
   }
   [Serializable] public class UnityOptionRigidbody2D : UnityOption<Rigidbody2D> {
-    public UnityOptionRigidbody2D() { }
-    public UnityOptionRigidbody2D(Option<Rigidbody2D> value) : base(value) { }
   }
   [Serializable] public class UnityOptionText : UnityOption<UnityEngine.UI.Text> {
-    public UnityOptionText() { }
-    public UnityOptionText(Option<UnityEngine.UI.Text> value) : base(value) { }
   }
   [Serializable] public class UnityOptionFloat : UnityOption<float> {
-    public UnityOptionFloat() { }
-    public UnityOptionFloat(Option<float> value) : base(value) { }
   }
   [Serializable] public class UnityOptionUInt : UnityOption<uint> {
-    public UnityOptionUInt() { }
     public UnityOptionUInt(Option<uint> value) : base(value) { }
   }
   [Serializable] public class UnityOptionULong : UnityOption<ulong> {
-    public UnityOptionULong() { }
-    public UnityOptionULong(Option<ulong> value) : base(value) { }
   }
   [Serializable] public class UnityOptionUIntArray : UnityOption<uint[]> {
-    public UnityOptionUIntArray() { }
-    public UnityOptionUIntArray(Option<uint[]> value) : base(value) { }
   }
   [Serializable] public class UnityOptionVector2 : UnityOption<Vector2> {
-    public UnityOptionVector2() { }
-    public UnityOptionVector2(Option<Vector2> value) : base(value) { }
   }
   [Serializable] public class UnityOptionLayerMask : UnityOption<LayerMask> {
-    public UnityOptionLayerMask() { }
-    public UnityOptionLayerMask(Option<LayerMask> value) : base(value) { }
   }
   [Serializable] public class UnityOptionDuration : UnityOption<Data.Duration> {
-    public UnityOptionDuration() { }
-    public UnityOptionDuration(Option<Data.Duration> value) : base(value) { }
   }
   [Serializable] public class UnityOptionTag : UnityOption<UnityTag> {
-    public UnityOptionTag() { }
-    public UnityOptionTag(Option<UnityTag> value) : base(value) { }
   }
 
   /// <summary>A tag name (as set in the project's tag list), for inspector fields.</summary>
@@ -94,7 +71,6 @@ namespace com.beltelor.TLPLib.unity_serialization {
   public struct UnityTag {
     [SerializeField] string _value;
     public string value => _value;
-    public UnityTag(string value) { _value = value; }
     public override string ToString() => $"{nameof(UnityTag)}({_value})";
   }
 }

@@ -1,10 +1,7 @@
 namespace com.beltelor.ObroVia.AdNetworks.waterfall_controller {
   public static class AdWaterfallController {
-    /// <summary>An ad taken out of the waterfall; consumed() is called once it was shown.</summary>
+    /// <summary>An ad taken out of the waterfall.</summary>
     public interface Ad<out A> {
-      AdNetwork network { get; }
-      A value { get; }
-      void consumed();
     }
   }
 

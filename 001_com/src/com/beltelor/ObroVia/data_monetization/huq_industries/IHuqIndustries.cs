@@ -1,7 +1,5 @@
 namespace com.beltelor.ObroVia.data_monetization.huq_industries {
   /// <summary>The Huq Industries data monetization SDK.</summary>
   public interface IHuqIndustries {
-    void init(string apiKey);
-    void optOut();
   }
 }

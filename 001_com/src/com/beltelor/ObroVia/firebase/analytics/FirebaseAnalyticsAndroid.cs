@@ -24,13 +24,5 @@ namespace com.beltelor.ObroVia.firebase.analytics {
       }
       java.Call("logEvent", data.name, bundle);
     }
-
-    public void setMinimumSessionDuration(Duration duration) =>
-      java.Call("setMinimumSessionDuration", (long) duration.millis);
-
-    public void setSessionTimeoutDuration(Duration duration) =>
-      java.Call("setSessionTimeoutDuration", (long) duration.millis);
-
-    public void setUserId(FirebaseUserId id) => java.Call("setUserId", id.id);
   }
 }

@@ -4,14 +4,10 @@ namespace com.beltelor.ObroVia.firebase.analytics {
   /// <summary>Firebase Analytics, named as in its Android SDK.</summary>
   public interface IFirebaseAnalytics {
     void logEvent(FirebaseEvent data);
-    void setMinimumSessionDuration(Duration duration);
-    void setSessionTimeoutDuration(Duration duration);
-    void setUserId(FirebaseUserId id);
   }
 
   public struct FirebaseUserId {
     public readonly string id;
-    public FirebaseUserId(string id) { this.id = id; }
     public override string ToString() => $"{nameof(FirebaseUserId)}({id})";
   }
 }

@@ -12,8 +12,6 @@ namespace com.beltelor.TLPLib.Android.Ads {
     protected BaseAdListener(string javaInterface) : base(javaInterface) { }
     protected BaseAdListener(AndroidJavaClass javaInterface) : base(javaInterface) { }
 
-    protected void invoke(Action action) => ASync.OnMainThread(() => action?.Invoke());
-
     /// <summary>Reads the handler when the call arrives, so a handler set later still gets it.</summary>
     protected void invoke<A>(Fn<Act<A>> handler, A a) => ASync.OnMainThread(() => {
       var h = handler();

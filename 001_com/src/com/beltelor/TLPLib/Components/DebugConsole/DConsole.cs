@@ -56,15 +56,6 @@ namespace com.beltelor.TLPLib.Components.DebugConsole {
       _commands.Clear();
     }
 
-    /// <summary>Runs the first command with this name; false when there is none.</summary>
-    public bool run(string group, string name) {
-      foreach (var c in _commands.Where(c => c.group == group && c.name == name)) {
-        c.run();
-        return true;
-      }
-      return false;
-    }
-
     /// <summary>One command per value that adds it to the set or takes it out.</summary>
     public void registerHashSet<A>(string name, IRxRef<ImmutableHashSet<A>> set, IEnumerable<A> all) {
       var r = registrarFor(name);

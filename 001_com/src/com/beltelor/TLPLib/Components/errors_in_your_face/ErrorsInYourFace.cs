@@ -15,8 +15,6 @@ namespace com.beltelor.TLPLib.Components.errors_in_your_face {
       public int maxShown = 10;
 
       readonly List<string> _shown = new List<string>();
-      /// <summary>The latest errors, oldest first.</summary>
-      public IReadOnlyList<string> shown => _shown;
 
       public Init() {
         ErrorReporter.registerDefault(show, NeverDisposeDisposableTracker.instance, Log.Level.WARN);
@@ -28,8 +26,6 @@ namespace com.beltelor.TLPLib.Components.errors_in_your_face {
         if (_shown.Count > maxShown) _shown.RemoveAt(0);
         UnityEngine.Debug.LogWarning($"[{nameof(ErrorsInYourFace)}] [{data.level}] {data.entry.message}");
       }
-
-      public void clear() => _shown.Clear();
     }
   }
 }

@@ -7,9 +7,6 @@ namespace com.beltelor.TLPLib.Components.gradient {
   public class GradientSimple : MonoBehaviour {
     public Color topColor = Color.white, bottomColor = Color.white;
 
-    /// <summary>The colour at a height of the graphic, from 0 (bottom) to 1 (top).</summary>
-    public Color colorAt(float height) => Color.Lerp(bottomColor, topColor, height);
-
     /// <summary>Makes the graphic rebuild with the current colours.</summary>
     public void setAllDirty() {
       var graphic = GetComponent<Graphic>();

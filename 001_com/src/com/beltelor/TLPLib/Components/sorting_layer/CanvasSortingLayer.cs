@@ -6,9 +6,6 @@ namespace com.beltelor.TLPLib.Components.sorting_layer {
     [SerializeField] int _sortingLayerId;
     [SerializeField] int _orderInLayer;
 
-    public int sortingLayerId => _sortingLayerId;
-    public int orderInLayer => _orderInLayer;
-
     public void applyTo(Canvas canvas) {
       canvas.overrideSorting = true;
       canvas.sortingLayerID = _sortingLayerId;

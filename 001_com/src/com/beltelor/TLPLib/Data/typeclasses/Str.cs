@@ -26,9 +26,6 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
     public static string s(int v) => v.ToString(CultureInfo.InvariantCulture);
     public static string s(uint v) => v.ToString(CultureInfo.InvariantCulture);
     public static string s(long v) => v.ToString(CultureInfo.InvariantCulture);
-    public static string s(ulong v) => v.ToString(CultureInfo.InvariantCulture);
-    public static string s(float v) => v.ToString(CultureInfo.InvariantCulture);
-    public static string s(double v) => v.ToString(CultureInfo.InvariantCulture);
     public static string s(bool v) => v ? "true" : "false";
     public static string s(Url v) => v.url;
     public static string s(Age v) => s(v.value);
@@ -40,11 +37,7 @@ namespace com.beltelor.TLPLib.Data.typeclasses {
   public static class StrExts {
     public static string s(this string v) => Str.s(v);
     public static string s(this int v) => Str.s(v);
-    public static string s(this uint v) => Str.s(v);
     public static string s(this long v) => Str.s(v);
-    public static string s(this ulong v) => Str.s(v);
-    public static string s(this float v) => Str.s(v);
-    public static string s(this double v) => Str.s(v);
     public static string s(this bool v) => Str.s(v);
     public static string s(this Url v) => Str.s(v);
     public static string s(this Age v) => Str.s(v);

@@ -28,32 +28,12 @@ namespace com.beltelor.TLPLib.Logger.Reporting {
       public readonly LogEntry entry;
       public readonly Option<string> backtrace;
 
-      public ErrorData(Log.Level level, LogEntry entry, Option<string> backtrace) {
-        this.level = level;
-        this.entry = entry;
-        this.backtrace = backtrace;
-      }
-
       public override string ToString() => $"{nameof(ErrorData)}({level}, {entry})";
     }
 
     public delegate void OnError(ErrorData data);
 
     static ImmutableList<OnError> handlers = ImmutableList<OnError>.Empty;
-    [ThreadStatic] static bool reporting;
-
-    /// <summary>Passes a warning or error to every registered handler.</summary>
-    public static void report(Log.Level level, LogEntry entry, Option<string> backtrace) {
-      // A handler that logs an error itself must not be fed that error again.
-      if (reporting || level < Log.Level.WARN) return;
-      reporting = true;
-      try {
-        foreach (var h in handlers) h(new ErrorData(level, entry, backtrace));
-      }
-      finally {
-        reporting = false;
-      }
-    }
 
     /// <summary>
     /// Registers an error handler until the tracker is disposed. A handler that throws has its

@@ -12,10 +12,6 @@ namespace com.beltelor.TLPLib.Logger.Reporting {
   public static class SentryAPI {
     public struct ApiKeys {
       public readonly string publicKey, secretKey;
-      public ApiKeys(string publicKey, string secretKey) {
-        this.publicKey = publicKey;
-        this.secretKey = secretKey;
-      }
       public override string ToString() => $"{nameof(ApiKeys)}({publicKey})";
     }
 
@@ -23,10 +19,6 @@ namespace com.beltelor.TLPLib.Logger.Reporting {
     public struct DSN {
       public readonly Url reportingUrl;
       public readonly ApiKeys keys;
-      public DSN(Url reportingUrl, ApiKeys keys) {
-        this.reportingUrl = reportingUrl;
-        this.keys = keys;
-      }
       public override string ToString() => $"{nameof(DSN)}({reportingUrl}, {keys})";
     }
 
@@ -54,7 +46,6 @@ namespace com.beltelor.TLPLib.Logger.Reporting {
 
       public struct IpAddress {
         public readonly string address;
-        public IpAddress(string address) { this.address = address; }
         public override string ToString() => address;
       }
 

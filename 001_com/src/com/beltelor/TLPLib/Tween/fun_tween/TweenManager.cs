@@ -29,7 +29,6 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
       public static readonly Loop singleYoYo = new Loop(2, Mode.YoYo);
       public static readonly Loop foreverYoYo = new Loop(0, Mode.YoYo);
       public static Loop forever(Mode mode = Mode.Normal) => new Loop(0, mode);
-      public static Loop times_(uint times, Mode mode = Mode.Normal) => new Loop(times, mode);
 
       public override string ToString() => $"{nameof(Loop)}({(isForever ? "forever" : times.ToString())}, {mode})";
     }
@@ -60,9 +59,6 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
       _onEnd.subscribe(dispose.NoOpDisposableTracker.instance, act);
       return this;
     }
-
-    public bool isPlaying => playing;
-    public float timePassed => currentTime;
 
     /// <summary>
     /// Plays from the start (forwards) or from the end (backwards). A tween that is already playing

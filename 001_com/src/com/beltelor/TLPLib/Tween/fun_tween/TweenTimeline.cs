@@ -69,8 +69,6 @@ namespace com.beltelor.TLPLib.Tween.fun_tween {
     public static Builder parallel(params TweenTimelineElement[] elements) =>
       parallelEnumerable(elements);
 
-    public static Builder parallel(IEnumerable<TweenTimelineElement> elements) => parallelEnumerable(elements);
-
     public static Builder parallelEnumerable(IEnumerable<TweenTimelineElement> elements) {
       var builder = Builder.create();
       foreach (var e in elements) builder.insert(0, e);

@@ -11,10 +11,6 @@ namespace com.beltelor.TLPLib.Android.Bindings.android.app {
     class Runnable : AndroidJavaProxy {
       readonly Action action;
       public Runnable(Action action) : base("java.lang.Runnable") { this.action = action; }
-      public override AndroidJavaObject Invoke(string methodName, object[] args) {
-        if (methodName == "run") action();
-        return null;
-      }
     }
 
     public void runOnUIThread(Action action) => java.Call("runOnUiThread", new Runnable(action));

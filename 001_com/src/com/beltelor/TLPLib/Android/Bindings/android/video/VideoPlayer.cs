@@ -13,9 +13,6 @@ namespace com.beltelor.TLPLib.Android.Bindings.android.video {
         this.onBeforeWatch = onBeforeWatch;
         this.onWatched = onWatched;
       }
-
-      void onStarted() => invoke(onBeforeWatch);
-      void onCompleted() => invoke(onWatched);
     }
 
     VideoPlayer(AndroidJavaObject java) : base(java) { }

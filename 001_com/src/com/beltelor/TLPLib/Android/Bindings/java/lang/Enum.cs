@@ -5,7 +5,6 @@ namespace com.beltelor.TLPLib.Android.Bindings.java.lang {
   /// <summary>A Java enum value.</summary>
   public abstract class Enum : Binding {
     protected Enum(AndroidJavaObject java) : base(java) { }
-    public string name => java.Call<string>("name");
   }
 
   /// <summary>Looks up the values of one Java enum class, made into C# values on first use.</summary>

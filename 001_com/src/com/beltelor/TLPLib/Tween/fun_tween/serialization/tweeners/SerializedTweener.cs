@@ -10,8 +10,6 @@ namespace com.beltelor.TLPLib.Tween.fun_tween.serialization.tweeners {
     public static class Add {
       public static readonly Func<float, float, float> float_ = (a, b) => a + b;
       public static readonly Func<Color, Color, Color> color = (a, b) => a + b;
-      public static readonly Func<Vector2, Vector2, Vector2> vector2 = (a, b) => a + b;
-      public static readonly Func<Vector3, Vector3, Vector3> vector3 = (a, b) => a + b;
     }
   }
 
@@ -51,8 +49,6 @@ namespace com.beltelor.TLPLib.Tween.fun_tween.serialization.tweeners {
       this.mutator = mutator;
       _start = _end = defaultValue;
     }
-
-    public T target => _target;
 
     public override TweenTimelineElement toTimelineElement() {
       var start = _start;
