@@ -13,6 +13,5 @@ namespace DG.Tweening.Plugins.Options {
   }
 
   public struct VectorOptions { }
-  public struct FloatOptions { }
   public struct QuaternionOptions { }
 }

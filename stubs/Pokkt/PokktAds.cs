@@ -1,18 +1,12 @@
 // Stand-in for the Pokkt ad SDK: configuration, caching and showing of video and interstitial
 // ads. There is no fill: caching answers with the caching failed event and showing with the
-// failed to show event, unless a test gives it an ad with setFill.
+// failed to show event.
 using System;
-using System.Collections.Generic;
 using Pokkt.Extensions;
 using Pokkt.Models;
 
 namespace Pokkt {
   public static class PokktAds {
-    static bool hasFill;
-    static float fillVc;
-    /// <summary>Screens with a cached ad, with whether the ad is rewarded.</summary>
-    static readonly HashSet<(string, bool)> cached = new HashSet<(string, bool)>();
-
     static string appId, securityKey;
     static PokktAdViewConfig adViewConfig;
 
@@ -27,16 +21,6 @@ namespace Pokkt {
     }
 
     public static void SetAdViewConfig(PokktAdViewConfig config) { adViewConfig = config; }
-
-    /// <summary>
-    /// Test hook: with fill, every cache request succeeds and a shown ad runs to its end,
-    /// granting vc to a rewarded one.
-    /// </summary>
-    public static void setFill(bool hasFill, float vc) {
-      PokktAds.hasFill = hasFill;
-      fillVc = vc;
-      if (!hasFill) cached.Clear();
-    }
 
     public static class Debugging {
       static bool shouldDebug;
@@ -56,27 +40,13 @@ namespace Pokkt {
       public void CacheRewarded(string screenName) { cache(screenName, true); }
       public void CacheNonRewarded(string screenName) { cache(screenName, false); }
 
-      public bool IsAdCached(string screenName, bool isRewarded) =>
-        cached.Contains((screenName, isRewarded));
+      public bool IsAdCached(string screenName, bool isRewarded) => false;
 
-      void cache(string screenName, bool isRewarded) {
-        if (hasFill) {
-          cached.Add((screenName, isRewarded));
-          AdCachingCompletedEvent?.Invoke(screenName, isRewarded, isRewarded ? fillVc : 0);
-        }
-        else AdCachingFailedEvent?.Invoke(screenName, isRewarded, "No fill");
-      }
+      void cache(string screenName, bool isRewarded) =>
+        AdCachingFailedEvent?.Invoke(screenName, isRewarded, "No fill");
 
-      protected void show(string screenName, bool isRewarded) {
-        if (!cached.Remove((screenName, isRewarded))) {
-          AdFailedToShowEvent?.Invoke(screenName, isRewarded, "No ad is cached for " + screenName);
-          return;
-        }
-        AdDisplayedEvent?.Invoke(screenName, isRewarded);
-        AdCompletedEvent?.Invoke(screenName, isRewarded);
-        if (isRewarded) AdGratifiedEvent?.Invoke(screenName, fillVc);
-        AdClosedEvent?.Invoke(screenName, isRewarded);
-      }
+      protected void show(string screenName, bool isRewarded) =>
+        AdFailedToShowEvent?.Invoke(screenName, isRewarded, "No ad is cached for " + screenName);
     }
 
     public class VideoAdType : AdType {

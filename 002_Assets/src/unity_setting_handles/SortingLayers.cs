@@ -17,7 +17,6 @@ namespace unity_setting_handles {
   /// <summary>The sorting layers set up in the project's tag manager, back to front.</summary>
   public static class SortingLayers {
     public static readonly UnitySortingLayer
-      Default = new UnitySortingLayer("Default", 0),
       Car = new UnitySortingLayer("Car", 1),
       Foreground = new UnitySortingLayer("Foreground", 2);
   }

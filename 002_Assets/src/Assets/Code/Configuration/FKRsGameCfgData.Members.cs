@@ -59,17 +59,14 @@ namespace Assets.Code.Configuration {
   }
 
   [Serializable] public class UnityOptionMiniGamesCfg : UnityOption<MiniGamesCfg> {
-    public UnityOptionMiniGamesCfg() {}
     public UnityOptionMiniGamesCfg(Option<MiniGamesCfg> value) : base(value) {}
   }
 
   [Serializable] public class UnityOptionCarCustomizationCfg : UnityOption<CarCustomizationCfg> {
-    public UnityOptionCarCustomizationCfg() {}
     public UnityOptionCarCustomizationCfg(Option<CarCustomizationCfg> value) : base(value) {}
   }
 
   [Serializable] public class UnityOptionLevelCfg : UnityOption<LevelCfg> {
-    public UnityOptionLevelCfg() {}
     public UnityOptionLevelCfg(Option<LevelCfg> value) : base(value) {}
   }
 }

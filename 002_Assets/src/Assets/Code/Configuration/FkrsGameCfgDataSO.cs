@@ -14,7 +14,5 @@ namespace Assets.Code.Configuration {
   /// Concrete non-generic subclass so Unity can serialize an optional config asset.
   /// </summary>
   [Serializable] public class UnityOptionFkrsGameCfgDataSO : UnityOption<FkrsGameCfgDataSO> {
-    public UnityOptionFkrsGameCfgDataSO() { }
-    public UnityOptionFkrsGameCfgDataSO(Option<FkrsGameCfgDataSO> value) : base(value) { }
   }
 }

@@ -77,8 +77,6 @@ namespace Assets.Code.Models {
   public sealed class LevelCompletedAdvancedData {
     public readonly LevelCompletedNormalData levelCompleteData;
 
-    public LevelCompletedAdvancedData(LevelCompletedNormalData levelCompleteData) { this.levelCompleteData = levelCompleteData; }
-
     public override string ToString() => $"{nameof(LevelCompletedAdvancedData)}({levelCompleteData})";
   }
 }

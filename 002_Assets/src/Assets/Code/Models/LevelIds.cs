@@ -12,8 +12,6 @@ namespace Assets.Code.Models {
     public bool Equals(LevelId other) => value == other.value;
     public override bool Equals(object obj) => obj is LevelId other && Equals(other);
     public override int GetHashCode() => value;
-    public static bool operator ==(LevelId left, LevelId right) => left.Equals(right);
-    public static bool operator !=(LevelId left, LevelId right) => !left.Equals(right);
   }
 
   /// <summary>
@@ -39,21 +37,15 @@ namespace Assets.Code.Models {
         return ((prefKey != null ? prefKey.GetHashCode() : 0) * 397) ^ maybeCollectableGems.GetHashCode();
       }
     }
-    public static bool operator ==(ExtraLevelId left, ExtraLevelId right) => left.Equals(right);
-    public static bool operator !=(ExtraLevelId left, ExtraLevelId right) => !left.Equals(right);
   }
 
   /// <summary>Names a world in saved data.</summary>
   public struct WorldId : IEquatable<WorldId> {
     public readonly string value;
 
-    public WorldId(string value) { this.value = value; }
-
     public override string ToString() => $"{nameof(WorldId)}({value})";
     public bool Equals(WorldId other) => string.Equals(value, other.value);
     public override bool Equals(object obj) => obj is WorldId other && Equals(other);
     public override int GetHashCode() => value != null ? value.GetHashCode() : 0;
-    public static bool operator ==(WorldId left, WorldId right) => left.Equals(right);
-    public static bool operator !=(WorldId left, WorldId right) => !left.Equals(right);
   }
 }

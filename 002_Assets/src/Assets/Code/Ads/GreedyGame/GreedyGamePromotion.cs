@@ -22,15 +22,6 @@ namespace Assets.Code.Ads.GreedyGame {
       public readonly CarBinding carBinding;
       public readonly TagPrefab<UIClickForwarder> carUnlockButton, carUnlockPromoScreen;
 
-      public PromoCarData(
-        CarBinding carBinding, TagPrefab<UIClickForwarder> carUnlockButton,
-        TagPrefab<UIClickForwarder> carUnlockPromoScreen
-      ) {
-        this.carBinding = carBinding;
-        this.carUnlockButton = carUnlockButton;
-        this.carUnlockPromoScreen = carUnlockPromoScreen;
-      }
-
       public override string ToString() => $"{nameof(PromoCarData)}({nameof(carBinding)}: {carBinding})";
     }
 
@@ -44,17 +35,6 @@ namespace Assets.Code.Ads.GreedyGame {
       public readonly Texture2D offerwallButtonTexture;
       public readonly ImmutableArray<Url> trackersBeforeWatch, trackersOnWatched;
 
-      public VideoData(
-        PathStr filePath, Url onClickUrl, Texture2D offerwallButtonTexture,
-        ImmutableArray<Url> trackersBeforeWatch, ImmutableArray<Url> trackersOnWatched
-      ) {
-        this.filePath = filePath;
-        this.onClickUrl = onClickUrl;
-        this.offerwallButtonTexture = offerwallButtonTexture;
-        this.trackersBeforeWatch = trackersBeforeWatch;
-        this.trackersOnWatched = trackersOnWatched;
-      }
-
       public override string ToString() => $"{nameof(VideoData)}({nameof(filePath)}: {filePath.path})";
     }
 
@@ -63,12 +43,6 @@ namespace Assets.Code.Ads.GreedyGame {
       public readonly Option<PromoCarData> promoCarDataOpt;
       public readonly Option<VideoData> videoDataOpt;
       public readonly LogoUIBinding logo;
-
-      public Init(Option<PromoCarData> promoCarDataOpt, Option<VideoData> videoDataOpt, LogoUIBinding logo) {
-        this.promoCarDataOpt = promoCarDataOpt;
-        this.videoDataOpt = videoDataOpt;
-        this.logo = logo;
-      }
 
       public override string ToString() =>
         $"{nameof(GreedyGamePromotion)}.{nameof(Init)}({nameof(promoCarDataOpt)}: {promoCarDataOpt}, {nameof(videoDataOpt)}: {videoDataOpt})";

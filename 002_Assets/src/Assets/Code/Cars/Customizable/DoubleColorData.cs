@@ -5,8 +5,6 @@ namespace Assets.Code.Cars.Customizable {
   [CreateAssetMenu(menuName = "Game/Double Color Data")]
   public class DoubleColorData : ColorData {
     [SerializeField] Color _primary = Color.white, _secondary = Color.white;
-    public Color primary => _primary;
-    public Color secondary => _secondary;
 
     public override void applyTo(CarPartSpritesBase sprites, ICarMaterialFactory materialFactory) {
       ColorDataPaint.paint(sprites.primaryColorFragments, _primary, materialFactory);

@@ -5,7 +5,6 @@ namespace Assets.Code.Cars.Customizable {
   [CreateAssetMenu(menuName = "Game/Single Color Data")]
   public class SingleColorData : ColorData {
     [SerializeField] Color _color = Color.white;
-    public Color color => _color;
 
     public override void applyTo(CarPartSpritesBase sprites, ICarMaterialFactory materialFactory) {
       ColorDataPaint.paint(sprites.primaryColorFragments, _color, materialFactory);

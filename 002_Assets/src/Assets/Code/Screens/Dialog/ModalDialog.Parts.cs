@@ -24,9 +24,6 @@ namespace Assets.Code.Screens.Dialog {
           return ((text != null ? text.GetHashCode() : 0) * 397) ^ (int) type;
         }
       }
-
-      public static bool operator ==(ButtonCommonData left, ButtonCommonData right) => left.Equals(right);
-      public static bool operator !=(ButtonCommonData left, ButtonCommonData right) => !left.Equals(right);
     }
   }
 }

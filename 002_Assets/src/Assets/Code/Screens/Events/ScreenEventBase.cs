@@ -8,10 +8,6 @@ namespace Assets.Code.Screens.Events {
     public sealed class StartGame : ScreenEvent {
       public readonly int worldIndex;
 
-      public StartGame(int worldIndex) {
-        this.worldIndex = worldIndex;
-      }
-
       public override string ToString() => $"{nameof(ScreenEvent)}.{nameof(StartGame)}({nameof(worldIndex)}: {worldIndex})";
     }
 

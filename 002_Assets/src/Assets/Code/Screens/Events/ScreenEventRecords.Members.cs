@@ -10,34 +10,18 @@ namespace Assets.Code.Screens.Events {
   // Members the record attributes on these events ask for.
 
   public partial class ScreenEventFinishedFkrLevel {
-    public ScreenEventFinishedFkrLevel(LevelCompletedFkrData levelData) {
-      this.levelData = levelData;
-    }
-
     public override string ToString() => $"{nameof(ScreenEventFinishedFkrLevel)}({nameof(levelData)}: {levelData})";
   }
 
   public partial class ScreenEventFinishedRcLevel {
-    public ScreenEventFinishedRcLevel(LevelCompletedRcData levelData) {
-      this.levelData = levelData;
-    }
-
     public override string ToString() => $"{nameof(ScreenEventFinishedRcLevel)}({nameof(levelData)}: {levelData})";
   }
 
   public partial class ScreenEventFinishedSolvoNorLevel {
-    public ScreenEventFinishedSolvoNorLevel(LevelCompletedSolvonorData levelData) {
-      this.levelData = levelData;
-    }
-
     public override string ToString() => $"{nameof(ScreenEventFinishedSolvoNorLevel)}({nameof(levelData)}: {levelData})";
   }
 
   public partial class ScreenEventFinishedAdvancedLevel {
-    public ScreenEventFinishedAdvancedLevel(LevelCompletedAdvancedData levelData) {
-      this.levelData = levelData;
-    }
-
     public override string ToString() => $"{nameof(ScreenEventFinishedAdvancedLevel)}({nameof(levelData)}: {levelData})";
   }
 
