@@ -10,7 +10,7 @@ namespace Game.Tests {
   // Daily rewards, the lottery and block mining, played through the start's console. Each start is
   // a new process: the game's statics (a car part cache, an open dialog) don't outlive it.
   public class RewardsTests {
-    const string GATE = "click buttonRight\nclick buttonLeft\n", DAILY = "click b(Clone)\nclick collect\nclick closeButton\n";
+    const string GATE = "click buttonRight\nclick buttonLeft\n", DAILY = "click b(Clone)\nclick collect\n";
 
     // The program's code and the engine stand-in loaded afresh, as a new start of the program.
     class NewProcess : AssemblyLoadContext, IDisposable {
@@ -56,6 +56,29 @@ namespace Game.Tests {
       Assert.Contains("screen Daily Reward", plays[0]);
       Assert.Contains("screen World Select", plays[1]);
       Assert.Equal(50, process.prefs("GetInt", "coins", 0));
+    }
+
+    // The lottery's button on car select opens the box to buy: with too few coins (the daily
+    // reward's 50 of the 100 it costs) the player is asked to buy more and nothing is spent; with
+    // enough, the box opens on a car that is the player's, for the box's price.
+    [Fact]
+    public void aLotteryBoxIsBoughtWithEnoughCoinsOnly() {
+      const string BUY_BOX = "click clickForwarder#3\nclick prefab(Clone)\nclick buyBoxButton\n";
+      startWith(0);
+      using (var process = new NewProcess()) {
+        var refused = run(process, GATE + DAILY + BUY_BOX + "click rightButton\n");
+        Assert.Contains("Not enough coins.", refused[^2]);
+        Assert.Contains("screen Buy Box", refused.Last());
+        Assert.Equal(50, process.prefs("GetInt", "coins", 0));
+        process.prefs("SetInt", "coins", 150);
+        process.prefs("Save");
+      }
+      using (var process = new NewProcess()) {
+        var bought = run(process, GATE + "click b(Clone)\n" + BUY_BOX + "click prefab(Clone)\n");
+        Assert.Contains("screen Lottery", bought.Last());
+        Assert.Equal(50, process.prefs("GetInt", "coins", 0));
+        Assert.Equal(1, process.prefs("GetInt", "car-permanent|truck", 0));
+      }
     }
   }
 }
