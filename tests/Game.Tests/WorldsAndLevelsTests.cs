@@ -108,7 +108,8 @@ namespace Game.Tests {
       var output = play(SECOND_WORLD, coins: 100 - DAILY_COINS);
       var refused = after(output, "click buyWithCoins");
       Assert.Contains("screen World Unlock", refused);
-      Assert.DoesNotContain("text leftButtonText: Yes", refused);
+      // no spending is asked for (with billing, more coins are offered instead)
+      Assert.DoesNotContain("coins to buy this world?", refused);
       Assert.Equal(100, saved("coins"));
       Assert.False(has("world-City-unlocked"));
     }

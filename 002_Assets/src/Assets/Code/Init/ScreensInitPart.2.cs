@@ -15,6 +15,7 @@ using Assets.Code.Screens.Events;
 using Assets.Code.Screens.Factories;
 using Assets.Code.Screens.LevelFinish;
 using Assets.Code.Screens.PlayUI;
+using Assets.Code.UI;
 using Assets.modules.screen_controller;
 using static Code.Screens.AboutScreen;
 using Code.Screens.Forwarded;
@@ -65,8 +66,8 @@ namespace Assets.Code.Init {
             args.ggPromotion, createStartScreenMiniGamesButton, args.mainArgs.unlockedFeatures,
             args.mainArgs.gpsBinding, args.leaderboardsAchievementsOpt, analytics, gamePrefs,
             adsPart.adsDisabled, adsPart.rewardedAds, gameData.settingsButton, gameData.aboutButtonOpt,
-            // The shop button needs the game type's shop screen, which the start screen can't open.
-            F.none<GameObject>(),
+            // The purchases part opens the game type's shop from it.
+            fkrGameDataOpt.flatMap(_ => _.shopButtonOpt.value),
             enableCoinsView: maybeCoinsModuleOpt.isSome
           ),
           settings => new SettingsScreen.Init(settings, iabOpt, analytics, eventStream, dialogFactory),
@@ -106,6 +107,14 @@ namespace Assets.Code.Init {
           )
         );
       }
+      // The subscription banner shows over the start screen where the store has subscriptions.
+      subscriptionOpt = args.mainArgs.subscriptions.map(handler => new SubscriptionBinding.Init(
+        screens.subscriptionPrefab.clone(parent: additionalButtonsPanel), analytics, handler.subscriptionActive,
+        handler.contactingServer, args.gameConfigCommon.subscriptionData, args.lorvarelXPromoConfig.future.value, tracker
+      ));
+      foreach (var subscription in subscriptionOpt) isStartScreen.subscribe(tracker, start => subscription.setDisplayState(
+        start ? SubscriptionBinding.DisplayState.TopBarVisible : SubscriptionBinding.DisplayState.Closed
+      ));
       using (timing.frameScope("ScreenController")) {
         sc = new Assets.Code.Screens.ScreenController(
           analytics,

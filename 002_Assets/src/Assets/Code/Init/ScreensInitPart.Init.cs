@@ -170,6 +170,12 @@ namespace Assets.Code.Init {
         case ScreenEventBuyExpBoostClicked _:
           _buyExpBoostClicked.push(F.unit);
           break;
+        case ScreenEventOpenUpgradeScreen _:
+          foreach (var screen in screenOf(ScreensEnum.WeaponsUpgrade)) sc.goToNextScreen(screen);
+          break;
+        case ScreenEventNeedMorePremiumCurrency _:
+          foreach (var screen in screenOf(ScreensEnum.Shop)) sc.goToNextScreen(screen);
+          break;
         default:
           if (!onGameTypeScreenEvent(evt) && Log.d.isDebug()) Log.d.debug($"[ScreenEvent] not handled here: {evt}");
           break;
@@ -192,13 +198,14 @@ namespace Assets.Code.Init {
         case ScreensEnum.About: return F.some<GameUsableScreen>(screens.about.strict);
         case ScreensEnum.FinishedAllLevels: return F.some<GameUsableScreen>(moreGames.finishedAllLevels.strict);
         default:
-          Log.d.error($"[ScreenEvent] no screen of type {screenType}");
-          return F.none<GameUsableScreen>();
+          var screen = gameTypeScreen(screenType);
+          if (screen.isNone) Log.d.error($"[ScreenEvent] no screen of type {screenType}");
+          return screen;
       }
     }
 
     /// <summary>The level after the one played, or the level select once the world is done.</summary>
-    void NextLevelClicked() {
+    protected void NextLevelClicked() {
       var world = selectedWorld.value;
       var next = selectedLevel.fold(_ => F.none<LevelId>(), level => new LevelId(level.value + 1).some())
         .filter(level => level.value < world.binding.numberOfLevels && world.canPlayLevel(level));
