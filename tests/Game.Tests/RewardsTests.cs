@@ -80,5 +80,22 @@ namespace Game.Tests {
         Assert.Equal(1, process.prefs("GetInt", "car-permanent|truck", 0));
       }
     }
+
+    // In the mine's level, the pickaxe bought in the pause panel mines the block held under the
+    // finger: the block leaves the grid and the inventory counts it.
+    [Fact]
+    public void aBlockMinedInAMiningLevelLeavesTheGridAndIsCounted() {
+      startWith(300);
+      using var process = new NewProcess();
+      var after = run(process, GATE + DAILY
+        + "click clickForwarder#5\nclick buyWithCoins\nclick leftButton\nclick buttonPrefab(Clone)\nclick playButton\nclick click\n"
+        + "click pauseButton#2\nclick clickForwarder#4\nclick upgrade\nclick resume\ndrag MinecraftPlayUI 960 540\n");
+      Assert.DoesNotContain("blockCountText", after[^2]);
+      Assert.Contains("text blockCountText: 1", after.Last());
+      var gridType = process.type("Game", "Code.Blocks.BlockGridManager");
+      var grid = process.type("Stubs", "UnityEngine.Object").GetMethod("FindObjectOfType").MakeGenericMethod(gridType).Invoke(null, null);
+      var data = gridType.GetProperty("data").GetValue(grid);
+      Assert.Equal(2, ((System.Collections.IEnumerable) data.GetType().GetProperty("blocksWithPosition").GetValue(data)).Cast<object>().Count());
+    }
   }
 }
