@@ -108,7 +108,7 @@ namespace Game.Tests {
       var output = play(SECOND_WORLD, coins: 100 - DAILY_COINS);
       var refused = after(output, "click buyWithCoins");
       Assert.Contains("screen World Unlock", refused);
-      Assert.DoesNotContain("text leftButtonText: Yes", refused);
+      Assert.Contains("text text: Not enough coins.", refused);
       Assert.Equal(100, saved("coins"));
       Assert.False(has("world-City-unlocked"));
     }
