@@ -45,7 +45,7 @@ public class BuyCoinsDialogBinding : BuyCurrencyDialogBinding {
     /// </summary>
     public IObservable<Unit> coinsForRewardedAdCollected => this._coinsForRewardedAdCollected;
 
-    readonly RewardedPlacement rewardedPlacement;
+    readonly RewardedPlacement rewardedPlacement = Ads.RewardedPlacements.GET_FREE_COINS_STORE;
     
     public Init(
       BuyCoinsDialogBinding backing, IScreen<ScreensEnum> screen,
