@@ -110,6 +110,7 @@ namespace Game.Tests {
       Assert.Contains("screen World Unlock", refused);
       // no spending is asked for (with billing, more coins are offered instead)
       Assert.DoesNotContain("coins to buy this world?", refused);
+      Assert.Contains("text text: Not enough coins.", refused);
       Assert.Equal(100, saved("coins"));
       Assert.False(has("world-City-unlocked"));
     }
