@@ -8,11 +8,6 @@ public interface IZaprInterstitialAdListener {
 }
 
 public interface IZaprVideoAdListener {
-  void onResponseReceived(string vastXML);
-  void onVideoAdReady(string vastXML);
-  void onVideoAdStarted();
-  void onVideoAdFinished();
-  void onVideoPlayerClosed();
   void onVideoAdError(string error);
 }
 
