@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests {
   // The first world's first level played from the start's console to its finish or lost, and the
-  // second world bought with coins.
+  // second world bought with coins; the last level done leads to the more-games screen.
   public class WorldsAndLevelsTests : IDisposable {
     // The first day's reward, claimed on the way to world select.
     const int DAILY_COINS = 50;
@@ -26,13 +26,14 @@ namespace Game.Tests {
     // Runs the start program on the player's input as a new start of the program (its code and the
     // engine stand-in loaded afresh), for a new player with these coins; a filled ad for a revive
     // when asked. Returns what it wrote.
-    string play(string input, int coins = 0, bool reviveAd = false) {
+    string play(string input, int coins = 0, bool reviveAd = false, params (string key, int value)[] prefs) {
       var process = new NewProcess();
       var stubs = process.LoadFromAssemblyName(new AssemblyName("Stubs"));
       object call(string type, string method, params object[] args) =>
         stubs.GetType(type).GetMethods().First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(null, args);
       Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(dataPath, "player-" + Guid.NewGuid().ToString("N")));
       call("UnityEngine.PlayerPrefs", "SetInt", "coins", coins);
+      foreach (var (key, value) in prefs) call("UnityEngine.PlayerPrefs", "SetInt", key, value);
       // a won level gives coins or, by chance, a car: the chance is the same at each run
       call("UnityEngine.Random", "InitState", 1);
       call("IronSource", "setFill", reviveAd, "revive", 1);
@@ -92,6 +93,22 @@ namespace Game.Tests {
       Assert.Contains("screen Level Finished", after(output, "click declineButton"));
       Assert.Equal(DAILY_COINS, saved("coins"));
       Assert.DoesNotContain("text label: 2", after(output, "click home"));
+    }
+
+    [Fact]
+    public void theLastLevelDoneLeadsToMoreGamesWhichListsTheConfigsAppsAndOpensOnesLink() {
+      var output = play(
+        FIRST_LEVEL.Replace("click#1", "click#3") + "send Car OnTriggerEnter2D Finish\nclick next\nclick moreAppsButton\nclick click#2\nclick downloadButton\n",
+        0, false, ("world-Farm-levels-completed", 2), ("world-City-unlocked", 1), ("world-City-levels-completed", 3),
+        ("world-Mine-levels-completed", 1)
+      );
+      Assert.Contains("screen Finished All Levels", after(output, "click next"));
+      var list = after(output, "click moreAppsButton");
+      Assert.Contains("screen More Games", list);
+      Assert.Contains("text name: Trucks for Kids", list);
+      Assert.Contains("text name: Planes for Kids", list);
+      Assert.Contains("text gameName: Planes for Kids", after(output, "click click#2"));
+      Assert.Contains("Application.OpenURL: http://store.example/apps/details?id=com.example.planes&", after(output, "click downloadButton"));
     }
 
     [Fact]

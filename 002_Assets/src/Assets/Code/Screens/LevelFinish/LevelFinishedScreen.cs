@@ -132,7 +132,8 @@ namespace Assets.Code.Screens.LevelFinish {
         var won = this.won;
         setButtonsActive(won, !won);
         return onButtonsActivated(won).map(_ => {
-          if (won) foreach (var rateUs in F.opt(Object.FindObjectOfType<RateUs>())) rateUs.show();
+          // the rate-us popup hides itself while not shown, so it is found through the main scene's Main
+          if (won) foreach (var main in F.opt(Object.FindObjectOfType<Main>())) main.rateUs.show();
           return F.unit;
         });
       }
