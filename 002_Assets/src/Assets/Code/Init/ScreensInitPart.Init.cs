@@ -250,7 +250,8 @@ namespace Assets.Code.Init {
         var levelObjects = SceneManager.GetSceneByPath(world.binding.sceneName).GetRootGameObjects();
         var playUIOpt = F.opt(
           levelObjects.SelectMany(go => go.GetComponentsInChildren<StandardPlayUI>()).FirstOrDefault()
-          ?? play.gameObject.GetComponentInChildren<StandardPlayUI>()
+          ?? levelObjects.SelectMany(go => go.GetComponentsInChildren<BenTenPlayUI>()).FirstOrDefault()
+          ?? (StandardPlayUIBase) play.gameObject.GetComponentInChildren<StandardPlayUI>()
         );
         if (carOpt.isNone || playUIOpt.isNone) {
           Log.d.error($"[{nameof(ScreensInitPart)}] level {level} of {world} has no car or no play UI");
@@ -265,7 +266,9 @@ namespace Assets.Code.Init {
         foreach (var onLoad in levelObjects.SelectMany(go => go.GetComponentsInChildren<IOnLevelLoad>())) onLoad.run();
         var weaponData = args.mainArgs.commonArgs.modelsInitPart.weaponData;
         var levelInit = new PlayScreen.Init.LevelInit(
-          play, carOpt.get, minecraftPlayUI(play).getOrElse(play.playUIFor(playUIOpt.get, carOpt.get, weaponData)), F.none<uint>(),
+          play, carOpt.get, minecraftPlayUI(play).getOrElse(play.playUIFor(
+            playUIOpt.get, carOpt.get, weaponData, wModels.Count(w => w.isUnlocked.value), level.value.ToString()
+          )), F.none<uint>(),
           LEVEL_FINISH_DELAY,
           goHome: () => sc.goToNextScreen(screens.levelSelect.strict.value),
           restart: () => startLevel(level),

@@ -62,11 +62,17 @@ namespace Assets.Code.Screens {
     }
 
     public class Init : DefaultScreen, GameUsableScreen {
+      /// <summary>The health of a hero in the heroes' levels, which set no other.</summary>
+      const uint HERO_HEALTH = 5;
+
       readonly PlayScreen backing;
       readonly Camera mainCamera;
       readonly Option<SoundInfo> weaponSelectSound;
       /// <summary>Offered when the car is lost, where the game has the popup.</summary>
       readonly Option<RevivePopupBinding.Init> revivePopup;
+      readonly LORVARELAnalytics analytics;
+      /// <summary>How often the level being played was revived.</summary>
+      readonly IRxRef<uint> revivesUsed = RxRef.a(0u);
 
       public Init(
         Camera mainCamera, PlayScreen backing, Option<TagPrefab<RevivePopupBinding>> revivePopupPrefab,
@@ -86,6 +92,7 @@ namespace Assets.Code.Screens {
         this.mainCamera = mainCamera;
         this.backing = backing;
         this.weaponSelectSound = weaponSelectSound;
+        this.analytics = analytics;
         revivePopup = revivePopupPrefab.map(prefab => {
           var popup = new RevivePopupBinding.Init(prefab.prefab.clone(parent: backing.transform), ads);
           popup.setActive(false);
@@ -96,10 +103,11 @@ namespace Assets.Code.Screens {
       /// <summary>
       /// Makes the level's play UI as its kind asks: the weapons game's for its hero or for its car
       /// with the weapons, the tank's and the seeking projectile's with the car's launcher, the
-      /// firefighters', else the standard one.
+      /// firefighters', the heroes' (the first time with its tutorial level), else the standard one.
       /// </summary>
       public Fn<StandardPlayUIParameters, StandardPlayUIBase.Init> playUIFor(
-        StandardPlayUI ui, BaseCar car, Option<WeaponUpgradeData.Init> weaponData
+        StandardPlayUIBase ui, BaseCar car, Option<WeaponUpgradeData.Init> weaponData, int worldsUnlocked,
+        string levelLabel
       ) => parameters => {
         // An attack stops the driving for a while; the actions stay as they are.
         void enableMovement(ButtonState state) {
@@ -134,8 +142,13 @@ namespace Assets.Code.Screens {
             );
           case FirefighterPlayUI firefighter:
             return new FirefighterPlayUI.Init(firefighter, parameters);
+          case BenTenPlayUI benTen:
+            return benTen.init(
+              car, mainCamera, new LevelInit.HealthManager(HERO_HEALTH), analytics, revivesUsed, worldsUnlocked,
+              levelLabel, UnityEngine.Object.FindObjectOfType<BenTen.BenTenControlsTutorialLevel>()
+            );
           default:
-            return new StandardPlayUI.Init(ui, parameters);
+            return new StandardPlayUI.Init((StandardPlayUI) ui, parameters);
         }
       };
 
@@ -218,6 +231,7 @@ namespace Assets.Code.Screens {
 
           this.car = car;
           this.revived = revived;
+          screen.revivesUsed.value = 0;
           mainCamera = screen.mainCamera;
           healthOpt = maxHealth.map(max => new HealthManager(max));
           playUIInit = createPlayUI(new StandardPlayUIParameters(
@@ -266,6 +280,7 @@ namespace Assets.Code.Screens {
               return;
             }
             car.lost = false;
+            screen.revivesUsed.value++;
             this.revived();
           }));
         }

@@ -64,6 +64,29 @@ namespace Assets.Code.Screens.PlayUI {
             public Sprite xlr8 { get { return _xlr8; } }
         }
 
+        /// <summary>
+        /// The level's play UI with the parts that it holds: the hero select, and the hero car made
+        /// from its binding beside the player's car; an enemy hit in melee fills the ultimate bar.
+        /// </summary>
+        public Init init(
+            BaseCar car, Camera camera, PlayScreen.Init.LevelInit.HealthManager healthManager,
+            LORVARELAnalytics analytics, IRxVal<uint> revivesUsed, int worldsUnlocked, string levelLabel,
+            bool firstTimeExperience
+        ) {
+            var abilityBarFill = RxRef.a(0f);
+            var binding = new BenTenBinding.Init(
+                benTenBinding.prefab.clone(), car.transform, () => abilityBarFill.value += ultimateFillPerHit,
+                RxRef.a(false), healthManager
+            );
+            return new Init(
+                this, new DisposableTracker(), camera, RxRef.a(car), RxRef.a(false), healthManager,
+                RxVal.cached(false), new VibrationManager(), car, binding,
+                new BenTenHeroSelectBinding.Init(heroSelectBinding, worldsUnlocked), abilityBarFill, F.opt(car as IDash),
+                F.none<AudioClip>(), new Lazy<ICarAudioPlayer>(() => new SimpleCarAudioPlayer(car)), analytics,
+                revivesUsed, worldsUnlocked, levelLabel, firstTimeExperience
+            );
+        }
+
         public class Init: StandardPlayUIBase.Init {
             private readonly BenTenPlayUI backing;
             private readonly Camera camera;
