@@ -1,0 +1,25 @@
+// The heroes' world, beside the start's own: its one level holds, besides a level's car and
+// finish, the heroes' play UI (its hero select, hidden till it is asked for, and hero car blank)
+// and the start of a fight ahead of the car (`send Car OnTriggerEnter2D EventStart`).
+using System.Linq;
+using Assets.Code.BenTen;
+using Assets.Code.GameType;
+using Assets.Code.Screens.PlayUI;
+using Code.Screens.Forwarded;
+using UnityEngine;
+
+static partial class Program {
+  static void heroesData(DataForGameTypeFKR data, CarSelectScreenBase carSelect) {
+    var heroes = world("Heroes", 1, carSelect, car("ben"));
+    EngineHost.registerScene(heroes.sceneName, () => {
+      buildLevelScene();
+      var ui = Filler.fill(go("BenTenPlayUI").AddComponent<BenTenPlayUI>());
+      ((Component) get(ui, "heroSelectBinding")).gameObject.SetActive(false);
+      var start = go("EventStart");
+      start.tag = unity_setting_handles.Tags.event_start;
+      start.AddComponent<Collider2D>().isTrigger = true;
+      Filler.fill(start.AddComponent<BenTenEventStart>());
+    });
+    set(data, "_worlds", data.worlds.Append(heroes).ToArray());
+  }
+}
