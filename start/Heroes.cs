@@ -1,10 +1,13 @@
 // The heroes' world, beside the start's own: its one level holds, besides a level's car and
-// finish, the heroes' play UI (its hero select, hidden till it is asked for, and hero car blank)
+// finish, the heroes' play UI (its hero select, hidden till it is asked for, heroes with an attack
+// in melee and one from afar, the hero car blank)
 // and the start of a fight ahead of the car (`send Car OnTriggerEnter2D EventStart`).
 using System.Linq;
 using Assets.Code.BenTen;
 using Assets.Code.GameType;
 using Assets.Code.Screens.PlayUI;
+using Assets.Code.Screens.PlayUI.Modules;
+using static Assets.Code.Screens.PlayUI.Modules.LoopingAttacksModule;
 using Code.Screens.Forwarded;
 using UnityEngine;
 
@@ -14,7 +17,12 @@ static partial class Program {
     EngineHost.registerScene(heroes.sceneName, () => {
       buildLevelScene();
       var ui = Filler.fill(go("BenTenPlayUI").AddComponent<BenTenPlayUI>());
-      ((Component) get(ui, "heroSelectBinding")).gameObject.SetActive(false);
+      var select = (BenTenHeroSelectBinding) get(ui, "heroSelectBinding");
+      select.gameObject.SetActive(false);
+      // each hero fights with one attack in melee and one from afar
+      foreach (var hero in select.allHeroButtons.Select(b => b.heroPrefab.prefab)) with(hero,
+        "_meleeAttacks", new[] { with(new MeleeAttackData(), "_attack", Filler.fill(hero.gameObject.AddComponent<BenTenAbilityMelee>())) },
+        "_rangedAttacks", new[] { with(new BaseAttackData(), "_attack", Filler.fill(hero.gameObject.AddComponent<BenTenAbilityMelee>())) });
       var start = go("EventStart");
       start.tag = unity_setting_handles.Tags.event_start;
       start.AddComponent<Collider2D>().isTrigger = true;

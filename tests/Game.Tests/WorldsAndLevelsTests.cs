@@ -68,6 +68,15 @@ namespace Game.Tests {
       return to < 0 ? output.Substring(from) : output.Substring(from, to - from);
     }
 
+    // A heroes' level is played with its own play UI: the start of a fight opens its hero select.
+    [Fact]
+    public void aFightInAHeroesLevelOpensTheHeroSelect() {
+      var output = play(WORLDS + "click clickForwarder#6\nclick buyWithCoins\nclick leftButton\nclick buttonPrefab(Clone)\n"
+        + "click playButton\nclick click\nsend Car OnTriggerEnter2D EventStart\nwait 400\n", coins: 300);
+      Assert.Contains("screen Play", after(output, "click click"));
+      Assert.Contains("text heroNameText: FOUR ARMS", after(output, "wait 400"));
+    }
+
     [Fact]
     public void aLevelPlayedToItsFinishGivesItsCoinsAndUnlocksTheNextLevel() {
       var output = play(FIRST_LEVEL + "send Car OnTriggerEnter2D Finish\nclick home\n");
