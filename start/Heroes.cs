@@ -1,7 +1,7 @@
 // The heroes' world, beside the start's own: its one level holds, besides a level's car and
-// finish, the heroes' play UI (its hero select, hidden till it is asked for, heroes with an attack
-// in melee and one from afar, the hero car blank)
-// and the start of a fight ahead of the car (`send Car OnTriggerEnter2D EventStart`).
+// finish, the heroes' play UI (its hero select hidden till it is asked for, each hero with one
+// blank attack for each of its two attack buttons, the hero car blank) and the start of a fight ahead of the car
+// (`send Car OnTriggerEnter2D EventStart`).
 using System.Linq;
 using Assets.Code.BenTen;
 using Assets.Code.GameType;
@@ -19,7 +19,7 @@ static partial class Program {
       var ui = Filler.fill(go("BenTenPlayUI").AddComponent<BenTenPlayUI>());
       var select = (BenTenHeroSelectBinding) get(ui, "heroSelectBinding");
       select.gameObject.SetActive(false);
-      // each hero fights with one attack in melee and one from afar
+      // a blank attack for each of the hero's two attack buttons, the melee and the ranged
       foreach (var hero in select.allHeroButtons.Select(b => b.heroPrefab.prefab)) with(hero,
         "_meleeAttacks", new[] { with(new MeleeAttackData(), "_attack", Filler.fill(hero.gameObject.AddComponent<BenTenAbilityMelee>())) },
         "_rangedAttacks", new[] { with(new BaseAttackData(), "_attack", Filler.fill(hero.gameObject.AddComponent<BenTenAbilityMelee>())) });
