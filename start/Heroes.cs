@@ -1,7 +1,7 @@
 // The heroes' world, beside the start's own: its one level holds, besides a level's car and
 // finish, the heroes' play UI (its hero select hidden till it is asked for, each hero with one
-// blank attack for each of its two attack buttons, the hero car blank) and the start of a fight ahead of the car
-// (`send Car OnTriggerEnter2D EventStart`).
+// blank attack for each of its two attack buttons, the hero car blank) and the start of a fight
+// ahead of the car (`send Car OnTriggerEnter2D EventStart`).
 using System.Linq;
 using Assets.Code.BenTen;
 using Assets.Code.GameType;
