@@ -109,7 +109,7 @@ namespace Game.Tests {
       var output = play(
         FIRST_LEVEL.Replace("click#1", "click#3") + "send Car OnTriggerEnter2D Finish\nclick next\nclick moreAppsButton\nclick click#2\nclick downloadButton\n",
         0, false, ("world-Farm-levels-completed", 2), ("world-City-unlocked", 1), ("world-City-levels-completed", 3),
-        ("world-Mine-levels-completed", 1)
+        ("world-Mine-levels-completed", 1), ("world-Heroes-levels-completed", 1)
       );
       Assert.Contains("screen Finished All Levels", after(output, "click next"));
       var list = after(output, "click moreAppsButton");
