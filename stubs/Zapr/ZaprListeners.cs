@@ -8,12 +8,6 @@ public interface IZaprInterstitialAdListener {
 }
 
 public interface IZaprVideoAdListener {
-  void onResponseReceived(string vastXML);
-  void onVideoAdReady(string vastXML);
-  void onVideoAdStarted();
-  void onVideoAdClicked();
-  void onVideoAdFinished();
-  void onVideoPlayerClosed();
   void onVideoAdError(string error);
 }
 
