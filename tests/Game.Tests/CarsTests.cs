@@ -57,14 +57,6 @@ namespace Game.Tests {
       return output.ToString();
     }
 
-    // The program's code and the engine stand-in loaded afresh, as a new start of the program.
-    class NewProcess : AssemblyLoadContext {
-      public NewProcess() : base("new process", true) { }
-      protected override Assembly Load(AssemblyName name) =>
-        name.Name == "Start" || name.Name == "Game" || name.Name == "Stubs"
-          ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-    }
-
     // the daily reward collected on the way, the first time in a day
     static int reward(string output) => int.Parse("0" + Regex.Match(output, @"dayAmount: (\d+)").Groups[1].Value);
 

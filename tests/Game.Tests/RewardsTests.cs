@@ -12,17 +12,12 @@ namespace Game.Tests {
   public class RewardsTests {
     const string GATE = "click buttonRight\nclick buttonLeft\n", DAILY = "click b(Clone)\nclick collect\n";
 
-    // The program's code and the engine stand-in loaded afresh, as a new start of the program.
-    class NewProcess : AssemblyLoadContext, IDisposable {
-      public NewProcess() : base("new process", true) { }
-      protected override Assembly Load(AssemblyName name) =>
-        name.Name == "Start" || name.Name == "Game" || name.Name == "Stubs"
-          ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+    // A new start of the program, with what these tests read of it.
+    class NewProcess : Tests.NewProcess {
       public Type type(string assembly, string name) => LoadFromAssemblyName(new AssemblyName(assembly)).GetType(name);
       // the process's PlayerPrefs, as the game keeps them
       public object prefs(string method, params object[] args) =>
         type("Stubs", "UnityEngine.PlayerPrefs").GetMethod(method, args.Select(a => a.GetType()).ToArray()).Invoke(null, args);
-      public void Dispose() => Unload();
     }
 
     // Runs the start program with the player's input in the process; gives what it printed after

@@ -13,16 +13,11 @@ namespace Game.Tests {
   public class ShopTests {
     const string GATE = "click buttonRight", AGREE = "click buttonLeft";
 
-    // The program's code and the engine stand-in loaded afresh, as a new start of the program.
-    class NewProcess : AssemblyLoadContext, IDisposable {
-      public NewProcess() : base("new process", true) { }
-      protected override Assembly Load(AssemblyName name) =>
-        name.Name == "Start" || name.Name == "Game" || name.Name == "Stubs"
-          ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+    // A new start of the program, with what these tests read of it.
+    class NewProcess : Tests.NewProcess {
       public object call(string type, string method, params object[] args) =>
         LoadFromAssemblyName(new AssemblyName("Stubs")).GetType(type)
           .GetMethod(method, args.Select(a => a.GetType()).ToArray()).Invoke(null, args);
-      public void Dispose() => Unload();
     }
 
     // The player: each command is made from what the screen showed so far, as a player reads it.

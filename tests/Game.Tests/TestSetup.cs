@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
 using System.Runtime.CompilerServices;
 using Xunit;
 
@@ -15,5 +17,14 @@ namespace Game.Tests {
       Directory.CreateDirectory(dir);
       Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
     }
+  }
+
+  // The program's code and the engine stand-in loaded afresh, as a new start of the program.
+  class NewProcess : AssemblyLoadContext, IDisposable {
+    public NewProcess() : base("new process", true) { }
+    protected override Assembly Load(AssemblyName name) =>
+      name.Name == "Start" || name.Name == "Game" || name.Name == "Stubs"
+        ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+    public void Dispose() => Unload();
   }
 }

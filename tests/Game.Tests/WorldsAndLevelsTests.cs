@@ -55,13 +55,6 @@ namespace Game.Tests {
       return output.ToString();
     }
 
-    class NewProcess : AssemblyLoadContext {
-      public NewProcess() : base("new process", true) { }
-      protected override Assembly Load(AssemblyName name) =>
-        name.Name == "Start" || name.Name == "Game" || name.Name == "Stubs"
-          ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-    }
-
     // What the screen showed after the command.
     static string after(string output, string command) {
       var from = output.LastIndexOf("> " + command, StringComparison.Ordinal);
