@@ -7,8 +7,9 @@ using com.beltelor.TLPLib.Functional;
 using Xunit;
 
 namespace Game.Tests {
-  // The first world's first level played from the start's console to its finish or lost, and the
-  // second world bought with coins; the last level done leads to the more-games screen.
+  // The first world's first level played from the start's console to its finish or lost, the
+  // second world bought with coins and its extra level; the last level done leads to the more-games
+  // screen.
   public class WorldsAndLevelsTests : IDisposable {
     // The first day's reward, claimed on the way to world select.
     const int DAILY_COINS = 50;
@@ -84,6 +85,28 @@ namespace Game.Tests {
       Assert.Contains("screen Level Select", levelSelect);
       Assert.Contains("text label: 2", levelSelect);
       Assert.DoesNotContain("text label: 3", levelSelect);
+    }
+
+    // The second world's extra level opens once its levels are done, and gives its own experience.
+    [Fact]
+    public void anExtraLevelOpensOnceTheWorldIsDoneAndGivesItsExperience() {
+      const string EXTRA = WORLDS + "click clickForwarder#4\nclick buttonPrefab(Clone)\nclick playButton\nclick clickZone\n";
+      var locked = play(EXTRA, 0, false, ("world-City-unlocked", 1), ("world-City-levels-completed", 2));
+      Assert.Contains("screen Level Select", after(locked, "click clickZone"));
+      var output = play(EXTRA + "send Car OnTriggerEnter2D Finish\nwait 3000\n", 0, false,
+        ("world-City-unlocked", 1), ("world-City-levels-completed", 3));
+      Assert.Contains("screen Play", after(output, "click clickZone"));
+      Assert.Contains("text experienceText: 50", after(output, "send Car"));
+      Assert.Equal(50, saved("current-experience"));
+    }
+
+    // A gem collected in a level is the player's premium currency, once, and shows on the finish.
+    [Fact]
+    public void aGemCollectedInALevelIsKeptOnceAndShowsOnTheFinish() {
+      var output = play(WORLDS + "click clickForwarder#4\nclick buttonPrefab(Clone)\nclick playButton\nclick click#1\n"
+        + "send Gem collect\nsend Gem collect\nsend Car OnTriggerEnter2D Finish\n", 0, false, ("world-City-unlocked", 1));
+      Assert.Contains("text gemsText: 1", after(output, "send Car"));
+      Assert.Equal(1, saved("premium-currency"));
     }
 
     [Fact]

@@ -13,6 +13,7 @@ using Assets.Code.Screens.LevelFinish;
 using Assets.Code.Screens.MoreGames;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.Screens.Forwarded;
+using Assets.Code.SolvoNor;
 using Assets.Code.Utils;
 using Assets.Code.Weapons;
 using Assets.modules.screen_controller;
@@ -223,10 +224,10 @@ namespace Assets.Code.Init {
     }
 
     /// <summary>
-    /// Plays the level of the selected world with the selected car: the world's scene is loaded
-    /// beside the menus, and the level is set up on the play screen once it is there.
+    /// Plays the level (or extra level) of the selected world with the selected car: the world's
+    /// scene is loaded beside the menus, and the level is set up on the play screen once it is there.
     /// </summary>
-    void startLevel(LevelId level) {
+    void startLevel(Either<ExtraLevelId, LevelId> level) {
       selectedLevel = level;
       levelsLoaded++;
       // The remote config and the ads start only after this many levels, to keep the first ones quick.
@@ -264,10 +265,18 @@ namespace Assets.Code.Init {
           new BaseCar.PlayerCarSpecificInitData(args.mainArgs.commonArgs.defaultCarDriveAudio).some()
         )));
         foreach (var onLoad in levelObjects.SelectMany(go => go.GetComponentsInChildren<IOnLevelLoad>())) onLoad.run();
+        // A gem of the level, collected, is the player's for good and counts for the finish screen.
+        var gemsCollected = 0u;
+        foreach (var gem in levelObjects.SelectMany(go => go.GetComponentsInChildren<GemRewardBinding>(true)))
+          gem.init(level, new WorldId(world.name), () => {
+            gemsCollected++;
+            foreach (var gems in maybePremiumCurrencyModuleOpt) gems.model.value += 1;
+          });
         var weaponData = args.mainArgs.commonArgs.modelsInitPart.weaponData;
         var levelInit = new PlayScreen.Init.LevelInit(
           play, carOpt.get, minecraftPlayUI(play).getOrElse(play.playUIFor(
-            playUIOpt.get, carOpt.get, weaponData, wModels.Count(w => w.isUnlocked.value), level.value.ToString()
+            playUIOpt.get, carOpt.get, weaponData, wModels.Count(w => w.isUnlocked.value),
+            level.fold(extra => extra.prefKey, l => l.value.ToString())
           )), F.none<uint>(),
           LEVEL_FINISH_DELAY,
           goHome: () => sc.goToNextScreen(screens.levelSelect.strict.value),
@@ -287,15 +296,17 @@ namespace Assets.Code.Init {
         levelInit.playState.subscribe(tracker, state => {
           if (state != PlayScreen.PlayState.ENDED) return;
           // A level ends won past the finish line, or lost; winning the last open level opens the
-          // next one and gives the level its stars.
+          // next one and gives the level its stars (an extra level has neither).
           var won = levelInit.levelState.isWon();
-          if (won && world.levelsCompleted.value == level.value) world.levelsCompleted.value = level.value + 1;
-          if (won) world.addStars(level);
+          foreach (var l in level.rightValue) {
+            if (won && world.levelsCompleted.value == l.value) world.levelsCompleted.value = l.value + 1;
+            if (won) world.addStars(l);
+          }
           var finished = screens.levelFinished.strict.value;
           prepareFinishScreen(finished, level, new LevelCompletedCommonData(
             levelInit.levelState, Time.time - startedAt,
             Mathf.Max(Mathf.Abs(levelInit.car.transform.position.x - startX), Mathf.Abs(finishX - startX))
-          ), won ? finishData : new FinishData(finishData.place, false), levelInit.car, weaponData);
+          ), won ? finishData : new FinishData(finishData.place, false), levelInit.car, weaponData, gemsCollected);
           sc.goToNextScreen(finished);
         });
       });
@@ -306,13 +317,13 @@ namespace Assets.Code.Init {
     /// won car, the experience and gems of the weapons game, or the time and stars alone.
     /// </summary>
     void prepareFinishScreen(
-      LevelFinishedScreenBase.Init finished, LevelId level, LevelCompletedCommonData common, FinishData finish,
-      BaseCar car, Option<WeaponUpgradeData.Init> weaponData
+      LevelFinishedScreenBase.Init finished, Either<ExtraLevelId, LevelId> level, LevelCompletedCommonData common, FinishData finish,
+      BaseCar car, Option<WeaponUpgradeData.Init> weaponData, uint gemsCollected
     ) {
       var fkr = new LevelCompletedFkrData(new LevelCompletedNormalData(common));
       var rc = new LevelCompletedRcData(fkr, finish);
       var race = new RaceEventData(
-        selectedWorld.value.name, level.value.ToString(), selectedCar.value.fold("", c => c.binding.title)
+        selectedWorld.value.name, level.fold(extra => extra.prefKey, l => l.value.ToString()), selectedCar.value.fold("", c => c.binding.title)
       );
       // Bought, the experience boost doubles the level's experience.
       var expBoostIsBought = iabOpt.flatMap(iab => iab.billingSupported.value.flatten())
@@ -321,7 +332,7 @@ namespace Assets.Code.Init {
       switch (finished) {
         case LevelFinishedScreenSolvoNor.Init solvoNor:
           solvoNor.prepareForShowing(
-            level, new LevelCompletedSolvonorData(rc, 0, car is SolvoNorHeroCar), gamePrefs, race, expBoostIsBought,
+            level, new LevelCompletedSolvonorData(rc, gemsCollected, car is SolvoNorHeroCar), gamePrefs, race, expBoostIsBought,
             weaponData
           );
           break;

@@ -43,6 +43,8 @@ namespace Assets.Code.Models {
   public struct WorldId : IEquatable<WorldId> {
     public readonly string value;
 
+    public WorldId(string value) { this.value = value; }
+
     public override string ToString() => $"{nameof(WorldId)}({value})";
     public bool Equals(WorldId other) => string.Equals(value, other.value);
     public override bool Equals(object obj) => obj is WorldId other && Equals(other);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Assets.Code.Models;
 using Assets.Code.Screens.enums;
 using Assets.Code.Screens.Events;
+using Code.Screens.ScreenElements;
 using Code.UI;
 using com.beltelor.TLPLib.Data;
 using com.beltelor.TLPLib.dispose;
@@ -13,12 +14,13 @@ using UnityEngine;
 
 namespace Assets.Code.Screens {
   /// <summary>
-  /// Lists the levels of the selected world, one button a level. A click on a level that can be
-  /// played picks it.
+  /// Lists the levels of the selected world, one button a level, and its extra levels where the
+  /// screen has a button for them. A click on a level that can be played picks it.
   /// </summary>
   public class LevelSelectScreen : ScreenBehaviour {
     [SerializeField, NotNull] LevelButtonBase _levelButtonPrefab;
     [SerializeField, NotNull] RectTransform _levelButtonsParent;
+    [SerializeField] ExtraLevelButtonPrefabOption _extraLevelButtonPrefab;
 
     public Init createScreen(
       com.beltelor.TLPLib.Reactive.IObserver<ScreenEvent> eventStream, WorldModel world,
@@ -30,10 +32,11 @@ namespace Assets.Code.Screens {
       readonly WorldModel world;
       readonly DisposableTracker tracker = new DisposableTracker();
       readonly List<LevelButtonBase> buttons = new List<LevelButtonBase>();
-      readonly Subject<LevelId> _levelClick = new Subject<LevelId>();
+      readonly Subject<Either<ExtraLevelId, LevelId>> _levelClick = new Subject<Either<ExtraLevelId, LevelId>>();
+      readonly Subject<Unit> refreshed = new Subject<Unit>();
 
       /// <summary>The level the player picked.</summary>
-      public IObservable<LevelId> levelClick => _levelClick;
+      public IObservable<Either<ExtraLevelId, LevelId>> levelClick => _levelClick;
 
       public Init(LevelSelectScreen backing, WorldModel world) : base(ScreensEnum.LevelSelect) {
         this.backing = backing;
@@ -46,6 +49,15 @@ namespace Assets.Code.Screens {
           });
           buttons.Add(button);
         }
+        // The extra levels open once the world's levels are all done.
+        foreach (var extraPrefab in backing._extraLevelButtonPrefab.value)
+          foreach (var extraLevel in world.binding.extraLevels) {
+            var button = extraPrefab.prefab.clone(parent: backing._levelButtonsParent);
+            var extra = button.create(button, tracker, refreshed, world.worldIsCompleted, extraLevel, new WorldId(world.name));
+            extra.onClick.subscribe(tracker, _ => {
+              if (extra.levelIsUnlocked.value) _levelClick.push(extraLevel);
+            });
+          }
       }
 
       public override GameObject gameObject => backing.gameObject;
@@ -55,6 +67,7 @@ namespace Assets.Code.Screens {
       public override void onEnter() {
         base.onEnter();
         for (var idx = 0; idx < buttons.Count; idx++) buttons[idx].setWorld(world, new LevelId(idx));
+        refreshed.push(F.unit);
       }
 
       public void disposeWorldBoundedScreen() => tracker.Dispose();
