@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Runtime.Loader;
 using System.Text.RegularExpressions;
 using Assets.Code.Init.LocalNotification;
 using Assets.Code.Screens;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Loader;
 using com.beltelor.TLPLib.Functional;
 using Xunit;
 
