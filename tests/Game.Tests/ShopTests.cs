@@ -43,13 +43,15 @@ namespace Game.Tests {
       return "click button(Clone)#" + (labels.IndexOf((int.Parse(q.Groups[1].Value) * int.Parse(q.Groups[2].Value)).ToString()) + 1);
     };
 
-    // Runs the start program in the process; gives what it printed after each command.
-    static string[] run(NewProcess process, params Func<string, string>[] commands) {
+    // Runs the start program in the process (the edition args names); gives what it printed after each command.
+    static string[] run(NewProcess process, params Func<string, string>[] commands) => run(process, new string[0], commands);
+
+    static string[] run(NewProcess process, string[] args, params Func<string, string>[] commands) {
       var output = new StringWriter();
       var (stdin, stdout) = (Console.In, Console.Out);
       Console.SetIn(new Player(output, commands));
       Console.SetOut(output);
-      try { process.LoadFromAssemblyName(new AssemblyName("Start")).EntryPoint.Invoke(null, new object[] { new string[0] }); }
+      try { process.LoadFromAssemblyName(new AssemblyName("Start")).EntryPoint.Invoke(null, new object[] { args }); }
       finally { Console.SetIn(stdin); Console.SetOut(stdout); }
       Assert.DoesNotContain("Exception", output.ToString());
       return output.ToString().Split("\n> ").Skip(1).ToArray();
@@ -90,6 +92,21 @@ namespace Game.Tests {
       Assert.Equal(1, process.call("UnityEngine.PlayerPrefs", "GetInt", "purchase|no_ads", 0));
       Assert.Contains("screen Settings", after.Last());
       Assert.DoesNotContain("click noAds", after.Last());
+    }
+
+    // The Pony Customize screen's buy-all buys the full game (the test pays the store): everything
+    // is unlocked and the button hides.
+    [Fact]
+    public void thePonysBuyAllPaidBuysTheFullGameAndHides() {
+      startWith(coins: 0, gems: 0);
+      using var process = new NewProcess();
+      var after = run(process, new[] { "pony" }, type(GATE), type(AGREE), type("click b(Clone)"), type("click clickForwarder#2"),
+        type("click tractor"), _ => { process.call("OnePF.OpenIAB", "setPurchase", "all_content"); return "click buyAll"; }, answer);
+      Assert.Contains("click buyAll", after[4]);
+      Assert.Contains("screen Parental Gate", after[5]);
+      Assert.Equal(1, process.call("UnityEngine.PlayerPrefs", "GetInt", "purchase|all_content", 0));
+      Assert.Contains("screen Pony Customize", after[6]);
+      Assert.DoesNotContain("click buyAll", after[6]);
     }
 
     // The City, bought with coins, is the weapons game's: the first finish with gems leads on to the
