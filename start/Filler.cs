@@ -28,6 +28,12 @@ static class Filler {
     return obj;
   }
 
+  /// <summary>Fills an object that is no component with blank objects under the parent, in its scene.</summary>
+  public static A fillUnder<A>(A obj, Transform parent) {
+    fill((object) obj, parent);
+    return obj;
+  }
+
   /// <summary>A blank prefab of that type.</summary>
   public static A prefab<A>(string name) where A : Component => (A) blank(typeof(A), name, null);
 

@@ -43,12 +43,20 @@ static class Player {
         ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.pointerClickHandler);
         return true;
       }
-      case "drag" when w.Length == 4: {
-        if (!(find(w[1], clickables()) is GameObject target)) return true;
-        ExecuteEvents.ExecuteHierarchy(target, pointer(target.transform.position), ExecuteEvents.beginDragHandler);
-        var to = pointer(new Vector2(num(2), num(3)));
-        ExecuteEvents.ExecuteHierarchy(target, to, ExecuteEvents.dragHandler);
-        ExecuteEvents.ExecuteHierarchy(target, to, ExecuteEvents.endDragHandler);
+      // a finger on the object, moved to the point and lifted there, over frames: the pointer's
+      // drag (EventSystems) and the mouse (Input) both see it; a name may hold spaces
+      case "drag" when w.Length >= 4: {
+        if (!(find(string.Join(" ", w[1..^2]), visible()) is GameObject target)) return true;
+        Vector3 from = target.transform.position, to = new Vector3(num(w.Length - 2), num(w.Length - 1));
+        Input.press(from, hold: true);
+        EngineHost.runFrames(2);
+        ExecuteEvents.ExecuteHierarchy(target, pointer(from), ExecuteEvents.beginDragHandler);
+        Input.move(to);
+        ExecuteEvents.ExecuteHierarchy(target, pointer(to), ExecuteEvents.dragHandler);
+        EngineHost.runFrames(2);
+        Input.release();
+        ExecuteEvents.ExecuteHierarchy(target, pointer(to), ExecuteEvents.endDragHandler);
+        EngineHost.runFrames(2);
         return true;
       }
       case "touch" when w.Length == 3:
@@ -105,6 +113,9 @@ static class Player {
     var lines = new List<string> { "screen " + LORVARELSettings.currentScreen.getOrElse("Loader") };
     foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
       if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) lines.Add($"text {text.name}: {text.text}");
+    // the colour of each area to paint
+    foreach (var area in UnityEngine.Object.FindObjectsOfType<Assets.Code.MiniGames.Colorable>())
+      if (area.isActiveAndEnabled && area.GetComponent<Graphic>() is Graphic look) lines.Add($"color {area.name}: {look.color}");
     foreach (var name in names(clickables())) lines.Add("click " + name);
     // the debug console, once open, lists its commands over the screen
     if (DConsole.instance.isShown) foreach (var command in DConsole.instance.commands) lines.Add("console " + command);

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: 2D physics (Rigidbody2D, the colliders and joints, Collision2D,
 // Physics2D). There is no physics step: bodies, colliders and joints hold the values set on them,
-// forces move nothing, queries hit nothing, and collisions reach a component only when the start
-// program or a test delivers them (OnCollisionEnter2D and the like, by name).
+// forces move nothing, and collisions reach a component only when the start program or a test
+// delivers them (OnCollisionEnter2D and the like, by name). Of the queries, a point finds the
+// active collider whose shape (a circle) holds it; rays and circles hit nothing.
 namespace UnityEngine {
   public enum ForceMode2D { Force, Impulse }
   public enum RigidbodyType2D { Dynamic, Kinematic, Static }
@@ -43,10 +44,19 @@ namespace UnityEngine {
 
     /// <summary>The body on this object or on the nearest parent that has one.</summary>
     public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+
+    /// <summary>Whether the collider's shape holds the world point; a collider of no shape holds none.</summary>
+    internal virtual bool holds(Vector2 point) => false;
   }
 
   public sealed class CircleCollider2D : Collider2D {
     public float radius { get; set; } = 0.5f;
+
+    /// <summary>Around the object's position, the radius scaled as the object is (its larger axis).</summary>
+    internal override bool holds(Vector2 point) {
+      var scale = transform.lossyScale;
+      return (point - (Vector2) transform.position).magnitude <= radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y));
+    }
   }
 
   public struct ContactPoint2D {
@@ -79,7 +89,10 @@ namespace UnityEngine {
     public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = ~0) =>
       default;
 
-    public static Collider2D OverlapPoint(Vector2 point, int layerMask = ~0) => null;
+    /// <summary>The first active collider, on a layer of the mask, that holds the point; else null.</summary>
+    public static Collider2D OverlapPoint(Vector2 point, int layerMask = ~0) =>
+      System.Array.Find(Object.FindObjectsOfType<Collider2D>(),
+        c => c.isActiveAndEnabled && (layerMask & (1 << c.gameObject.layer)) != 0 && c.holds(point));
     public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = ~0) => new Collider2D[0];
 
     /// <summary>Nothing collides on its own here, so there is nothing to ignore.</summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-  // Daily rewards, the lottery and block mining, played through the start's console. Each start is
+  // Daily rewards, the lottery, block mining and the mini games' coins, played through the start's console. Each start is
   // a new process: the game's statics (a car part cache, an open dialog) don't outlive it.
   public class RewardsTests {
     const string GATE = "click buttonRight\nclick buttonLeft\n", DAILY = "click b(Clone)\nclick collect\n";
@@ -90,6 +90,33 @@ namespace Game.Tests {
       var grid = process.type("Stubs", "UnityEngine.Object").GetMethod("FindObjectOfType").MakeGenericMethod(gridType).Invoke(null, null);
       var data = gridType.GetProperty("data").GetValue(grid);
       Assert.Equal(2, ((System.Collections.IEnumerable) data.GetType().GetProperty("blocksWithPosition").GetValue(data)).Cast<object>().Count());
+    }
+
+    // The start screen's mini games: the memory game, its two pairs of cards (card1 and card2 hold
+    // one car, card3 and card4 the other) turned over pair by pair, is won for the config's coins;
+    // its quit button leads back to the mini games, and the start screen shows the coins.
+    const string MEMORY = "click buttonPrefabLarge(Clone)\nclick button#2\n";
+
+    [Fact]
+    public void theMemoryGameWonGivesItsCoins() {
+      startWith(0);
+      using var process = new NewProcess();
+      var after = run(process, GATE + MEMORY + "click card1\nclick card2\nclick card3\nclick card4\nclick quitButton\nclick backButton(Clone)\n");
+      Assert.Contains("screen Mini Game Memory", after[3]);
+      Assert.Contains("screen Mini Games", after[^2]);
+      Assert.Contains("text currencyText: 20", after.Last());
+      Assert.Equal(20, process.prefs("GetInt", "coins", 0));
+    }
+
+    // Two cards of different cars turn back and give nothing; turned back, they are played again.
+    [Fact]
+    public void aMismatchedPairOfCardsTurnsBackAndGivesNothing() {
+      startWith(0);
+      using var process = new NewProcess();
+      var after = run(process, GATE + MEMORY + "click card1\nclick card3\nclick card1\nclick card2\nclick card3\nclick card4\n");
+      Assert.DoesNotContain("text amount", after[5]);
+      Assert.Contains("text amount", after.Last());
+      Assert.Equal(20, process.prefs("GetInt", "coins", 0));
     }
   }
 }

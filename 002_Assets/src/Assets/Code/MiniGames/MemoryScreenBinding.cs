@@ -143,7 +143,7 @@ namespace Assets.Code.MiniGames {
         backing.replayButton.onClick.filter(_ => !coinsViewEnabled.value).subscribe(backing.gameObject, _ => {
           loading.startedLoading(cover: false);
           eventStream.push(ScreenEventBackClicked.default_);
-          sceneRef.load(LoadSceneMode.Single).onComplete(binding => {
+          sceneRef.load(LoadSceneMode.Additive).onComplete(binding => {
             eventStream.push(new ScreenEventChangeToScreen(new Init(
               cars, binding, eventStream, sceneRef, loading, carMaterialFactory, analytics,
               maybeCoinsParams

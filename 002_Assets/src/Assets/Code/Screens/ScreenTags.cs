@@ -10,6 +10,7 @@ namespace Assets.Code.Screens {
       new Dictionary<ScreensEnum, ImmutableSortedSet<ScreenTag>> {
         {ScreensEnum.Start, ImmutableSortedSet.Create(ScreenTag.navigateBack)},
         {ScreensEnum.LevelSelect, ImmutableSortedSet.Create(ScreenTag.navigateBack)},
+        {ScreensEnum.MiniGames, ImmutableSortedSet.Create(ScreenTag.navigateBack)},
         {ScreensEnum.BuyBox, ImmutableSortedSet.Create(default(ScreenTag))},
       };
 
