@@ -51,7 +51,7 @@ static partial class Program {
     return camera;
   }
 
-  // a mini game's or a page's button, the click on it its own
+  // a mini game's or a page's button, clicked by its own name
   static MiniGameSelectButton gameButton(Component root, string name) {
     var button = go(name, root.transform).AddComponent<MiniGameSelectButton>();
     return Filler.fill(with(button, "_button", button.gameObject.AddComponent<UIClickForwarder>()));

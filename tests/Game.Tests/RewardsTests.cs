@@ -6,8 +6,9 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-  // Daily rewards, the lottery, block mining and the mini games' coins, played through the start's console. Each start is
-  // a new process: the game's statics (a car part cache, an open dialog) don't outlive it.
+  // Daily rewards, the lottery, block mining and the mini games' coins, played through the start's
+  // console. Each start is a new process: the game's statics (a car part cache, an open dialog)
+  // don't outlive it.
   public class RewardsTests {
     const string GATE = "click buttonRight\nclick buttonLeft\n", DAILY = "click b(Clone)\nclick collect\n";
 

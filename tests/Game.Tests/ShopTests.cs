@@ -43,7 +43,8 @@ namespace Game.Tests {
       return "click button(Clone)#" + (labels.IndexOf((int.Parse(q.Groups[1].Value) * int.Parse(q.Groups[2].Value)).ToString()) + 1);
     };
 
-    // Runs the start program in the process (the edition args names); gives what it printed after each command.
+    // Runs the start program in the process (with the edition's arguments, if any); gives what it
+    // printed after each command.
     static string[] run(NewProcess process, params Func<string, string>[] commands) => run(process, new string[0], commands);
 
     static string[] run(NewProcess process, string[] args, params Func<string, string>[] commands) {
