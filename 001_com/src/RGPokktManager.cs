@@ -254,9 +254,9 @@ public class RGPokktManager : RGAdSDK
 		ZalreLiaLogs.Log(CLASS_NAME + "ShowInterstitialAds()->>Called, Placement: " + placement);
 		if (IsInterstitialAvailable(placement))
 		{
-			// The interstitial is shown through the VideoAd API as a non-rewarded ad even though
-			// availability was checked on the Interstitial API.
-			PokktAds.VideoAd.ShowNonRewarded(placement);
+			// The interstitial is shown through the Interstitial API as a non-rewarded ad, the same
+			// API its availability was checked on.
+			PokktAds.Interstitial.ShowNonRewarded(placement);
 		}
 		else
 		{

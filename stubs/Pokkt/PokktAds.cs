@@ -39,6 +39,7 @@ namespace Pokkt {
 
       public void CacheRewarded(string screenName) { cache(screenName, true); }
       public void CacheNonRewarded(string screenName) { cache(screenName, false); }
+      public void ShowNonRewarded(string screenName) { show(screenName, false); }
 
       public bool IsAdCached(string screenName, bool isRewarded) => false;
 
@@ -51,7 +52,6 @@ namespace Pokkt {
 
     public class VideoAdType : AdType {
       public void ShowRewarded(string screenName) { show(screenName, true); }
-      public void ShowNonRewarded(string screenName) { show(screenName, false); }
     }
   }
 }
