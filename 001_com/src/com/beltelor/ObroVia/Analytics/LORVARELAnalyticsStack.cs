@@ -69,6 +69,7 @@ namespace com.beltelor.ObroVia.Analytics {
       ILog log,
       ITimeContext timeContext = null
     ) {
+      timeContext = timeContext.orDefault();
       var crunchyReporter = new LORVARELAnalyticsCrunchyReporter(crunchyParams, log);
       // With no keep-alive period the reporter is used directly.
       return useKeepAlive.fold<LORVARELAnalyticsPipelineStage<ICrunchyEvent, LazyVal<Future<bool>>>>(
