@@ -99,7 +99,7 @@ namespace Assets.Code.BenTen {
         // enemy is dead; with the default 3, the third change fires.
         var enoughDamage = meleeDestroyed.flatMap(_ =>
           healthManager.currentHealth
-          .changes((hpPrev, hpCurr) => hpPrev < hpCurr)
+          .changes((hpPrev, hpCurr) => hpPrev > hpCurr)
           .toFuture(backing.timesToGetDamaged)
         );
         tracker.track(enoughDamage.onCompleteCancellable(_ => {
