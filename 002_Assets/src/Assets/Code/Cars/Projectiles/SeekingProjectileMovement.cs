@@ -49,7 +49,7 @@ namespace Assets.Code.Cars.Projectiles {
                         : backing.transform.position - lastFramePos;
                 }
                 else {
-                    toTarget = target.__unsafeGetRight;
+                    toTarget = target.__unsafeGetRight - backing.transform.position;
                 }
                 
                 // speed is in units per second, e.g. 10 × 0.02 s = 0.2 units this frame.
