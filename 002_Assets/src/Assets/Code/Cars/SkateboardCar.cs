@@ -93,7 +93,7 @@ namespace Assets.Code.Cars {
 			});
 
 			// When the counter reaches zero the current continuous sound stops. A new sound
-			// started during the countdown does not reset it.
+			// started during the countdown cancels it.
 			onFixedUpdate.subscribe(gameObject, _ => {
 				if (disableRailSoundAfterFrames > 0) {
 					disableRailSoundAfterFrames--;
@@ -223,6 +223,7 @@ namespace Assets.Code.Cars {
 		/// </summary>
 		private void trySetNewContinuousSound(Option<Assets.modules.module_sounds.ContinuousSoundPlayer> newSound) {
 			if (newSound.isSome) {
+				disableRailSoundAfterFrames = 0;
 				realSetNewContinuousSound(newSound);
 			} else {
 				disableRailSoundAfterFrames = DISABLE_RAIL_SOUND_AFTER_FRAMES;
