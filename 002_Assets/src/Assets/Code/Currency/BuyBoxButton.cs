@@ -42,9 +42,9 @@ namespace Assets.Code.Currency {
           backing.gameObject, tpl => {
             var (ia, c, f) = tpl;
             bool free = f > 0;
-            // Any free box counts as affordable whatever the coins. Otherwise coins must exceed
-            // the price, so holding exactly the price shows the gray box.
-            bool haveEnoughMoney = c > lotteryBoxPrice || free;
+            // Any free box counts as affordable whatever the coins. Otherwise coins must reach
+            // the price, so holding exactly the price shows the color box.
+            bool haveEnoughMoney = c >= lotteryBoxPrice || free;
 
             backing.gameObject.SetActive(ia);
             if (ia && !haveEnoughMoney) backing.grayBoxRotateAnimation.DOPlay();
