@@ -79,7 +79,7 @@ namespace Assets.Code.Screens.CarCustomization {
           );
         }
 
-        private void Unequip(CarPartModel<AccessoryPartBinding> m) => ToggleAccessory(m);
+        private void Unequip(CarPartModel<AccessoryPartBinding> m) => UnequipAccessory(m.binding.type);
 
         private void Set(CarPartModel<WheelPartBinding> partModel) {
           selectedCarParts.value = selectedCarParts.value.withWheels(
