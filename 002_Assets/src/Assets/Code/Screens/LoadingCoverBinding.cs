@@ -75,7 +75,7 @@ namespace Assets.Code.Screens {
         
         // Only one load with progress may run at a time. A second one is logged and its bar
         // setting ignored, but it is still counted below.
-        if (this.showLoadingBar && isActive.value) {
+        if (this.showLoadingBar && count.value != 0) {
           log.error(
             new LogEntry(
               $"{nameof(startedLoading)}({showLoadingBar}) called while a load with progress already exists. " +
