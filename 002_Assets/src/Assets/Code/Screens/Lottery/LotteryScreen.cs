@@ -166,6 +166,7 @@ namespace Assets.Code.Screens.Lottery {
         }
         
         for (var i = 0; i < carsToShow; i++) {
+          boxes[i].gameObject.SetActive(true);
           prepareBox(boxes[i]);
         }
         // With fewer than three locked cars left, the extra boxes are hidden and getClosedBox
