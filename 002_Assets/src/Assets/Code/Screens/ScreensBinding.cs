@@ -186,7 +186,8 @@ namespace Assets.Code.Screens {
           noAds.upcast<NoAdsScreen.Init, IScreen<ScreensEnum>>(),
           this.play.upcast<PlayScreen.Init, IScreen<ScreensEnum>>(),
           parentalGate.upcast<ParentalGateScreen.Init, IScreen<ScreensEnum>>(),
-          settings.upcast<SettingsScreen.Init, IScreen<ScreensEnum>>()
+          settings.upcast<SettingsScreen.Init, IScreen<ScreensEnum>>(),
+          about.upcast<AboutScreen.Init, IScreen<ScreensEnum>>()
         );
         // Extra screens are reparented next to the start screen at sibling index 1 once created,
         // so they share its canvas layer.
