@@ -1,14 +1,17 @@
 using System;
 using System.IO;
+using Assets.Code.Screens;
 using com.beltelor.ObroVia;
 using com.beltelor.TLPLib.Functional;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests {
   public class StartTests {
     // The game as the host starts it, played through the start's console: the player's two clicks
-    // pass the legal gate, and the game goes on to its start screen, in each edition.
+    // pass the legal gate, and the game goes on to its start screen, in each edition, with its
+    // title shown: no cross-promotion sidebar shows here, whose fade would show it.
     [Theory]
     [InlineData("FKRs")]
     [InlineData("pony")]
@@ -17,6 +20,7 @@ namespace Game.Tests {
       var afterGate = output.Substring(output.IndexOf("> click buttonLeft"));
       Assert.Contains("screen Start", afterGate);
       Assert.Equal(F.some("Start"), LORVARELSettings.currentScreen);
+      Assert.Contains(UnityEngine.Object.FindObjectOfType<StartScreen>().GetComponentsInChildren<Text>(), text => text.name == "title");
       Assert.DoesNotContain("Exception", output);
     }
 

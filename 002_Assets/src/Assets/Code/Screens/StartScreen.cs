@@ -260,7 +260,7 @@ namespace Assets.Code.Screens {
       public override void onEnter() {
         base.onEnter();
         lorvarelXPromoConfig.tryInit();
-        // The title is shown again only after the banner fade finishes.
+        // The title is shown again after the banner fade finishes, or at once when no sidebar shows.
         backing.title.gameObject.SetActive(false);
         // The intro bounce plays only on the first entry.
         if (firstEnable) {
@@ -307,6 +307,7 @@ namespace Assets.Code.Screens {
 
         //If there are not any games, do not show the animation.
         if (!backing.lorvarelXPromo.gameObject.activeSelf || !gameImageList.nonEmpty()) {
+          backing.title.gameObject.SetActive(true);
           yield break;
         }
 
