@@ -28,13 +28,13 @@ namespace Assets.Code.Spine {
       var texture = Instantiate((Texture2D) material.mainTexture);
       var pixels = texture.GetPixels32();
       var startX = (int) (region.u * texture.width);
-      var startY = (int) (region.v * texture.width);
+      var startY = (int) (region.v * texture.height);
       var endX = (int) (region.u2 * texture.width);
-      var endY = (int) (region.v2 * texture.width);
+      var endY = (int) (region.v2 * texture.height);
 
       // Forces every pixel in the region fully opaque; colours are kept.
       for (var i = startX; i < endX; i++) {
-        for (var j = endY; j < startY; j++) {
+        for (var j = Mathf.Min(startY, endY); j < Mathf.Max(startY, endY); j++) {
           var idx = i + j * texture.width;
           var originalPixel = pixels[idx];
           originalPixel.a = 0xFF;
