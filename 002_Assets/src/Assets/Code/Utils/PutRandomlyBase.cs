@@ -52,11 +52,13 @@ namespace Assets.Code.Utils {
       prevState = Random.state;
       // In edit mode the fixed seed is always used, so the preview does not change on every
       // regeneration.
-      if (useFixedSeed || Application.isEditor && !Application.isPlaying)
+      var seeded = useFixedSeed || Application.isEditor && !Application.isPlaying;
+      if (seeded)
         Random.InitState(fixedSeed);
       run();
       // Restores the outer stream, which instantiate has advanced while spawning prefabs.
-      Random.state = prevState;
+      if (seeded)
+        Random.state = prevState;
     }
 
     protected GameObject instantiate() {
