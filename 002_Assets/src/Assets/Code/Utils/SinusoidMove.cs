@@ -12,9 +12,11 @@ namespace Assets.Code.Utils {
 
     float timeShift;
     bool timeshiftSet;
+    bool started;
 
     public void Start() {
       from = transform.localPosition;
+      started = true;
       // A shift set before Start is kept; otherwise a random phase keeps copies from moving in
       // step.
       if (!timeshiftSet)
@@ -34,8 +36,8 @@ namespace Assets.Code.Utils {
       timeshiftSet = true;
       // t is a fraction of one period, so 0.25 shifts the wave by a quarter.
       timeShift = t * Mathf.PI * 2;
-      // Applies the new phase immediately instead of on the next frame.
-      Update();
+      // Once started, applies the new phase immediately instead of on the next frame.
+      if (started) Update();
     }
   }
 }
