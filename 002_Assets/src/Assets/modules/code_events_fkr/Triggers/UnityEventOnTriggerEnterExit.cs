@@ -31,8 +31,8 @@ namespace Assets.modules.code_events_fkr.Triggers
 
         public void OnTriggerEnter2D(Collider2D collision) {
             if (!enabled) return;
-            // The counter moves only when events are set on the matching side.
-            if (onEnterUnityEvent == null && !onEnterCodeEvent.isSet()) return;
+            // Events fire only when set on the matching side; the counter always moves.
+            bool hasEnterEvents = onEnterUnityEvent != null || onEnterCodeEvent.isSet();
             // With onlyOnce, later enters skip the counter: the first enter makes it 1, a second
             // collider is ignored, and the first exit brings it to 0.
             if (onlyOnce && triggeredEnter) return;
@@ -40,7 +40,7 @@ namespace Assets.modules.code_events_fkr.Triggers
                 ++collidersInside;
                 triggeredEnter = true;
                 // Fires only on the 0 to 1 change.
-                if (collidersInside == 1) {
+                if (collidersInside == 1 && hasEnterEvents) {
                     onEnterCodeEvent.invoke();
                     onEnterCodeEventCollision.invoke(collision.gameObject);
                     onEnterUnityEvent?.Invoke();
@@ -50,13 +50,13 @@ namespace Assets.modules.code_events_fkr.Triggers
 
         public void OnTriggerExit2D(Collider2D collision) {
             if (!enabled) return;
-            if (onExitUnityEvent == null && !onExitCodeEvent.isSet()) return;
+            bool hasExitEvents = onExitUnityEvent != null || onExitCodeEvent.isSet();
             if (onlyOnce && triggeredExit) return;
             if (collision.gameObject.layer == unity_setting_handles.Layers.Body) {
                 --collidersInside;
                 triggeredExit = true;
                 // Fires only on the 1 to 0 change.
-                if (collidersInside == 0) {
+                if (collidersInside == 0 && hasExitEvents) {
                     onExitCodeEvent.invoke();
                     onExitCodeEventCollision.invoke(collision.gameObject);
                     onExitUnityEvent?.Invoke();
