@@ -193,9 +193,10 @@ namespace Code.Blocks {
             // A ref parameter cannot be captured by a lambda, so the generator is copied to a
             // local.
             var localRng = rng;
-            // OrderBy is deferred: the keys are drawn from localRng only when the result is
-            // enumerated.
-            var ordered = _blocks.OrderBy(x => localRng.nextInt(ref localRng));
+            // The keys are drawn from localRng up front, so the generator advances before it is
+            // written back.
+            var keys = _blocks.ToDictionary(x => x.Key, x => localRng.nextInt(ref localRng));
+            var ordered = _blocks.OrderBy(x => keys[x.Key]);
             rng = localRng;
             return ordered;
         }
