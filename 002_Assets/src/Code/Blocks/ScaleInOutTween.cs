@@ -49,6 +49,7 @@ namespace Code.Blocks {
           // Force stop jumps to the end state of the scale out tween, which is the start scale,
           // with no animation.
           if (forceStopAnimation) {
+            scaleInTweenManager.stop();
             scaleOutTweenManager.stop();
             scaleOutTweenManager.timeline.applyStateAt(scaleOutTweenManager.timeline.duration);
           }
