@@ -54,13 +54,13 @@ namespace Code.Screens.ScreenElements {
           backing._visited.gameObject.SetActive(a == VisualState.Visited);
         });
 
-        // On each refresh the button is hidden while the level is locked. A NewUnvisited state is
-        // moved to Unvisited, so the newly-unlocked look is seen during the first visit only and
-        // is gone on the next refresh.
+        // On each refresh the button is hidden while the level is locked. Once the level is unlocked,
+        // a NewUnvisited state is moved to Unvisited, so the newly-unlocked look is seen during the
+        // first visit only and is gone on the next refresh.
         panelWasRefreshed.subscribe(tracker, _ => {
           backing.gameObject.SetActive(levelIsUnlocked.value);
 
-          if (state.value == VisualState.NewUnvisited) {
+          if (levelIsUnlocked.value && state.value == VisualState.NewUnvisited) {
             state.value = VisualState.Unvisited;
           }
         });
