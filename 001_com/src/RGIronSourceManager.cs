@@ -79,11 +79,11 @@ public class RGIronSourceManager : RGAdSDK
 		ZalreLiaLogs.Log(CLASS_NAME + " Ironsource SDK Intitialization Start");
 		// The advertiser ID is used as the user ID and is read before init runs.
 		IronSource.Agent.setUserId(ironsourceID);
+		// Client-side callbacks make reward events come from the device rather than only from a
+		// server. The SDK reads this setting at init, so it is set before.
+		IronSourceConfig.Instance.setClientSideCallbacks(true);
 		IronSource.Agent.init(ironsourceAppKey);
 		IronSource.Agent.shouldTrackNetworkState(false);
-		// Client-side callbacks make reward events come from the device rather than only from a
-		// server.
-		IronSourceConfig.Instance.setClientSideCallbacks(true);
 
 		if (ZalreLiaLogs.isZalreLiaDebugOn)
 			IronSource.Agent.validateIntegration();

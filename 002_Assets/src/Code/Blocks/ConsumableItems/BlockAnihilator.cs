@@ -81,7 +81,8 @@ namespace Code.Blocks.ConsumableItems {
       var wait = new WaitForSeconds(timeToWaitBeforeDestroyingBlock.seconds);
       var waitForMoveThroughAirAnimation = new WaitForSeconds(moveThroughAirDurationPerBlock);
 
-      // Only destroyed blocks count towards the limit. Empty cells are crossed without counting.
+      // Only destroyed blocks count towards the limit. Empty cells inside the play zone are crossed
+      // without counting.
       while (destroyedBlocksCount < amountOfBlocksToDestroy) {
         // The target is worked out from the block's current position, so each move must finish
         // before the next iteration. That is why every move lasts exactly as long as the wait that
@@ -107,6 +108,8 @@ namespace Code.Blocks.ConsumableItems {
           block.moveTo(blockGridPos, grid, timeToWaitBeforeDestroyingBlock.seconds, ease.ease);
           yield return wait;
         } else {
+          // An empty cell outside the play zone ends the run: the item has left the grid.
+          if (!grid.minecraftPlayZone.insideZone(blockGridPos)) break;
           block.moveTo(blockGridPos, grid, moveThroughAirDurationPerBlock, Eases.linear);
           yield return waitForMoveThroughAirAnimation;
         }

@@ -1,4 +1,5 @@
 using System.Linq;
+using Assets.Code.Ads;
 using Assets.Code.Ads.GreedyGame;
 using Assets.Code.Configuration;
 using Assets.Code.UI;
@@ -110,7 +111,7 @@ namespace Assets.Code.Screens.Forwarded
         public class Init : CarSelectScreenBase.Init, IScreenWithCoinsView
         {
             readonly CarSelectScreenSolvonor backing;
-            readonly RewardedPlacement placement;
+            readonly RewardedPlacement placement = RewardedPlacements.UNLOCK_CAR_FROM_CAR_SELECT_SCREEN;
             public IObservable<CarsSkinModel> unlockCarWithCoins => _unlockCarWithCoins;
             readonly Subject<CarsSkinModel> _unlockCarWithCoins = new Subject<CarsSkinModel>();
 
