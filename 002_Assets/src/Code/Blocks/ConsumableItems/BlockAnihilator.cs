@@ -15,7 +15,7 @@ using UnityEngine;
 namespace Code.Blocks.ConsumableItems {
   /// <summary>
   /// A placed item that steps cell by cell in a fixed direction, destroying the blocks in its path
-  /// until it reaches its limit or hits a block that cannot be destroyed.
+  /// until it reaches its limit, hits a block that cannot be destroyed or leaves the play zone.
   /// </summary>
   public class BlockAnihilator : Block {
     public enum Type : byte { Drill, Rocket }
